@@ -1,0 +1,421 @@
+using BlazorComponents.PtComponents;
+using CommunityToolkit.Maui.Core.Views;
+using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
+using DorroLor.Communication.Client;
+using LorlaRa.Client.PlatformsBase;
+using LorlaRa.Client.NativeInterface.Android.BroadCast;
+using LorlaRa.Client.NativeInterface.ImageEditor;
+using LorlaRa.Client.NativeInterface.ImageEditor.Android;
+using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers;
+using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.Common;
+using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.Pictures;
+using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.PlatformInterfaces;
+using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.Validation;
+using LorlaRa.Client.NativeInterface.ImageEditor.Components;
+using LorlaRa.Client.NativeInterface.ImageEditor.Components.FileBrowser;
+using LorlaRa.Client.NativeInterface.ImageEditor.Models;
+using LorlaRa.Client.NativeInterface.ImageEditor.Models.ExternalDataProvider;
+using LorlaRa.Client.NativeInterface.ImageEditor.Models.ExternalDataProvider.ValueModifiers;
+using LorlaRa.Client.NativeInterface.ImageEditor.Models.ExternalDataProvider.ValueModifiers.Task;
+using LorlaRa.Client.NativeInterface.Tools.FileChooser;
+using LorlaRa.Client.Pages.Editors.Android;
+using LorlaRa.Client.Pages.Editors.Components;
+using LorlaRa.Client.Pages.Editors.Components.ImageCropper;
+using LorlaRa.Client.Pages.Editors.Components.StandardEditor;
+using LorlaRa.Client.Pages.Editors.Models;
+using LorlaRa.Client.Pages.Editors.Resources;
+using LorlaRa.Client.Services;
+using LorlaRa.Client.Services.Api;
+using LorlaRa.Client.Services.Api.Interfaces;
+using LorlaRa.Client.Services.Api.Models;
+using LorlaRa.Shared.Models;
+using MelnoLia.CosmosDb.Model.Mpk;
+using LorlaRa.Client.Extensions;
+using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.Pictures.Exceptions;
+using LorlaRa.Client.Pages.Editors.Components.CartSharing;
+using LorlaRa.Client.Pages.Editors.Models.EnhancementFeatures;
+using LorlaRa.Client.Pages.Editors.Models.EnhancementFeatures.Options;
+using LorlaRa.Client.Services.Api.Models.Orders.StandardItems;
+using LorlaRa.Client.Services.Api.Models.Orders.StandardItems.LayoutItems;
+using MelnoLia.CosmosDb.Model.MelnoLia;
+using String = System.String;
+using XEFS = LorlaRa.Client.Pages.Editors.Models.EnhancementFeatures.Options.ExtraOptionAccessMode;
+using static LorlaRa.Client.Pages.Editors.Resources.EditorResources;
+using LorlaRa.Client.Interfaces;
+using LorlaRa.Client.PlatformsBase.PtBindingContexts;
+using LorlaRa.Client.Platforms.Android.Helpers;
+using LorlaRa.Client.Platforms.Android.Services;
+using LorlaRa.Client.PlatformsBase.PtBindings;
+using MelnoLia.BlazorComponents.Utilities;
+using File = System.IO.File;
+
+namespace LorlaRa.Client.Pages.Editors;
+
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/pp")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/tc")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyOrder")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice/Album")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyOrder")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice/Album")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Error")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FileAccessError")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/TransformationInfo")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/DeleteAllQuestion")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll/DeleteAllQuestion")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll/TransformationInfo")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Validation")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Options")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/file-info")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/pp")]
+[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/tc")]
+public class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
+{
+    private int EditorDataItemsCount => EditorData.Items.Count;
+
+
+    // Places the picked device photos into empty print slots. With a managed item set, the first
+    // photo goes into that item; otherwise slots are filled in list order starting from index 0.
+    // Cancellation is checked before and after placement, and exceptions are logged and rethrown.
+    protected override async Task InitializeNativeFiles()
+    {
+        var logItem = new PtLogItem("Initialize files - Web", PtLogLevel.Info).SetSource($"{nameof(StandardEditorAdvancePage)}.{nameof(InitializeNativeFiles)}");
+        UploadLog.AddInnerItem(logItem);
+        try
+        {
+            var nativeFiles = HandleNativeFiles;
+            await ManageUiState(State.Prepare);
+
+            //Intentional cancellation
+            if (CancellationTokenSource.IsCancellationRequested)
+            {
+                logItem.AddStep("User cancel operation");
+                return;
+            }
+
+            List<Photo> filesToUpload;
+            // A product that accepts a single file keeps only the first picked photo, even when
+            // several were chosen.
+            if (nativeFiles.Count > 1 && MaxFilesToSend == 1)
+            {
+                filesToUpload = nativeFiles.Take(1).ToList();
+            }
+            else
+            {
+                filesToUpload = nativeFiles.ToList();
+            }
+
+            // Drops the web and native file handles of photos already placed, so that only the new
+            // batch carries live handles.
+            foreach (var item in EditorData.Items)
+            {
+                if (item.Photo != null)
+                {
+                    item.Photo.WebFileHandle = null;
+                    item.Photo.NativeFileHandle = null;
+                }
+            }
+            
+
+            // A limit of zero while a slot is being managed would take no files, so it is raised
+            // to one to let that slot receive a photo.
+            if (CurrentManageItem is not null && SelectionImageLimit == 0)
+            {
+                SelectionImageLimit = 1;
+            }
+
+            var emptySpots = EditorData.Items.Count(x => x.Photo == null);
+            // A limit above one is replaced by the number of empty slots, so the batch never
+            // exceeds the free spots. Example: limit 5 with 3 empty slots takes 3 files, and limit
+            // 1 takes 1 file whatever the free count.
+            filesToUpload = filesToUpload.Take(SelectionImageLimit > 1 ? emptySpots : SelectionImageLimit).ToList();
+
+            // Searching resumes after the managed item, so later photos go into slots that follow
+            // it instead of the ones before it.
+            var indexToNextUpload = CurrentManageItem is not null ? EditorData.Items.IndexOf(CurrentManageItem) + 1 : 0;
+
+            logItem.AddStep("Initialize - Start");
+            EditorStandardItem tempItem = null;
+            foreach (var photo in filesToUpload)
+            {
+                //empty spot
+                if (CurrentManageItem is not null)
+                {
+                    tempItem = CurrentManageItem;
+
+                    // With exactly one slot the managed item is kept for every iteration, so each
+                    // further photo lands on the same, now filled, slot and is skipped by the
+                    // photo check below.
+                    if (EditorDataItemsCount != 1)
+                    {
+                        CurrentManageItem = null;
+                    }
+                }
+                else if (indexToNextUpload <= EditorDataItemsCount - 1)
+                {
+                    // Takes the first empty slot at or after the current index and moves the index
+                    // one past it. If no empty slot is found, the last slot examined stays in the
+                    // temp item and the filled-slot check skips this photo.
+                    for (var i = indexToNextUpload; i < EditorData.Items.Count; i++)
+                    {
+                        tempItem = EditorData.Items[i];
+                        if (tempItem.Photo == null)
+                        {
+                            indexToNextUpload = i + 1;
+                            break;
+                        }
+                    }
+                }
+
+
+                // Occurs when no managed item is set and the index is already past the last slot,
+                // so the remaining photos are dropped.
+                if (tempItem == null)
+                {
+                    continue;
+                }
+
+
+                if (tempItem?.Photo != null)
+                {
+                    continue;
+                }
+
+
+                // Each newly placed photo starts with a fresh crop state before the editor and the
+                // file are attached.
+                tempItem.CropInfo = new CropInfo();
+
+                tempItem.SetAdvanceEditor(JsRuntime, ProductShop, EditorData.EditorTypes, CancellationTokenSource, SessionService, false);
+                tempItem.SetNativeBrowserFile(photo, logItem);
+
+                // A single-slot product renders right away, so the one print appears without
+                // waiting for the batch refresh.
+                if (EditorDataItemsCount == 1)
+                {
+                    await this.InvokeAsync(StateHasChanged);
+                }
+            }
+
+            logItem.AddStep("Initialize - End");
+
+            // One refresh after the loop updates every slot UI, instead of refreshing once per
+            // photo.
+            EditorData.RefreshItemsUi();
+
+            //Intentional cancellation
+            if (CancellationTokenSource.IsCancellationRequested)
+            {
+                logItem.AddStep("User cancel operation");
+                return;
+            }
+        }
+        catch (Exception exception)
+        {
+            logItem.SwitchTo(PtLogLevel.Error, "Unexpected exception", exception);
+            throw;
+        }
+    }
+
+
+    protected override async Task ServerProcessing()
+    {
+    }
+
+    protected override async Task OnModalManageAllHide(bool invokeNativeBack = true)
+    {
+    }
+
+    private bool SinglePhotoProductAndNonPhotoLoaded { get; set; }
+
+    // Opens the full view only when no other modal is open; otherwise the call is silently
+    // ignored. The given option and the managed item are set before the base call so it can read
+    // them.
+    protected override async Task FullPresenterModalShow(EditorStandardItem item, StandardEditorPhotoOptionsPresenter.EditorOption? editorOption = null)
+    {
+        try
+        {
+            if (CurrentModal == EditorModal.None)
+            {
+                if (editorOption is not null)
+                {
+                    CurrentOption = editorOption.Value;
+                }
+
+                CurrentManageItem = item;
+                await base.FullPresenterModalShow(item);
+            }
+        }
+        catch (Exception e)
+        {
+            PtMpkLogger.Create("Editor advance - FullPresenterModalShow - Error", SessionService,
+                    $"{nameof(StandardEditorAdvancePage)}.{nameof(FullPresenterModalShow)}")
+                .Error("Unexpected exception - FullPresenterModalShow", e, nameof(FullPresenterModalShow))
+                .Send();
+            throw;
+        }
+    }
+
+    public EditorStandardItem CurrentManageItem { get; set; }
+    public int SelectionImageLimit { get; set; }
+
+    // Both branches currently perform the same single native back step and differ only in the log
+    // tag they pass.
+    private async Task SelectionModeCancel()
+    {
+        try
+        {
+        await OnModalSelectionModeViewHide();
+
+
+        if (EditorDataItemsCount == 1)
+        {
+            await NavigationService.NativeBack("StandardEditorBasePage.SelectionModeCancel_1", 1);
+        }
+        else
+        {
+            await NavigationService.NativeBack("StandardEditorBasePage.SelectionModeCancel_2", 1);
+        }
+        }
+        catch (Exception e)
+        {
+            PtMpkLogger.Create("Editor advance - SelectionModeCancel - Error", SessionService,
+                    $"{nameof(StandardEditorAdvancePage)}.{nameof(SelectionModeCancel)}")
+                .Error("Unexpected exception - SelectionModeCancel", e, nameof(SelectionModeCancel))
+                .Send();
+            throw;
+        }
+    }
+
+    // Reverts an automatic crop on the current selection item before the view changes, using the
+    // crop type the item has selected. Single throws if that id is missing from the crop types or
+    // appears more than once.
+    protected override async Task SetSelectionModeViewState(EditorStandardItem? item, bool ignoreJsNav)
+    {
+        if (SelectionMode.Enabled && SelectionMode.Item.Photo?.CropInfo?.SelectedOption == EditTypeOption.Automatic)
+        {
+            CommonResources.AutomaticSelectionRevert(SelectionMode.Item.Photo.CropInfo, EditorData
+                .EditorTypes.CropTypes.Single(x => x.Id == SelectionMode.Item.SelectedEditorTypeCropOptionId));
+        }
+
+        // A null item hides selection mode directly instead of going through the base state
+        // change.
+        if (item is null)
+        {
+            SelectionMode.Hide(ignoreJsNav);
+        }
+        else
+        {
+            await base.SetSelectionModeViewState(item, ignoreJsNav);
+        }
+    }
+
+
+    // Closing the add-from-basket dialog clears the managed slot and the option, so later device
+    // picks fill free slots in order again.
+    protected override async Task OnModalAddPhotosFromBasketClose(MyFilesDialogResult result)
+    {
+        CurrentManageItem = null;
+        CurrentOption = StandardEditorPhotoOptionsPresenter.EditorOption.None;
+    }
+
+
+    // The page is marked disposed before the base dispose runs. Pending work is then cancelled
+    // unless a cancel was already requested, so Cancel is never issued twice.
+    public override void Dispose()
+    {
+        IsDisposed = true;
+        base.Dispose();
+
+        if (CancellationTokenSource?.IsCancellationRequested == false)
+        {
+            CancellationTokenSource.Cancel(false);
+        }
+    }
+
+    // Cancels pending work first so in-flight placement sees the token before croppers and blob
+    // data are torn down.
+    public override async ValueTask DisposeAsync()
+    {
+        try
+        {
+            IsDisposed = true;
+
+            if (CancellationTokenSource?.IsCancellationRequested == false)
+            {
+                CancellationTokenSource.Cancel(false);
+            }
+
+
+            // Restores the top bar of the main layout, which this page leaves changed.
+            SessionService.ReferenceMainLayout.DisplayTop = true;
+            SessionService.ReferenceMainLayout.Refresh();
+            await base.DisposeAsync();
+
+            if (EditorData != null)
+            {
+                foreach (var printsPresenterModel in EditorData.Items)
+                {
+                    for (int i = 0; i < printsPresenterModel.DisplayItems.Count; i++)
+                    {
+                        var displayItem = printsPresenterModel.DisplayItems[i];
+                        // Only croppers that were initialized and are not yet disposed are
+                        // disposed. The reference is then cleared so a second dispose pass skips
+                        // it.
+                        if (displayItem.Cropper is { IsInitialized: true, IsDisposed: false })
+                        {
+                            await displayItem.Cropper.DisposeAsync();
+                            displayItem.Cropper = null;
+                        }
+                    }
+
+
+                    // Blob data is released only when the order was not added to the basket, since
+                    // after that the basket may still use the thumbnail URL and native data.
+                    if (IsOrderAddToBasket == false && printsPresenterModel.Photo != null &&
+                        string.IsNullOrEmpty(printsPresenterModel.Photo.FileThumbnailBlobUrl) == false)
+                    {
+                        try
+                        {
+                            //Clear file blob data url
+                            await this.EditorsJsService.RemoveBlob(printsPresenterModel.Photo.FileThumbnailBlobUrl);
+
+                            // The native blob is cleared only for photos that still hold a native
+                            // handle; placement cleared the handles of earlier photos.
+                            if (printsPresenterModel.Photo.NativeFileHandle != null)
+                            {
+                                printsPresenterModel.Photo.ClearNativeBlob();
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            throw;
+                        }
+                    }
+                }
+            }
+        }
+        catch (Exception e)
+        {
+            // Any failure during teardown is logged with the session context and then rethrown to
+            // the caller.
+            PtMpkLogger.Create("Editor advance - DisposeAsync - Error", SessionService,
+                    $"{nameof(StandardEditorAdvancePage)}.{nameof(DisposeAsync)}")
+                .Error("Unexpected exception - DisposeAsync", e, nameof(DisposeAsync))
+                .Send();
+            throw;
+        }
+    }
+}

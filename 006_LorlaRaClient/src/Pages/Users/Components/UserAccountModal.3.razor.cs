@@ -1,0 +1,9 @@
+using Microsoft.AspNetCore.Components;
+using LorlaRa.Client.Custom;
+using LorlaRa.Client.Interfaces;
+
+namespace LorlaRa.Client.Pages.Users.Components;
+
+public partial class UserAccountModal
+{
+}

@@ -1,0 +1,11 @@
+namespace LorlaRa.Client.Services;
+
+/// <summary>
+/// Ordering modes; Standard is the default value.
+/// </summary>
+public enum OrderMode
+{
+    Standard,
+    Shared,
+    ReCheckout
+}
