@@ -1,4 +1,3 @@
-using MelnoLia.CosmosDb.Model.MelnoLia.Enums;
 using System;
 using System.Collections.Generic;
 

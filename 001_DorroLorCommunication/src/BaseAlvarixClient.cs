@@ -103,7 +103,7 @@ namespace DorroLor.Communication
 
         /// <summary>
         /// Entry point; attempt counting starts at zero. Returns null on 404 and throws
-        /// AlvarixRestException for other non-success statuses.
+        /// MpkRestException for other non-success statuses.
         /// </summary>
         public async Task<TRes> PostAsync<TRes, TReq>(string uri, TReq request, bool checkAuthentication = true, CancellationToken cancellationToken = default, bool detailedLogs = false,
             NameValueCollection customHeaders = null, TimeSpan? timeout = null)
@@ -337,7 +337,7 @@ namespace DorroLor.Communication
                             {
                                 log.AppendLine($"Api Error-Unexpected, response is null. Con: {uri}");
 
-                                throw new AlvarixRestException(ErrorCode.UnexpectedError);
+                                throw new MpkRestException(ErrorCode.UnexpectedError);
                             }
                             else
                             {
@@ -385,7 +385,7 @@ namespace DorroLor.Communication
                             log.AppendLine($"Api Success-NotFound Con: {uri}");
                             return null;
 
-                        // The AlvarixRestException thrown inside the try is caught by its own
+                        // The MpkRestException thrown inside the try is caught by its own
                         // catch, so a 400 always surfaces as a plain BadRequest code without the
                         // body.
                         case HttpStatusCode.BadRequest:
@@ -394,7 +394,7 @@ namespace DorroLor.Communication
                             {
                                 string content = await httpResponse.Content.ReadAsStringAsync();
                                 log.AppendLine($"\t Mes: {content}");
-                                throw new AlvarixRestException(new ErrorMessage()
+                                throw new MpkRestException(new ErrorMessage()
                                 {
                                     Code = ErrorCode.BadRequest,
                                     Details = JsonConvert.SerializeObject(content)
@@ -406,20 +406,20 @@ namespace DorroLor.Communication
                                 log.AppendLine("BadRequest read base http error-> throw an unexpected exception");
                                 log.AppendLine($"   Exception message: {ex?.Message}");
                                 log.AppendLine($"   Exception stacktrace: {ex?.StackTrace}");
-                                throw new AlvarixRestException(ErrorCode.BadRequest);
+                                throw new MpkRestException(ErrorCode.BadRequest);
                             }
 
                         case HttpStatusCode.RequestTimeout:
                             log.AppendLine($"Api Error-Timeout Con: {uri}");
-                            throw new AlvarixRestException(ErrorCode.Timeout);
+                            throw new MpkRestException(ErrorCode.Timeout);
 
                         case HttpStatusCode.Conflict:
                             log.AppendLine($"Api Error-Exists Con: {uri}");
-                            throw new AlvarixRestException(ErrorCode.Exists);
+                            throw new MpkRestException(ErrorCode.Exists);
 
                         case HttpStatusCode.PreconditionFailed:
                             log.AppendLine($"Api Error-ConcurrencyCheck Con: {uri}");
-                            throw new AlvarixRestException(ErrorCode.ConcurrencyCheck);
+                            throw new MpkRestException(ErrorCode.ConcurrencyCheck);
 
                         case HttpStatusCode.InternalServerError:
                             // If the body is not JSON this read throws and the raw-text fallback
@@ -428,12 +428,12 @@ namespace DorroLor.Communication
                             if (errorMessage != null)
                             {
                                 log.AppendLine($"Api Error-InternalServerError Con: {uri}\r\n Code: {errorMessage.Code}\r\n Details: {errorMessage.Details}");
-                                throw new AlvarixRestException(errorMessage, httpResponse);
+                                throw new MpkRestException(errorMessage, httpResponse);
                             }
                             
                             // It's an old error handler just to guarantee the data reading.
                             string generalError = await httpResponse.Content.ReadAsStringAsync();
-                            throw new AlvarixRestException(new ErrorMessage()
+                            throw new MpkRestException(new ErrorMessage()
                             {
                                 Code = ErrorCode.UnexpectedError,
                                 Details = generalError
@@ -450,11 +450,11 @@ namespace DorroLor.Communication
                                 if (error != null)
                                 {
                                     log.AppendLine($"   Error message: {error?.Details} (code: {error?.Code})");
-                                    throw new AlvarixRestException(error, httpResponse);
+                                    throw new MpkRestException(error, httpResponse);
                                 }
                                 else
                                 {
-                                    throw new AlvarixRestException(new ErrorMessage()
+                                    throw new MpkRestException(new ErrorMessage()
                                     {
                                         Code = ErrorCode.UnexpectedError,
                                         Details = content
@@ -467,7 +467,7 @@ namespace DorroLor.Communication
                                 log.AppendLine("Authorize read error message -> throw an unexpected exception");
                                 log.AppendLine($"   Exception message: {ex?.Message}");
                                 log.AppendLine($"   Exception stacktrace: {ex?.StackTrace}");
-                                throw new AlvarixRestException(ErrorCode.UnexpectedError);
+                                throw new MpkRestException(ErrorCode.UnexpectedError);
                             }
                     }
                 }
@@ -475,7 +475,7 @@ namespace DorroLor.Communication
                 // Reached only when the attempt limit is hit; the last status seen, usually 401,
                 // is kept on the exception.
                 log.AppendLine($"Api Error-AttemptsExceeded Con: {uri}");
-                AlvarixRestException newException = new AlvarixRestException(ErrorCode.AttemptsExceeded);
+                MpkRestException newException = new MpkRestException(ErrorCode.AttemptsExceeded);
                 if (lastHttpStatusCode.HasValue)
                 {
                     newException.StatusCode = lastHttpStatusCode.Value;
@@ -572,7 +572,7 @@ namespace DorroLor.Communication
 
                         case HttpStatusCode.BadRequest:
                             log.AppendLine("   Server returned that request is incorrect.");
-                            throw new AlvarixRestException(ErrorCode.BadRequest);
+                            throw new MpkRestException(ErrorCode.BadRequest);
 
                         case HttpStatusCode.InternalServerError:
                         default:
@@ -583,14 +583,14 @@ namespace DorroLor.Communication
                                 string content = await httpResponse.Content.ReadAsStringAsync();
                                 var error = JsonConvert.DeserializeObject<ErrorMessage>(content, SettingsNewtonsoft);
                                 log.AppendLine($"   Error message: {error?.Details} (code: {error?.Code})");
-                                throw new AlvarixRestException(error, httpResponse);
+                                throw new MpkRestException(error, httpResponse);
                             }
                             catch (Exception ex)
                             {
                                 log.AppendLine("Authorize read error message -> throw an unexpected exception");
                                 log.AppendLine($"   Exception message: {ex?.Message}");
                                 log.AppendLine($"   Exception stacktrace: {ex?.StackTrace}");
-                                throw new AlvarixRestException(ErrorCode.UnexpectedError);
+                                throw new MpkRestException(ErrorCode.UnexpectedError);
                             }
                     }
                 }
@@ -633,7 +633,7 @@ namespace DorroLor.Communication
                     // of a signed JSON body.
                     message.Content = new FormUrlEncodedContent(new[]
                     {
-                        new KeyValuePair<string, string>(nameof(BaseRequest.TimeStamp), timestamp.ToString())
+                        new KeyValuePair<string, string>(nameof(CreateAuthorizeRequest.TimeStamp), timestamp.ToString())
                     });
 
                     var signature = new HttpAuthentication().CalcSignature(timestamp, "AUTHORIZATION_SIGNING_KEY_PLACEHOLDER");
@@ -675,7 +675,7 @@ namespace DorroLor.Communication
 
                         case HttpStatusCode.BadRequest:
                             log.AppendLine("   Server returned that request is incorrect.");
-                            throw new AlvarixRestException(ErrorCode.BadRequest);
+                            throw new MpkRestException(ErrorCode.BadRequest);
 
                         case HttpStatusCode.InternalServerError:
                         default:
@@ -686,14 +686,14 @@ namespace DorroLor.Communication
                                 string content = await httpResponse.Content.ReadAsStringAsync();
                                 var error = JsonConvert.DeserializeObject<ErrorMessage>(content, SettingsNewtonsoft);
                                 log.AppendLine($"   Error message: {error?.Details} (code: {error?.Code})");
-                                throw new AlvarixRestException(error, httpResponse);
+                                throw new MpkRestException(error, httpResponse);
                             }
                             catch (Exception ex)
                             {
                                 log.AppendLine("Authorize read error message -> throw an unexpected exception");
                                 log.AppendLine($"   Exception message: {ex?.Message}");
                                 log.AppendLine($"   Exception stacktrace: {ex?.StackTrace}");
-                                throw new AlvarixRestException(ErrorCode.UnexpectedError);
+                                throw new MpkRestException(ErrorCode.UnexpectedError);
                             }
                     }
                 }
@@ -737,7 +737,7 @@ namespace DorroLor.Communication
                     var timestamp = DateTime.UtcNow.ToBinary();
                     message.Content = new FormUrlEncodedContent(new[]
                     {
-                        new KeyValuePair<string, string>(nameof(BaseRequest.TimeStamp), timestamp.ToString())
+                        new KeyValuePair<string, string>(nameof(CreateAuthorizeRequest.TimeStamp), timestamp.ToString())
                     });
 
                     var signature = new HttpAuthentication().CalcSignature(timestamp, "AUTHORIZATION_SIGNING_KEY_PLACEHOLDER");
@@ -778,7 +778,7 @@ namespace DorroLor.Communication
 
                         case HttpStatusCode.BadRequest:
                             log.AppendLine("   Server returned that request is incorrect.");
-                            throw new AlvarixRestException(ErrorCode.BadRequest);
+                            throw new MpkRestException(ErrorCode.BadRequest);
 
                         case HttpStatusCode.InternalServerError:
                         default:
@@ -789,14 +789,14 @@ namespace DorroLor.Communication
                                 string content = await httpResponse.Content.ReadAsStringAsync();
                                 var error = JsonConvert.DeserializeObject<ErrorMessage>(content, SettingsNewtonsoft);
                                 log.AppendLine($"   Error message: {error?.Details} (code: {error?.Code})");
-                                throw new AlvarixRestException(error, httpResponse);
+                                throw new MpkRestException(error, httpResponse);
                             }
                             catch (Exception ex)
                             {
                                 log.AppendLine("Authorize read error message -> throw an unexpected exception");
                                 log.AppendLine($"   Exception message: {ex?.Message}");
                                 log.AppendLine($"   Exception stacktrace: {ex?.StackTrace}");
-                                throw new AlvarixRestException(ErrorCode.UnexpectedError);
+                                throw new MpkRestException(ErrorCode.UnexpectedError);
                             }
                     }
                 }

@@ -1,5 +1,5 @@
 using System;
-using MelnoLia.CosmosDb.Model.MelnoLia.Enums;
+using static MelnoLia.CosmosDb.Model.MelnoLia.Enums;
 
 namespace DorroLor.Communication
 {

@@ -1,4 +1,3 @@
-using DorroLor.Mpk.Cosmos;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 

@@ -1,4 +1,4 @@
-using MelnoLia.CosmosDb.Model.MelnoLia.Enums;
+using static MelnoLia.CosmosDb.Model.MelnoLia.Enums;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using DorroLor.Communication;
-using MelnoLia.CosmosDb.Model.Identity;
 using MelnoLia.CosmosDb.Model.Mpk;
 
 namespace LorlaRa.Shared.Communication;

@@ -1,5 +1,4 @@
 using DorroLor.Communication;
-using DorroLor.Interfaces;
 
 namespace LorlaRa.Shared.Communication
 {

@@ -1,5 +1,5 @@
 using DorroLor.Communication;
-using MelnoLia.CosmosDb.Model.MelnoLia.MpkSolution;
+using static MelnoLia.CosmosDb.Model.MelnoLia.MpkSolution;
 
 namespace LorlaRa.Shared.Communication
 {

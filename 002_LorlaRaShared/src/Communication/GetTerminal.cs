@@ -1,3 +1,4 @@
+using MelnoLia.CosmosDb.Model.Alvarix;
 using DorroLor.Communication;
 using MelnoLia.CosmosDb.Model.Mpk;
 
@@ -35,7 +36,7 @@ namespace LorlaRa.Shared.Communication
     /// </summary>
     public class GetDownloaderTerminalResponse : GetBaseTerminalResponse
     {
-        public MpkDownloader Terminal { get; set; }
+        public AlvarixDownloader Terminal { get; set; }
     }
 
     //UpdateTerminal
@@ -56,7 +57,7 @@ namespace LorlaRa.Shared.Communication
     /// </summary>
     public class UpdateDownloaderTerminalRequest : UpdateTerminalBaseRequest
     {
-        public MpkDownloader Terminal { get; set; }
+        public AlvarixDownloader Terminal { get; set; }
     }
 
     public class UpdateTerminalBaseResponse : BaseResponse
@@ -77,6 +78,6 @@ namespace LorlaRa.Shared.Communication
     /// </summary>
     public class UpdateDownloaderTerminalResponse : UpdateTerminalBaseResponse
     {
-        public MpkDownloader NewTerminal { get; set; }
+        public AlvarixDownloader NewTerminal { get; set; }
     }
 }

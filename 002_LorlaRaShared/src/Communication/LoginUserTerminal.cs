@@ -1,5 +1,4 @@
 using DorroLor.Communication;
-using MelnoLia.CosmosDb.Model.Identity;
 
 namespace LorlaRa.Shared.Communication;
 

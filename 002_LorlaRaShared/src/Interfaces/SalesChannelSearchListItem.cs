@@ -26,12 +26,12 @@ namespace LorlaRa.Shared.Interfaces
 
         /// <summary>
         /// IsListed accepts only Paid; the Ex and Talrenia variants below widen the accepted kinds
-        /// to Print, Base or both. All four still require CanBeUse and PublicForAll.
+        /// to Print, Base or both. All four still require CanBeUse and Public.
         /// </summary>
-        public bool IsListed => this.CanBeUse && this.ShopVisibility == ShopVisibility.PublicForAll && this.Kind == PtSubscriptionKind.Paid;
-        public bool IsExListed => this.CanBeUse && this.ShopVisibility == ShopVisibility.PublicForAll && (this.Kind == PtSubscriptionKind.Paid || this.Kind == PtSubscriptionKind.Print);
-        public bool IsListedTalrenia => this.CanBeUse && this.ShopVisibility == ShopVisibility.PublicForAll && (this.Kind == PtSubscriptionKind.Paid || this.Kind == PtSubscriptionKind.Base);
-        public bool IsExListedTalrenia => this.CanBeUse && this.ShopVisibility == ShopVisibility.PublicForAll && (this.Kind == PtSubscriptionKind.Paid || this.Kind == PtSubscriptionKind.Print || this.Kind == PtSubscriptionKind.Base);
+        public bool IsListed => this.CanBeUse && this.ShopVisibility == ShopVisibility.Public && this.Kind == PtSubscriptionKind.Paid;
+        public bool IsExListed => this.CanBeUse && this.ShopVisibility == ShopVisibility.Public && (this.Kind == PtSubscriptionKind.Paid || this.Kind == PtSubscriptionKind.Print);
+        public bool IsListedTalrenia => this.CanBeUse && this.ShopVisibility == ShopVisibility.Public && (this.Kind == PtSubscriptionKind.Paid || this.Kind == PtSubscriptionKind.Base);
+        public bool IsExListedTalrenia => this.CanBeUse && this.ShopVisibility == ShopVisibility.Public && (this.Kind == PtSubscriptionKind.Paid || this.Kind == PtSubscriptionKind.Print || this.Kind == PtSubscriptionKind.Base);
         /// <summary>
         /// Depends on State alone, ignoring CanBeUse, visibility and kind.
         /// </summary>
@@ -133,13 +133,13 @@ namespace LorlaRa.Shared.Interfaces
             // earlier values.
             if (this.DeliveryMethod is not null && this.DeliveryMethod.Any())
             {
-                this.DisplayCanStorePickup = this.DeliveryMethod.Any(x => x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.StorePickup);
-                this.DisplayCanParcelPointPickup = this.DeliveryMethod.Any(x => x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ParcelPickupPoint);
+                this.DisplayCanStorePickup = this.DeliveryMethod.Any(x => x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InStorePickup);
+                this.DisplayCanParcelPointPickup = this.DeliveryMethod.Any(x => x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ParcelPoint);
 
                 // Store pickup is excluded so the price shown is a real shipping cost. For
                 // example, prices 0 (store), 79 and 59 give 59. If every method is store pickup,
                 // MinBy returns null and the cost stays unset.
-                var min = this.DeliveryMethod.Where(x => x.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.StorePickup).MinBy(x => x.Price);
+                var min = this.DeliveryMethod.Where(x => x.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InStorePickup).MinBy(x => x.Price);
                 if (min is not null)
                 {
                     this.DisplayMinimalShippingCost = min.Price;

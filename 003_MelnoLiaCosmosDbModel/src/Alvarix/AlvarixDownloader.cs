@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json;
+using MelnoLia.CosmosDb.Model.Mpk;
 
 namespace MelnoLia.CosmosDb.Model.Alvarix
 {
@@ -19,6 +20,6 @@ namespace MelnoLia.CosmosDb.Model.Alvarix
         /// <summary>
         /// Unlike TalreniaStation, the product defaults to the downloader value.
         /// </summary>
-        public override AlvarixTerminalProduct Product { get; set; } = AlvarixTerminalProduct.AlvarixDownloader;
+        public override MpkTerminalProduct Product { get; set; } = MpkTerminalProduct.MpkDownloader;
     }
 }

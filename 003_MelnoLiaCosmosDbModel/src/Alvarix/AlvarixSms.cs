@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using MelnoLia.CosmosDb.Model.Mpk;
 using Newtonsoft.Json.Converters;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 
@@ -28,9 +29,9 @@ public class AlvarixSms : CosmosDocument
     public string FullOrderNumber => ShopNumber + "-" + OrderNumber;
 
     [JsonConverter(typeof(StringEnumConverter))]
-    public AlvarixBrand Brand { get; set; }
+    public MpkBrand Brand { get; set; }
     [JsonConverter(typeof(StringEnumConverter))]
-    public AlvarixEmailDirection Direction { get; set; }
+    public MpkSmsDirection Direction { get; set; }
     public string? CreateSource { get; set; }
     [JsonConverter(typeof(StringEnumConverter))]
     public EmailStatus Status { get; set; }

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using MelnoLia.CosmosDb.Model.Mpk;
 using Newtonsoft.Json.Converters;
 
 namespace MelnoLia.CosmosDb.Model.Alvarix;
@@ -14,7 +15,7 @@ public class AlvarixTerminal : CosmosDocument
 
     public virtual string? Type { get; set; }
     [JsonConverter(typeof(StringEnumConverter))]
-    public virtual AlvarixTerminalProduct Product { get; set; }
+    public virtual MpkTerminalProduct Product { get; set; }
 
     /// <summary>
     /// Negative orders put shop and terminal number first in the JSON output.

@@ -1,4 +1,5 @@
 using System.Reflection;
+using MelnoLia.CosmosDb.Model.Mpk;
 using System.Text.Json.Serialization;
 using System.Xml.Serialization;
 

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using MelnoLia.CosmosDb.Model.Mpk;
 using Newtonsoft.Json.Converters;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using System.Xml.Serialization;
@@ -13,7 +14,7 @@ namespace MelnoLia.CosmosDb.Model.Alvarix
         public static string TokenPrefix = "terminalTalrenia_";
         public override string Type { get; set; } = "TalreniaStation";
 
-        public override AlvarixTerminalProduct Product { get; set; }
+        public override MpkTerminalProduct Product { get; set; }
 
         protected List<TerminalFormat>? terminalFormats;
         /// <summary>

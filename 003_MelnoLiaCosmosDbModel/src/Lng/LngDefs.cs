@@ -253,7 +253,7 @@ public class LngDynamic
 }
 public abstract class LngEnumBase
 {
-    public abstract List<(string Key, string Value)> GetStringedItems();
+    public abstract List<(string LngName, string Value)> GetStringedItems();
     public abstract void SetStringedItem(string key, string value);
 }
 /// <summary>
@@ -337,7 +337,7 @@ public class LngEnum<T> : LngEnumBase where T : Enum
     }
 
     private IEnumerable<T> GetEnumValues() => Enum.GetValues(typeof(T)).Cast<T>();
-    public override List<(string Key, string Value)> GetStringedItems() => Values.Select(x => (x.Key.ToString(), x.Value)).ToList();
+    public override List<(string LngName, string Value)> GetStringedItems() => Values.Select(x => (x.Key.ToString(), x.Value)).ToList();
     /// <summary>
     /// Unknown keys or names the enum cannot parse are ignored without error; only values already
     /// in the list are updated.

@@ -28,6 +28,9 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
         NotPaid = 00,
         Overdue = 1,
         Paid = 2,
-        Cancelled = 3
+        Cancelled = 3,
+        Unset = 4,
+        Open = 5,
+        Closed = 6,
     }
 }

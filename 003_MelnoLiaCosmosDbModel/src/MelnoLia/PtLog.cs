@@ -17,9 +17,10 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
     public enum PtLogLevel
     {
         Trace = 00,
-        Warning = 1,
-        Error = 2,
-        Fatal = 3,
+        Info = 1,
+        Warning = 2,
+        Error = 3,
+        Fatal = 4,
     };
 
     /// <summary>

@@ -23,6 +23,7 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
         ExpiredDuDate = 1,
         ExpiredDuFile = 2,
         Locked = 3,
+        Debug = 4,
     }
 
     /// <summary>
@@ -43,7 +44,10 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
         Trial = 00,
         Test = 1,
         Demo = 2,
-        Commercial = 3
+        Commercial = 3,
+        Paid = 4,
+        Print = 5,
+        Base = 6,
     };
 
     public enum PtSubscriptionProduct

@@ -18,6 +18,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
             Mobile,
             Desktop,
             Kiosk,
+            All,
         };
         /// <summary>
         /// Control visibility in general 
@@ -111,6 +112,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
                 Platform.Mobile => IsForMobiles,
                 Platform.Desktop => IsForDesktop,
                 Platform.Kiosk => IsForKiosk,
+                Platform.All => IsForWeb || IsForMobiles || IsForDesktop || IsForKiosk,
                 _ => false
             };
         }

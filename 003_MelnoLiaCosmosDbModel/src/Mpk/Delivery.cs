@@ -1,5 +1,6 @@
 using System.Linq;
 using Newtonsoft.Json;
+using MelnoLia.CosmosDb.Model.Alvarix;
 using Newtonsoft.Json.Converters;
 
 namespace MelnoLia.CosmosDb.Model.Mpk

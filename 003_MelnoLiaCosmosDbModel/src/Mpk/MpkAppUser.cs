@@ -246,7 +246,7 @@ public class MpkAppUser : CosmosDocument
                     !string.IsNullOrEmpty(address.Phone) &&
                     !string.IsNullOrEmpty(address.Email);
             }
-            else if (address.AddressType == CustomerAddressType.Personal)
+            else if (address.AddressType == AddressType.Private)
             {
                 result =
                     !string.IsNullOrEmpty(address.FirstName) &&

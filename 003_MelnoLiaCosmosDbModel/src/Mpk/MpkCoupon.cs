@@ -143,7 +143,7 @@ public class MpkCoupon : CosmosDocument
             return false;
         }
 
-        if (subscription.Edition == PtSubscriptionTypeMpk.EditionType.Standard &&
+        if (subscription.Edition == MpkEdition.Std &&
             CouponType != CouponTypes.Standard)
         {
             return false;
@@ -177,7 +177,7 @@ public class MpkCoupon : CosmosDocument
             return;
         }
 
-        if (subscription.Edition == PtSubscriptionTypeMpk.EditionType.Standard)
+        if (subscription.Edition == MpkEdition.Std)
         {
             DisableProFeatures();
         }

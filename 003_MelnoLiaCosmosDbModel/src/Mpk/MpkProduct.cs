@@ -488,8 +488,8 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         {
             if (subscription == null) return;
 
-            // Only the Stand edition loses pro features; a null subscription changes nothing.
-            if (subscription.Edition == MpkEdition.Stand)
+            // Only the Std edition loses pro features; a null subscription changes nothing.
+            if (subscription.Edition == MpkEdition.Std)
             {
                 DisableProFeatures(subscription.HasActiveTerminal);
             }
@@ -526,7 +526,6 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Deprecated,
         None, Crop, FitToFrame, FitKeepProportion, FitToFrame2, FitKeepProportion2
     }
-    public enum BorderMode { All, UserChoice, Forced, None }
 
     #endregion
 }

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using MelnoLia.CosmosDb.Model.Alvarix;
 using Newtonsoft.Json.Converters;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using MelnoLia.Extensions;
@@ -425,7 +426,7 @@ public class MpkShop : CosmosDocument
         // A null subscription leaves every feature as it is.
         if (subscription == null) return; //W takim wypadku musimy poczekać na kasę żeby odświeżyć
         
-        if (subscription.Edition == PtSubscriptionEdition.Standard)
+        if (subscription.Edition == MpkEdition.Std)
             DisableProFeatures();
     }
 

@@ -270,6 +270,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         NoDetails = 0,
         Simple = 1,
         Detailed = 2,
+        Default = 3,
     }
 
     public enum ResourceAffiliation
@@ -378,18 +379,6 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         TopRight = 2,
         BottomLeft = 3,
         BottomRight = 4,
-    }
-
-    /// <summary>
-    /// Deprecated is 99, outside the normal range.
-    /// </summary>
-    [Obsolete]
-    public enum CropMode
-    {
-        CropOrFullFrame = 0,
-        Crop = 1,
-        None = 2,
-        Deprecated = 99,
     }
 
     public enum Border
@@ -661,6 +650,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         CentralFixedCrop = 1,
         NoCrop = 2,
         CentralLaboCrop = 3,
+        NoCropProcessed = 4,
     }
 
     public enum FullFrameOptions
@@ -668,6 +658,8 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         FullFrame = 00,
         FullFrameAsDefault = 1,
         NotAllowed = 2,
+        None = 3,
+        Fill = 4,
     }
 
     public enum CustomTextOption
@@ -769,6 +761,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
     {
         Downloader = 00,
         Manual = 1,
+        None = 2,
     }
 
     public enum PhotoDpiQuality
@@ -813,6 +806,8 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         MPK = 0,
         Lanralin,
         Talrenia,
+        Default,
+        None,
     }
 
     public enum DownloaderType

@@ -1,7 +1,7 @@
 using MelnoLia.CosmosDb.Model.Lng;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
-using MelnoLia.CosmosDb.Model.MelnoLia.Enums;
+using static MelnoLia.CosmosDb.Model.MelnoLia.Enums;
 
 namespace MelnoLia.CosmosDb.Model.Texts;
 

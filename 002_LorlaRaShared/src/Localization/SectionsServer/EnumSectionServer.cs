@@ -10,15 +10,15 @@ public class EnumSectionServer
    /// enum is qualified through Interfaces.
    /// </summary>
    public LngEnum<ShopSearchSortBy> ShopSearchSortBy { get; set; } = new(
-      new (Interfaces.ShopSearchSortBy.SortBySelect, "Select"),
-      new (Interfaces.ShopSearchSortBy.Name, "Name"),
-      new (Interfaces.ShopSearchSortBy.Nearest, "Distance"));
+      (Interfaces.ShopSearchSortBy.SortBySelect, "Select"),
+      (Interfaces.ShopSearchSortBy.Name, "Name"),
+      (Interfaces.ShopSearchSortBy.Nearest, "Distance"));
 
    /// <summary>
    /// This is a field, not a property, unlike its neighbour. Serializers that read only properties
    /// will skip it.
    /// </summary>
    public LngEnum<ShopOtherFilterType> ShopOtherFilterType =  new(
-      new (Interfaces.ShopOtherFilterType.PremiumMember, "Shop with PRO service"),
-      new (Interfaces.ShopOtherFilterType.OnlinePayment, "Online payment"));
+      (Interfaces.ShopOtherFilterType.PremiumMember, "Shop with PRO service"),
+      (Interfaces.ShopOtherFilterType.OnlinePayment, "Online payment"));
 }

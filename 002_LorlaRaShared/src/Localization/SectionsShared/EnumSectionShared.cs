@@ -10,13 +10,13 @@ public class EnumSectionShared
    /// English label in this section.
    /// </summary>
    public LngEnum<ErrorCode> RestErrorCode { get; set; } = new(
-      new(ErrorCode.BadSignature, "Signature error"),
-      new(ErrorCode.ConnectionRetryExceeded, "The maximum number of attempts to connect to the server has been reached."),
-      new(ErrorCode.UnexpectedError, "Unexpected error"),
-      new(ErrorCode.BadRequest, "Bad request"),
-      new(ErrorCode.Timeout, "Timeout"),
-      new(ErrorCode.Exists, "Exists"),
-      new(ErrorCode.ConcurrencyCheck, "Concurrency check"),
-      new(ErrorCode.PaymentProviderTestErrorResponse, "Payment provider test error"),
-      new(ErrorCode.PaymentProviderErrorResponse, "Payment provider error"));
+      (ErrorCode.SignatureError, "Signature error"),
+      (ErrorCode.AttemptsExceeded, "The maximum number of attempts to connect to the server has been reached."),
+      (ErrorCode.UnexpectedError, "Unexpected error"),
+      (ErrorCode.BadRequest, "Bad request"),
+      (ErrorCode.Timeout, "Timeout"),
+      (ErrorCode.Exists, "Exists"),
+      (ErrorCode.ConcurrencyCheck, "Concurrency check"),
+      (ErrorCode.PayProviderTestError, "Payment provider test error"),
+      (ErrorCode.PayProviderError, "Payment provider error"));
 }

@@ -92,11 +92,11 @@ public class MpkTerminalStateBase : MpkTerminalLogBase {
     public string SoftwareVersion { get; set; }
 
     /// <summary>
-    /// Every state other than OFF counts as online.
+    /// Every state other than Offline counts as online.
     /// </summary>
     public bool IsOnline => State switch
     {
-        WorkflowState.OFF => false,
+        WorkflowState.Offline => false,
         _ => true
     };
 
