@@ -738,6 +738,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Xmas,
         Eastern,
         Vday,
+        FranchiseeLogo,
     }
 
     public enum CategoryType

@@ -360,5 +360,10 @@ namespace MelnoLia.BlazorComponents.Components
         Selection02_empty,
         Selection03_selected,
         Confirm,
+        Fujifilm_logo,
+        Visibility,
+        VisibilityOff,
+        UnfoldMore,
+        UnfoldLess,
     }
 }
