@@ -58,6 +58,7 @@ public static class MauiProgram
         {
             // The mapper is static, so this customization applies to every WebView handler the app
             // creates, not only this page's.
+#if ANDROID
             WebViewHandler.Mapper.AppendToMapping("MyCustomization", (handler, view) =>
             {
                 handler.PlatformView.Settings.SetGeolocationEnabled(true);
@@ -65,6 +66,7 @@ public static class MauiProgram
                 handler.PlatformView.Settings.JavaScriptEnabled = true;
                 handler.PlatformView.SetWebChromeClient(new MyWebChromeClient());
             });
+#endif
         }
         catch (Exception e)
         {

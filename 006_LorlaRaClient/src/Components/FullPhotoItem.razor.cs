@@ -2,16 +2,13 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 
 using LorlaRa.Client.Services;
-using LorlaRa.Shared.LocalDto;
 using DorroLor.Communication;
 using CommunityToolkit.Maui.Views;
-using MelnoLia.BlazorComponents.Core.Model;
 using MelnoLia.BlazorComponents.Components;
 using CommunityToolkit.Maui;
 using Microsoft.JSInterop;
 
 using AppModels = LorlaRa.Client.PlatformsBase;
-using CommunityToolkit.Maui.Storage;
 using LorlaRa.Client.PlatformsBase;
 
 

@@ -1,7 +1,5 @@
 using LorlaRa.Client.Helpers;
 using Newtonsoft.Json;
-using LorlaRa.Client.Stores;
-using LorlaRa.Shared.Payments;
 using MelnoLia.CosmosDb.Model.Mpk;
 
 namespace LorlaRa.Client.Interfaces

@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using Color = System.Drawing.Color;
 using System.Drawing;
 using MelnoLia.CosmosDb.Model.Mpk;
-using LorlaRa.Client.Data;
 using Microsoft.AspNetCore.Components;
 using Azure.Core;
 using Azure;

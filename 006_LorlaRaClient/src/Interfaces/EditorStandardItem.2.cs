@@ -16,7 +16,6 @@ using MelnoLia.CosmosDb.Model.MelnoLia;
 using Azure.Storage.Blobs;
 
 using static LorlaRa.Client.Services.Editors2JsService;
-using static LorlaRa.Client.Components.MpkImageFullFrame;
 
 namespace LorlaRa.Client.Interfaces;
 

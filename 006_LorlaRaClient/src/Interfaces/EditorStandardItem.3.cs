@@ -1,7 +1,4 @@
 using System.Runtime.Serialization;
-using DorroLor.Communication.Ajax.Photo;
-using DorroLor.Communication.Ajax.ServerCoreManager;
-using LorlaRa.Client.Code;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
 using Newtonsoft.Json;

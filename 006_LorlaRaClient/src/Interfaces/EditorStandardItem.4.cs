@@ -4,16 +4,12 @@ using System.ComponentModel;
 using System.Text;
 using Azure;
 using Microsoft.JSInterop;
-using Mpk.Api.Helpers;
-using Mpk.Api.macat;
 using DorroLor.Communication;
-using LorlaRa.Shared.Infrastructure;
 using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using MelnoLia.Extensions;
-using MelnoLia.Shared.Model;
 using CropInfo = MelnoLia.CosmosDb.Model.Mpk.CropInfo;
 
 #endregion

@@ -5,7 +5,6 @@ using LorlaRa.Client.PlatformsBase;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Shared.Communication;
-using MelnoLia.Blazor.Components.Models;
 using MelnoLia.CosmosDb.Model.Mpk;
 using System;
 using System.IO;

@@ -2,9 +2,7 @@ using Newtonsoft.Json;
 using Radzen;
 using System;
 using System.Threading.Tasks;
-using static DorroLor.Communication.Blockchain;
 using MelnoLia.CosmosDb.Model.Mpk;
-using CommunityToolkit.Maui.Storage;
 
 namespace LorlaRa.Client.Interfaces
 {

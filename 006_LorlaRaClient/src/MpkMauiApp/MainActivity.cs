@@ -4,8 +4,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Runtime;
-using Android.Views;
-using Android.Widget;
 using Microsoft.Maui.Devices;
 using LorlaRa.Client.PlatformsBase;
 

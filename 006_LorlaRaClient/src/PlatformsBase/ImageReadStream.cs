@@ -2,24 +2,12 @@ using Android.Content;
 using Android.Net;
 using System;
 using Android.Provider;
-using Java.Nio.Channels;
 using System.Threading.Tasks;
-using static Android.Provider.OpenableColumns;
 using static Android.Content.ContentResolver;
-using Java.Net;
-using Java.Nio;
-using Java.Util;
-using static Android.Widget.GridView;
-using Android.Service.Chooser;
 
-using Android.Net.Wifi;
-using Android.Mtp;
 using Android.OS;
-using Java.Lang;
 using Exception = System.Exception;
 using String = System.String;
-using Android.Views;
-using static Android.Views.View;
 
 using Uri = Android.Net.Uri;
 using System.IO;

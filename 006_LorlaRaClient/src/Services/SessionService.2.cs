@@ -1,16 +1,11 @@
 using Microsoft.AspNetCore.Components.Web;
-using DorroLor.Communication.Api;
 using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Interfaces;
-using LorlaRa.Client.Resources;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Shared;
 using LorlaRa.Shared.Communication;
-using LorlaRa.Shared.Communication.Cache;
-using LorlaRa.Shared.Communication.Cache.Croped;
-using LorlaRa.Shared.Communication.Cache.PublicView;
 using LorlaRa.Shared.Localization;
-using LorlaRa.Shared.Localization.SectionsApp.MauiSectionApp;
+using static LorlaRa.Shared.Localization.SectionsApp.MauiSectionApp;
 using Newtonsoft.Json;
 using NodaTime;
 using MelnoLia.CosmosDb.Model.Lng;

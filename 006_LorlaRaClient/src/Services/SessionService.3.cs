@@ -1,19 +1,13 @@
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui;
-using DorroLor.Communication.Api.Admin.Mpk.Users;
-using DorroLor.Communication.Api.Mpk.Authorize;
-using DorroLor.Communication.Api.Mpk.Users;
 using LorlaRa.Client.Extensions;
 using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Services.Api;
-using LorlaRa.Client.Services.AppEnv;
-using LorlaRa.Client.Views.Mpk.Partials;
 using LorlaRa.Shared;
 using LorlaRa.Shared.Communication;
 using MelnoLia.CosmosDb.Model;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
-using MelnoLia.CosmosDb.Model.MelnoLia.Payment;
 using MelnoLia.Extensions;
 using System.Runtime.CompilerServices;
 

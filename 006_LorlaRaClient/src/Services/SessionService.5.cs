@@ -2,26 +2,20 @@ using System.Runtime.InteropServices;
 using System.Text.Json;
 using Microsoft.AspNetCore.Components;
 using DorroLor.Communication;
-using DorroLor.Communication.ViewModels.Mpk;
 using LorlaRa.Client.Extensions;
-using LorlaRa.Client.Globalization;
 using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.PlatformsBase;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Client.Pages.Main.Components;
-using LorlaRa.Shared.Communication.Mpk;
-using DorroLor.Communication.ViewModels.Texts;
 using LorlaRa.Shared.Communication;
 using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model;
-using MelnoLia.CosmosDb.Model.Carts;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.Texts;
 using MelnoLia.Extensions;
 using MelnoLia.CosmosDb.Model.MelnoLia;
-using MelnoLia.CosmosDb.Model.MelnoLia.MpkSolution;
-using LorlaRa.Client.Abstracts;
+using static MelnoLia.CosmosDb.Model.MelnoLia.MpkSolution;
 
 namespace LorlaRa.Client.Services
 {

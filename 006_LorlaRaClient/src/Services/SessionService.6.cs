@@ -8,14 +8,11 @@ using LorlaRa.Client.PlatformsBase;
 using LorlaRa.Shared.Communication;
 using Newtonsoft.Json;
 using MelnoLia.BlazorComponents.Components;
-using MelnoLia.CosmosDb.Model.MelnoLia.MpkExtensions;
 using LorlaRa.Client.Services.Api;
 using MelnoLia.CosmosDb.Model.Lng;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.Texts;
 using Microsoft.AspNetCore.WebUtilities;
-using LorlaRa.Shared.Constants;
-using LorlaRa.Client.Pages.Editor.Product;
 using Radzen;
 using MelnoLia.Extensions;
 

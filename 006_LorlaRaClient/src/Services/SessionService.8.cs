@@ -1,4 +1,3 @@
-using DorroLor.Communication.Tools;
 using LorlaRa.Client.Helpers;
 using LorlaRa.Shared.Communication;
 using LorlaRa.Shared.Interfaces;
@@ -6,7 +5,7 @@ using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model.Mpk;
 using NavigationItem = LorlaRa.Shared.Communication.NavigationItem;
 using FileResult = Microsoft.Maui.Storage.FileResult;
-using MelnoLia.CosmosDb.Model.MelnoLia.MpkSolution;
+using static MelnoLia.CosmosDb.Model.MelnoLia.MpkSolution;
 
 namespace LorlaRa.Client.Services;
 

@@ -1,20 +1,14 @@
 using Azure.Core;
 using Azure.Storage.Blobs.Models;
 using LorlaRa.Client.Components;
-using LorlaRa.Client.Components.DialogContent;
-using LorlaRa.Client.Components.Dialogs;
-using LorlaRa.Client.Components.FooterButtons;
 using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Pages;
 using LorlaRa.Client.Pages.Base;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Client.Shared;
-using LorlaRa.Client.Views;
-using LorlaRa.Communication;
 using LorlaRa.Shared.Interfaces;
 using Newtonsoft.Json;
-using MelnoLia.Common.Text;
 using MelnoLia.CosmosDb.Model;
 using MelnoLia.CosmosDb.Model.Lng;
 using MelnoLia.CosmosDb.Model.Mpk;
@@ -33,7 +27,6 @@ using Newtonsoft.Json.Converters;
 using Microsoft.Maui.Platform;
 using Newtonsoft.Json.Linq;
 using Radzen;
-using static LorlaRa.Client.Components.EditorImageSelect;
 
 
 

@@ -5,11 +5,7 @@ using LorlaRa.Client.Components;
 using LorlaRa.Client.Pages.Users;
 using LorlaRa.Client.Services;
 using LorlaRa.Shared;
-using LorlaRa.Shared.Requests;
-using LorlaRa.Shared.Responses;
-using LorlaRa.Shared.WebApiUrls;
 using MelnoLia.BlazorComponents.Components;
-using MelnoLia.BlazorComponents.EventArgs;
 using MelnoLia.BlazorComponents.Extensions;
 
 namespace LorlaRa.Client.Shared;

@@ -1,15 +1,12 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
-using DorroLor.Communication.UserManagement;
 using LorlaRa.Shared.Communication;
 using Microsoft.JSInterop;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Pages.Users;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
-using LorlaRa.Client.Services.Extensions;
 using Newtonsoft.Json;
 using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model.Lng;

@@ -1,4 +1,3 @@
-using LorlaRa.Client.Pages.Base.Editors;
 using LorlaRa.Client.Services;
 using MelnoLia.CosmosDb.Model.Mpk;
 

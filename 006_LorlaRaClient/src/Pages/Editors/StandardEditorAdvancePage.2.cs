@@ -1,53 +1,15 @@
-using BlazorComponents.PtComponents;
-using CommunityToolkit.Maui.Core.Views;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using DorroLor.Communication.Client;
 using LorlaRa.Client.PlatformsBase;
-using LorlaRa.Client.NativeInterface.Android.BroadCast;
-using LorlaRa.Client.NativeInterface.ImageEditor;
-using LorlaRa.Client.NativeInterface.ImageEditor.Android;
-using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers;
-using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.Common;
-using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.Pictures;
-using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.PlatformInterfaces;
-using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.Validation;
-using LorlaRa.Client.NativeInterface.ImageEditor.Components;
-using LorlaRa.Client.NativeInterface.ImageEditor.Components.FileBrowser;
-using LorlaRa.Client.NativeInterface.ImageEditor.Models;
-using LorlaRa.Client.NativeInterface.ImageEditor.Models.ExternalDataProvider;
-using LorlaRa.Client.NativeInterface.ImageEditor.Models.ExternalDataProvider.ValueModifiers;
-using LorlaRa.Client.NativeInterface.ImageEditor.Models.ExternalDataProvider.ValueModifiers.Task;
-using LorlaRa.Client.NativeInterface.Tools.FileChooser;
-using LorlaRa.Client.Pages.Editors.Android;
 using LorlaRa.Client.Pages.Editors.Components;
-using LorlaRa.Client.Pages.Editors.Components.ImageCropper;
-using LorlaRa.Client.Pages.Editors.Components.StandardEditor;
-using LorlaRa.Client.Pages.Editors.Models;
-using LorlaRa.Client.Pages.Editors.Resources;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
-using LorlaRa.Client.Services.Api.Interfaces;
-using LorlaRa.Client.Services.Api.Models;
-using LorlaRa.Shared.Models;
 using MelnoLia.CosmosDb.Model.Mpk;
 using LorlaRa.Client.Extensions;
-using LorlaRa.Client.NativeInterface.ImageEditor.AndroidHelpers.Pictures.Exceptions;
-using LorlaRa.Client.Pages.Editors.Components.CartSharing;
-using LorlaRa.Client.Pages.Editors.Models.EnhancementFeatures;
-using LorlaRa.Client.Pages.Editors.Models.EnhancementFeatures.Options;
-using LorlaRa.Client.Services.Api.Models.Orders.StandardItems;
-using LorlaRa.Client.Services.Api.Models.Orders.StandardItems.LayoutItems;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using String = System.String;
 using XEFS = LorlaRa.Client.Pages.Editors.Models.EnhancementFeatures.Options.ExtraOptionAccessMode;
-using static LorlaRa.Client.Pages.Editors.Resources.EditorResources;
 using LorlaRa.Client.Interfaces;
-using LorlaRa.Client.PlatformsBase.PtBindingContexts;
-using LorlaRa.Client.Platforms.Android.Helpers;
-using LorlaRa.Client.Platforms.Android.Services;
-using LorlaRa.Client.PlatformsBase.PtBindings;
-using MelnoLia.BlazorComponents.Utilities;
 using File = System.IO.File;
 
 namespace LorlaRa.Client.Pages.Editors;
@@ -81,7 +43,7 @@ namespace LorlaRa.Client.Pages.Editors;
 [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/file-info")]
 [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/pp")]
 [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/tc")]
-public class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
+public partial class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
 {
     private int EditorDataItemsCount => EditorData.Items.Count;
 

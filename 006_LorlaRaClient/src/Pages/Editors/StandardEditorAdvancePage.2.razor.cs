@@ -1,7 +1,4 @@
-using LorlaRa.Client.COMMUNICATION;
-using LorlaRa.Client.Utils;
-using LorlaRa.Communication;
-using LorlaRa.Shared.Localization.SectionsApp.ShopSectionApp;
+using static LorlaRa.Shared.Localization.SectionsApp.ShopSectionApp;
 using LorlaRa.Client.Components;
 using LorlaRa.Client.Pages.Editors.Components;
 using Microsoft.AspNetCore.Components;
@@ -15,9 +12,6 @@ using LorlaRa.Shared.Localization.SectionsApp;
 using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.Extensions;
-using MelnoLia.Reports;
-using MelnoLia.Shared;
-using PtWARE.AntiXSSFishNET.web.Util;
 using Radzen;
 using Radzen.Blazor;
 using static LorlaRa.Client.Pages.Editors.Components.StandardEditorAdvanceFullPresenter;

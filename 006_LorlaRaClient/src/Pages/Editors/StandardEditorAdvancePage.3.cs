@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using DorroLor.Communication;
 using LorlaRa.Client.Interfaces;
-using LorlaRa.Client.Pages.Components.Models.ComponentData.MP.Editors;
 using LorlaRa.Client.Services.Api;
 using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model.Mpk;
@@ -40,7 +39,7 @@ namespace LorlaRa.Client.Pages.Editors;
 [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/file-info")]
 [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/pp")]
 [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/tc")]
-public class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
+public partial class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
 {
     /// <summary>
     /// AddToBasketClick

@@ -34,7 +34,7 @@ namespace LorlaRa.Client.Pages.Editors
     [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/pp")]
     [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/tc")]
 
-    public class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
+    public partial class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
     {
         // Builds the print list for a new order, settles postcard face detection and picks the
         // reduced or source file for the selected image, then stays on the page or goes on to the

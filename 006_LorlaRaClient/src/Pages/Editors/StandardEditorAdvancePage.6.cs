@@ -11,10 +11,8 @@ using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.Extensions;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Services;
-using LorlaRa.Client.Services.SignalR;
 using LorlaRa.Shared;
-using LorlaRa.Shared.Utils;
-using LorlaRa.Shared.Localization.SectionsApp.ShopSectionApp;
+using static LorlaRa.Shared.Localization.SectionsApp.ShopSectionApp;
 using System.Linq;
 using System;
 

@@ -35,7 +35,7 @@ namespace LorlaRa.Client.Pages.Editors
     [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/file-info")]
     [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/pp")]
     [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/tc")]
-    public class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
+    public partial class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
     {
     }
 }

@@ -1,9 +1,6 @@
 using Microsoft.AspNetCore.Components.Forms;
-using LorlaRa.Client.CodeBehind;
-using LorlaRa.Client.Exceptions;
 using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Interfaces;
-using LorlaRa.Client.Pages.Baskets;
 using LorlaRa.Client.PlatformsBase;
 using LorlaRa.Client.Services.Api;
 using Newtonsoft.Json;

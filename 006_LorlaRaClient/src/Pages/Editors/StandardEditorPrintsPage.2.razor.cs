@@ -1,23 +1,18 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using LorlaRa.Client.Interfaces;
-using LorlaRa.Client.Pages.Editors.EditorItem.Options;
 using MelnoLia.CosmosDb.Model.Mpk;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using static System.Net.Mime.MediaTypeNames;
 using Newtonsoft.Json.Linq;
-using DorroLor.Communication.Mpk;
 using System.Collections;
 using static ZXing.QrCode.Internal.Version;
 using System.Collections.Generic;
-using DorroLor.Communication.Print;
 using System.Numerics;
 using NodaTime;
 using System.Net.Http;
-using LorlaRa.Client.Resources;
-using LorlaRa.Client.Pages.Editors.EditorItem;
 
 namespace LorlaRa.Client.Pages.Editors
 {

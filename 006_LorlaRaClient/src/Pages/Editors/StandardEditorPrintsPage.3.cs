@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Components;
-using LorlaRa.Client.Layout;
-using LorlaRa.Client.Pages.Editors.Base;
 using LorlaRa.Client.Services;
-using LorlaRa.Shared.Localization.SectionsApp.ShopSectionApp;
+using static LorlaRa.Shared.Localization.SectionsApp.ShopSectionApp;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using LorlaRa.Client.Interfaces;
 using Radzen;
@@ -13,8 +11,6 @@ using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model.Mpk;
 using LorlaRa.Client.Helpers;
 using MelnoLia.Extensions;
-using MelnoLia.BlazorComponents._Enums;
-using LorlaRa.Client.Pages.Editors.StandardEditor.Components;
 using LorlaRa.Shared.Localization.SectionsApp;
 
 namespace LorlaRa.Client.Pages.Editors

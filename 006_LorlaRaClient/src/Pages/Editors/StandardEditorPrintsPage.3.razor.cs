@@ -1,13 +1,9 @@
 using Microsoft.AspNetCore.Components;
 using LorlaRa.Client.Components;
-using LorlaRa.Client.Exceptions;
 using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Interfaces;
 using MelnoLia.CosmosDb.Model;
-using MelnoLia.CosmosDb.Model.Configuration;
-using MelnoLia.CosmosDb.Model.Monitoring;
 using MelnoLia.CosmosDb.Model.Mpk;
-using MelnoLia.CosmosDb.Model.Shared.Interfaces;
 using ZXing;
 
 namespace LorlaRa.Client.Pages.Editors;

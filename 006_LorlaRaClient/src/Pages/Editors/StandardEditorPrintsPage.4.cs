@@ -4,11 +4,8 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Maui.Devices.Sensors;
 using LorlaRa.Client.PlatformsBase;
-using MelnoLia.AppModels.Services;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
-using Shared.Blazor.Components;
-using Shared.Blazor.Services;
 
 #if ANDROID
 using Android.App;

@@ -1,15 +1,8 @@
-using CommunityToolkit.Maui.Core.Primitives;
-using CommunityToolkit.Maui.Media;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Primitives;
-using DorroLor.Communication.Interfaces.Edit;
-using DorroLor.Communication.Models.Edit;
 using LorlaRa.Client.Components;
-using LorlaRa.Client.Components.Fragments;
 using LorlaRa.Client.Interfaces;
-using LorlaRa.Client.PageView;
-using LorlaRa.Shared.Enums;
 using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model;
 using MelnoLia.CosmosDb.Model.Mpk;

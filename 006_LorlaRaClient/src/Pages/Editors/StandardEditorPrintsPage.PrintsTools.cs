@@ -1,7 +1,5 @@
 using LorlaRa.Client.Interfaces;
 using System.Runtime.CompilerServices;
-using Border = MelnoLia.CosmosDb.Model.Mpk.Border;
-using Effect = MelnoLia.CosmosDb.Model.Mpk.Effect;
 
 namespace LorlaRa.Client.Pages.Editors;
 

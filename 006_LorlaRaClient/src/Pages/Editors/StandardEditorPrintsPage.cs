@@ -1,8 +1,4 @@
-using LorlaRa.Client.Communication.Services;
 using LorlaRa.Client.Pages.Editors.Components;
-using LorlaRa.Shared.Services;
-using LorlaRa.Shared.Services.EditorPhotoEffects;
-using LorlaRa.Shared.Services.EditorPhotoCrop;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Web.Virtualization;
@@ -12,17 +8,11 @@ using Newtonsoft.Json;
 using Radzen;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Services;
-using MelnoLia.CosmosDb.Model.Mpk.I18N;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using MelnoLia.Extensions;
-using LorlaRa.Shared.Extensions;
-using LorlaRa.Client.Components.Common;
-using LorlaRa.Client.Components.Common.Modal;
-using LorlaRa.Client.Communication;
 using LorlaRa.Client.Services.Api;
 using Azure;
-using LorlaRa.Client.Pages.Editors.Components.Common;
 
 namespace LorlaRa.Client.Pages.Editors;
 
@@ -55,7 +45,7 @@ namespace LorlaRa.Client.Pages.Editors;
 [Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/file-info")]
 [Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/pp")]
 [Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/tc")]
-public class StandardEditorPrintsPage : StandardEditorBasePage<StandardEditorPrintsPage>
+public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardEditorPrintsPage>
 {
     #region Props
 

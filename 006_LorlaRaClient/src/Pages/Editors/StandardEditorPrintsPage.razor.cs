@@ -5,13 +5,11 @@ using DorroLor.Communication;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.PlatformsBase;
 using LorlaRa.Shared;
-using LorlaRa.Shared.Extension;
 using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using MelnoLia.Extensions;
 using LorlaRa.Client.Helpers;
-using MelnoLia.BlazorComponents.Infrastructure;
 using LorlaRa.Client.Pages.Editors.Components;
 
 

@@ -11,7 +11,6 @@ using LorlaRa.Client.Pages.Main.Components;
 using LorlaRa.Client.Pages.Users.Components;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Client.Services;
-using LorlaRa.Client.Services.Sockets;
 using LorlaRa.Shared.Communication;
 
 namespace LorlaRa.Client.Pages.Main;

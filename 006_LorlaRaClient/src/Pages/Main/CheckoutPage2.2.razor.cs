@@ -1,7 +1,4 @@
-using MobilePhotoKiosk.Client.Services;
-using DorroLor.Communication.Contracts;
 using LorlaRa.Client.Components;
-using LorlaRa.Client.Components.Texts;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Pages.Main.Components;
 using LorlaRa.Client.Pages.Users.Components;
@@ -11,19 +8,14 @@ using Microsoft.Extensions.Logging;
 using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model;
 using MelnoLia.CosmosDb.Model.Mpk;
-using MelnoLia.CosmosDb.Model.MelnoLia.Enums;
+using static MelnoLia.CosmosDb.Model.MelnoLia.Enums;
 using MelnoLia.CosmosDb.Model.Texts;
 using MelnoLia.Extensions;
-using MelnoLia.Extensions.Logging;
 using Radzen;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.JSInterop;
-using LorlaRa.Shared.Services;
-using LorlaRa.Client.Services.MelnoLiaIdentity.Contracts;
-using LorlaRa.Shared.Infrastructure.Const;
-using MelnoLia.BlazorComponents.Models.Validaton;
 
 namespace LorlaRa.Client.Pages.Main
 {

@@ -1,23 +1,18 @@
-using CommunityToolkit.Maui.Alerts;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
-using MpkApp.Client.Helpers;
 using DorroLor.Communication;
 using LorlaRa.Client.Services;
 using System.Runtime.ExceptionServices;
 using LorlaRa.Client.Shared;
 using LorlaRa.Shared.Communication;
-using LorlaRa.Shared.Models;
 using Radzen;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model;
-using MelnoLia.CosmosDb.Model.Mpk.Availability;
+using static MelnoLia.CosmosDb.Model.Mpk.Availability;
 using MelnoLia.CosmosDb.Model.Texts;
-using static LorlaRa.Client.Shared.ModalTwoButtons;
 using static MelnoLia.CosmosDb.Model.Mpk.MpkCoupon;
-using static MelnoLia.CosmosDb.Model.Mpk.MpkMetadataDictionary;
 
 using ZXing.Net.Maui.Controls;
 

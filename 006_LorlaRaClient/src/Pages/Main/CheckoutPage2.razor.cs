@@ -1,4 +1,3 @@
-using LorlaRa.Client.Pages.Layouts;
 using Microsoft.AspNetCore.Components;
 using LorlaRa.Client.ViewModels.Main;
 using MelnoLia.CosmosDb.Model.Mpk;

@@ -1,20 +1,13 @@
-using LorlaRa.Client.Events;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
-using LorlaRa.Client.Model;
 using LorlaRa.Client.Services;
 using System.Text.Json;
-using LorlaRa.Client.Common;
-using LorlaRa.Client.Pages.Main.Checkout;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.BlazorComponents;
 using System.Diagnostics.CodeAnalysis;
 using MelnoLia.Extensions;
-using LorlaRa.Client.Pages.Main.Checkout.ContactDataMethodSelect;
-using MelnoLia.CosmosDb.Model.Mpk.NetApiModels;
 using Newtonsoft.Json;
-using LorlaRa.Client.Pages.Main.OrderProcess;
 
 namespace LorlaRa.Client.Pages.Main
 {

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.AspNetCore.Components.Web;
-using LorlaRa.Client.Pages.Payment;
 using MelnoLia.BlazorComponents.Components;
 using LngCommon = MelnoLia.Lng.Common;
 using LorlaRa.Client.Components;

@@ -17,15 +17,12 @@ using LorlaRa.Client.Pages.Base;
 using LorlaRa.Client.Pages.Main.Components;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Shared.Helpers;
-using LorlaRa.Shared.Models;
 using MelnoLia.BlazorComponents.Components;
 using MelnoLia.BlazorComponents.Extensions;
 using MelnoLia.BlazorComponents.Helpers;
-using MelnoLia.CosmosDb.Model.Extensions;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using MelnoLia.CosmosDb.Model.Texts;
-using MelnoLia.Extensions.Extensions;
 
 namespace LorlaRa.Client.Pages.Main;
 

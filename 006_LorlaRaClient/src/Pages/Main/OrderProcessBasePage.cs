@@ -6,13 +6,11 @@ using LorlaRa.Client.Services.Api;
 using MelnoLia.CosmosDb.Model;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using LorlaRa.Client.Helpers;
-using LngCommon;
 using System.Reflection.Metadata;
 using System.Runtime.CompilerServices;
 using MelnoLia.BlazorComponents;
 using MelnoLia.BlazorComponents.Extensions;
 using MelnoLia.Extensions;
-using LorlaRa.Client.Controls;
 
 namespace LorlaRa.Client.Pages.Main;
 

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
 using Microsoft.Maui.Devices.Sensors;
 using LorlaRa.Client.Helpers;
-using LorlaRa.Client.Models;
 using Microsoft.Maui.Controls;
 using LorlaRa.Client.PlatformsBase;
 using LorlaRa.Client.Pages.Main.Components;

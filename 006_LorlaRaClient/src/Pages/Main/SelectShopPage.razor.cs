@@ -12,7 +12,6 @@ using LorlaRa.Client.Pages.PhotoBrowser;
 using LorlaRa.Client.PlatformsBase;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
-using LorlaRa.Client.Services.Api.Model;
 using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.Texts;

@@ -3,8 +3,6 @@ using LorlaRa.Client.Pages.Base;
 using LorlaRa.Client.Pages.Main.Components;
 using LorlaRa.Client.Pages.Users.Components;
 using LorlaRa.Client.Services;
-using LorlaRa.Client.Utils;
-using LorlaRa.Data;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;

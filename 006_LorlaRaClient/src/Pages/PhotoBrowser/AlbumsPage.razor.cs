@@ -9,7 +9,6 @@ using Microsoft.JSInterop;
 using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model.Texts;
 using System.Collections.ObjectModel;
-using LorlaRa.Client.Layout;
 using System.Diagnostics.Metrics;
 using Microsoft.Maui.Platform;
 using Microsoft.Maui.Devices;

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using MelnoLia.BlazorComponents.Components;
 using LorlaRa.Client.Components;
-using LorlaRa.Client.Enums;
 using LorlaRa.Client.Pages.Base;
 using LorlaRa.Client.Services.Api;
 using MelnoLia.CosmosDb.Model.Mpk;
@@ -18,7 +17,6 @@ using MelnoLia.CosmosDb.Model.Lng;
 using MelnoLia.CosmosDb.Model.Texts;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using LorlaRa.Shared.Communication;
-using LorlaRa.Shared.Enum;
 
 
 namespace LorlaRa.Client.Pages.Users;

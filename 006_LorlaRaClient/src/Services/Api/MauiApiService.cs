@@ -1,7 +1,7 @@
 using LorlaRa.Shared.Communication;
 using LorlaRa.Shared.Interfaces;
 using MelnoLia.CosmosDb.Model.Mpk;
-using MelnoLia.CosmosDb.Model.MelnoLia.MpkSolution;
+using static MelnoLia.CosmosDb.Model.MelnoLia.MpkSolution;
 
 namespace LorlaRa.Client.Services.Api;
 

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using MelnoLia.CosmosDb.Model.Mpk;
 using LorlaRa.Shared.Communication;
-using LorlaRa.Shared.Extensions;
 using System;
 using System.Net.Mail;
 using LorlaRa.Shared.Interfaces;

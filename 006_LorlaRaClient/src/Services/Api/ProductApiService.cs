@@ -1,4 +1,3 @@
-using MelnoLia.CosmosDb.Model.Mpk.Configurator;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using LorlaRa.Shared.Extensions;
 using LorlaRa.Shared.Interfaces;
 using MelnoLia.CosmosDb.Model;
 using MelnoLia.CosmosDb.Model.Mpk;

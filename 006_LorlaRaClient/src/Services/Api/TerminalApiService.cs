@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using LorlaRa.Shared.Extensions;
 using LorlaRa.Shared.Interfaces;
 using MelnoLia.CosmosDb.Model;
 using MelnoLia.CosmosDb.Model.Mpk;
 using LorlaRa.Shared.Communication;
-using LorlaRa.Shared.Configuration;
 
 namespace LorlaRa.Client.Services.Api
 {

@@ -5,7 +5,6 @@ using LorlaRa.Client.Services;
 using MelnoLia.CosmosDb.Model.Mpk;
 using System.Linq;
 using LorlaRa.Client.Pages;
-using MelnoLia.CosmosDb.Model.Mpk.Constants;
 using System.Net.Http;
 using LorlaRa.Client.Services.Api;
 using System.Timers;

@@ -8,8 +8,6 @@ using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Pages.Editors.Components;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
-using LorlaRa.Shared.CrossPlatform.Entitties;
-using LorlaRa.Shared.ExtensionsClass;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using MelnoLia.CosmosDb.Model.Texts;

@@ -9,7 +9,6 @@ using MelnoLia.CosmosDb.Model.Mpk;
 using Radzen;
 using Microsoft.JSInterop;
 using MelnoLia.CosmosDb.Model.Texts;
-using LorlaRa.Client.Tools;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 
 namespace LorlaRa.Client.Pages.Editors.Components;

@@ -1,10 +1,7 @@
-using BlazorComponents.Interfaces;
 using Microsoft.AspNetCore.Components;
 using LorlaRa.Client.Components;
 using LorlaRa.Client.Interfaces;
-using LorlaRa.Client.Pages.BackOffice.Components;
 using LorlaRa.Client.Services.Api;
-using LorlaRa.Shared.Classes;
 using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;

@@ -6,7 +6,6 @@ using Radzen.Blazor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
-using static LorlaRa.Client.Pages.Editors.EditPhotos;
 using Microsoft.JSInterop;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Services;

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using LorlaRa.Client.Components;
-using LorlaRa.Client.Pages.Components;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Shared;

@@ -1,10 +1,8 @@
 using LorlaRa.Client.Services;
-using MelnoLia.Mpk.CosmosDb.Mpk;
 using MelnoLia.CosmosDb.Model.Mpk;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MelnoLia.BlazorComponents.Components;
-using MelnoLia.BlazorComponents.Utils;
 using OrderItem = OrderProcessBasePage.OrderItem;
 using MelnoLia.BlazorComponents.Extensions;
 using MelnoLia.Extensions;

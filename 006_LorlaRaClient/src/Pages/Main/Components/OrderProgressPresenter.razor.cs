@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Web;
 using LorlaRa.Client.Components;
 using LorlaRa.Client.Services;
 using MelnoLia.CosmosDb.Model.Texts;
-using static LorlaRa.Client.Pages.MainPages.Order.OrderProcessBasePage;
 
 
 namespace LorlaRa.Client.Pages.Main.Components;

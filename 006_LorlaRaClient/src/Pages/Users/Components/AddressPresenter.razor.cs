@@ -2,13 +2,10 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MelnoLia.BlazorComponents.Components;
-using MelnoLia.CosmosDb.Common;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.Texts;
 using MelnoLia.Extensions;
 using LorlaRa.Client.Components;
-using LorlaRa.Client.Pages.Orders.Loading;
-using LorlaRa.Client.Pages.Users.Settings.Addresses;
 using LorlaRa.Client.Services;
 
 namespace LorlaRa.Client.Pages.Users.Components

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
-using MelnoLia.CosmosDb.Common;
 using MelnoLia.CosmosDb.Model.Texts;
 using MelnoLia.Extensions;
 using DorroLor.Communication;

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using LorlaRa.Client.Services;
-using MelnoLia.BlazorComponents.CosmosDbForms.ParameterTypes;
 using MelnoLia.BlazorComponents.Extensions;
 using static LorlaRa.Client.Components.MpkModal;
 using static MelnoLia.BlazorComponents.Extensions.StringExtensions;

@@ -1,18 +1,11 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
-using LorlaRa.Client.Pages.Users.Snapshotting;
 using MelnoLia.CosmosDb.Model.Mpk;
-using MelnoLia.CosmosDb.Model.PixDb1;
-using LorlaRa.Client.Collections;
 using LorlaRa.Shared;
-using LorlaRa.Client.Models;
 using LorlaRa.Client.Services;
-using MelnoLia.Common.Constants;
 using MelnoLia.CosmosDb.Model.Auth;
-using MelnoLia.Extensions.TextExtensions;
 using MelnoLia.CosmosDb.Model.Texts;
-using MelnoLia.CosmosDb.Model.Texts.LngSource;
 
 namespace LorlaRa.Client.Pages.Users.Components
 {

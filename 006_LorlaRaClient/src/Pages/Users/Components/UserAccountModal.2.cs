@@ -2,8 +2,6 @@ using Microsoft.AspNetCore.Components;
 using LorlaRa.Client.Components;
 using LorlaRa.Client.Services;
 using MelnoLia.BlazorComponents.Components;
-using MelnoLia.BlazorComponents.Services;
-using MelnoLia.CosmosDb.Model.Shop;
 using MelnoLia.Extensions;
 
 namespace LorlaRa.Client.Pages.Users.Components

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using LorlaRa.Client.Custom;
 using LorlaRa.Client.Interfaces;
 
 namespace LorlaRa.Client.Pages.Users.Components;

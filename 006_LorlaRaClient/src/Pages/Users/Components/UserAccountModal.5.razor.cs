@@ -1,4 +1,3 @@
-using DorroLor.Api;
 using LorlaRa.Client.Components;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Services;

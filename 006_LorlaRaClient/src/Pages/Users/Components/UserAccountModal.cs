@@ -1,16 +1,10 @@
 using Microsoft.AspNetCore.Components;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Client.Services;
-using DorroLor.Communication.Client;
 using DorroLor.Communication;
-using LorlaRa.Shared.Models.Mpk;
-using DorroLor.Communication.User;
 using MelnoLia.CosmosDb.Model.Mpk;
-using WebServiceApp.Shared.Models;
 using MelnoLia.CosmosDb.Model;
 using System.Runtime;
-using DorroLor.Communication.Mpk;
-using MelnoLia.BlazorComponents.Radzen;
 
 namespace LorlaRa.Client.Pages.Users.Components
 {

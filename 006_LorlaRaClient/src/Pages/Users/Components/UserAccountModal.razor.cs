@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using DorroLor.Communication;
-using LorlaRa.Client.Classes;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
