@@ -15,6 +15,14 @@ namespace DorroLor.Communication
         ConcurrencyCheck = 6,
         PayProviderTestError = 7,
         PayProviderError = 8,
-        AuthorizationError = 9
+        AuthorizationError = 9,
+        Concurrency = 10,
+        UserConcurrency = 11,
+        DocumentChanged = 12,
+        EmailExists = 13,
+        PhoneExists = 14,
+        DataAlreadyExists = 15,
+        WrongTimestamp = 16,
+        CheckoutConcurrencyDetectedOfMetadata = 17
     }
 }

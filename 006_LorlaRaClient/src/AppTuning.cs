@@ -63,7 +63,7 @@ public static class AppEnvironment
     /// </summary>
     public static UserAgent UserAgent { get; set; } = new UserAgent
     {
-        AppType = DeviceInfo.Platform == DevicePlatform.Android ? (DeviceInfo.Manufacturer == "Huawei" ? AppType.MapAndroid : AppType.MauiAndroid) : DeviceInfo.Platform == DevicePlatform.iOS ? AppType.MauiiOS : DeviceInfo.Platform == DevicePlatform.MacCatalyst ? AppType.MauiMac : AppType.BrowserWasm,
+        AppType = DeviceInfo.Platform == DevicePlatform.Android ? (DeviceInfo.Manufacturer == "Huawei" ? AppType.Huawei : AppType.Android) : DeviceInfo.Platform == DevicePlatform.iOS ? AppType.iOS : DeviceInfo.Platform == DevicePlatform.MacCatalyst ? AppType.MacOS : AppType.Web,
         ApplicationVersion = AppInfo.Current.VersionString
     };
 
@@ -99,7 +99,7 @@ public static class AppEnvironment
     public static Platform GetPtPlatform()
     {
         if (IsMobileMaui()) return Platform.Mobile;
-        return Platform.Browser;
+        return Platform.Web;
     }
     
     /// <summary>

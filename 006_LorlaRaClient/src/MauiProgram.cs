@@ -49,6 +49,8 @@ public static class MauiProgram
         builder.Services.AddMauiBlazorWebView();
         
         AppTuning.ConfigureService(builder.Services);
+        // PtSvg reads its SVG files from the app's wwwroot folder on disk.
+        MelnoLia.BlazorComponents.Helpers.SvgHelper.InitPathRoot(Path.Combine(AppContext.BaseDirectory, "wwwroot"));
         
         // This is set before any service is resolved, so readers of AppEnvironment.GetServerUrl
         // see the client's server address.

@@ -6,7 +6,8 @@ public enum ShopSearchSortBy {
     [Obsolete("17.02.2024 - nie obowiązuje w nowym oknie wyszukiwania w technologi Blazor")]
     SortBySelect,
     Nearest,
-    Name 
+    Name,
+    ProductDate,
 }
 
 public enum ShopOtherFilterType

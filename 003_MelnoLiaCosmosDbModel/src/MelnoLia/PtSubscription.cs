@@ -48,6 +48,11 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
         Paid = 4,
         Print = 5,
         Base = 6,
+        Free = 7,
+        Pro = 8,
+        Custom = 9,
+        Partner = 10,
+        EaV2 = 11,
     };
 
     public enum PtSubscriptionProduct

@@ -20,7 +20,9 @@ public class MpkCoupon : CosmosDocument
         Standard = 10,
         Sticky = 20,
         FirstOrder = 30,
-        OneTimeUser = 40
+        OneTimeUser = 40,
+        CouponGiftCode = 50,
+        CouponStoreVoucher = 60,
     }
 
     public enum States

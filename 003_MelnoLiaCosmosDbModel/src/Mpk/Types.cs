@@ -155,6 +155,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         ParcelSize = 10,
         Electronic = 20,
         Terminal = 30,
+        Thickness = 40,
     }
 
     /// <summary>
@@ -230,6 +231,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Others = 1000000,
         Others_PhotoProduct = 1000010,
         Others_NonPhotoProduct = 1000020,
+        Card = 1000030,
     }
 
     /// <summary>
@@ -310,6 +312,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Cloud = 0,
         OwnFtp = 1,
         LocalFtp = 2,
+        LOCAL = 3,
     };
 
     public enum StorageStatus
@@ -332,6 +335,10 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Completed = 50,
         Cancelled = 60,
         Failed = 80,
+        INIT = 90,
+        Invoiced = 100,
+        Paid = 110,
+        Closed = 120,
     }
 
     /// <summary>
@@ -345,6 +352,13 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Chargeback = 40,
         Failed = 50,
         Cancelled = 60,
+        Error = 70,
+        Refused = 80,
+        Rejected = 90,
+        Success = 100,
+        WebOrigin = 110,
+        Completed = 120,
+        Refunded = 130,
     }
 
     public enum NotificationType
@@ -427,6 +441,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Cancelled = 12,
         FileToBig = 13,
         Deleted = 14,
+        Temporary = 15,
     };
 
     /// <summary>
@@ -540,7 +555,8 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Internet = 0,
         PhysicalShop = 1,
         PhysicalShopDba = 2,
-        Kiosk = 3
+        Kiosk = 3,
+        PickupPoint = 4,
     }
 
     public enum DlsColorType
@@ -700,6 +716,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         MyPos = 15,
         WireTransfer = 16,
         SystemPay = 17,
+        Cash = 18,
     }
     
     public enum PaymentProviderState
@@ -739,6 +756,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Eastern,
         Vday,
         FranchiseeLogo,
+        BestOffer,
     }
 
     public enum CategoryType
@@ -809,6 +827,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Talrenia,
         Default,
         None,
+        Target,
     }
 
     public enum DownloaderType
@@ -904,6 +923,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Preview = 0,
         Active = 1,
         Archive = 2,
+        Snapshot = 3,
     }
 
     /// <summary>

@@ -167,7 +167,7 @@ public class BreadCrumbPresenter : ComponentBase, IDisposable
             {
                 // Only Standard categories appear in the product trail. Categories of other types
                 // are skipped, and their parents still appear.
-                if (category.Type != CategoryType.Standard)
+                if (category.Type != CategoryType.ProductGroup)
                     continue;
 
                 Item ancestor = category;

@@ -57,7 +57,7 @@ namespace LorlaRa.Client.Components
                     // execution; a disposed tile then skips the fetch and the re-render.
                     if (IsDisposed) return;
 
-                    Image = await SessionService.GetLinkAsync(Category.Image, ResourceSize.Resource512, true);
+                    Image = await SessionService.GetLinkAsync(Category.Image, ResourceSize.File512, true);
                     // The task runs off the renderer's context, so the state change must be
                     // marshalled through InvokeAsync.
                     await InvokeAsync(StateHasChanged);
@@ -67,7 +67,7 @@ namespace LorlaRa.Client.Components
                 {
                     if (IsDisposed) return;
 
-                    BackgroundImage = await SessionService.GetLinkAsync(Category.Background, ResourceSize.Resource512, true);
+                    BackgroundImage = await SessionService.GetLinkAsync(Category.Background, ResourceSize.File512, true);
                     await InvokeAsync(StateHasChanged);
                 });
             }

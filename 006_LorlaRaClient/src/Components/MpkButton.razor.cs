@@ -65,7 +65,7 @@ namespace LorlaRa.Client.Components
         public MpkButtonType? ButtonType { get; set; } = MpkButtonType.Primary;
 
         [Parameter]
-        public MpkButtonOrientation MpkButtonOrientation { get; set; } = MpkButtonOrientation.Horizontal;
+        public MpkButtonOrientation MpkButtonOrientation { get; set; } = MpkButtonOrientation.Horizontally;
 
         [Parameter]
         public TooltipOptions Tooltip { get; set; }
@@ -136,7 +136,7 @@ namespace LorlaRa.Client.Components
             if(this.HtmlButtonType != null)
                 Attributes.TryAdd("type", this.HtmlButtonType.ToString().ToLower());
 
-            Attributes.TryAdd("class", $"d-flex flex-row align-items-center justify-content-center {(this.MpkButtonOrientation == MpkButtonOrientation.Horizontal? "flex-row": "flex-column")} ptg-components-mpk-button {GetButtonType()} {ClassButton}");
+            Attributes.TryAdd("class", $"d-flex flex-row align-items-center justify-content-center {(this.MpkButtonOrientation == MpkButtonOrientation.Horizontally? "flex-row": "flex-column")} ptg-components-mpk-button {GetButtonType()} {ClassButton}");
             Attributes.TryAdd("style", StyleButton);
 
             if (Disabled)

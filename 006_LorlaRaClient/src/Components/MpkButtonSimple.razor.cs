@@ -117,7 +117,7 @@ public class MpkButtonSimple : ComponentBase
         cssClass += "d-flex ";
 
         // Any orientation other than Horizontal stacks the content vertically.
-        if (ContentOrientation != ContentOrientation.Horizontal)
+        if (ContentOrientation != ContentOrientation.Horizontally)
         {
             cssClass += " flex-column";
         }

@@ -83,7 +83,7 @@ public class ProductOptionItemPresenter : ComponentBase
             builder.OpenComponent<ResourceImage>(10);
             builder.AddComponentParameter(11, "ResourceLink", Item.Image);
             builder.AddComponentParameter(12, "CenterImage", true);
-            builder.AddComponentParameter(13, "ResourceSize", ResourceSize.Medium);
+            builder.AddComponentParameter(13, "ResourceSize", ResourceSize.File256);
             builder.CloseComponent();
             builder.CloseElement();
         }

@@ -96,7 +96,7 @@ public class ProductOptionsPresenter : ComponentBase
                 builder.OpenComponent<ResourceImage>(20);
                 builder.AddComponentParameter(21, "ResourceUrl", option.PreviewUrl);
                 builder.AddComponentParameter(22, "CenterImage", true);
-                builder.AddComponentParameter(23, "ResourceSize", ResourceSize.Large);
+                builder.AddComponentParameter(23, "ResourceSize", ResourceSize.File1024);
                 builder.CloseComponent();
                 builder.CloseElement();
             }

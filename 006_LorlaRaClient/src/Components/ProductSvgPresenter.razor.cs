@@ -124,7 +124,7 @@ public class ProductSvgPrezenter : ComponentBase, IDisposable
                     return;
                 }
 
-                ImageUri = await SessionService.GetLinkAsync(Product.Image, ResourceSize.Size512, true);
+                ImageUri = await SessionService.GetLinkAsync(Product.Image, ResourceSize.File512, true);
                 await InvokeAsync(StateHasChanged);
             });
         }
@@ -277,7 +277,7 @@ public class ProductSvgPrezenter : ComponentBase, IDisposable
             case PriceTagIconType.Default:
             case PriceTagIconType.Promo:
                 break;
-            case PriceTagIconType.None:
+            case PriceTagIconType.Regular:
                 promoText = string.Empty;
                 break;
             case PriceTagIconType.New:
@@ -312,12 +312,12 @@ public class ProductSvgPrezenter : ComponentBase, IDisposable
         // Default resolves to Promo or None depending on ShowDiscountInfo; other types are shown
         // as they are.
         var icon = iconType == PriceTagIconType.Default
-                       ? (Product.ShowDiscountInfo ? PriceTagIconType.Promo : PriceTagIconType.None)
+                       ? (Product.ShowDiscountInfo ? PriceTagIconType.Promo : PriceTagIconType.Regular)
                        : iconType;
         // Promo is shown for Default only with discount info enabled, and for every explicit type
         // except None.
         var showPromo = (Product.ShowDiscountInfo && iconType == PriceTagIconType.Default)
-                        || (iconType != PriceTagIconType.Default && iconType != PriceTagIconType.None);
+                        || (iconType != PriceTagIconType.Default && iconType != PriceTagIconType.Regular);
 
         builder.OpenElement(39, "div");
         builder.AddAttribute(40, "class", "ptl-price");

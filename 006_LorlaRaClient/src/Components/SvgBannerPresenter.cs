@@ -30,7 +30,7 @@ public class SvgBannerPresenter : ComponentBase
         // image appears after StateHasChanged.
         _ = Task.Factory.StartNew(async () =>
         {
-            ImageUri = await SessionService.GetLinkAsync(Banner, ResourceSize.Large, false);
+            ImageUri = await SessionService.GetLinkAsync(Banner, ResourceSize.File1024, false);
             // InvokeAsync moves the re-render back onto the renderer's context, since this runs on
             // a pool task.
             await InvokeAsync(StateHasChanged);

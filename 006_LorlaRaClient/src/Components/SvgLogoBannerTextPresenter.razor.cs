@@ -61,7 +61,7 @@ public class SvgLogoBannerTextPresenter : ComponentBase
         // two finish is not fixed.
         _ = Task.Factory.StartNew(async () =>
         {
-            this.logo = await SessionService.GetLinkAsync(Logo, ResourceSize.UserGed1Mb);
+            this.logo = await SessionService.GetLinkAsync(Logo, ResourceSize.File1024);
             // The continuation may run off the renderer's thread, so the re-render is marshalled
             // back through InvokeAsync.
             await InvokeAsync(StateHasChanged);
@@ -69,7 +69,7 @@ public class SvgLogoBannerTextPresenter : ComponentBase
 
         _ = Task.Factory.StartNew(async () =>
         {
-            this.logoBackground = await SessionService.GetLinkAsync(LogoBackground, ResourceSize.UserGed1Mb);
+            this.logoBackground = await SessionService.GetLinkAsync(LogoBackground, ResourceSize.File1024);
             await InvokeAsync(StateHasChanged);
         });
 

@@ -34,7 +34,7 @@ public class SvgLogoPresenter : ComponentBase
         // renderer's thread.
         _ = Task.Factory.StartNew(async () =>
         {
-            this.imageUrl = await SessionService.GetLinkAsync(Logo, ResourceSize.UserGed1Mb);
+            this.imageUrl = await SessionService.GetLinkAsync(Logo, ResourceSize.File1024);
             await InvokeAsync(StateHasChanged);
         });
 

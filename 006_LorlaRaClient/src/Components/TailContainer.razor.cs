@@ -12,7 +12,6 @@ using Radzen;
 using static System.Net.Mime.MediaTypeNames;
 using System.Drawing;
 using System.Net.NetworkInformation;
-using User = MelnoLia.CosmosDb.Model.Mpk.User;
 
 
 namespace LorlaRa.Client.Components

@@ -297,44 +297,44 @@ namespace LorlaRa.Client.Interfaces
             {
                 if (shopProduct.CropOptionsForMobile == CropOptions.NoCrop)
                 {
-                    Crop = Crop.ORG;
+                    Crop = Crop.None;
                 }
                 else
                 {
-                    Crop = Crop.CROP;
+                    Crop = Crop.Crop;
                 }
             }
             else
             {
                 if (shopProduct.CropOptions == CropOptions.NoCrop)
                 {
-                    Crop = Crop.ORG;
+                    Crop = Crop.None;
                 }
                 else
                 {
-                    Crop = Crop.CROP;
+                    Crop = Crop.Crop;
                 }
             }
 
             // AlwaysFullFrame is checked after the device choice, so it overrides whatever crop
             // mode that choice picked.
-            if (shopProduct.FullFrameOptions == FullFrameOptions.AlwaysFullFrame)
+            if (shopProduct.FullFrameOptions == FullFrameOptions.FullFrame)
             {
-                Crop = Crop.FULLFRAME;
+                Crop = Crop.FullFrame;
             }
 
             // Any border mode not listed here leaves Border as it was before the call.
-            if (shopProduct.BorderMode == BorderMode.NoStickyWhiteBorderNoCrop)
+            if (shopProduct.BorderMode == BorderMode.NoBorder)
             {
-                Border = Border.ORG;
+                Border = Border.NoBorder;
             }
-            else if (shopProduct.BorderMode == BorderMode.NoStickyWhiteBorder)
+            else if (shopProduct.BorderMode == BorderMode.UserChoice)
             {
-                Border = Border.ORG;
+                Border = Border.NoBorder;
             }
-            else if (shopProduct.BorderMode == BorderMode.WhiteBorder)
+            else if (shopProduct.BorderMode == BorderMode.WithBorder)
             {
-                Border = Border.BORDER;
+                Border = Border.WithBorder;
             }
         }
 
@@ -470,15 +470,15 @@ namespace LorlaRa.Client.Interfaces
             {
                 if (DpiImage >= ShopProduct.OptimumDpi)
                 {
-                    QualityImage = PhotoDpiQuality.Optimum;
+                    QualityImage = PhotoDpiQuality.OK;
                 }
                 else if (DpiImage < ShopProduct.OptimumDpi && DpiImage > ShopProduct.MinimumDpi)
                 {
-                    QualityImage = PhotoDpiQuality.Middle;
+                    QualityImage = PhotoDpiQuality.Warning;
                 }
                 else if (DpiImage <= ShopProduct.MinimumDpi || DpiImage == 0)
                 {
-                    QualityImage = PhotoDpiQuality.Low;
+                    QualityImage = PhotoDpiQuality.ToLowRes;
                 }
                 else
                 {
@@ -492,15 +492,15 @@ namespace LorlaRa.Client.Interfaces
             {
                 if (DpiCropper >= ShopProduct.OptimumDpi)
                 {
-                    QualityCropper = PhotoDpiQuality.Optimum;
+                    QualityCropper = PhotoDpiQuality.OK;
                 }
                 else if (DpiCropper < ShopProduct.OptimumDpi && DpiCropper > ShopProduct.MinimumDpi)
                 {
-                    QualityCropper = PhotoDpiQuality.Middle;
+                    QualityCropper = PhotoDpiQuality.Warning;
                 }
                 else if (DpiCropper <= ShopProduct.MinimumDpi || DpiCropper == 0)
                 {
-                    QualityCropper = PhotoDpiQuality.Low;
+                    QualityCropper = PhotoDpiQuality.ToLowRes;
                 }
                 else
                 {
@@ -512,15 +512,15 @@ namespace LorlaRa.Client.Interfaces
             {
                 if (DpiFullFrame >= ShopProduct.OptimumDpi)
                 {
-                    QualityFullFrame = PhotoDpiQuality.Optimum;
+                    QualityFullFrame = PhotoDpiQuality.OK;
                 }
                 else if (DpiFullFrame < ShopProduct.OptimumDpi && DpiFullFrame > ShopProduct.MinimumDpi)
                 {
-                    QualityFullFrame = PhotoDpiQuality.Middle;
+                    QualityFullFrame = PhotoDpiQuality.Warning;
                 }
                 else if (DpiFullFrame <= ShopProduct.MinimumDpi || DpiFullFrame == 0)
                 {
-                    QualityFullFrame = PhotoDpiQuality.Low;
+                    QualityFullFrame = PhotoDpiQuality.ToLowRes;
                 }
                 else
                 {
@@ -534,11 +534,11 @@ namespace LorlaRa.Client.Interfaces
         /// </summary>
         public int GetCurrentDpi()
         {
-            if (Crop == Crop.CROP)
+            if (Crop == Crop.Crop)
             {
                 return DpiCropper;
             }
-            else if (Crop == Crop.FULLFRAME)
+            else if (Crop == Crop.FullFrame)
             {
                 return DpiFullFrame;
             }
@@ -550,11 +550,11 @@ namespace LorlaRa.Client.Interfaces
 
         public PhotoDpiQuality? GetCurrentQuality()
         {
-            if (Crop == Crop.CROP)
+            if (Crop == Crop.Crop)
             {
                 return QualityCropper;
             }
-            else if (Crop == Crop.FULLFRAME)
+            else if (Crop == Crop.FullFrame)
             {
                 return QualityFullFrame;
             }
@@ -624,7 +624,7 @@ namespace LorlaRa.Client.Interfaces
             {
                 return false;
             }
-            if (Crop == Crop.FULLFRAME)
+            if (Crop == Crop.FullFrame)
             {
                 return false;
             }
@@ -648,7 +648,7 @@ namespace LorlaRa.Client.Interfaces
                 return false;
             }
             // ShopProduct must be set here. It is read without a null check once a photo exists.
-            if (ShopProduct.FullFrameOptions == FullFrameOptions.AlwaysOriginal)
+            if (ShopProduct.FullFrameOptions == FullFrameOptions.NotAllowed)
             {
                 return false;
             }
@@ -666,11 +666,11 @@ namespace LorlaRa.Client.Interfaces
             }
             // A border can be toggled only when the product's border mode is
             // NoStickyWhiteBorderNoCrop, and not in ORG mode.
-            if (Crop == Crop.ORG)
+            if (Crop == Crop.None)
             {
                 return false;
             }
-            return ShopProduct.BorderMode == BorderMode.NoStickyWhiteBorderNoCrop;
+            return ShopProduct.BorderMode == BorderMode.NoBorder;
         }
 
         public async Task OnRotateCropClick()
@@ -703,34 +703,34 @@ namespace LorlaRa.Client.Interfaces
             }
             // Leaving full frame returns to the same device-dependent default crop mode that Init
             // picks.
-            if (Crop == Crop.FULLFRAME)
+            if (Crop == Crop.FullFrame)
             {
                 if (AppEnvironment.IsMobileDevice == true)
                 {
                     if (ShopProduct.CropOptionsForMobile == CropOptions.NoCrop)
                     {
-                        Crop = Crop.ORG;
+                        Crop = Crop.None;
                     }
                     else
                     {
-                        Crop = Crop.CROP;
+                        Crop = Crop.Crop;
                     }
                 }
                 else
                 {
                     if (ShopProduct.CropOptions == CropOptions.NoCrop)
                     {
-                        Crop = Crop.ORG;
+                        Crop = Crop.None;
                     }
                     else
                     {
-                        Crop = Crop.CROP;
+                        Crop = Crop.Crop;
                     }
                 }
             }
             else
             {
-                Crop = Crop.FULLFRAME;
+                Crop = Crop.FullFrame;
             }
         }
 
@@ -757,17 +757,17 @@ namespace LorlaRa.Client.Interfaces
             {
                 return;
             }
-            if (Border == Border.BORDER)
+            if (Border == Border.WithBorder)
             {
-                Border = Border.ORG;
+                Border = Border.NoBorder;
             }
             else
             {
-                Border = Border.BORDER;
+                Border = Border.WithBorder;
             }
             // In ORG mode only the Border value changes, because no cropper area needs to be
             // updated.
-            if (Crop != Crop.ORG)
+            if (Crop != Crop.None)
             {
                 if (Cropper != null && Cropper.IsInitialized == true && Cropper.IsDisposed == false)
                 {

@@ -297,7 +297,7 @@ namespace LorlaRa.Client.Interfaces
                 // border, [2] with one.
                 if (index == -1)
                 {
-                    if (Border == Border.No)
+                    if (Border == Border.NoBorder)
                     {
                         tempAspectRatio = AspectRatios[0];
                     }
@@ -1070,7 +1070,7 @@ namespace LorlaRa.Client.Interfaces
         /// <summary>
         /// Picks the starting crop ratio. With no saved crop it uses the product's optimum size,
         /// minus the border on each side when a border is on. With a saved crop it uses that crop's
-        /// own width/height. Example: 1800 x 1200, border 50, Border.Yes gives 1700 / 1100 = 1.545.
+        /// own width/height. Example: 1800 x 1200, border 50, Border.WithBorder gives 1700 / 1100 = 1.545.
         /// </summary>
         public static decimal GetAspectRatio(CropInfo cropInfo, MpkProduct shopProduct, decimal productOptimumWidthPx, decimal productOptimumHeightPx, Border border, Orientation orientationProduct, Orientation orientationImage)
         {
@@ -1084,7 +1084,7 @@ namespace LorlaRa.Client.Interfaces
                 productOptimumWidthOrHeight = productOptimumWidthPx;
                 productOptimumHeightOrWidth = productOptimumHeightPx;
 
-                if (border == Border.Yes)
+                if (border == Border.WithBorder)
                 {
                     productOptimumWidthOrHeight -= shopProduct.BorderSizePx * 2;
                     productOptimumHeightOrWidth -= shopProduct.BorderSizePx * 2;

@@ -224,7 +224,7 @@ namespace LorlaRa.Client.Interfaces
             int index = AspectRatios.FindIndex(x => x == tempAspectRatio);
             if (index == -1)
             {
-                if (Border == Border.None)
+                if (Border == Border.NoBorder)
                 {
                     tempAspectRatio = AspectRatios[0];
                 }
@@ -536,7 +536,7 @@ namespace LorlaRa.Client.Interfaces
                 height = cropInfo.Height;
             }
             // cut border size from product dimensions
-            if (shopProduct != null && border == Border.Outside)
+            if (shopProduct != null && border == Border.WithBorder)
             {
                 width -= (shopProduct.BorderSizePx * 2);
                 height -= (shopProduct.BorderSizePx * 2);

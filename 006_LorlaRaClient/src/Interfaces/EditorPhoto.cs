@@ -41,22 +41,22 @@ public class EditorPhoto : OrderResource
     [JsonIgnore]
     [IgnoreDataMember]
     [System.Text.Json.Serialization.JsonIgnore]
-    public bool IsUploading => base.State is OrderResourcePhotoStates.Uploading or OrderResourcePhotoStates.Stream or OrderResourcePhotoStates.Save or OrderResourcePhotoStates.Copy or OrderResourcePhotoStates.Delete;
+    public bool IsUploading => base.State is OrderResourcePhotoStates.UploadPrepare or OrderResourcePhotoStates.UploadThumbnail or OrderResourcePhotoStates.UploadServerProcessing or OrderResourcePhotoStates.UploadStorage or OrderResourcePhotoStates.SuccessUploadThumbnail;
 
     [JsonIgnore]
     [IgnoreDataMember]
     [System.Text.Json.Serialization.JsonIgnore]
-    public bool IsUploadError => base.State is OrderResourcePhotoStates.StreamError or OrderResourcePhotoStates.SaveError or OrderResourcePhotoStates.CopyError or OrderResourcePhotoStates.ErrorTryAgain or OrderResourcePhotoStates.ErrorNeedRemoveImage;
+    public bool IsUploadError => base.State is OrderResourcePhotoStates.ErrorUploadThumbnail or OrderResourcePhotoStates.ErrorUploadServerProcessing or OrderResourcePhotoStates.ErrorUploadStorage or OrderResourcePhotoStates.ErrorGeneral or OrderResourcePhotoStates.ErrorCropper;
 
     [JsonIgnore]
     [IgnoreDataMember]
     [System.Text.Json.Serialization.JsonIgnore]
-    public bool IsDeleteVisible => base.State is OrderResourcePhotoStates.Pending or OrderResourcePhotoStates.Cancelling or OrderResourcePhotoStates.Cancelled or OrderResourcePhotoStates.SaveError or OrderResourcePhotoStates.CopyError;
+    public bool IsDeleteVisible => base.State is OrderResourcePhotoStates.OnServer or OrderResourcePhotoStates.FileToBig or OrderResourcePhotoStates.Cancelled or OrderResourcePhotoStates.ErrorUploadServerProcessing or OrderResourcePhotoStates.ErrorUploadStorage;
 
     [JsonIgnore]
     [IgnoreDataMember]
     [System.Text.Json.Serialization.JsonIgnore]
-    public bool IsCancelVisible => IsUploading || base.State is OrderResourcePhotoStates.PendingRun;
+    public bool IsCancelVisible => IsUploading || base.State is OrderResourcePhotoStates.OnStorage;
 
     [JsonIgnore]
     [IgnoreDataMember]
@@ -69,7 +69,7 @@ public class EditorPhoto : OrderResource
     [JsonIgnore]
     [IgnoreDataMember]
     [System.Text.Json.Serialization.JsonIgnore]
-    public bool IsUploadCancelled => base.State is OrderResourcePhotoStates.Cancelling or OrderResourcePhotoStates.Cancelled || CancellationTokenSource?.IsCancellationRequested == true;
+    public bool IsUploadCancelled => base.State is OrderResourcePhotoStates.FileToBig or OrderResourcePhotoStates.Cancelled || CancellationTokenSource?.IsCancellationRequested == true;
 
     [JsonIgnore]
     [IgnoreDataMember]
@@ -87,12 +87,12 @@ public class EditorPhoto : OrderResource
     { 
         get
         {
-            if ( base.State is OrderResourcePhotoStates.Cancelling or OrderResourcePhotoStates.Done or OrderResourcePhotoStates.Cancelled or OrderResourcePhotoStates.ErrorTryAgain or OrderResourcePhotoStates.StreamError or OrderResourcePhotoStates.SaveError or OrderResourcePhotoStates.CopyError or OrderResourcePhotoStates.ErrorNeedRemoveImage )
+            if ( base.State is OrderResourcePhotoStates.FileToBig or OrderResourcePhotoStates.Deleted or OrderResourcePhotoStates.Cancelled or OrderResourcePhotoStates.ErrorGeneral or OrderResourcePhotoStates.ErrorUploadThumbnail or OrderResourcePhotoStates.ErrorUploadServerProcessing or OrderResourcePhotoStates.ErrorUploadStorage or OrderResourcePhotoStates.ErrorCropper )
             {
                 return false;
             }
 
-            if ( base.State is not OrderResourcePhotoStates.Pending && ( base.FileThumbnailOrgWidth == 0 || base.FileThumbnailOrgHeight == 0 || string.IsNullOrEmpty( base.FileThumbnailBlobUrl ) ) )
+            if ( base.State is not OrderResourcePhotoStates.OnServer && ( base.FileThumbnailOrgWidth == 0 || base.FileThumbnailOrgHeight == 0 || string.IsNullOrEmpty( base.FileThumbnailBlobUrl ) ) )
             {
                 return false;
             }

@@ -49,7 +49,7 @@ namespace LorlaRa.Client.Interfaces
                         // The number of image packs needed, rounded up. With 25 counted photos and
                         // a limit of 10 this gives 3. Only calendar editors with a limit get a
                         // value; all others get null.
-                        return (int)Math.Ceiling(Items.Where(x => x.Photo != null).Where(x => x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Checked || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Mounted || x.Photo.IsUploading).Sum(x => x.Quantity)/ (double)ImageLimit);
+                        return (int)Math.Ceiling(Items.Where(x => x.Photo != null).Where(x => x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage || x.Photo.IsUploading).Sum(x => x.Quantity)/ (double)ImageLimit);
 
                     }
                 }
@@ -87,7 +87,7 @@ namespace LorlaRa.Client.Interfaces
                 {
                     // Photos still uploading count as used, so their slots stay reserved while the
                     // upload runs. The result is clamped so it never goes below zero.
-                    var used=Items.Where(x => x.Photo != null).Where(x => x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Checked || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Mounted || x.Photo.IsUploading).Sum(x => x.Quantity);
+                    var used=Items.Where(x => x.Photo != null).Where(x => x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage || x.Photo.IsUploading).Sum(x => x.Quantity);
                     var count=( ImageLimit.Value - used);
                     if (count > 0)
                         return count;
@@ -111,7 +111,7 @@ namespace LorlaRa.Client.Interfaces
                 {
 
 
-                    var totalCount = ImageLimit.Value - Items.Where(x => x.Photo != null).Where(x => x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Checked || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Mounted || x.Photo.IsUploading).Sum(x => x.Quantity);
+                    var totalCount = ImageLimit.Value - Items.Where(x => x.Photo != null).Where(x => x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage || x.Photo.IsUploading).Sum(x => x.Quantity);
                     if (totalCount < 0)
                     {
                         // The excess as a positive number: totalCount + (-totalCount * 2) equals
@@ -146,7 +146,7 @@ namespace LorlaRa.Client.Interfaces
                         // Returns true when every item has a photo and every photo is still in the
                         // Required state. It also returns true when there are no items or no item
                         // has a photo.
-                        return Items.All(x=>x.Photo !=null &&  (x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Required));
+                        return Items.All(x=>x.Photo !=null &&  (x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer));
                     }
                 }
 
@@ -171,7 +171,7 @@ namespace LorlaRa.Client.Interfaces
                     return false;
 
                 if (this.EditorTypes == MelnoLia.CosmosDb.Model.Mpk.EditorTypes.Catalog
-                    || this.EditorTypes==MelnoLia.CosmosDb.Model.Mpk.EditorTypes.Print)
+                    || this.EditorTypes==MelnoLia.CosmosDb.Model.Mpk.EditorTypes.PrintsEditor)
                 { 
                     if(ImageLimit!=null)
                     { 
@@ -183,10 +183,10 @@ namespace LorlaRa.Client.Interfaces
 
                     // Only Checked or Mounted photos need a positive quantity. Items without a
                     // photo, or with photos in other states, are ignored here.
-                    if (Items.Where(x=>x.Photo !=null &&(x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Checked || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Mounted)  ).Any(x => x.Quantity <= 0))
+                    if (Items.Where(x=>x.Photo !=null &&(x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage)  ).Any(x => x.Quantity <= 0))
                         return false;
 
-                    if (Items.Where(x => x.Photo != null && (x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Checked || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Mounted)).Count()==0)
+                    if (Items.Where(x => x.Photo != null && (x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage)).Count()==0)
                         return false;
                     
 
@@ -196,7 +196,7 @@ namespace LorlaRa.Client.Interfaces
                 if (this.EditorTypes == MelnoLia.CosmosDb.Model.Mpk.EditorTypes.Editor1)
                 {
 
-                    if (Items.Any(x => x.Photo != null && (x.Photo.State ==MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Checked || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Mounted ) && x.IsCropperError))
+                    if (Items.Any(x => x.Photo != null && (x.Photo.State ==MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage ) && x.IsCropperError))
                     { 
                         return false;
                     }
@@ -217,7 +217,7 @@ namespace LorlaRa.Client.Interfaces
                     // An item without custom text blocks the basket in three cases: the product
                     // item is required, the photo is Checked or Mounted, or the text option is
                     // Required.
-                    if (Items.Where(x => string.IsNullOrEmpty(x.CustomText)).Any(x => x.ProductItem.Required || x.Photo?.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Checked || x.Photo?.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Mounted || x.ProductItem.CustomTextOption == MelnoLia.CosmosDb.Model.Mpk.CustomTextOption.Required))
+                    if (Items.Where(x => string.IsNullOrEmpty(x.CustomText)).Any(x => x.ProductItem.Required || x.Photo?.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo?.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage || x.ProductItem.CustomTextOption == MelnoLia.CosmosDb.Model.Mpk.CustomTextOption.Required))
                         return false;
 
 

@@ -68,7 +68,7 @@ public partial class EditorStandardItem
 
 			Photo = new EditorPhoto
 			{
-				State = OrderResourcePhotoStates.ReadyToUpload,
+				State = OrderResourcePhotoStates.UploadPrepare,
 				NativeFileHandle = file,
 				Name = Path.GetFileNameWithoutExtension(fileName),
 				FileExt = Path.GetExtension(fileName).ToLower(),
@@ -213,17 +213,17 @@ public partial class EditorStandardItem
 				{
 					if (filesUploadWithoutView)
 					{
-						Photo.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+						Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 					}
-					DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+					DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 					return;
 				}
 
 				if (filesUploadWithoutView)
 				{
-					Photo.State = OrderResourcePhotoStates.ProcessInProgress;
+					Photo.State = OrderResourcePhotoStates.UploadServerProcessing;
 				}
-				DisplayItemsChange(OrderResourcePhotoStates.ProcessInProgress);
+				DisplayItemsChange(OrderResourcePhotoStates.UploadServerProcessing);
 				uploadLog.AddStep($"EditorStandardItem({EditorType}).UploadStorageDotNet - Blob client created.");
 
 				var cancellationTokenSourceGlobal = Photo.CancellationTokenSource;
@@ -301,10 +301,10 @@ public partial class EditorStandardItem
 					Photo.IsUploadError = true;
 					if (filesUploadWithoutView)
 					{
-						Photo.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+						Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 					}
 				}
-				DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+				DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 			}
 			finally
 			{
@@ -338,17 +338,17 @@ public partial class EditorStandardItem
 				{
 					if (filesUploadWithoutView)
 					{
-						Photo.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+						Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 					}
-					DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+					DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 					return;
 				}
 
 				if (filesUploadWithoutView)
 				{
-					Photo.State = OrderResourcePhotoStates.ProcessInProgress;
+					Photo.State = OrderResourcePhotoStates.UploadServerProcessing;
 				}
-				DisplayItemsChange(OrderResourcePhotoStates.ProcessInProgress);
+				DisplayItemsChange(OrderResourcePhotoStates.UploadServerProcessing);
 
 				var cancellationTokenSourceGlobal = Photo.CancellationTokenSource;
 				var globalToken = cancellationTokenSourceGlobal.Token;
@@ -407,10 +407,10 @@ public partial class EditorStandardItem
 					Photo.IsUploadError = true;
 					if (filesUploadWithoutView)
 					{
-						Photo.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+						Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 					}
 				}
-				DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+				DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 			}
 			finally
 			{
@@ -444,23 +444,23 @@ public partial class EditorStandardItem
 				// both see ReadyForUpload and start the upload twice.
 				await Photo.StreamSemaphoreWaitAsync();
 			}
-			if ((Photo != null) && (Photo.State == OrderResourcePhotoStates.ReadyForUpload))
+			if ((Photo != null) && (Photo.State == OrderResourcePhotoStates.OnStorage))
 			{
 				if (currentTry == 3)
 				{
 					if (filesUploadWithoutView)
 					{
-						Photo.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+						Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 					}
-					DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+					DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 					return;
 				}
 
 				if (filesUploadWithoutView)
 				{
-					Photo.State = OrderResourcePhotoStates.ProcessInProgress;
+					Photo.State = OrderResourcePhotoStates.UploadServerProcessing;
 				}
-				DisplayItemsChange(OrderResourcePhotoStates.ProcessInProgress);
+				DisplayItemsChange(OrderResourcePhotoStates.UploadServerProcessing);
 
 				var cancellationTokenSourceGlobal = Photo.CancellationTokenSource;
 				var globalToken = cancellationTokenSourceGlobal.Token;
@@ -540,14 +540,14 @@ public partial class EditorStandardItem
 							//Internal Server Error
 							if (Photo != null)
 							{
-								Photo.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+								Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
 								if (filesUploadWithoutView)
 								{
-									Photo.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+									Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 								}
 							}
-							DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+							DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 
 							return;
 						}
@@ -562,10 +562,10 @@ public partial class EditorStandardItem
 								{
 									if (filesUploadWithoutView)
 									{
-										Photo.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+										Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 									}
 								}
-								DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+								DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 								return;
 							}
 							else if (ex!.Message.Contains("401") || ex!.Message.Contains("Unauthorized", StringComparison.InvariantCultureIgnoreCase))
@@ -609,10 +609,10 @@ public partial class EditorStandardItem
 				{
 					if (Photo != null)
 					{
-						Photo.State = OrderResourcePhotoStates.FileUploadCanceled;
+						Photo.State = OrderResourcePhotoStates.Cancelled;
 					}
 				}
-				DisplayItemsChange(OrderResourcePhotoStates.FileUploadCanceled);
+				DisplayItemsChange(OrderResourcePhotoStates.Cancelled);
 				onFinishProcessing?.Invoke(ex.Message);
 				return;
 			}
@@ -661,10 +661,10 @@ public partial class EditorStandardItem
 			{
 				if (filesUploadWithoutView)
 				{
-					Photo.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+					Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 				}
 			}
-			DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+			DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 		}
 		finally
 		{
@@ -690,9 +690,9 @@ public partial class EditorStandardItem
 		{
 			if (filesUploadWithoutView)
 			{
-				Photo!.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+				Photo!.State = OrderResourcePhotoStates.ErrorUploadStorage;
 			}
-			DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+			DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 		}
 		else
 		{
@@ -712,19 +712,19 @@ public partial class EditorStandardItem
 				// Move to successful file upload
 				if (filesUploadWithoutView)
 				{
-					Photo!.State = OrderResourcePhotoStates.Resource;
+					Photo!.State = OrderResourcePhotoStates.OnServer;
 				}
 
-				DisplayItemsChange(OrderResourcePhotoStates.Resource);
+				DisplayItemsChange(OrderResourcePhotoStates.OnServer);
 				onSuccess?.Invoke();
 			}
 			else
 			{
 				if (filesUploadWithoutView)
 				{
-					Photo!.State = OrderResourcePhotoStates.FileErrorOnAzureUpload;
+					Photo!.State = OrderResourcePhotoStates.ErrorUploadStorage;
 				}
-				DisplayItemsChange(OrderResourcePhotoStates.FileErrorOnAzureUpload);
+				DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 			}
 		}
 		onUploadFinish?.Invoke();
@@ -945,7 +945,7 @@ public partial class EditorStandardItem
 	{
 		try
 		{
-			if (ShopProduct.FullFrameOptions == FullFrameOptions.Disable)
+			if (ShopProduct.FullFrameOptions == FullFrameOptions.NotAllowed)
 			{
 				return false;
 			}
@@ -957,10 +957,10 @@ public partial class EditorStandardItem
 			// in-progress, failed, canceled and deleted photos are excluded; the same list appears
 			// in each tool check.
 			if (Photo.IsUploadError ||
-				Photo.State == OrderResourcePhotoStates.FileUploadCanceled ||
-				Photo.State == OrderResourcePhotoStates.FileErrorOnProcess ||
-				Photo.State == OrderResourcePhotoStates.ReadyToUpload ||
-				Photo.State == OrderResourcePhotoStates.UploadInProgress ||
+				Photo.State == OrderResourcePhotoStates.Cancelled ||
+				Photo.State == OrderResourcePhotoStates.ErrorUploadServerProcessing ||
+				Photo.State == OrderResourcePhotoStates.UploadPrepare ||
+				Photo.State == OrderResourcePhotoStates.UploadStorage ||
 				Photo.State == OrderResourcePhotoStates.Deleted)
 			{
 				return false;
@@ -980,7 +980,7 @@ public partial class EditorStandardItem
 		{
 			// My crop needs CropOptions to be exactly Enable, while CropEnabled below accepts any
 			// value except Disable.
-			if (CropOptions != CropOptions.Enable)
+			if (CropOptions != CropOptions.Crop)
 			{
 				return false;
 			}
@@ -989,10 +989,10 @@ public partial class EditorStandardItem
 				return false;
 			}
 			if (Photo.IsUploadError ||
-				Photo.State == OrderResourcePhotoStates.FileUploadCanceled ||
-				Photo.State == OrderResourcePhotoStates.FileErrorOnProcess ||
-				Photo.State == OrderResourcePhotoStates.ReadyToUpload ||
-				Photo.State == OrderResourcePhotoStates.UploadInProgress ||
+				Photo.State == OrderResourcePhotoStates.Cancelled ||
+				Photo.State == OrderResourcePhotoStates.ErrorUploadServerProcessing ||
+				Photo.State == OrderResourcePhotoStates.UploadPrepare ||
+				Photo.State == OrderResourcePhotoStates.UploadStorage ||
 				Photo.State == OrderResourcePhotoStates.Deleted)
 			{
 				return false;
@@ -1010,7 +1010,7 @@ public partial class EditorStandardItem
 	{
 		try
 		{
-			if (CropOptions == CropOptions.Disable)
+			if (CropOptions == CropOptions.NoCrop)
 			{
 				return false;
 			}
@@ -1019,10 +1019,10 @@ public partial class EditorStandardItem
 				return false;
 			}
 			if (Photo.IsUploadError ||
-				Photo.State == OrderResourcePhotoStates.FileUploadCanceled ||
-				Photo.State == OrderResourcePhotoStates.FileErrorOnProcess ||
-				Photo.State == OrderResourcePhotoStates.ReadyToUpload ||
-				Photo.State == OrderResourcePhotoStates.UploadInProgress ||
+				Photo.State == OrderResourcePhotoStates.Cancelled ||
+				Photo.State == OrderResourcePhotoStates.ErrorUploadServerProcessing ||
+				Photo.State == OrderResourcePhotoStates.UploadPrepare ||
+				Photo.State == OrderResourcePhotoStates.UploadStorage ||
 				Photo.State == OrderResourcePhotoStates.Deleted)
 			{
 				return false;
@@ -1051,15 +1051,15 @@ public partial class EditorStandardItem
 				return false;
 			}
 			if (Photo.IsUploadError ||
-				Photo.State == OrderResourcePhotoStates.FileUploadCanceled ||
-				Photo.State == OrderResourcePhotoStates.FileErrorOnProcess ||
-				Photo.State == OrderResourcePhotoStates.ReadyToUpload ||
-				Photo.State == OrderResourcePhotoStates.UploadInProgress ||
+				Photo.State == OrderResourcePhotoStates.Cancelled ||
+				Photo.State == OrderResourcePhotoStates.ErrorUploadServerProcessing ||
+				Photo.State == OrderResourcePhotoStates.UploadPrepare ||
+				Photo.State == OrderResourcePhotoStates.UploadStorage ||
 				Photo.State == OrderResourcePhotoStates.Deleted)
 			{
 				return false;
 			}
-			return (ShopProduct.BorderMode != BorderMode.Disable);
+			return (ShopProduct.BorderMode != BorderMode.NoBorder);
 		}
 		catch (Exception exc)
 		{
@@ -1077,10 +1077,10 @@ public partial class EditorStandardItem
 				return false;
 			}
 			if (Photo.IsUploadError ||
-				Photo.State == OrderResourcePhotoStates.FileUploadCanceled ||
-				Photo.State == OrderResourcePhotoStates.FileErrorOnProcess ||
-				Photo.State == OrderResourcePhotoStates.ReadyToUpload ||
-				Photo.State == OrderResourcePhotoStates.UploadInProgress ||
+				Photo.State == OrderResourcePhotoStates.Cancelled ||
+				Photo.State == OrderResourcePhotoStates.ErrorUploadServerProcessing ||
+				Photo.State == OrderResourcePhotoStates.UploadPrepare ||
+				Photo.State == OrderResourcePhotoStates.UploadStorage ||
 				Photo.State == OrderResourcePhotoStates.Deleted)
 			{
 				return false;
@@ -1104,7 +1104,7 @@ public partial class EditorStandardItem
 		{
 			// DPI and quality follow the active crop mode: the cropper values for Auto, the
 			// full-frame values for FullFrame, and the whole-image values for anything else.
-			if (Crop == Crop.Auto)
+			if (Crop == Crop.Crop)
 			{
 				return DpiCropper;
 			}
@@ -1128,7 +1128,7 @@ public partial class EditorStandardItem
 	{
 		try
 		{
-			if (Crop == Crop.Auto)
+			if (Crop == Crop.Crop)
 			{
 				return QualityCropper;
 			}

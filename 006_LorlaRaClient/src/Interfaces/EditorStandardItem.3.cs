@@ -20,14 +20,14 @@ public partial class EditorStandardItem
             // Forced and white-border-auto modes describe the crop as automatic unless full frame
             // is chosen. Vector products report system cropping, and all others report laboratory
             // cropping.
-            if (CropOptions == CropOptions.Forced || CropOptions == CropOptions.WhiteBordersAuto)
+            if (CropOptions == CropOptions.CentralFixedCrop || CropOptions == CropOptions.CentralLaboCrop)
             {
                 if (Crop == Crop.FullFrame)
                 {
                     return Lng.ShopApp.EditorTileAndPreviewComponents.CroppingFullFrame ?? "";
                 }
 
-                if (ShopProduct!.PhotoProcessing == PhotoProcessing.Vector)
+                if (ShopProduct!.PhotoProcessing == PhotoProcessing.Downloader)
                 {
                     return Lng.ShopApp.EditorTileAndPreviewComponents.CroppingAuto + " " +
                            Lng.ShopApp.EditorTileAndPreviewComponents.CroppingAutoSystem;
@@ -41,16 +41,16 @@ public partial class EditorStandardItem
 
             // The remaining crop modes are described directly. If no mode matches, the result is
             // an empty string.
-            if (Crop == Crop.NoCrop)
+            if (Crop == Crop.None)
             {
                 return Lng.ShopApp.EditorTileAndPreviewComponents.NoCropping ?? "";
             }
 
-            if (Crop == Crop.CustomCrop)
+            if (Crop == Crop.Crop)
             {
                 if (IsCropperAuto)
                 {
-                    if (ShopProduct!.PhotoProcessing == PhotoProcessing.Vector)
+                    if (ShopProduct!.PhotoProcessing == PhotoProcessing.Downloader)
                     {
                         return Lng.ShopApp.EditorTileAndPreviewComponents.CroppingAuto + " " +
                                Lng.ShopApp.EditorTileAndPreviewComponents.CroppingAutoSystem;
@@ -89,20 +89,20 @@ public partial class EditorStandardItem
     [JsonIgnore]
     [IgnoreDataMember]
     [System.Text.Json.Serialization.JsonIgnore]
-    public bool IsEditOptionTextEnabled => EditorType == EditorTypes.CustomEditor &&
+    public bool IsEditOptionTextEnabled => EditorType == EditorTypes.AdvanceEditor &&
                                            ProductItem != null &&
                                            ProductItem.CustomTextOption != ProductCustomTextOption.TextNoAllow;
 
     [JsonIgnore]
     [IgnoreDataMember]
     [System.Text.Json.Serialization.JsonIgnore]
-    public bool IsEditOptionCropEnabled => CropOptions == CropOptions.Customer ||
-                                           !(ShopProduct.FullFrameOptions == FullFrameOptions.AllowInternalProcessing);
+    public bool IsEditOptionCropEnabled => CropOptions == CropOptions.Crop ||
+                                           !(ShopProduct.FullFrameOptions == FullFrameOptions.Fill);
 
     [JsonIgnore]
     [IgnoreDataMember]
     [System.Text.Json.Serialization.JsonIgnore]
-    public bool IsEditOptionBorderEnabled => EditorType != EditorTypes.CustomEditor &&
+    public bool IsEditOptionBorderEnabled => EditorType != EditorTypes.AdvanceEditor &&
                                              ShopProduct.BorderMode != BorderOptions.NoBorder;
 
     // Operations edition info
@@ -390,14 +390,14 @@ public partial class EditorStandardItem
             // to no crop for NoCustomer. Any other option throws.
             switch (CropOptions)
             {
-                case CropOptions.WhiteBordersAuto:
-                case CropOptions.Forced:
-                case CropOptions.Customer:
-                    Crop = Crop.CustomCrop;
+                case CropOptions.CentralLaboCrop:
+                case CropOptions.CentralFixedCrop:
+                case CropOptions.Crop:
+                    Crop = Crop.Crop;
                     break;
 
-                case CropOptions.NoCustomer:
-                    Crop = Crop.NoCrop;
+                case CropOptions.NoCrop:
+                    Crop = Crop.None;
                     break;
 
                 default:
@@ -467,13 +467,13 @@ public partial class EditorStandardItem
             CropInfo.SetAsEmptyCrop();
             CropInfoSetScaleX(1);
             CropInfoSetRotate(0);
-            Crop = Crop.CustomCrop;
+            Crop = Crop.Crop;
 
             IsCropperAuto = true;
 
             // The border is cleared first so that OperationWhiteBorder sees an actual change and
             // reapplies the white border to the new automatic box.
-            if (Border == Border.WhiteBorder)
+            if (Border == Border.WithBorder)
             {
                 Border = Border.NoBorder;
 
@@ -483,7 +483,7 @@ public partial class EditorStandardItem
                     await displayItem.Cropper.ResetCropperAsync();
                 }
 
-                await OperationWhiteBorder(displayItem, Border.WhiteBorder);
+                await OperationWhiteBorder(displayItem, Border.WithBorder);
             }
             else
             {
@@ -724,10 +724,10 @@ public partial class EditorStandardItem
             // White borders add the border on both sides of each edge, so the printed area used
             // for DPI is the product size plus twice the border. A 2 mm border on a 100 x 150 mm
             // product gives 104 x 154 mm.
-            decimal productWidthWithBorderMm = GetProductWidthMm() + (Border == Border.WhiteBorder
+            decimal productWidthWithBorderMm = GetProductWidthMm() + (Border == Border.WithBorder
                 ? new decimal(2) * ShopProduct.BorderSizeMm
                 : decimal.Zero);
-            decimal productHeightWithBorderMm = GetProductHeightMm() + (Border == Border.WhiteBorder
+            decimal productHeightWithBorderMm = GetProductHeightMm() + (Border == Border.WithBorder
                 ? new decimal(2) * ShopProduct.BorderSizeMm
                 : decimal.Zero);
 
@@ -783,15 +783,15 @@ public partial class EditorStandardItem
                 // cover every value whenever MinimumDpi is below OptimumDpi.
                 if (DpiImage >= ShopProduct.OptimumDpi)
                 {
-                    QualityImage = PhotoDpiQuality.Good;
+                    QualityImage = PhotoDpiQuality.OK;
                 }
                 else if (DpiImage < ShopProduct.OptimumDpi && DpiImage > ShopProduct.MinimumDpi)
                 {
-                    QualityImage = PhotoDpiQuality.Medium;
+                    QualityImage = PhotoDpiQuality.Warning;
                 }
                 else if (DpiImage <= ShopProduct.MinimumDpi || DpiImage == 0)
                 {
-                    QualityImage = PhotoDpiQuality.Bad;
+                    QualityImage = PhotoDpiQuality.ToLowRes;
                 }
                 else
                 {
@@ -803,15 +803,15 @@ public partial class EditorStandardItem
             {
                 if (DpiCropper >= ShopProduct.OptimumDpi)
                 {
-                    QualityCropper = PhotoDpiQuality.Good;
+                    QualityCropper = PhotoDpiQuality.OK;
                 }
                 else if (DpiCropper < ShopProduct.OptimumDpi && DpiCropper > ShopProduct.MinimumDpi)
                 {
-                    QualityCropper = PhotoDpiQuality.Medium;
+                    QualityCropper = PhotoDpiQuality.Warning;
                 }
                 else if (DpiCropper <= ShopProduct.MinimumDpi || DpiCropper == 0)
                 {
-                    QualityCropper = PhotoDpiQuality.Bad;
+                    QualityCropper = PhotoDpiQuality.ToLowRes;
                 }
                 else
                 {
@@ -823,15 +823,15 @@ public partial class EditorStandardItem
             {
                 if (DpiFullFrame >= ShopProduct.OptimumDpi)
                 {
-                    QualityFullFrame = PhotoDpiQuality.Good;
+                    QualityFullFrame = PhotoDpiQuality.OK;
                 }
                 else if (DpiFullFrame < ShopProduct.OptimumDpi && DpiFullFrame > ShopProduct.MinimumDpi)
                 {
-                    QualityFullFrame = PhotoDpiQuality.Medium;
+                    QualityFullFrame = PhotoDpiQuality.Warning;
                 }
                 else if (DpiFullFrame <= ShopProduct.MinimumDpi || DpiFullFrame == 0)
                 {
-                    QualityFullFrame = PhotoDpiQuality.Bad;
+                    QualityFullFrame = PhotoDpiQuality.ToLowRes;
                 }
                 else
                 {
@@ -850,7 +850,7 @@ public partial class EditorStandardItem
     {
         try
         {
-            if (Border == Border.WhiteBorder)
+            if (Border == Border.WithBorder)
             {
                 FullFrameDisplayBorder = ShopProduct.BorderSizePx;
             }

@@ -34,7 +34,7 @@ public partial class EditorStandardItem
 
                 // A cancelled token source is reset or replaced for every state except
                 // LoadingStop, so a photo stopped earlier can be loaded again with a usable token.
-                if (Photo.State != OrderResourcePhotoStates.LoadingStop && Photo != null && Photo.CancellationTokenSource.IsCancellationRequested)
+                if (Photo.State != OrderResourcePhotoStates.Cancelled && Photo != null && Photo.CancellationTokenSource.IsCancellationRequested)
                 {
                     // TryReset fails once the source has been cancelled, so a fresh source is
                     // assigned instead of reusing it.
@@ -47,7 +47,7 @@ public partial class EditorStandardItem
 
             switch (editorPhotoStates)
             {
-                case var _ when editorPhotoStates == OrderResourcePhotoStates.Uploading || editorPhotoStates == OrderResourcePhotoStates.UploadingWithError || editorPhotoStates == OrderResourcePhotoStates.UploadingWithWarnings:
+                case var _ when editorPhotoStates == OrderResourcePhotoStates.UploadStorage || editorPhotoStates == OrderResourcePhotoStates.ErrorUploadStorage || editorPhotoStates == OrderResourcePhotoStates.UploadServerProcessing:
 
                     // Index loops over DisplayItems re-check the count inside the body, because an
                     // invoked UI callback may shrink the list while the loop runs.
@@ -62,9 +62,9 @@ public partial class EditorStandardItem
                     }
                     break;
 
-                case var _ when editorPhotoStates == OrderResourcePhotoStates.Loaded || editorPhotoStates == OrderResourcePhotoStates.NotLoaded || editorPhotoStates == OrderResourcePhotoStates.Loading || editorPhotoStates == OrderResourcePhotoStates.LoadingWithError:
+                case var _ when editorPhotoStates == OrderResourcePhotoStates.SuccessUploadThumbnail || editorPhotoStates == OrderResourcePhotoStates.UploadPrepare || editorPhotoStates == OrderResourcePhotoStates.UploadThumbnail || editorPhotoStates == OrderResourcePhotoStates.ErrorUploadThumbnail:
 
-                    if (editorPhotoStates == OrderResourcePhotoStates.Loaded)
+                    if (editorPhotoStates == OrderResourcePhotoStates.SuccessUploadThumbnail)
                     {
                         for (int i = 0; i < DisplayItems.Count; i++)
                         {
@@ -89,7 +89,7 @@ public partial class EditorStandardItem
                     DisplayItemsRefreshUi();
                     break;
 
-                case var _ when editorPhotoStates == OrderResourcePhotoStates.LoadingStop:
+                case var _ when editorPhotoStates == OrderResourcePhotoStates.Cancelled:
                     // Cancel(true) throws callback exceptions at once instead of collecting them
                     // into an AggregateException.
                     Photo?.CancellationTokenSource.Cancel(true);
@@ -105,7 +105,7 @@ public partial class EditorStandardItem
 
                     break;
 
-                case OrderResourcePhotoStates.ClearEditor:
+                case OrderResourcePhotoStates.Deleted:
 
                     if (Photo != null)
                     {
@@ -149,11 +149,11 @@ public partial class EditorStandardItem
             // its handling above.
             switch (editorPhotoStates)
             {
-                case OrderResourcePhotoStates.Loaded:
-                case OrderResourcePhotoStates.NotLoaded:
-                case OrderResourcePhotoStates.Uploaded:
-                case OrderResourcePhotoStates.Loading:
-                case OrderResourcePhotoStates.LoadingWithError:
+                case OrderResourcePhotoStates.SuccessUploadThumbnail:
+                case OrderResourcePhotoStates.UploadPrepare:
+                case OrderResourcePhotoStates.OnServer:
+                case OrderResourcePhotoStates.UploadThumbnail:
+                case OrderResourcePhotoStates.ErrorUploadThumbnail:
                     break;
 
                 default:
@@ -162,10 +162,10 @@ public partial class EditorStandardItem
 
             // With SingleCustom no cropper is created automatically, so the loop below never runs
             // for it.
-            if (CropOptions == CropOptions.SingleCustom)
+            if (CropOptions == CropOptions.NoCrop)
                 return;
 
-            if (CropOptions != CropOptions.SingleCustom)
+            if (CropOptions != CropOptions.NoCrop)
             {
                 for (int i = 0; i < DisplayItems.Count; i++)
                 {
@@ -173,7 +173,7 @@ public partial class EditorStandardItem
                     if (i < DisplayItems.Count)
                     {
                         var item = DisplayItems[i];
-                        if (Crop == Crop.Automatic)
+                        if (Crop == Crop.Crop)
                             await TryCreateCropper(item);
                     }
                 }
@@ -239,7 +239,7 @@ public partial class EditorStandardItem
                         // The 50 ms pause gives the re-rendered image time to appear before a new
                         // cropper is attached to it.
                         await Task.Delay(50);
-                        if (Crop == Crop.Automatic)
+                        if (Crop == Crop.Crop)
                         {
                             var repair = await TryCreateCropper(item, GetAspectRatio(CropInfo));
                             sb.AppendLine($"\n Repair status: {repair}");
@@ -335,7 +335,7 @@ public partial class EditorStandardItem
 
                                 await Task.Delay(5);
 
-                                if (Crop == Crop.Automatic)
+                                if (Crop == Crop.Crop)
                                     await TryCreateCropper(view, aspectRatioOld);
                             }
                         }
@@ -344,7 +344,7 @@ public partial class EditorStandardItem
 
                 // When croppers are not automatic, the remaining live views are still refreshed so
                 // they show the item's removal.
-                if (Crop != Crop.Automatic)
+                if (Crop != Crop.Crop)
                 {
                     for (int i = 0; i < DisplayItems.Count; i++)
                     {
@@ -398,7 +398,7 @@ public partial class EditorStandardItem
         {
             // Crop is set to Automatic while IsCropperAuto is cleared, which marks this cropper as
             // user-driven rather than auto-created.
-            Crop = Crop.Automatic;
+            Crop = Crop.Crop;
             IsCropperAuto = false;
             if (displayItem != null)
                 displayItem.RefreshUiEvent();
@@ -469,7 +469,7 @@ public partial class EditorStandardItem
     /// Copies the thumbnail's source size onto Photo, using 0 when a dimension is missing. The
     /// tuple is passed by ref but is only read.
     /// </summary>
-    private void SetNativeThumbnailPhoto(ref (PhotoFileInfo photo, MpkLoggerBase uploadLog) input)
+    private void SetNativeThumbnailPhoto(ref (LorlaRa.Client.PlatformsBase.Photo photo, PtMpkLoggerBase uploadLog) input)
     {
         try
         {

@@ -52,7 +52,7 @@ public partial class EditorStandardItem
         if (Photo == null)
         {
             uploadLog?.Fatal("Photo is null");
-            DisplayItemsChange(OrderResourcePhotoStates.Error);
+            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
             return;
         }
 
@@ -64,10 +64,10 @@ public partial class EditorStandardItem
         {
             // Only a photo still in New is processed, so a repeated call for the same photo does
             // nothing once it has moved to Uploading or a later state.
-            if (Photo.State == OrderResourcePhotoStates.New)
+            if (Photo.State == OrderResourcePhotoStates.UploadPrepare)
             {
-                Photo.State = OrderResourcePhotoStates.Uploading;
-                DisplayItemsChange(OrderResourcePhotoStates.Uploading);
+                Photo.State = OrderResourcePhotoStates.UploadThumbnail;
+                DisplayItemsChange(OrderResourcePhotoStates.UploadThumbnail);
 
                 // Cancelling either the editor's source or the photo's own source cancels this
                 // run; the linked source is disposed when the block ends.
@@ -83,7 +83,7 @@ public partial class EditorStandardItem
                         .AddParams("Photo Uid", Photo?.UId.ToString())
                         .AddParams("Photo state", Photo?.State.ToString());
 
-                    DisplayItemsChange(OrderResourcePhotoStates.Error);
+                    DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
                     return;
                 }
 
@@ -94,7 +94,7 @@ public partial class EditorStandardItem
                         .AddParams("Photo Uid", Photo?.UId.ToString())
                         .AddParams("Photo state", Photo?.State.ToString());
 
-                    DisplayItemsChange(OrderResourcePhotoStates.Error);
+                    DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
                     return;
                 }
 
@@ -155,7 +155,7 @@ public partial class EditorStandardItem
                 // gets Error2 and loses its native handle, although its thumbnail stays set.
                 if (Photo.FileSize > ConverterExtension.ConvertMegabytesToBytes(maxFileSize))
                 {
-                    DisplayItemsChange(OrderResourcePhotoStates.Error2);
+                    DisplayItemsChange(OrderResourcePhotoStates.FileToBig);
                     Photo.NativeFileHandle = null;
                 }
                 else if (photo.Corrupted)
@@ -164,12 +164,12 @@ public partial class EditorStandardItem
                         "PhotoUid",$"{Photo.UId}",
                     "PhotoName", Photo.Name
                     ]);
-                    DisplayItemsChange(OrderResourcePhotoStates.Error);
+                    DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
                 }
                 else
                 {
                     DisplayItemsInitBlob();
-                    DisplayItemsChange(OrderResourcePhotoStates.Uploaded);
+                    DisplayItemsChange(OrderResourcePhotoStates.SuccessUploadThumbnail);
                 }
 
                 // onUploadFinish runs once on success here or once in the catch block, but never
@@ -193,7 +193,7 @@ public partial class EditorStandardItem
             // and reported as Error.
             if (ex is OperationCanceledException)
             {
-                DisplayItemsChange(OrderResourcePhotoStates.Canceled);
+                DisplayItemsChange(OrderResourcePhotoStates.Cancelled);
             }
             else
             {
@@ -201,7 +201,7 @@ public partial class EditorStandardItem
                     "PhotoUid",$"{Photo.UId}",
                     "PhotoName", Photo.Name
                 ]);
-                DisplayItemsChange(OrderResourcePhotoStates.Error);
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
             }
             onUploadFinish();
         }
@@ -229,10 +229,10 @@ public partial class EditorStandardItem
 
         try
         {
-            if (Photo.State == OrderResourcePhotoStates.New)
+            if (Photo.State == OrderResourcePhotoStates.UploadPrepare)
             {
-                Photo.State = OrderResourcePhotoStates.Uploading;
-                DisplayItemsChange(OrderResourcePhotoStates.Uploading);
+                Photo.State = OrderResourcePhotoStates.UploadThumbnail;
+                DisplayItemsChange(OrderResourcePhotoStates.UploadThumbnail);
 
                 using var linkTokenSource = CancellationTokenSource.CreateLinkedTokenSource(CancellationTokenSource.Token, Photo.CancellationTokenSource.Token);
                 var cancelToken = linkTokenSource.Token;
@@ -274,19 +274,19 @@ public partial class EditorStandardItem
 
                             if (Photo.FileSize > ConverterExtension.ConvertMegabytesToBytes(maxFileSize))
                             {
-                                DisplayItemsChange(OrderResourcePhotoStates.Error2);
+                                DisplayItemsChange(OrderResourcePhotoStates.FileToBig);
                                 Photo.WebFileHandle = null;
 
                             }
                             else
                             {
                                 DisplayItemsInitBlob();
-                                DisplayItemsChange(OrderResourcePhotoStates.Uploaded);
+                                DisplayItemsChange(OrderResourcePhotoStates.SuccessUploadThumbnail);
                             }
                         }
                         else
                         {
-                            DisplayItemsChange(OrderResourcePhotoStates.Error);
+                            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
                             // No warning is logged when the null data comes from a cancelled run.
                             if (!cancelToken.IsCancellationRequested && uploadLog != null)
                             {
@@ -308,7 +308,7 @@ public partial class EditorStandardItem
                                 "PhotoName", Photo.Name
                             ]);
                         }
-                        DisplayItemsChange(OrderResourcePhotoStates.Error);
+                        DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
                     }
                     // The check icon is set even when the JavaScript step ended in an error state.
                     SetClassForIcon("fa fa-check text-success");
@@ -318,13 +318,13 @@ public partial class EditorStandardItem
                 {
                     if (Photo.FileSize > ConverterExtension.ConvertMegabytesToBytes(maxFileSize))
                     {
-                        DisplayItemsChange(OrderResourcePhotoStates.Error2);
+                        DisplayItemsChange(OrderResourcePhotoStates.FileToBig);
                         Photo.WebFileHandle = null;
 
                     }
                     else
                     {
-                        DisplayItemsChange(OrderResourcePhotoStates.Uploaded);
+                        DisplayItemsChange(OrderResourcePhotoStates.SuccessUploadThumbnail);
                     }
                     onUploadFinish();
                 }
@@ -338,7 +338,7 @@ public partial class EditorStandardItem
         {
             if (ex is OperationCanceledException)
             {
-                DisplayItemsChange(OrderResourcePhotoStates.Canceled);
+                DisplayItemsChange(OrderResourcePhotoStates.Cancelled);
             }
             else
             {
@@ -347,7 +347,7 @@ public partial class EditorStandardItem
                     uploadLog.Warn("Unexpected exception", ex, ["Uid", $"{Photo.UId}",
                     "PhotoName", Photo.Name]);
                 }
-                DisplayItemsChange(OrderResourcePhotoStates.Error);
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
             }
 
             onUploadFinish();

@@ -23,13 +23,13 @@ public partial class EditorStandardItem
 
             // Early exit before any JS call, so an item that already has a cropper or one in
             // progress is not set up twice.
-            if (CropOptions != CropOptions.NoPosibleEdit
+            if (CropOptions != CropOptions.NoCrop
                 && (displayItem.Cropper?.IsInitialized == true || displayItem.Cropper?.IsStartInitialization == true))
                 return true;
 
             // Photos still being converted only get a cropper once their state is Ok or
             // Posterized.
-            if (Photo.NeedConvert && Photo.State is not OrderResourcePhotoStates.Ok and not OrderResourcePhotoStates.Posterized)
+            if (Photo.NeedConvert && Photo.State is not OrderResourcePhotoStates.OnServer and not OrderResourcePhotoStates.OnStorage)
                 return false;
 
             var cropperCreated = false;
@@ -52,7 +52,7 @@ public partial class EditorStandardItem
 
             // Checked again because the awaited JS call above lets another call start
             // initialization meanwhile.
-            if (CropOptions != CropOptions.NoPosibleEdit
+            if (CropOptions != CropOptions.NoCrop
                 && (displayItem.Cropper?.IsInitialized == true || displayItem.Cropper?.IsStartInitialization == true))
                 return true;
 
@@ -77,8 +77,8 @@ public partial class EditorStandardItem
             if (string.IsNullOrEmpty(displayItem.ImageUrl))
                 return false;
 
-            if (CropOptions != CropOptions.NoPosibleEdit
-                && (Photo.State is OrderResourcePhotoStates.LowQuality or OrderResourcePhotoStates.Overexposed or OrderResourcePhotoStates.Cuted or OrderResourcePhotoStates.Ok or OrderResourcePhotoStates.Posterized)
+            if (CropOptions != CropOptions.NoCrop
+                && (Photo.State is OrderResourcePhotoStates.SuccessUploadThumbnail or OrderResourcePhotoStates.UploadStorage or OrderResourcePhotoStates.UploadServerProcessing or OrderResourcePhotoStates.OnServer or OrderResourcePhotoStates.OnStorage)
                 && !string.IsNullOrEmpty(displayItem.ImageUrl))
             {
                 var semaphoreEntered = false;
@@ -104,7 +104,7 @@ public partial class EditorStandardItem
                     if (displayItem.Cropper == null)
                         displayItem.Cropper = new Cropper2Js(JsRuntime);
 
-                    if (!displayItem.Cropper.IsInitialized && !displayItem.Cropper.IsStartInitialization && Photo.CanEdit && Photo.State is OrderResourcePhotoStates.LowQuality or OrderResourcePhotoStates.Overexposed or OrderResourcePhotoStates.Cuted or OrderResourcePhotoStates.Ok or OrderResourcePhotoStates.Posterized)
+                    if (!displayItem.Cropper.IsInitialized && !displayItem.Cropper.IsStartInitialization && Photo.CanEdit && Photo.State is OrderResourcePhotoStates.SuccessUploadThumbnail or OrderResourcePhotoStates.UploadStorage or OrderResourcePhotoStates.UploadServerProcessing or OrderResourcePhotoStates.OnServer or OrderResourcePhotoStates.OnStorage)
                     {
                         // The image is shown at full opacity while the cropper measures it; the
                         // finally block always resets it.
@@ -133,7 +133,7 @@ public partial class EditorStandardItem
 
                         // Photo state is checked again because it can change during the awaited
                         // Create call.
-                        if (createResult is { Status: true } && Photo.CanEdit && Photo.State is OrderResourcePhotoStates.LowQuality or OrderResourcePhotoStates.Overexposed or OrderResourcePhotoStates.Cuted or OrderResourcePhotoStates.Ok or OrderResourcePhotoStates.Posterized)
+                        if (createResult is { Status: true } && Photo.CanEdit && Photo.State is OrderResourcePhotoStates.SuccessUploadThumbnail or OrderResourcePhotoStates.UploadStorage or OrderResourcePhotoStates.UploadServerProcessing or OrderResourcePhotoStates.OnServer or OrderResourcePhotoStates.OnStorage)
                         {
                             // Orientation is set before reading crop info and again after size,
                             // dpi and quality are set.
@@ -294,7 +294,7 @@ public partial class EditorStandardItem
 
             // The retry runs only when Crop is CropNotAllow; its result is ignored and this call
             // still returns null.
-            if (Crop == Crop.CropNotAllow)
+            if (Crop == Crop.Crop)
                 await TryCreateCropper(displayItem, aspectRatio);
 
             return null;

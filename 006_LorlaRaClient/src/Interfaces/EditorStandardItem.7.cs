@@ -30,7 +30,7 @@ public partial class EditorStandardItem
             {
                 uploadLog?.Fatal("Photo is null", "EditorStandardItem.UploadServer");
 
-                DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                 return;
             }
 
@@ -41,9 +41,9 @@ public partial class EditorStandardItem
                 uploadLog?.Fatal("CurrentTry is 3", "EditorStandardItem.UploadServer");
                 
                 if (filesUploadWithoutView)
-                    Photo.State = OrderResourcePhotoStates.NotUploaded;
+                    Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
-                DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                 return;
             }
             
@@ -53,18 +53,18 @@ public partial class EditorStandardItem
 
             // With a view, only a Ready photo is uploaded; without a view, the Uploading check
             // below is what blocks a duplicate upload.
-            if (Photo.State != OrderResourcePhotoStates.Ready && !filesUploadWithoutView)
+            if (Photo.State != OrderResourcePhotoStates.SuccessUploadThumbnail && !filesUploadWithoutView)
                 return;
             
-            if (Photo.State == OrderResourcePhotoStates.Uploading)
+            if (Photo.State == OrderResourcePhotoStates.UploadStorage)
                 return;
             
             // Photo.State is only written directly when there is no view; otherwise
             // DisplayItemsChange carries the state.
             if (filesUploadWithoutView)
-                Photo.State = OrderResourcePhotoStates.Uploading;
+                Photo.State = OrderResourcePhotoStates.UploadStorage;
             
-            DisplayItemsChange(OrderResourcePhotoStates.Uploading);
+            DisplayItemsChange(OrderResourcePhotoStates.UploadStorage);
 
             // Either the editor-wide token or the per-photo token cancels the upload.
             var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(CancellationTokenSource.Token, Photo.CancellationTokenSource.Token);
@@ -97,18 +97,18 @@ public partial class EditorStandardItem
                         }
 
                         if (filesUploadWithoutView)
-                            Photo.State = OrderResourcePhotoStates.NotUploaded;
+                            Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
-                        DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                        DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                         return;
                     }
                 }
                 catch (Exception)
                 {
                     if (filesUploadWithoutView)
-                        Photo.State = OrderResourcePhotoStates.NotUploaded;
+                        Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
-                    DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                    DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                     return;
                 }
             }
@@ -124,9 +124,9 @@ public partial class EditorStandardItem
                         uploadLog?.Fatal("Photo.NativeFileHandle is null", "EditorStandardItem.UploadServer");
 
                         if (filesUploadWithoutView)
-                            Photo.State = OrderResourcePhotoStates.NotUploaded;
+                            Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
-                        DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                        DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                         return;
                     }
 
@@ -135,9 +135,9 @@ public partial class EditorStandardItem
                         uploadLog?.Fatal("Gallery.Instance is null", "EditorStandardItem.UploadServer");
 
                         if (filesUploadWithoutView)
-                            Photo.State = OrderResourcePhotoStates.NotUploaded;
+                            Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
-                        DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                        DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                         return;
                     }
 
@@ -201,16 +201,16 @@ public partial class EditorStandardItem
                     if (result != 201)
                     {
                         if (filesUploadWithoutView)
-                            Photo.State = OrderResourcePhotoStates.NotUploaded;
+                            Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
-                        DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                        DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                         return;
                     }
 
                     if (filesUploadWithoutView)
-                        Photo.State = OrderResourcePhotoStates.Uploaded;
+                        Photo.State = OrderResourcePhotoStates.OnStorage;
                 
-                    DisplayItemsChange(OrderResourcePhotoStates.Uploaded);
+                    DisplayItemsChange(OrderResourcePhotoStates.OnStorage);
                     
                     onSuccess?.Invoke();
                 }
@@ -228,7 +228,7 @@ public partial class EditorStandardItem
                             var tempItem = new PtLogItem("Upload stream - WARN", PtLogLevel.Info)
                                 .SetSource("EditorStandardItem.UploadServer")
                                 .SetException(e)
-                                .SetLevel(PtLogLevel.Warn)
+                                .SetLevel(PtLogLevel.Warning)
                                 .AddParam("Photo name", Photo?.Name)
                                 .AddParam("Photo Uid", Photo?.UId.ToString())
                                 .AddParam("Photo state", Photo?.State.ToString());
@@ -259,7 +259,7 @@ public partial class EditorStandardItem
                         // The state goes back to Ready before the recursive call, because the
                         // nested attempt returns early unless the photo is Ready or it runs
                         // without a view.
-                        Photo.State = OrderResourcePhotoStates.Ready;
+                        Photo.State = OrderResourcePhotoStates.SuccessUploadThumbnail;
 
                         try
                         {
@@ -297,9 +297,9 @@ public partial class EditorStandardItem
                             }
 
                             if (filesUploadWithoutView)
-                                Photo.State = OrderResourcePhotoStates.NotUploaded;
+                                Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
-                            DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
 
                             if (!linkedCts.IsCancellationRequested)
                                 uploadLog?.Error("Storage UploadOrderResource throw an exception", exception, "EditorStandardItem.UploadServer", 2372, "PhotoUid", $"{Photo.UId}", "PhotoName", Photo.Name);
@@ -318,15 +318,15 @@ public partial class EditorStandardItem
                     uploadLog?.Fatal($"Some data is null (sessionService.Order == null: {sessionService.Order == null} / sessionService.Shop == null: {sessionService.Shop == null} )", "EditorStandardItem.UploadServer");
 
                     if (filesUploadWithoutView && Photo != null)
-                        Photo.State = OrderResourcePhotoStates.NotUploaded;
+                        Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
                     
-                    DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                    DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                     return;
                 }
                 
                 // Server processing is started without an await, so this method returns before
                 // that processing finishes.
-                if (EditorType == EditorTypes.Orders)
+                if (EditorType == EditorTypes.AdvanceEditor)
                     // ReSharper disable once MethodHasAsyncOverloadWithCancellationToken
                     ServerProcessing(fileApiService, fileApiJavaScriptService, sessionService, null, exifInfo: null, onSuccess: null, onUploadFinish: null, filesUploadWithoutView);
             }
@@ -343,9 +343,9 @@ public partial class EditorStandardItem
             if (ex is OperationCanceledException)
             {
                 if (filesUploadWithoutView && Photo != null)
-                    Photo.State = OrderResourcePhotoStates.UploadInterrupted;
+                    Photo.State = OrderResourcePhotoStates.Cancelled;
             
-                DisplayItemsChange(OrderResourcePhotoStates.UploadInterrupted);
+                DisplayItemsChange(OrderResourcePhotoStates.Cancelled);
             }
             else if (ex is AggregateException aggregateException)
             {
@@ -358,7 +358,7 @@ public partial class EditorStandardItem
                         var tempItem = new PtLogItem("AggregateException - Azure Timeout", PtLogLevel.Info)
                                 .SetSource("EditorStandardItem.UploadServer")
                                 .SetException(ex)
-                                .SetLevel(PtLogLevel.Warn)
+                                .SetLevel(PtLogLevel.Warning)
                                 .AddParam("Photo name", Photo?.Name)
                                 .AddParam("Photo Uid", Photo?.UId.ToString())
                                 .AddParam("Photo state", Photo?.State.ToString());
@@ -371,7 +371,7 @@ public partial class EditorStandardItem
                     var tempItem = new PtLogItem("AggregateException", PtLogLevel.Info)
                         .SetSource("EditorStandardItem.UploadServer")
                         .SetException(ex)
-                        .SetLevel(PtLogLevel.Warn)
+                        .SetLevel(PtLogLevel.Warning)
                         .AddParam("Photo name", Photo?.Name)
                         .AddParam("Photo Uid", Photo?.UId.ToString())
                         .AddParam("Photo state", Photo?.State.ToString());
@@ -380,9 +380,9 @@ public partial class EditorStandardItem
                 }
 
                 if (filesUploadWithoutView && Photo != null)
-                    Photo.State = OrderResourcePhotoStates.NotUploaded;
+                    Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
-                DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
             }
             else
             {
@@ -400,9 +400,9 @@ public partial class EditorStandardItem
                 }
 
                 if (filesUploadWithoutView && Photo != null)
-                    Photo.State = OrderResourcePhotoStates.NotUploaded;
+                    Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
 
-                DisplayItemsChange(OrderResourcePhotoStates.NotUploaded);
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
             }
         }
         finally

@@ -33,8 +33,8 @@ public partial class EditorStandardItem
         if (Photo == null)
         {
             Photo?.LogFatal("Photo is null", uploadLog);
-            if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.Error;
-            DisplayItemsChange(OrderResourcePhotoStates.Error);
+            if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
             return;
         }
 
@@ -43,8 +43,8 @@ public partial class EditorStandardItem
         if(currentTry == 3)
         {
             Photo?.LogFatal("CurrentTry is 3", uploadLog);
-            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-            DisplayItemsChange(OrderResourcePhotoStates.Error);
+            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
             return;
         }
 
@@ -55,17 +55,17 @@ public partial class EditorStandardItem
         {
             // In background mode (filesUploadWithoutView) only a photo in state Completed is
             // uploaded. In view mode the state is not checked here.
-            if (Photo.State == OrderResourcePhotoStates.Completed || filesUploadWithoutView == false)
+            if (Photo.State == OrderResourcePhotoStates.SuccessUploadThumbnail || filesUploadWithoutView == false)
             {
                 // An upload already in progress for this photo is left alone, so no duplicate
                 // upload starts.
-                if (Photo.State == OrderResourcePhotoStates.UploadingToAzure)
+                if (Photo.State == OrderResourcePhotoStates.UploadStorage)
                 {
                     return;
                 }
 
-                if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.UploadingToAzure;
-                DisplayItemsChange(OrderResourcePhotoStates.UploadingToAzure);
+                if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.UploadStorage;
+                DisplayItemsChange(OrderResourcePhotoStates.UploadStorage);
 
 
                 // The editor token is linked with the photo's own token. Cancelling either one
@@ -78,8 +78,8 @@ public partial class EditorStandardItem
                 if (sasToken == null || sasToken.Uri == null)
                 {
                     Photo.Log(z => z.AddException(new Exception("Token is null")).SetLevel(PtLogLevel.Fatal), uploadLog);
-                    if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-                    DisplayItemsChange(OrderResourcePhotoStates.Error);
+                    if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                    DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                     return;
                 }
 
@@ -102,7 +102,7 @@ public partial class EditorStandardItem
                             {
                                 PtLogItem uploadLogItem = new PtLogItem("Load stream (WEB) - FAILED");
                                 uploadLogItem.SetSource(nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
-                                uploadLogItem.SetLevel(PtLogLevel.Warn);
+                                uploadLogItem.SetLevel(PtLogLevel.Warning);
                                 uploadLogItem.AddParam("Photo name", Photo?.Name);
                                 uploadLogItem.AddParam("Photo Uid", Photo?.UId.ToString());
                                 uploadLogItem.AddParam("Photo state", Photo?.State.ToString());
@@ -141,22 +141,22 @@ public partial class EditorStandardItem
                         if (Photo.NativeFileHandle == null)
                         {
                             Photo?.LogFatal("Photo.NativeFileHandle is null", uploadLog);
-                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-                            DisplayItemsChange(OrderResourcePhotoStates.Error);
+                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                             return;
                         }
                         if (Gallery.Instance == null)
                         {
                             Photo?.LogFatal("Gallery.Instance is null", uploadLog);
-                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-                            DisplayItemsChange(OrderResourcePhotoStates.Error);
+                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                             return;
                         }
 
                         var fileLoadStreamNoAwait = new ImageReadStream();
                         try
                         {
-                            fileLoadStreamNoAwait.Initialize(Photo.NativeFileHandle!, Gallery.Instance);
+                            fileLoadStreamNoAwait.Initialize(Photo.NativeFileHandle!, Gallery.Instance, false);
                             fileLoadStream = fileLoadStreamNoAwait;
                         }
                         catch (Exception ex)
@@ -176,7 +176,7 @@ public partial class EditorStandardItem
                                 // created, so the failed attempt does not keep its file handle.
                                 fileLoadStreamNoAwait?.Close();
                                 fileLoadStreamNoAwait = new ImageReadStream();
-                                fileLoadStreamNoAwait.Initialize(Photo.NativeFileHandle!, Gallery.Instance);
+                                fileLoadStreamNoAwait.Initialize(Photo.NativeFileHandle!, Gallery.Instance, false);
                                 fileLoadStream = fileLoadStreamNoAwait;
                             }
                             catch(Exception ex2) 
@@ -206,8 +206,8 @@ public partial class EditorStandardItem
                            },
                             token);
 
-                        if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Uploading;
-                        DisplayItemsChange(OrderResourcePhotoStates.Uploading);
+                        if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.OnStorage;
+                        DisplayItemsChange(OrderResourcePhotoStates.OnStorage);
                     }
                     catch (Exception ex)
                     {
@@ -216,7 +216,7 @@ public partial class EditorStandardItem
                             var log = new PtLogItem("Upload stream - WARN");
                             log.SetSource(nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
                             log.SetException(ex);
-                            log.SetLevel(PtLogLevel.Warn);
+                            log.SetLevel(PtLogLevel.Warning);
                             log.AddParam("Photo name", Photo?.Name);
                             log.AddParam("Photo Uid", Photo?.UId.ToString());
                             log.AddParam("Photo state", Photo?.State.ToString());
@@ -268,7 +268,7 @@ public partial class EditorStandardItem
                                 // Completed is the state that lets UploadStorageDotNet pass its
                                 // state gate. The semaphore is released before handing over,
                                 // because the retry waits on the same semaphore.
-                                Photo.State = OrderResourcePhotoStates.Completed;
+                                Photo.State = OrderResourcePhotoStates.SuccessUploadThumbnail;
                                 try
                                 {
                                     Photo.StreamSemaphoreRelease();
@@ -285,8 +285,8 @@ public partial class EditorStandardItem
                         }
                         else
                         {
-                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-                            DisplayItemsChange(OrderResourcePhotoStates.Error);
+                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                         }
 
                         return;
@@ -299,14 +299,14 @@ public partial class EditorStandardItem
                     if (this.sessionService.Order == null || this.sessionService.Shop == null)
                     {
                         uploadLog?.Fatal($"Some data is null (sessionService.Order == null: {this.sessionService.Order == null} / sessionService.Shop == null: {this.sessionService.Shop == null} )");
-                        if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.Error;
-                        DisplayItemsChange(OrderResourcePhotoStates.Error);
+                        if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                        DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                         return;
                     }
 
                     // Only shop-printing orders start server processing. It runs fire-and-forget,
                     // so its failures are not seen here.
-                    if (EditorType == EditorTypes.ShopPrinting)
+                    if (EditorType == EditorTypes.AdvanceEditor)
                     {
                         _ = Task.Run(async () => await ServerProcessing(fileApiService, fileApiJavaScriptService, sessionService, null, null, filesUploadWithoutView: filesUploadWithoutView));
                     }
@@ -334,14 +334,14 @@ public partial class EditorStandardItem
             {
                 // Timeout error
                 Photo?.LogFatal(ex, "AggregateException - Azure Timeout", uploadLog);
-                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.Error;
-                DisplayItemsChange(OrderResourcePhotoStates.Error);
+                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
             }
             else
             {
                 Photo?.LogFatal(ex, "AggregateException", uploadLog);
-                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.Error;
-                DisplayItemsChange(OrderResourcePhotoStates.Error);
+                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
             }
         }
         finally
@@ -375,16 +375,16 @@ public partial class EditorStandardItem
             if (Photo == null)
             {
                 uploadLog?.Fatal("Photo is null", nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
-                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.Error;
-                DisplayItemsChange(OrderResourcePhotoStates.Error);
+                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                 return;
             }
 
             if (currentTry == 3)
             {
                 uploadLog?.Fatal("CurrentTry is 3", nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
-                if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-                DisplayItemsChange(OrderResourcePhotoStates.Error);
+                if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                 return;
             }
 
@@ -394,15 +394,15 @@ public partial class EditorStandardItem
 
             // This uses the same state gate as UploadServer. Completed is what the retry path sets
             // before calling in.
-            if (Photo.State == OrderResourcePhotoStates.Completed || filesUploadWithoutView == false)
+            if (Photo.State == OrderResourcePhotoStates.SuccessUploadThumbnail || filesUploadWithoutView == false)
             {
-                if (Photo.State == OrderResourcePhotoStates.UploadingToAzure)
+                if (Photo.State == OrderResourcePhotoStates.UploadStorage)
                 {
                     return;
                 }
 
-                if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.UploadingToAzure;
-                DisplayItemsChange(OrderResourcePhotoStates.UploadingToAzure);
+                if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.UploadStorage;
+                DisplayItemsChange(OrderResourcePhotoStates.UploadStorage);
 
                 var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(this.CancellationTokenSource.Token,
                     Photo.CancellationTokenSource.Token);
@@ -421,8 +421,8 @@ public partial class EditorStandardItem
                         uploadLogItem.SetLevel(PtLogLevel.Error);
                         uploadLog.AddInnerItem(uploadLogItem);
                     }
-                    if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-                    DisplayItemsChange(OrderResourcePhotoStates.Error);
+                    if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                    DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                     return;
                 }
 
@@ -441,7 +441,7 @@ public partial class EditorStandardItem
                             {
                                 PtLogItem uploadLogItem = new PtLogItem("Load stream (WEB) - FAILED");
                                 uploadLogItem.SetSource(nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
-                                uploadLogItem.SetLevel(PtLogLevel.Warn);
+                                uploadLogItem.SetLevel(PtLogLevel.Warning);
                                 uploadLogItem.AddParam("Photo name", Photo?.Name);
                                 uploadLogItem.AddParam("Photo Uid", Photo?.UId.ToString());
                                 uploadLogItem.AddParam("Photo state", Photo?.State.ToString());
@@ -477,22 +477,22 @@ public partial class EditorStandardItem
                         if (Photo.NativeFileHandle == null)
                         {
                             uploadLog?.Fatal("Photo.NativeFileHandle is null", nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
-                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-                            DisplayItemsChange(OrderResourcePhotoStates.Error);
+                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                             return;
                         }
                         if (Gallery.Instance == null)
                         {
                             uploadLog?.Fatal("Gallery.Instance is null", nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
-                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-                            DisplayItemsChange(OrderResourcePhotoStates.Error);
+                            if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                            DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                             return;
                         }
 
                         var fileLoadStreamNoAwait = new ImageReadStream();
                         try
                         {
-                            fileLoadStreamNoAwait.Initialize(Photo.NativeFileHandle!, Gallery.Instance);
+                            fileLoadStreamNoAwait.Initialize(Photo.NativeFileHandle!, Gallery.Instance, false);
                             fileLoadStream = fileLoadStreamNoAwait;
                         }
                         catch (Exception ex)
@@ -508,7 +508,7 @@ public partial class EditorStandardItem
                             {
                                 fileLoadStreamNoAwait?.Close();
                                 fileLoadStreamNoAwait = new ImageReadStream();
-                                fileLoadStreamNoAwait.Initialize(Photo.NativeFileHandle!, Gallery.Instance);
+                                fileLoadStreamNoAwait.Initialize(Photo.NativeFileHandle!, Gallery.Instance, false);
                                 fileLoadStream = fileLoadStreamNoAwait;
                             }
                             catch(Exception ex2) 
@@ -527,8 +527,8 @@ public partial class EditorStandardItem
                             transferOptions: StandardEditorBasePage.StorageTransferOptions,
                             cancellationToken: token);
 
-                        if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Uploading;
-                        DisplayItemsChange(OrderResourcePhotoStates.Uploading);
+                        if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.OnStorage;
+                        DisplayItemsChange(OrderResourcePhotoStates.OnStorage);
                     }
                     catch (Exception ex)
                     {
@@ -547,7 +547,7 @@ public partial class EditorStandardItem
                                 var log = new PtLogItem("Upload stream - WARN");
                                 log.SetSource(nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
                                 log.SetException(ex);
-                                log.SetLevel(PtLogLevel.Warn);
+                                log.SetLevel(PtLogLevel.Warning);
                                 log.AddParam("Photo name", Photo?.Name);
                                 log.AddParam("Photo Uid", Photo?.UId.ToString());
                                 log.AddParam("Photo state", Photo?.State.ToString());
@@ -595,7 +595,7 @@ public partial class EditorStandardItem
                                     // Completed is the state that lets the nested call pass its
                                     // state gate. Setting it is what makes the retry run when
                                     // filesUploadWithoutView is true.
-                                    Photo.State = OrderResourcePhotoStates.Completed;
+                                    Photo.State = OrderResourcePhotoStates.SuccessUploadThumbnail;
                                     if (Photo != null)
                                     {
                                         try
@@ -621,8 +621,8 @@ public partial class EditorStandardItem
                             }
                             else
                             {
-                                if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.Error;
-                                DisplayItemsChange(OrderResourcePhotoStates.Error);
+                                if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                             }
                             return;
                         }
@@ -648,12 +648,12 @@ public partial class EditorStandardItem
                     if (sessionService.Order == null || sessionService.Shop == null)
                     {
                         uploadLog?.Fatal($"Some data is null (sessionService.Order == null: {sessionService.Order == null} / sessionService.Shop == null: {sessionService.Shop == null} )", nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
-                        if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.Error;
-                        DisplayItemsChange(OrderResourcePhotoStates.Error);
+                        if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                        DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                         return;
                     }
 
-                    if (EditorType == EditorTypes.ShopPrinting)
+                    if (EditorType == EditorTypes.AdvanceEditor)
                     {
                         // This method calls ServerProcessing directly without awaiting it, while
                         // UploadServer wraps the same call in Task.Run. Either way the result is
@@ -689,7 +689,7 @@ public partial class EditorStandardItem
                         PtLogItem uploadLogItem = new PtLogItem("AggregateException - Azure Timeout");
                         uploadLogItem.SetSource(nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
                         uploadLogItem.SetException(ex);
-                        uploadLogItem.SetLevel(PtLogLevel.Warn);
+                        uploadLogItem.SetLevel(PtLogLevel.Warning);
                         uploadLogItem.AddParam("Photo name", Photo?.Name);
                         uploadLogItem.AddParam("Photo Uid", Photo?.UId.ToString());
                         uploadLogItem.AddParam("Photo state", Photo?.State.ToString());
@@ -701,14 +701,14 @@ public partial class EditorStandardItem
                     PtLogItem uploadLogItem = new PtLogItem("AggregateException");
                     uploadLogItem.SetSource(nameof(EditorStandardItem) + "." + nameof(this.UploadServer));
                     uploadLogItem.SetException(ex);
-                    uploadLogItem.SetLevel(PtLogLevel.Warn);
+                    uploadLogItem.SetLevel(PtLogLevel.Warning);
                     uploadLogItem.AddParam("Photo name", Photo?.Name);
                     uploadLogItem.AddParam("Photo Uid", Photo?.UId.ToString());
                     uploadLogItem.AddParam("Photo state", Photo?.State.ToString());
                     uploadLog.AddInnerItem(uploadLogItem);
                 }
-                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.Error;
-                DisplayItemsChange(OrderResourcePhotoStates.Error);
+                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
             }
             else
             {
@@ -723,8 +723,8 @@ public partial class EditorStandardItem
                     uploadLogItem.AddParam("Photo state", Photo?.State.ToString());
                     uploadLog.AddInnerItem(uploadLogItem);
                 }
-                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.Error;
-                DisplayItemsChange(OrderResourcePhotoStates.Error);
+                if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
             }
         }
         finally

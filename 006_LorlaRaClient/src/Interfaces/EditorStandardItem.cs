@@ -68,9 +68,9 @@ public partial class EditorStandardItem
                 // Only the Online, Error and Final states update the cache. In any other state the
                 // new fingerprint is not stored, so the comparison keeps failing until the photo
                 // reaches one of these states.
-                if (Photo.State == OrderResourcePhotoStates.Online ||
-                    Photo.State == OrderResourcePhotoStates.Error ||
-                    Photo.State == OrderResourcePhotoStates.Final)
+                if (Photo.State == OrderResourcePhotoStates.OnServer ||
+                    Photo.State == OrderResourcePhotoStates.ErrorGeneral ||
+                    Photo.State == OrderResourcePhotoStates.OnStorage)
                 {
                     CacheHash = hash;
                     // CacheNeedUpdate is only ever set here, never cleared; clearing it is left to
@@ -354,13 +354,13 @@ public partial class EditorStandardItem
     {
         get
         {
-            if (Crop == Crop.Cropper && CropOptions != CropOptions.ByImage)
+            if (Crop == Crop.Crop && CropOptions != CropOptions.NoCrop)
             {
                 if (CropInfo.IsSet == false)
                 {
                     if (Photo != null)
                     {
-                        if (Photo.State == OrderResourcePhotoStates.Online)
+                        if (Photo.State == OrderResourcePhotoStates.OnServer)
                         {
                             return true;
                         }
@@ -750,31 +750,31 @@ public partial class EditorStandardItem
     /// </summary>
     public Crop GetBaseCrop()
     {
-        var crop = Crop.Image;
+        var crop = Crop.None;
         if (AppEnvironment.IsMobileDevice == true)
         {
-            if (ShopProduct.CropOptionsForMobile == CropOptions.ByImage)
+            if (ShopProduct.CropOptionsForMobile == CropOptions.NoCrop)
             {
-                crop = Crop.Image;
+                crop = Crop.None;
             }
             else
             {
-                crop = Crop.Cropper;
+                crop = Crop.Crop;
             }
         }
         else
         {
-            if (ShopProduct.CropOptions == CropOptions.ByImage)
+            if (ShopProduct.CropOptions == CropOptions.NoCrop)
             {
-                crop = Crop.Image;
+                crop = Crop.None;
             }
             else
             {
-                crop = Crop.Cropper;
+                crop = Crop.Crop;
             }
         }
         
-        if (ShopProduct.FullFrameOptions == FullFrameOptions.ShowFullFrame)
+        if (ShopProduct.FullFrameOptions == FullFrameOptions.FullFrame)
         {
             crop = Crop.FullFrame;
         }
@@ -783,28 +783,28 @@ public partial class EditorStandardItem
     }
 
     /// <summary>
-    /// Calendars always use Border.After. When both store and user may choose, the starting value
+    /// Calendars always use Border.NoBorder. When both store and user may choose, the starting value
     /// is also After.
     /// </summary>
     public Border GetBaseBorder()
     {
-        var border = Border.After;
-        if (EditorType != EditorTypes.Calendar)
+        var border = Border.NoBorder;
+        if (EditorType != EditorTypes.AdvanceEditor)
         {
-            if (ShopProduct.BorderMode != BorderMode.ByStoreAndUser)
+            if (ShopProduct.BorderMode != BorderMode.UserChoice)
             {
-                if (ShopProduct.BorderMode==BorderMode.BorderAfterPrint)
+                if (ShopProduct.BorderMode==BorderMode.NoBorder)
                 {
-                    border = Border.After;
+                    border = Border.NoBorder;
                 }
-                else if (ShopProduct.BorderMode==BorderMode.BorderBeforePrint)
+                else if (ShopProduct.BorderMode==BorderMode.WithBorder)
                 {
-                    border = Border.Before;
+                    border = Border.WithBorder;
                 }
             }
             else
             {
-                border = Border.After;
+                border = Border.NoBorder;
             }
         }
 
@@ -836,7 +836,7 @@ public partial class EditorStandardItem
             // photo is dropped.
             Photo = new EditorPhoto
             {
-                State = OrderResourcePhotoStates.New,
+                State = OrderResourcePhotoStates.UploadPrepare,
                 WebFileHandle = file,
                 Name = Path.GetFileNameWithoutExtension(fileName),
                 FileExt = Path.GetExtension(fileName).ToLower(),

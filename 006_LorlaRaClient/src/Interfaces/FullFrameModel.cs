@@ -34,7 +34,7 @@ public class FullFrameModel
     /// </summary>
     public void RefreshPrints(decimal ProductWidthPx, decimal ProductHeightPx, Border Border, decimal BorderSizePx)
     {
-        if (Border == Border.ThinFrame)
+        if (Border == Border.WithBorder)
         {
             DisplayBorder = BorderSizePx;
         }
@@ -115,7 +115,7 @@ public class FullFrameModel
     /// </summary>
     public void RefreshAdvance(decimal ProductWidthPx, decimal ProductHeightPx, Border Border, decimal BorderSizePx)
     {
-        if (Border == Border.ThinFrame)
+        if (Border == Border.WithBorder)
         {
             DisplayBorder = BorderSizePx;
         }

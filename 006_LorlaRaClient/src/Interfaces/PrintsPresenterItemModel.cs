@@ -111,44 +111,44 @@ namespace LorlaRa.Client.Interfaces
             // start cropped on one and uncropped on the other.
             if (AppEnvironment.IsMobileDevice == true)
             {
-                if(shopProduct.CropOptionsForMobile == CropOptions.Forbidden)
+                if(shopProduct.CropOptionsForMobile == CropOptions.NoCrop)
                 {
                     Crop = Crop.None;
                 } else
                 {
-                    Crop = Crop.Inside;
+                    Crop = Crop.FullFrame;
                 }
                 
             } else
             {
-                if (shopProduct.CropOptions == CropOptions.Forbidden)
+                if (shopProduct.CropOptions == CropOptions.NoCrop)
                 {
                     Crop = Crop.None;
                 }
                 else
                 {
-                    Crop = Crop.Inside;
+                    Crop = Crop.FullFrame;
                 }
             }
 
             // Mandatory full frame overrides the crop choice above, so this check has to come
             // after it.
-            if(shopProduct.FullFrameOptions == FullFrameOptions.Mandatory)
+            if(shopProduct.FullFrameOptions == FullFrameOptions.FullFrame)
             {
-                Crop = Crop.OutsideScaled;
+                Crop = Crop.Crop;
             }
 
-            if (shopProduct.BorderMode == BorderMode.AlwaysOn)
+            if (shopProduct.BorderMode == BorderMode.WithBorder)
             {
-                Border = Border.On;
+                Border = Border.WithBorder;
             }
-            else if (shopProduct.BorderMode == BorderMode.AlwaysOff)
+            else if (shopProduct.BorderMode == BorderMode.NoBorder)
             {
-                Border = Border.Off;
+                Border = Border.NoBorder;
             }
-            else if (shopProduct.BorderMode == BorderMode.OptionalDefaultOff)
+            else if (shopProduct.BorderMode == BorderMode.UserChoice)
             {
-                Border = Border.Off;
+                Border = Border.NoBorder;
             }
         }
 
@@ -287,7 +287,7 @@ namespace LorlaRa.Client.Interfaces
             {
                 if (DpiImage >= ShopProduct.OptimumDpi)
                 {
-                    QualityImage = PhotoDpiQuality.Optimal;
+                    QualityImage = PhotoDpiQuality.OK;
                 }
                 else if (DpiImage < ShopProduct.OptimumDpi && DpiImage > ShopProduct.MinimumDpi)
                 {
@@ -295,7 +295,7 @@ namespace LorlaRa.Client.Interfaces
                 }
                 else if (DpiImage <= ShopProduct.MinimumDpi || DpiImage == 0)
                 {
-                    QualityImage = PhotoDpiQuality.Bad;
+                    QualityImage = PhotoDpiQuality.ToLowRes;
                 }
                 else
                 {
@@ -307,7 +307,7 @@ namespace LorlaRa.Client.Interfaces
             {
                 if (DpiCropper >= ShopProduct.OptimumDpi)
                 {
-                    QualityCropper = PhotoDpiQuality.Optimal;
+                    QualityCropper = PhotoDpiQuality.OK;
                 }
                 else if (DpiCropper < ShopProduct.OptimumDpi && DpiCropper > ShopProduct.MinimumDpi)
                 {
@@ -315,7 +315,7 @@ namespace LorlaRa.Client.Interfaces
                 }
                 else if (DpiCropper <= ShopProduct.MinimumDpi || DpiCropper == 0)
                 {
-                    QualityCropper = PhotoDpiQuality.Bad;
+                    QualityCropper = PhotoDpiQuality.ToLowRes;
                 }
                 else
                 {
@@ -327,7 +327,7 @@ namespace LorlaRa.Client.Interfaces
             {
                 if (DpiFullFrame >= ShopProduct.OptimumDpi)
                 {
-                    QualityFullFrame = PhotoDpiQuality.Optimal;
+                    QualityFullFrame = PhotoDpiQuality.OK;
                 }
                 else if (DpiFullFrame < ShopProduct.OptimumDpi && DpiFullFrame > ShopProduct.MinimumDpi)
                 {
@@ -335,7 +335,7 @@ namespace LorlaRa.Client.Interfaces
                 }
                 else if (DpiFullFrame <= ShopProduct.MinimumDpi || DpiFullFrame == 0)
                 {
-                    QualityFullFrame = PhotoDpiQuality.Bad;
+                    QualityFullFrame = PhotoDpiQuality.ToLowRes;
                 }
                 else
                 {
@@ -350,12 +350,12 @@ namespace LorlaRa.Client.Interfaces
         /// </summary>
         public int GetCurrentDpi()
         {
-            if (Crop == Crop.Inside)
+            if (Crop == Crop.FullFrame)
             {
                 return DpiCropper;
             }
 
-            if (Crop == Crop.OutsideScaled)
+            if (Crop == Crop.Crop)
             {
                 return DpiFullFrame;
             }
@@ -365,12 +365,12 @@ namespace LorlaRa.Client.Interfaces
 
         public PhotoDpiQuality GetCurrentQuality()
         {
-            if (Crop == Crop.Inside)
+            if (Crop == Crop.FullFrame)
             {
                 return QualityCropper;
             }
 
-            if (Crop == Crop.OutsideScaled)
+            if (Crop == Crop.Crop)
             {
                 return QualityFullFrame;
             }
@@ -418,7 +418,7 @@ namespace LorlaRa.Client.Interfaces
                 return false;
             }
 
-            if (Crop == Crop.OutsideScaled)
+            if (Crop == Crop.Crop)
             {
                 return false;
             }
@@ -440,7 +440,7 @@ namespace LorlaRa.Client.Interfaces
         /// </summary>
         public bool FullFrameEnabled()
         {
-            if ( ShopProduct.FullFrameOptions == FullFrameOptions.AlwaysOff)
+            if ( ShopProduct.FullFrameOptions == FullFrameOptions.NotAllowed)
             {
                 return false;
             }
@@ -462,7 +462,7 @@ namespace LorlaRa.Client.Interfaces
 
             // Only an optional border can be toggled; AlwaysOn and AlwaysOff are fixed by the
             // product.
-            if(ShopProduct.BorderMode == BorderMode.OptionalDefaultOff)
+            if(ShopProduct.BorderMode == BorderMode.UserChoice)
             {
                 return true;
             } else
@@ -492,29 +492,29 @@ namespace LorlaRa.Client.Interfaces
         /// </summary>
         public void OnFullFrameClick()
         {
-            if (Crop == Crop.OutsideScaled)
+            if (Crop == Crop.Crop)
             {
 
                 if(AppEnvironment.IsMobileDevice == true)
                 {
-                    if (ShopProduct.CropOptionsForMobile == CropOptions.Forbidden)
+                    if (ShopProduct.CropOptionsForMobile == CropOptions.NoCrop)
                     {
                         Crop = Crop.None;
                     }
                     else
                     {
-                        Crop = Crop.Inside;
+                        Crop = Crop.FullFrame;
                     }
 
                 } else
                 {
-                    if (ShopProduct.CropOptions == CropOptions.Forbidden)
+                    if (ShopProduct.CropOptions == CropOptions.NoCrop)
                     {
                         Crop = Crop.None;
                     }
                     else
                     {
-                        Crop = Crop.Inside;
+                        Crop = Crop.FullFrame;
                     }
                 }
                 
@@ -523,7 +523,7 @@ namespace LorlaRa.Client.Interfaces
             {
                 // Turns full frame on regardless of FullFrameOptions; callers are expected to
                 // check FullFrameEnabled first.
-                Crop = Crop.OutsideScaled;
+                Crop = Crop.Crop;
             }
         }
 
@@ -541,13 +541,13 @@ namespace LorlaRa.Client.Interfaces
 
         public async Task OnWhiteBorderClick()
         {
-            if(Border == Border.On)
+            if(Border == Border.WithBorder)
             {
-                Border = Border.Off;
+                Border = Border.NoBorder;
             }
             else
             {
-                Border = Border.On;
+                Border = Border.WithBorder;
             }
 
             // With no crop, the border value changes but neither the cropper nor the full-frame

@@ -40,20 +40,20 @@ public class SalesChannelSelectListItem
         {
             DisplayIconLink = await session.GetLinkAsync(
                 channel.Icon,
-                ResourceSize._256_square
+                ResourceSize.File256
             );
         }
         else
         {
             DisplayIconLink = await session.GetLinkAsync(
                 shop.Logo,
-                ResourceSize._256_square
+                ResourceSize.File256
             );
         }
 
         DisplayBackgroundLink = await session.GetLinkAsync(
             shop.LogoBackground,
-            ResourceSize._512
+            ResourceSize.File512
         );
     }
 
@@ -77,19 +77,19 @@ public class SalesChannelSelectListItem
         if (DeliveryMethod is not null && DeliveryMethod.Count > 0)
         {
             CanStorePickup = DeliveryMethod.Where(x =>
-                    x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.StorePickup
+                    x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InStorePickup
                 )
                 .Any(x => x.Availability.IsAvailable(AppEnvironment.GetPtPlatform(), false));
 
             CanParcelPointPickup = DeliveryMethod.Where(x =>
-                    x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ParcelPointPickup
+                    x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ParcelPoint
                 )
                 .Any(x => x.Availability.IsAvailable(AppEnvironment.GetPtPlatform(), false));
 
             // Only available courier methods count; for example, prices 12.99 and 9.99 give 9.99.
             // No such method leaves MinimalShippingCost null.
             var mscDelivery = DeliveryMethod
-                .Where(x => x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.Courier)
+                .Where(x => x.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.Shipping)
                 .Where(x => x.Availability.IsAvailable(AppEnvironment.GetPtPlatform(), false))
                 .MinBy(x => x.Price);
 

@@ -218,6 +218,31 @@ namespace LorlaRa.Client.PlatformsBase
             }
         }
 
+        /// <summary>
+        /// Removes every file of the subdirectory whose name starts with the prefix and ends with
+        /// the extension, e.g. ("Editor", "EditorItem_", ".json").
+        /// </summary>
+        public static void RemoveAllStartWithName(string subDir, string fileNameStart, string extension)
+        {
+            try
+            {
+                var appUserPath = Platform.AppContext.GetExternalFilesDir(null).Path + "/" + subDir;
+
+                if (!Directory.Exists(appUserPath))
+                    return;
+
+                foreach (var filePath in Directory.GetFiles(appUserPath))
+                {
+                    var fileName = System.IO.Path.GetFileName(filePath);
+                    if (fileName.StartsWith(fileNameStart, StringComparison.Ordinal) && fileName.EndsWith(extension, StringComparison.Ordinal))
+                        System.IO.File.Delete(filePath);
+                }
+            }
+            catch (Exception exp)
+            {
+            }
+        }
+
         public Microsoft.Maui.Controls.ImageSource RestoreAsImageSource(string fileName)
         {
             var filePath = string.Empty;

@@ -65,7 +65,7 @@ namespace LorlaRa.Client.Services
                                 var fileName = cultureInfo.Name + ".txt";
                                 var fileContentJson = string.Empty;
 
-                                if (AppEnvironment.Brand != MpkBrand.NonAssigned)
+                                if (AppEnvironment.Brand != MpkBrand.None)
                                 {
                                     fileContentJson = await AppEnvironment.MauiReadFileContent("wwwroot/lngRes/lng" + AppEnvironment.Brand.ToString().ToLower() + "_" + fileName);
                                 }
@@ -279,9 +279,9 @@ namespace LorlaRa.Client.Services
                             {
                                 var newestETag = await shopApiService.GetShopETagAsync(
                                     shopNumber: shopFromCache.ShopNumber,
-                                    eTag: shopFromCache.ETag,
+                                    currentETag: shopFromCache.ETag,
                                     brand: Brand,
-                                    mainCategoryUId: shopFromCache.SystemId,
+                                    systemId: shopFromCache.SystemId,
                                     cancellationToken: cancellationToken
                                 );
 

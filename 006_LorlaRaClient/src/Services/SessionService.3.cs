@@ -23,21 +23,21 @@ namespace LorlaRa.Client.Services
 		{
 			// Testing is the fallback: a subscription kind not listed below keeps it, so such
 			// shops only see providers in the Testing state.
-			PaymentProviderState providerState = PaymentProviderState.Testing;
+			PaymentProviderState providerState = PaymentProviderState.Test;
 
 			switch (Subscription.Kind)
 			{
 				case PtSubscriptionKind.Trial:
 				case PtSubscriptionKind.Free:
 
-					providerState = PaymentProviderState.Testing;
+					providerState = PaymentProviderState.Test;
 
 					break;
 
 				case PtSubscriptionKind.Pro:
 				case PtSubscriptionKind.Custom:
 
-					providerState = PaymentProviderState.Active;
+					providerState = PaymentProviderState.Enabled;
 
 					break;
 
@@ -66,7 +66,7 @@ namespace LorlaRa.Client.Services
 					case PtSubscriptionKind.Free:
 
 						PaymentProviderDisplay providerCash = ShopPaymentProviderDisplays.FirstOrDefault(x => x.Type.Equals(PaymentProviderType.Cash.ToString(), StringComparison.InvariantCultureIgnoreCase));
-						if (providerCash != null && providerCash.State == PaymentProviderState.Active && providerCash.Availability.IsAvailable(AppEnvironment.GetPtPlatform(), true))
+						if (providerCash != null && providerCash.State == PaymentProviderState.Enabled && providerCash.Availability.IsAvailable(AppEnvironment.GetPtPlatform(), true))
 						{
 							list.Add(providerCash);
 						}
@@ -100,7 +100,7 @@ namespace LorlaRa.Client.Services
 						case PtSubscriptionKind.Free:
 
 							PaymentProviderDisplay providerCash = ChannelsPaymentProviderDisplays[(Guid)channelUid].FirstOrDefault(x => x.Type.Equals(PaymentProviderType.Cash.ToString(), StringComparison.InvariantCultureIgnoreCase));
-							if (providerCash != null && providerCash.State == PaymentProviderState.Active && providerCash.Availability.IsAvailable(AppEnvironment.GetPtPlatform(), true))
+							if (providerCash != null && providerCash.State == PaymentProviderState.Enabled && providerCash.Availability.IsAvailable(AppEnvironment.GetPtPlatform(), true))
 							{
 								list.Add(providerCash);
 							}
@@ -130,7 +130,7 @@ namespace LorlaRa.Client.Services
 						case PtSubscriptionKind.Free:
 
 							PaymentProviderDisplay providerCash = ShopPaymentProviderDisplays.FirstOrDefault(x => x.Type.Equals(PaymentProviderType.Cash.ToString(), StringComparison.InvariantCultureIgnoreCase));
-							if (providerCash != null && providerCash.State == PaymentProviderState.Active && providerCash.Availability.IsAvailable(AppEnvironment.GetPtPlatform(), true))
+							if (providerCash != null && providerCash.State == PaymentProviderState.Enabled && providerCash.Availability.IsAvailable(AppEnvironment.GetPtPlatform(), true))
 							{
 								list.Add(providerCash);
 							}
@@ -151,7 +151,7 @@ namespace LorlaRa.Client.Services
 
 		public async Task<PaymentProviderWireTransfer?> GetPaymentProviderWireTransfer(Guid channelUid)
 		{
-			GetWireTransferResponse response = await paymentProviderApiService.GetPaymentWireTransferAsync(Shop.ShopNumber, channelUid, Shop.IsPreview);
+			GetPaymentWireTransferResponse response = await paymentProviderApiService.GetPaymentWireTransferAsync(Shop.ShopNumber, channelUid, Shop.IsPreview);
 			return response.WireTransfer;
 		}
 
@@ -239,12 +239,12 @@ namespace LorlaRa.Client.Services
 		{
 			try
 			{
-				MpkOrder? order = await orderApiService.GetOrderAsync(string.Empty, orderUid, Shop, OrderStatus.Pending, cancellationToken);
+				MpkOrder? order = await orderApiService.GetOrderAsync(string.Empty, orderUid, Shop, OrderStatus.PendingPayment, cancellationToken);
 				if (order != null)
 				{
 					if (order.PaymentStatus == PaymentStatus.Error || order.PaymentStatus == PaymentStatus.Refused || order.PaymentStatus == PaymentStatus.Rejected)
 					{
-						if (order.OrderStatus == OrderStatus.Pending)
+						if (order.OrderStatus == OrderStatus.PendingPayment)
 						{
 							Order = order;
 
@@ -288,7 +288,7 @@ namespace LorlaRa.Client.Services
 					{
 						if (order.PaymentStatus == PaymentStatus.Error || order.PaymentStatus == PaymentStatus.Refused || order.PaymentStatus == PaymentStatus.Rejected)
 						{
-							if (order.OrderStatus == OrderStatus.Pending)
+							if (order.OrderStatus == OrderStatus.PendingPayment)
 							{
 								Order = order;
 

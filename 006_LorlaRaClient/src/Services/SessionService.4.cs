@@ -28,9 +28,9 @@ namespace LorlaRa.Client.Services
                     emailOrPhone: emailOrPhone,
                     password: password,
                     shopNumber: Shop?.ShopNumber ?? ReferenceBasePage?.ShopNumber,
-                    tokenTimeToLive: rememberMe ? UserApiService.AuthorizationTokenTimeToLiveLong : UserApiService.AuthorizationTokenTimeToLiveShort,
-                    nativeAppUserToken: NativeAppUserAuthorizationToken,
-                    brand: Brand);
+                    authorizationTokenTimeToLive: rememberMe ? UserApiService.AuthorizationTokenTimeToLiveLong : UserApiService.AuthorizationTokenTimeToLiveShort,
+                    nativeAppAuthorizationToken: NativeAppUserAuthorizationToken,
+                    mpkBrand: Brand);
 
                 // With withUserInitialize false the raw response is returned and the session state
                 // is left untouched; the caller must initialize the user itself.
@@ -379,7 +379,7 @@ namespace LorlaRa.Client.Services
             }
         }
 
-        public async Task<bool> UserAddressDefaultSelect(CustomerData customerData, AddressType addressType)
+        public async Task<bool> UserAddressDefaultSelect(CustomerData customerData, ChangeUserDefaultAddressRequest.AddressType addressType)
         {
             try
             {

@@ -258,16 +258,6 @@ namespace LorlaRa.Client.Services
 
         #region EditorData
 
-        public async Task ClearEditorData()
-        {
-            var lastName = $"{PATH_EDITORITEM}_";
-            // Removes the per-item and used-resource part files before the main file, which clears
-            // the whole draft.
-            Storage.RemoveAllStartWithName("Editor", $"{lastName}", ".json");
-            Storage.RemoveAllStartWithName("Editor", $"{PATH_EDITORUSEDRESOURCES}_", ".json");
-            Storage.RemoveText("Editor", "editorData.json");
-        }
-
         public async Task UpdateEditorStandardDataItem(EditorStandard editorData, EditorStandardItem item)
         {
             try

@@ -119,7 +119,7 @@ public partial class SessionService
         var log = LogApiService.GetBaseLog(this);
 
         log.Title = message;
-        log.Level = PtLogLevel.Warn;
+        log.Level = PtLogLevel.Warning;
         LogApiService.SetException(log, ex);
         log.AddParam("CallerMemberName", callerMemberName);
         Logger.LogConsole(log.GetAsMessage());
@@ -532,19 +532,19 @@ public partial class SessionService
     {
         switch (code)
         {
-            case ParcelSizeCodes.AStandard:
+            case ParcelSizeCodes.A:
                 return PtMaterialIcons.NordicWalking;
-            case ParcelSizeCodes.BLarge:
+            case ParcelSizeCodes.B:
                 return PtMaterialIcons.Hiking;
-            case ParcelSizeCodes.XLXXL:
+            case ParcelSizeCodes.C:
                 return PtMaterialIcons.MotionPhotosOff;
-            case ParcelSizeCodes.DimensionalWeight:
+            case ParcelSizeCodes.D:
                 return PtMaterialIcons.Scale;
-            case ParcelSizeCodes.HParcel:
+            case ParcelSizeCodes.E:
                 return PtMaterialIcons.LocalShipping;
-            case ParcelSizeCodes.Valuables:
+            case ParcelSizeCodes.F:
                 return PtMaterialIcons.DirectionsWalk;
-            case ParcelSizeCodes.AndreStrl:
+            case ParcelSizeCodes.X:
                 return PtMaterialIcons.Motorcycle;
             default:
                 // Any parcel size code without an icon here throws. New enum members need a case

@@ -17,35 +17,6 @@ namespace LorlaRa.Client.Services
 {
     public partial class SessionService
     {
-        public async Task<List<CacheLng>?> GetApiCacheLng()
-        {
-            try
-            {
-                // Returns null when the cache file cannot be read or parsed. Callers should treat
-                // null as "no cache" and load from the API.
-                return JsonConvert.DeserializeObject<List<CacheLng>>(Storage.RestoreText("Cache", PATH_API_LNG + ".lng"));
-            }
-            catch (Exception ex)
-            {
-                Logger.ErrorConsole(ex, "GetApiCacheLng -> throw an unexpected exception.");
-                return null;
-            }
-        }
-
-        public async Task<List<CacheShop>?> GetCacheMpkShops()
-        {
-            try
-            {
-                // Same rule as the language cache: any failure gives null instead of an exception.
-                return JsonConvert.DeserializeObject<List<CacheShop>>(Storage.RestoreText("Cache", PATH_MPKSHOP + ".shp"));
-            }
-            catch (Exception ex)
-            {
-                Logger.ErrorConsole(ex, "GetCacheMpkShops -> throw an unexpected exception.");
-                return null;
-            }
-        }
-
         public async Task<EditorStandard?> GetEditorData2()
         {
             try
@@ -238,68 +209,6 @@ namespace LorlaRa.Client.Services
             catch (Exception ex)
             {
                 Logger.ErrorConsole(ex, "RemoveApiLng -> throw an unexpected exception.");
-            }
-        }
-
-        public async Task RemoveCacheMpkShop()
-        {
-            try
-            {
-                Storage.RemoveText("Cache", PATH_MPKSHOP + ".shp");
-            }
-            catch (Exception ex)
-            {
-                Logger.ErrorConsole(ex, "RemoveCacheMpkShop -> throw an unexpected exception.");
-            }
-        }
-
-        public async Task RemoveNativeAppUserAuthorizationToken()
-        {
-            try
-            {
-                // The remove methods below log a failure and never throw, so sign-out can call
-                // them one after another without stopping partway.
-                SecureStorage.Default.Remove(PATH_USER_NATIVE_TOKEN);
-            }
-            catch (Exception ex)
-            {
-                Logger.ErrorConsole(ex, "RemoveNativeAppUserAuthorizationToken -> throw an unexpected exception.");
-            }
-        }
-
-        public async Task RemoveRegisteredUserAuthorizationToken()
-        {
-            try
-            {
-                SecureStorage.Default.Remove(PATH_USER_REG_TOKEN);
-            }
-            catch (Exception ex)
-            {
-                Logger.ErrorConsole(ex, "RemoveRegisteredUserAuthorizationToken -> throw an unexpected exception.");
-            }
-        }
-
-        public async Task RemoveRegisteredUserRememberMeStatus()
-        {
-            try
-            {
-                Preferences.Default.Remove(PATH_USER_REG_REMEMBER);
-            }
-            catch (Exception ex)
-            {
-                Logger.ErrorConsole(ex, "RemoveRegisteredUserRememberMeStatus -> throw an unexpected exception.");
-            }
-        }
-
-        public async Task RemoveTemporaryUserUId()
-        {
-            try
-            {
-                SecureStorage.Default.Remove(PATH_USER_TEMP_UID);
-            }
-            catch (Exception ex)
-            {
-                Logger.ErrorConsole(ex, "RemoveTemporaryUserUId -> throw an unexpected exception.");
             }
         }
 

@@ -3,7 +3,6 @@ using LorlaRa.Shared.Communication;
 using LorlaRa.Shared.Interfaces;
 using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model.Mpk;
-using NavigationItem = LorlaRa.Shared.Communication.NavigationItem;
 using FileResult = Microsoft.Maui.Storage.FileResult;
 using static MelnoLia.CosmosDb.Model.MelnoLia.MpkSolution;
 

@@ -137,7 +137,7 @@ public partial class SessionService
     public PtTimeZone? ShopTimeZone { get; private set; }
     public PtTimeZone? UserTimeZone { get; private set; }
 
-    public OrderMode OrderMode { get; set; } = OrderMode.None;
+    public OrderMode OrderMode { get; set; } = OrderMode.Standard;
     public bool IgnoreReCheckoutOrderRestriction { get; set; }
     public BrowserStorageUserData? UserBrowserStorageData { get; private set; }
     public BasePage? ReferenceBasePage { get; private set; }

@@ -164,7 +164,7 @@ namespace LorlaRa.Client.Shared
             }
 
             builder.OpenComponent<ErrorBoundary>(41);
-            builder.AddAttribute(42, "ChildContent", (RenderFragment)RenderChildContent);
+            builder.AddAttribute(42, "ChildContent", (RenderFragment)RenderLayoutContent);
             // This sequence range is kept apart from the outer numbers so the nested fragments
             // never share numbers with the outer builder.
             builder.AddAttribute(573, "ErrorContent", (RenderFragment<Exception>)(context => errorBuilder =>

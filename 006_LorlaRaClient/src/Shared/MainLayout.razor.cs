@@ -105,7 +105,7 @@ public partial class MainLayout : LayoutComponentBase
         {
             if (SessionService.SalesChannel?.Uid != SessionService.Order.SalesChannel.SalesChannelId)
             {
-                await SessionService.SalesChannelInitialize(SessionService.Order.SalesChannel.SalesChannelId);
+                await SessionService.SetSalesChannel(SessionService.Order.SalesChannel.SalesChannelId);
                 // This refresh is not awaited, so the redirect below does not wait for the
                 // re-render.
                 SessionService.ReferenceMainLayout?.RefreshAsync();

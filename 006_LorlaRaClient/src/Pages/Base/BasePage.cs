@@ -221,7 +221,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
 
       if (wwwuridomain.Contains(CommonAddresses.HostLanralin, StringComparison.InvariantCultureIgnoreCase))
       {
-        SessionService.Brand = MpkBrand.Fuji;
+        SessionService.Brand = MpkBrand.Lanralin;
       }
       else if (wwwuridomain.Contains(CommonAddresses.HostTalrenia, StringComparison.InvariantCultureIgnoreCase))
       {
@@ -235,7 +235,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
         }
         else
         {
-          SessionService.Brand = MpkBrand.Mpk;
+          SessionService.Brand = MpkBrand.MPK;
           if (!string.IsNullOrEmpty(ParamBrand))
           {
             // A brand from the query string is honoured only in debug builds or on "-beta" hosts.
@@ -256,7 +256,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     else
     {
       SessionService.IsCustomDomain = true;
-      SessionService.Brand = MpkBrand.Mpk;
+      SessionService.Brand = MpkBrand.MPK;
 
       // This is called before the lookup so that ShopNumber is available for the not-found
       // redirect when no shop matches the domain.
@@ -742,7 +742,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
 
           // The shop is closed when there is no subscription, when its state is not Active, or
           // when it is locked for overdue payment.
-          if (SessionService.Subscription is not { State: SubscriptionState.Active } ||
+          if (SessionService.Subscription is not { State: PtSubscriptionState.Active } ||
               SessionService.Subscription?.PaymentOverdueLock == true)
           {
             RedirectToShopClosedPage(SessionService.Shop.ShopNumber, "BasePage.OnInitializedAsync_6");
@@ -750,7 +750,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
           }
 
           // A custom domain is served only for the ProOrder edition. Other editions get not-found.
-          if (SessionService.IsCustomDomain && SessionService.Subscription?.Edition != MpkEdition.ProOrder)
+          if (SessionService.IsCustomDomain && SessionService.Subscription?.Edition != MpkEdition.Pro)
           {
             RedirectToNotFoundPage("BasePage.OnInitializedAsync_6.1", true);
             return;
@@ -842,13 +842,13 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
 
           await SessionService.SubscriptionInitialize(SessionService.Shop.ShopNumber, SessionService.Shop.SubscriptionId);
 
-          if (SessionService.Subscription is not { State: SubscriptionState.Active } || SessionService.Subscription?.PaymentOverdueLock == true)
+          if (SessionService.Subscription is not { State: PtSubscriptionState.Active } || SessionService.Subscription?.PaymentOverdueLock == true)
           {
             RedirectToShopClosedPage(SessionService.Shop.ShopNumber, "BasePage.OnInitializedAsync_13");
             return;
           }
 
-          if (SessionService.IsCustomDomain && SessionService.Subscription?.Edition != MpkEdition.ProOrder)
+          if (SessionService.IsCustomDomain && SessionService.Subscription?.Edition != MpkEdition.Pro)
           {
             RedirectToNotFoundPage("BasePage.OnInitializedAsync_13.1", true);
             return;
@@ -863,7 +863,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
         {
           if (tempCheckSalesChChannelFriendlyId is { } and not 0)
           {
-            await SessionService.SalesChannelInitialize(tempCheckSalesChChannelFriendlyId.Value);
+            await SessionService.ChangeSalesChannelByFriendlyId(tempCheckSalesChChannelFriendlyId.Value);
           }
           else
           {
@@ -875,7 +875,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
         {
           if (tempCheckSalesChChannelFriendlyId is { } and not 0 && tempCheckSalesChChannelFriendlyId != SessionService.SalesChannel.FriendlyId)
           {
-            await SessionService.SalesChannelInitialize(tempCheckSalesChChannelFriendlyId.Value);
+            await SessionService.ChangeSalesChannelByFriendlyId(tempCheckSalesChChannelFriendlyId.Value);
           }
         }
 
@@ -934,7 +934,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
         {
           // Failed or successful re-payment
           if (SessionService.Order.PaymentStatus == PaymentStatus.Success || 
-              SessionService.Order.PaymentStatus == PaymentStatus.Failure ||
+              SessionService.Order.PaymentStatus == PaymentStatus.Failed ||
               SessionService.Order.PaymentStatus == PaymentStatus.WebOrigin)
           {
             if (!RouteData.PageType.IsAssignableTo(OrderProcessBasePage.StaticType))
@@ -1008,7 +1008,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
         if (SessionService.Order != null && SessionService.OrderMode == OrderMode.ReCheckout && SessionService.Order.OrderStatus == OrderStatus.Closed)
         {
           // Failed or successful re-payment
-          if (SessionService.Order.PaymentStatus == PaymentStatus.Success || SessionService.Order.PaymentStatus == PaymentStatus.Failure)
+          if (SessionService.Order.PaymentStatus == PaymentStatus.Success || SessionService.Order.PaymentStatus == PaymentStatus.Failed)
           {
             // Ak je preklopeny button zmizne a budem pockat na auto
             SessionService.ReferenceMainLayout.DisableAccountIcon = true;
@@ -1135,7 +1135,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
                         return;
                       }
                         
-                      if (SessionService.Subscription is not { State: SubscriptionState.Active } || SessionService.Subscription?.PaymentOverdueLock == true)
+                      if (SessionService.Subscription is not { State: PtSubscriptionState.Active } || SessionService.Subscription?.PaymentOverdueLock == true)
                         RedirectToShopClosedPage(SessionService.Shop.ShopNumber, "BasePage.OnParametersSetAsync_3");
                     }
                   }
@@ -1967,10 +1967,10 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
 
     switch (category.Type)
     {
-      case CategoryType.Container:
+      case CategoryType.ProductGroup:
         await RedirectionToCategory(category.FriendlyId, debugInfo);
         break;
-      case CategoryType.Product:
+      case CategoryType.VariantGroup:
         if (category.Products.Count > 0)
         {
           var firstProduct = category.Products.Where(x => x.Availability.IsAvailable(AppEnvironment.GetPtPlatform())).OrderBy(x => x.OrderIndex).FirstOrDefault();
@@ -2022,11 +2022,11 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     await SetRedirectingFlag();
     switch (editorType)
     {
-      case EditorTypes.SimpleEditor:
-      case EditorTypes.BlendEditor: RedirectToPrintsEditor(pfid, debugInfo, urlHistoryReplace); break;
-      case EditorTypes.AdvancedEditor: RedirectToAdvanceEditor(pfid, debugInfo, urlHistoryReplace); break;
+      case EditorTypes.PrintsEditor:
+      case EditorTypes.PrintPackEditor: RedirectToPrintsEditor(pfid, debugInfo, urlHistoryReplace); break;
+      case EditorTypes.AdvanceEditor: RedirectToAdvanceEditor(pfid, debugInfo, urlHistoryReplace); break;
       // The greeting editor type navigates nowhere, but the redirecting flag is still set.
-      case EditorTypes.GreetingEditor: break;
+      case EditorTypes.NonPhotoEditor: break;
       default: throw new Exception("Product type is not recognize");
     }
   }

@@ -13,7 +13,7 @@ public class MyFilePresenterModel
         PhotoOrder = photoOrder; 
     }
 
-    public string GetImageSrc(string storageUri, OrderResourceSize size = OrderResourceSize.Medium128)
+    public string GetImageSrc(string storageUri, OrderResourceSize size = OrderResourceSize.File128)
     {
         return PhotoOrder.GetLink(size, storageUri, false);
     }

@@ -417,7 +417,7 @@ public class MyFilesDialog : ComponentBase, IDisposable
                 builder.AddAttribute(31, "loading", "lazy");
                 // Thumbnails request the 512 size and load lazily, so a large order does not fetch
                 // every image up front.
-                builder.AddAttribute(32, "src", photo.GetImageSrc(SessionService.Order.StorageUri, OrderResourceSize.Size512));
+                builder.AddAttribute(32, "src", photo.GetImageSrc(SessionService.Order.StorageUri, OrderResourceSize.File512));
                 builder.AddAttribute(33, CssScope);
                 builder.CloseElement();
 

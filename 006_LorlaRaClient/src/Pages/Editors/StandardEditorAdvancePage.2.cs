@@ -8,7 +8,6 @@ using MelnoLia.CosmosDb.Model.Mpk;
 using LorlaRa.Client.Extensions;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using String = System.String;
-using XEFS = LorlaRa.Client.Pages.Editors.Models.EnhancementFeatures.Options.ExtraOptionAccessMode;
 using LorlaRa.Client.Interfaces;
 using File = System.IO.File;
 

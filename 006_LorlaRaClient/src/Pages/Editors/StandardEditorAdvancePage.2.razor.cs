@@ -15,7 +15,6 @@ using MelnoLia.Extensions;
 using Radzen;
 using Radzen.Blazor;
 using static LorlaRa.Client.Pages.Editors.Components.StandardEditorAdvanceFullPresenter;
-using CL = LorlaRa.Shared.Constants.CommonLocal;
 
 namespace LorlaRa.Client.Pages.Editors
 {
@@ -247,7 +246,7 @@ namespace LorlaRa.Client.Pages.Editors
                 // Photo selection is locked while any photo that is not in the Uploading state
                 // still reports IsUploading, or while the page is not in the Normal state.
                 bool imageSelectDisabled = EditorData.Items
-                    .Where(x => x.Photo != null && x.Photo.State != OrderResourcePhotoStates.Uploading)
+                    .Where(x => x.Photo != null && x.Photo.State != OrderResourcePhotoStates.UploadStorage)
                     .Any(x => x.Photo.IsUploading) || CurrentState != StandardEditorBasePage.State.Normal;
 
                 builder.OpenComponent<StandardEditorAdvanceMiniPresenter>(91);
@@ -256,7 +255,7 @@ namespace LorlaRa.Client.Pages.Editors
                 builder.AddComponentParameter(94, "EnableValidation", IsAfterFirstValidation);
                 // Only the tile whose photo is in the Uploading state is marked as the current
                 // upload. Tiles with no photo get false.
-                builder.AddComponentParameter(95, "IsCurrentUpload", item.Photo?.State == OrderResourcePhotoStates.Uploading);
+                builder.AddComponentParameter(95, "IsCurrentUpload", item.Photo?.State == OrderResourcePhotoStates.UploadStorage);
                 builder.AddComponentParameter(96, "OnImageSelect", EventCallback.Factory.Create(this, () => SetSelectionModeViewState(item, false)));
                 builder.AddComponentParameter(97, "OnDeleteClick", EventCallback.Factory.Create(this, () => DeleteClick(item)));
                 builder.AddComponentParameter(98, "OnCancelClick", EventCallback.Factory.Create(this, () => CancelUploadClick(item)));
@@ -402,7 +401,7 @@ namespace LorlaRa.Client.Pages.Editors
                 }));
                 builder.CloseComponent();
             }
-            else if (EditorData.Items.Where(x => x.Photo != null).Any(x => x.Photo.FileHandleExists && x.Photo.State == OrderResourcePhotoStates.UploadStopped))
+            else if (EditorData.Items.Where(x => x.Photo != null).Any(x => x.Photo.FileHandleExists && x.Photo.State == OrderResourcePhotoStates.Cancelled))
             {
                 builder.OpenComponent<BottomStatePanel>(177);
                 builder.AddComponentParameter(178, "Type", BottomStatePanel.Types.Warning);
@@ -419,7 +418,7 @@ namespace LorlaRa.Client.Pages.Editors
                     // so it follows items removed after the panel first appeared.
                     int stoppedCount = EditorData.Items
                         .Where(x => x.Photo != null)
-                        .Count(x => x.Photo.FileHandleExists && x.Photo.State == OrderResourcePhotoStates.UploadStopped);
+                        .Count(x => x.Photo.FileHandleExists && x.Photo.State == OrderResourcePhotoStates.Cancelled);
                     content.OpenElement(187, "span");
                     content.AddAttribute(188, "class", "ptl-text-big");
                     content.AddAttribute(189, scope);
@@ -445,7 +444,7 @@ namespace LorlaRa.Client.Pages.Editors
                     // number covers everything a retry would send again.
                     int failedCount = EditorData.Items
                         .Where(x => x.Photo != null)
-                        .Count(x => x.Photo.FileHandleExists && (x.Photo.State == OrderResourcePhotoStates.UploadStopped || x.Photo.IsUploadError));
+                        .Count(x => x.Photo.FileHandleExists && (x.Photo.State == OrderResourcePhotoStates.Cancelled || x.Photo.IsUploadError));
                     content.OpenElement(201, "span");
                     content.AddAttribute(202, "class", "ptl-text-big");
                     content.AddAttribute(203, scope);
@@ -657,7 +656,7 @@ namespace LorlaRa.Client.Pages.Editors
                 // while the error count counts only items that have a photo.
                 if (EditorData.Items.Any(x => x.IsCropperError))
                 {
-                    int photoCount = EditorData.Items.Count(x => x.Photo != null && x.Photo.State == OrderResourcePhotoStates.None);
+                    int photoCount = EditorData.Items.Count(x => x.Photo != null && x.Photo.State == OrderResourcePhotoStates.OnServer);
                     int cropperErrorCount = EditorData.Items.Count(x => x.Photo != null && x.IsCropperError);
 
                     content.OpenElement(320, "span");

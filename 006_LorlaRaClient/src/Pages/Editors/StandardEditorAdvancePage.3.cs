@@ -47,7 +47,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     /// <param name="isAfterExceptionTry"></param>
     /// <param name="redirectToBasket"></param>
     /// <returns></returns>
-    public async Task AddToBasketClick(bool isAfterExceptionTry = false, bool redirectToBasket = true)
+    protected override async Task AddToBasketClick(bool isAfterExceptionTry = false, bool redirectToBasket = true)
     {
         // The flag stops a second click from starting a parallel run while one is in progress. The
         // outer finally always clears it, and so does the concurrency branch before its recursive

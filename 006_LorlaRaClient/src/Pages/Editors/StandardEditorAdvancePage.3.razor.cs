@@ -150,7 +150,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
         builder.AddContent(190, string.Format(Lng.ShopApp.EditorMultiProductPage.BottomState_Stopped,
             EditorData.Items
                 .Where(x => x.Photo is not null)
-                .Count(x => x.Photo.FileHandleExists && x.Photo.State == OrderResourcePhotoStates.UploadCanceled)));
+                .Count(x => x.Photo.FileHandleExists && x.Photo.State == OrderResourcePhotoStates.Cancelled)));
         builder.CloseElement();
     }
 
@@ -174,7 +174,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
         builder.AddContent(204, string.Format(Lng.ShopApp.EditorMultiProductPage.BottomState_Failed,
             EditorData.Items
                 .Where(x => x.Photo is not null)
-                .Count(x => x.Photo.FileHandleExists && (x.Photo.State == OrderResourcePhotoStates.UploadCanceled || x.Photo.IsUploadError))));
+                .Count(x => x.Photo.FileHandleExists && (x.Photo.State == OrderResourcePhotoStates.Cancelled || x.Photo.IsUploadError))));
         builder.CloseElement();
     }
 

@@ -11,7 +11,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     /// dismissed, and the page only navigates back. Otherwise each selected photo fills the managed
     /// slot or the next empty slot. Any exception is logged and then rethrown.
     /// </summary>
-    private async Task OnModalAddPhotosFromBasketClose(MyFilesDialogResult result)
+    protected override async Task OnModalAddPhotosFromBasketClose(MyFilesDialogResult result)
     {
         try
         {
@@ -75,7 +75,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                             CurrentManageItem.DisplayItemsRefreshImageUrl();
                             CurrentManageItem.DisplayItemsRefreshUi();
 
-                            if (selected.State == OrderResourcePhotoStates.New)
+                            if (selected.State == OrderResourcePhotoStates.OnStorage)
                             {
                                 await ServerItemProcessing(CurrentManageItem);
                             }
@@ -130,13 +130,13 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                                         // awaited. The loop can therefore fill further slots while
                                         // earlier ones are still processing, and exceptions from
                                         // that work do not reach this catch.
-                                        if (selected.State == OrderResourcePhotoStates.New)
+                                        if (selected.State == OrderResourcePhotoStates.OnStorage)
                                         {
-                                            tempItem.DisplayItemsChange(OrderResourcePhotoStates.RevertDelete);
+                                            tempItem.DisplayItemsChange(OrderResourcePhotoStates.UploadServerProcessing);
                                             await Task.Delay(5);
                                             await InvokeAsync(StateHasChanged);
 
-                                            tempItem.Photo.State = OrderResourcePhotoStates.New;
+                                            tempItem.Photo.State = OrderResourcePhotoStates.OnStorage;
                                             Task.Run(async () =>
                                             {
                                                 await ServerItemProcessing(tempItem);
@@ -149,7 +149,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
 
                                             // Photos that already exist on the order are marked
                                             // Edited instead of being sent for processing.
-                                            tempItem.DisplayItemsChange(OrderResourcePhotoStates.Edited);
+                                            tempItem.DisplayItemsChange(OrderResourcePhotoStates.OnServer);
                                             await InvokeAsync(StateHasChanged);
                                         }
 

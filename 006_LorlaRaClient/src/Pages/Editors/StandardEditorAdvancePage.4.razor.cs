@@ -61,7 +61,7 @@ namespace LorlaRa.Client.Pages.Editors
                 // state, then items with a photo and a cropper error. Items without a photo are
                 // left out of both counts.
                 __builder2.AddContent(328, string.Format(Lng.ShopApp.EditorPrintsProductPage.Validation_CropperMessage,
-                    EditorData.Items.Count(x => x.Photo is not null && x.Photo.State == OrderResourcePhotoStates.OriginalSelected),
+                    EditorData.Items.Count(x => x.Photo is not null && x.Photo.State == OrderResourcePhotoStates.OnServer),
                     EditorData.Items.Count(x => x.Photo is not null && x.IsCropperError)));
                 __builder2.CloseElement();
                 __builder2.OpenComponent<MpkButton>(329);

@@ -30,7 +30,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     /// the files are initialised. With isTryAgain true, only items whose upload failed or was
     /// cancelled are reset, and thumbnails reload for the existing items.
     /// </summary>
-    protected async Task PrepareWebUpload(
+    protected override async Task PrepareNativeUpload(
         bool isTryAgain
         )
     {
@@ -41,7 +41,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
         // heavier work starts.
         await Task.Delay(2);
         UploadLogCreate();
-        var logNativeFiles = new PtLogItem("Prepare upload - Native").SetSource("StandardEditorAdvancePage.PrepareWebUpload").AddParam("IsTryAgain", isTryAgain.ToString()).AddParam("Files", HandleNativeFiles?.Count.ToString());
+        var logNativeFiles = new PtLogItem("Prepare upload - Native").SetSource("StandardEditorAdvancePage.PrepareNativeUpload").AddParam("IsTryAgain", isTryAgain.ToString()).AddParam("Files", HandleNativeFiles?.Count.ToString());
         try
         {
             UploadLog.AddInnerItem(logNativeFiles);
@@ -107,12 +107,12 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                 if (CurrentModal == ModalViews.SelectorChoose && (currentUrl.Contains(GetPostfix(ModalViews.FullPresenter), StringComparison.InvariantCultureIgnoreCase) || NavigationService.Uri.Contains(GetPostfix(ModalViews.FullPresenter), StringComparison.InvariantCultureIgnoreCase)))
                 {
                     CurrentModal = ModalViews.None;
-                    await NavigationService.NativeBack("StandardEditorPrintsPage.PrepareWebUpload_2", 2);
+                    await NavigationService.NativeBack("StandardEditorPrintsPage.PrepareNativeUpload_2", 2);
                 }
                 else if (CurrentModal == ModalViews.SelectorChoose)
                 {
                     await OnModalSelectionModeViewHide();
-                    await NavigationService.NativeBack("StandardEditorAdvancePage.PrepareWebUpload_1", 1);
+                    await NavigationService.NativeBack("StandardEditorAdvancePage.PrepareNativeUpload_1", 1);
                 }
 
                 await InvokeAsync(StateHasChanged);
@@ -166,17 +166,17 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                         // Web and native handles share the same rule. A failed or cancelled photo
                         // that is not uploaded goes back to ThumbnailLoaded when a thumbnail blob
                         // URL exists, otherwise to Added, so it is queued again.
-                        if (item.Photo.State != OrderResourcePhotoStates.Uploaded && (item.Photo.IsUploadError || item.Photo.IsUploadCancelled || item.CancellationTokenSource.IsCancellationRequested) && item.Photo.WebFileHandle != null)
+                        if (item.Photo.State != OrderResourcePhotoStates.OnServer && (item.Photo.IsUploadError || item.Photo.IsUploadCancelled || item.CancellationTokenSource.IsCancellationRequested) && item.Photo.WebFileHandle != null)
                         {
-                            item.DisplayItemsChange(!string.IsNullOrEmpty(item.Photo.FileThumbnailBlobUrl) ? OrderResourcePhotoStates.ThumbnailLoaded : OrderResourcePhotoStates.Added);
+                            item.DisplayItemsChange(!string.IsNullOrEmpty(item.Photo.FileThumbnailBlobUrl) ? OrderResourcePhotoStates.SuccessUploadThumbnail : OrderResourcePhotoStates.UploadPrepare);
                         }
 
-                        if (item.Photo.State != OrderResourcePhotoStates.Uploaded && (item.Photo.IsUploadError || item.Photo.IsUploadCancelled || item.CancellationTokenSource.IsCancellationRequested) && item.Photo.NativeFileHandle != null)
+                        if (item.Photo.State != OrderResourcePhotoStates.OnServer && (item.Photo.IsUploadError || item.Photo.IsUploadCancelled || item.CancellationTokenSource.IsCancellationRequested) && item.Photo.NativeFileHandle != null)
                         {
-                            item.DisplayItemsChange(!string.IsNullOrEmpty(item.Photo.FileThumbnailBlobUrl) ? OrderResourcePhotoStates.ThumbnailLoaded : OrderResourcePhotoStates.Added);
+                            item.DisplayItemsChange(!string.IsNullOrEmpty(item.Photo.FileThumbnailBlobUrl) ? OrderResourcePhotoStates.SuccessUploadThumbnail : OrderResourcePhotoStates.UploadPrepare);
                         }
 
-                        if (item.Photo.State != OrderResourcePhotoStates.FromOrder && item.Photo.NativeFileHandle != null)
+                        if (item.Photo.State != OrderResourcePhotoStates.OnStorage && item.Photo.NativeFileHandle != null)
                         {
                             // The photo's own token source is reset or replaced, so the retried
                             // upload does not stop at once on a stale cancellation.

@@ -56,7 +56,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     //
     // Prepare web upload
     //
-    private async void PrepareWebUpload(bool isTryAgain)
+    protected override async ValueTask PrepareWebUpload(bool isTryAgain)
     {
         // Switch page state 
         IsPreparing = true;
@@ -284,9 +284,9 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                             if (item.Photo.IsUploadError || item.Photo.IsUploadCancelled || item.CancellationTokenSource.IsCancellationRequested)
                                 if (item.Photo.WebFileHandle != null)
                                     if (string.IsNullOrEmpty(item.Photo.FileThumbnailBlobUrl))
-                                        item.DisplayItemsChange(OrderResourcePhotoStates.Uploaded);
+                                        item.DisplayItemsChange(OrderResourcePhotoStates.UploadPrepare);
                                     else
-                                        item.DisplayItemsChange(OrderResourcePhotoStates.ThumbnailReady);
+                                        item.DisplayItemsChange(OrderResourcePhotoStates.SuccessUploadThumbnail);
 
                         // Native handles also get Photo.State set, not only the display items,
                         // unlike the web branch above.
@@ -295,19 +295,19 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                                 if (item.Photo.NativeFileHandle != null)
                                     if (string.IsNullOrEmpty(item.Photo.FileThumbnailBlobUrl))
                                     {
-                                        item.Photo.State = OrderResourcePhotoStates.Uploaded;
-                                        item.DisplayItemsChange(OrderResourcePhotoStates.Uploaded);
+                                        item.Photo.State = OrderResourcePhotoStates.UploadPrepare;
+                                        item.DisplayItemsChange(OrderResourcePhotoStates.UploadPrepare);
                                     }
                                     else
                                     {
-                                        item.Photo.State = OrderResourcePhotoStates.ThumbnailReady;
-                                        item.DisplayItemsChange(OrderResourcePhotoStates.ThumbnailReady);
+                                        item.Photo.State = OrderResourcePhotoStates.SuccessUploadThumbnail;
+                                        item.DisplayItemsChange(OrderResourcePhotoStates.SuccessUploadThumbnail);
                                     }
 
                         // Only photos not yet Complete that still hold a web file handle get their
                         // tokens renewed; a photo token that cannot be reset is replaced so the
                         // retried upload does not stop at once.
-                        if (item.Photo.State != OrderResourcePhotoStates.Complete && item.Photo.WebFileHandle != null)
+                        if (item.Photo.State != OrderResourcePhotoStates.OnServer && item.Photo.WebFileHandle != null)
                         {
                             // Photo - Check the cancellation state
                             if (item.Photo.CancellationTokenSource.IsCancellationRequested && !item.Photo.CancellationTokenSource.TryReset())

@@ -32,7 +32,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
             }
 
             itemToCancel.CancellationTokenSource.Cancel(true);
-            itemToCancel.DisplayItemsChange(OrderResourcePhotoStates.Explanation);
+            itemToCancel.DisplayItemsChange(OrderResourcePhotoStates.Cancelled);
             // A single cancelled item no longer counts toward the files and thumbnails still
             // expected.
             CurrentFilesToUpload--;
@@ -130,7 +130,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                 ProductId = copyEditorData.ProductId,
                 DownloadLocationUid = copyEditorData.DownloadLocationUid,
                 ProductVersion = copyEditorData.ProductVersion,
-                ThumbnailUrl = await SessionService.GetLinkAsync(product.Image, ResourceSize.Size128),
+                ThumbnailUrl = await SessionService.GetLinkAsync(product.Image, ResourceSize.File128),
                 OptionCodes = copyEditorData.OptionCodes,
                 OptionNames = copyEditorData.OptionNames,
                 ProductName = copyEditorData.ProductName,
@@ -161,12 +161,12 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
 
                 // Only a photo in the Prepared state links its resource and a billing cost; other
                 // slots still get a page with an empty file.
-                if (editorDataItem.Photo is { State: OrderResourcePhotoStates.Prepared })
+                if (editorDataItem.Photo is { State: OrderResourcePhotoStates.OnServer })
                 {
                     pageFile.ResourceUId = editorDataItem.Photo.UId;
                     // An auto crop bills a flat cost of 1; any other crop bills by the file size
                     // in MB.
-                    pageFile.BillingFileCosts = editorDataItem.Crop == Crop.Auto
+                    pageFile.BillingFileCosts = editorDataItem.Crop == Crop.Crop
                         ? 1
                         : ProductHelper.GetBillingFileCost(product, editorDataItem.Photo.SizeInMB);
                 }
@@ -259,6 +259,15 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     }
 
     /// <summary>
+    /// Photos for this editor go through the multi upload; the prints upload of the base page
+    /// starts it the same way.
+    /// </summary>
+    protected override Task StartPrintsUpload(InputFileChangeEventArgs? argsWeb, List<Photo>? argsNative, bool ignoreQuestion)
+    {
+        return StartMultiUpload(argsWeb, argsNative);
+    }
+
+    /// <summary>
     /// Try again upload from last source
     /// </summary>
     protected override async Task TryAgainUpload()
@@ -287,7 +296,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     /// </summary>
     protected override async Task InitializeWebFiles()
     {
-        var logItem = new PtLogItem("Initialize files - Web", PtLogLevel.Information)
+        var logItem = new PtLogItem("Initialize files - Web", PtLogLevel.Info)
             .SetSource($"{DebugSource}.InitializeWebFiles");
         UploadLog.AddInnerItem(logItem);
 

@@ -90,7 +90,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
             await Task.Delay(5);
             // These counts and the per-item details are logged before any repair runs, so the log
             // records the broken state rather than the repaired one.
-            var allUploadedFileCount = EditorData.Items.Count(x => x.Photo is { State: OrderResourcePhotoStates.Uploaded });
+            var allUploadedFileCount = EditorData.Items.Count(x => x.Photo is { State: OrderResourcePhotoStates.OnServer });
             var problemItems = EditorData.Items.Where(x => x.IsCropperError).ToList();
             var log = PtMpkLogger.Create("Editor advance - RepairAllCropper 1 - Warn", SessionService, "StandardEditorAdvancePage.RepairAllCropper")
                                  .Warn("Unexpected exception - RepairAllCropper");
@@ -142,7 +142,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
             // Only photos that are not already in CleanUp are handled. These are photos that
             // failed or were cancelled, or that are still uploading after cancellation was
             // requested.
-            foreach (var editorStandardItem in EditorData.Items.Where(x => x.Photo is { State: not OrderResourcePhotoStates.CleanUp } && (x.Photo.IsUploadError || x.Photo.IsUploadCancelled || (x.Photo.IsUploading && CancellationTokenSource.IsCancellationRequested))))
+            foreach (var editorStandardItem in EditorData.Items.Where(x => x.Photo is { State: not OrderResourcePhotoStates.Deleted } && (x.Photo.IsUploadError || x.Photo.IsUploadCancelled || (x.Photo.IsUploading && CancellationTokenSource.IsCancellationRequested))))
             {
                 // The thumbnail blob URL is released before the handles are dropped. Once they are
                 // gone it can no longer be reached and would never be freed.
@@ -160,7 +160,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
 
                 await editorStandardItem.ClearData(false);
 
-                editorStandardItem.DisplayItemsChange(OrderResourcePhotoStates.Removed);
+                editorStandardItem.DisplayItemsChange(OrderResourcePhotoStates.Deleted);
             }
 
             await RefreshInfo();
@@ -246,22 +246,22 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                 await Task.Delay(10);
                 await InvokeAsync(StateHasChanged);
 
-                if (EditorData.Items.Any(item => item.Photo is { State: OrderResourcePhotoStates.Processing }))
+                if (EditorData.Items.Any(item => item.Photo is { State: OrderResourcePhotoStates.UploadServerProcessing }))
                 {
                     // Fire-and-forget: initialization does not wait for these restarts. Each item
                     // is briefly shown as Uploading so the UI reflects the work. Its state is then
                     // set back to Processing before ApiPut runs on its own task.
                     Task.Factory.StartNew(async () =>
                     {
-                        foreach (var editorStandardItem in EditorData.Items.Where(item => item.Photo is { State: OrderResourcePhotoStates.Processing }))
+                        foreach (var editorStandardItem in EditorData.Items.Where(item => item.Photo is { State: OrderResourcePhotoStates.UploadServerProcessing }))
                         {
                             try
                             {
-                                editorStandardItem.DisplayItemsChange(OrderResourcePhotoStates.Uploading);
+                                editorStandardItem.DisplayItemsChange(OrderResourcePhotoStates.UploadStorage);
                                 await Task.Delay(5);
                                 await InvokeAsync(StateHasChanged);
 
-                                editorStandardItem.Photo.State = OrderResourcePhotoStates.Processing;
+                                editorStandardItem.Photo.State = OrderResourcePhotoStates.UploadServerProcessing;
                                 // Exceptions thrown inside this task are not caught by the
                                 // surrounding try, so a failed ApiPut goes unobserved.
                                 Task.Run(async () =>
@@ -284,7 +284,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                     {
                         // This sweep also clears items stuck in Downloading or CleanUp. It only
                         // runs, though, when at least one item has an upload error.
-                        foreach (var editorStandardItem in EditorData.Items.Where(item => item.Photo is { IsUploadError: true } or { State: OrderResourcePhotoStates.Downloading or OrderResourcePhotoStates.CleanUp }))
+                        foreach (var editorStandardItem in EditorData.Items.Where(item => item.Photo is { IsUploadError: true } or { State: OrderResourcePhotoStates.Cancelled or OrderResourcePhotoStates.Deleted }))
                         {
                             await editorStandardItem.ClearData(false);
                         }

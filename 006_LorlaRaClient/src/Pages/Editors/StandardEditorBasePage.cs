@@ -96,7 +96,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
     {
         get
         {
-            if (ProductShop == null) return CropOptions.Editable;
+            if (ProductShop == null) return CropOptions.Crop;
             return AppEnvironment.IsMobileDevice == true
                    || AppEnvironment.IsMobileMaui()
                 ? ProductShop.CropOptionsForMobile
@@ -186,7 +186,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
         IsRefreshing = true;
 
         // Set editor item's to canceled
-        if (EditorData != null && EditorData.EditorTypes != EditorTypes.Print)
+        if (EditorData != null && EditorData.EditorTypes != EditorTypes.PrintsEditor)
         {
             for (int i = 0; i < EditorData.Items.Count; i++)
             {
@@ -526,7 +526,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
             // Create a temp predicate to simple all next calls
             Func<EditorStandardItem, bool> loadThumbnailsPredicate = x =>
                 x.Photo?.FileHandleExists == true &&
-                x.Photo.State == OrderResourcePhotoStates.ReadyForUpload &&
+                x.Photo.State == OrderResourcePhotoStates.UploadPrepare &&
                 !x.Photo.CancellationTokenSource.IsCancellationRequested;
 
             // Correct them by current app environment
@@ -538,7 +538,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
             if (CurrentThumbnailsFilesToUpload == 0)
             {
                 int files = EditorData.Items.Count(x =>
-                    x.Photo?.State == OrderResourcePhotoStates.Prepared);
+                    x.Photo?.State == OrderResourcePhotoStates.OnStorage);
 
                 if (files != 0)
                 {
@@ -552,7 +552,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
 
             // Set our file's as UI
             await ManageUiState(StandardEditorBasePage.State.UploadThumbnail);
-            if (EditorData.EditorTypes == EditorTypes.Print)
+            if (EditorData.EditorTypes == EditorTypes.PrintsEditor)
             {
                 EditorData.RefreshItemsUi();
             }
@@ -562,8 +562,8 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
             {
                 if (x.Photo?.FileHandleExists == true)
                 {
-                    if (x.Photo.State == OrderResourcePhotoStates.ReadyForUpload ||
-                        x.Photo.State == OrderResourcePhotoStates.UploadPending)
+                    if (x.Photo.State == OrderResourcePhotoStates.UploadPrepare ||
+                        x.Photo.State == OrderResourcePhotoStates.UploadServerProcessing)
                     {
                         return !x.Photo.CancellationTokenSource.IsCancellationRequested;
                     }
@@ -697,7 +697,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                         }
                     }
 
-                    if (uploadFile.Photo.State == OrderResourcePhotoStates.UploadPending)
+                    if (uploadFile.Photo.State == OrderResourcePhotoStates.UploadServerProcessing)
                     {
                         // Although this the unusual case the item not exists any longer, so prevent an asynchronous job here
                         return;
@@ -708,7 +708,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
 
                     Task? thumbnailTask = null;
 
-                    if (uploadFile.Photo.WebFileHandle != null && uploadFile.Photo.State == OrderResourcePhotoStates.ReadyForUpload)
+                    if (uploadFile.Photo.WebFileHandle != null && uploadFile.Photo.State == OrderResourcePhotoStates.UploadPrepare)
                     {
                         uploadThumbnailsJobLogItem.AddStep("* Load thumbnail - start", $"Photo name: {uploadFile.Photo.Name} (State: {uploadFile.Photo.State} Uid: {uploadFile.Photo.UId}, size: {uploadFile.Photo.SizeInMB:F2})");
 
@@ -723,7 +723,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                             }, CancellationToken.None);
                     }
 
-                    if (thumbnailTask == null && uploadFile.Photo.State == OrderResourcePhotoStates.ReadyForUpload)
+                    if (thumbnailTask == null && uploadFile.Photo.State == OrderResourcePhotoStates.UploadPrepare)
                     {
                         uploadThumbnailsJobLogItem.AddStep("* Load thumbnail - start", $"Photo name: {uploadFile.Photo.Name} (State: {uploadFile.Photo.State} Uid: {uploadFile.Photo.UId}, size: {uploadFile.Photo.SizeInMB:F2})");
 
@@ -843,17 +843,17 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
             // Create a temp predicate to simple all next calls
             Func<EditorStandardItem, bool> uploadServerPredicate = x =>
                 x.Photo?.FileHandleExists == true &&
-                x.Photo.State == OrderResourcePhotoStates.ThumbnailReady &&
+                x.Photo.State == OrderResourcePhotoStates.SuccessUploadThumbnail &&
                 !string.IsNullOrEmpty(x.Photo.FileThumbnailBlobUrl) &&
                 !x.Photo.CancellationTokenSource.IsCancellationRequested;
 
             Func<EditorStandardItem, bool> uploadServerTimerPredicate = x =>
                 x.Photo?.FileHandleExists == true &&
                 !x.Photo.CancellationTokenSource.IsCancellationRequested &&
-                (x.Photo.State == OrderResourcePhotoStates.ReadyForUpload ||
-                 x.Photo.State == OrderResourcePhotoStates.UploadPending ||
-                 ((x.Photo.State == OrderResourcePhotoStates.ThumbnailReady ||
-                   x.Photo.State == OrderResourcePhotoStates.UploadStart) &&
+                (x.Photo.State == OrderResourcePhotoStates.UploadPrepare ||
+                 x.Photo.State == OrderResourcePhotoStates.UploadServerProcessing ||
+                 ((x.Photo.State == OrderResourcePhotoStates.SuccessUploadThumbnail ||
+                   x.Photo.State == OrderResourcePhotoStates.UploadStorage) &&
                   !string.IsNullOrEmpty(x.Photo.FileThumbnailBlobUrl)));
 
             // We must change all values if only native gallery detected / or compatible, so that
@@ -863,15 +863,15 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 uploadServerPredicate = x =>
                     x.Photo?.FileHandleExists == true &&
                     !x.Photo.CancellationTokenSource.IsCancellationRequested &&
-                    x.Photo.State == OrderResourcePhotoStates.ReadyForUpload;
+                    x.Photo.State == OrderResourcePhotoStates.UploadPrepare;
 
                 uploadServerTimerPredicate = x =>
                     x.Photo?.FileHandleExists == true &&
                     !x.Photo.CancellationTokenSource.IsCancellationRequested &&
-                    (x.Photo.State == OrderResourcePhotoStates.ReadyForUpload ||
-                     x.Photo.State == OrderResourcePhotoStates.UploadPending ||
-                     x.Photo.State == OrderResourcePhotoStates.ThumbnailReady ||
-                     x.Photo.State == OrderResourcePhotoStates.UploadStart);
+                    (x.Photo.State == OrderResourcePhotoStates.UploadPrepare ||
+                     x.Photo.State == OrderResourcePhotoStates.UploadServerProcessing ||
+                     x.Photo.State == OrderResourcePhotoStates.SuccessUploadThumbnail ||
+                     x.Photo.State == OrderResourcePhotoStates.UploadStorage);
             }
 
             // Correct them by current app environment
@@ -884,7 +884,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
             {
                 // This scenario can happens on some rare occasions, when the browser comes back to a premature state,
                 // so we go back to prepare phase
-                await ServerProcessing(EditorData.Items.Count(x => x.Photo?.State == OrderResourcePhotoStates.Prepared));
+                await ServerProcessing(EditorData.Items.Count(x => x.Photo?.State == OrderResourcePhotoStates.OnStorage));
                 await ManageUiState(StandardEditorBasePage.State.Prepare);
                 return;
             }
@@ -895,7 +895,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 await ManageUiState(StandardEditorBasePage.State.UploadServer);
             }
 
-            if (EditorData.EditorTypes == EditorTypes.Print)
+            if (EditorData.EditorTypes == EditorTypes.PrintsEditor)
             {
                 EditorData.RefreshItemsUi();
             }
@@ -1023,18 +1023,18 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 if (photo.Photo.State == OrderResourcePhotoStates.Deleted) continue;
                 if (photo.Photo.State == OrderResourcePhotoStates.Cancelled) continue;
 
-                if (photo.Photo.State == OrderResourcePhotoStates.ThumbnailStart)
+                if (photo.Photo.State == OrderResourcePhotoStates.UploadThumbnail)
                 {
-                    photo.Photo.State = OrderResourcePhotoStates.ThumbnailError;
+                    photo.Photo.State = OrderResourcePhotoStates.ErrorUploadThumbnail;
                 }
-                else if (photo.Photo.State == OrderResourcePhotoStates.UploadStart ||
-                         photo.Photo.State == OrderResourcePhotoStates.ReadyForUpload)
+                else if (photo.Photo.State == OrderResourcePhotoStates.UploadStorage ||
+                         photo.Photo.State == OrderResourcePhotoStates.UploadPrepare)
                 {
-                    photo.Photo.State = OrderResourcePhotoStates.UploadError;
+                    photo.Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
                 }
-                else if (photo.Photo.State == OrderResourcePhotoStates.UploadPending)
+                else if (photo.Photo.State == OrderResourcePhotoStates.UploadServerProcessing)
                 {
-                    photo.Photo.State = OrderResourcePhotoStates.ServerProcessingError;
+                    photo.Photo.State = OrderResourcePhotoStates.ErrorUploadServerProcessing;
                 }
             }
             _ = UploadFinish();
@@ -1091,7 +1091,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 {
                     var uploadFile = partItemsToUpload[index];
 
-                    if (uploadFile.Photo.State == OrderResourcePhotoStates.UploadStart)
+                    if (uploadFile.Photo.State == OrderResourcePhotoStates.UploadStorage)
                     {
                         // Although this the unusual case the item not exists any longer, so prevent an asynchronous job here
                         return;
@@ -1099,7 +1099,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
 
                     uploadPhotosJobLogItem.AddStep("* Upload photo - start", $"Photo name: {uploadFile.Photo.Name} (State: {uploadFile.Photo.State}, Uid: {uploadFile.Photo.UId}, size: {uploadFile.Photo.SizeInMB:F2})");
 
-                    if (uploadFile.Photo.State != OrderResourcePhotoStates.UploadStart)
+                    if (uploadFile.Photo.State != OrderResourcePhotoStates.UploadStorage)
                     {
                         // Count asynchronous task's
                         uploadSimultaneouslyCurrent++;
@@ -1156,14 +1156,14 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                                     if (FilesUploadWithoutView == true)
                                     {
                                         // Transform item to print
-                                        if (EditorData.EditorTypes == EditorTypes.Crop || EditorData.EditorTypes == EditorTypes.Video)
+                                        if (EditorData.EditorTypes == EditorTypes.PrintPackEditor || EditorData.EditorTypes == EditorTypes.NonPhotoEditor)
                                         {
                                             // Default quantity of one (many items per product could be priced)
                                             uploadFile.Quantity = 1;
                                         }
                                     }
 
-                                    if (EditorData.EditorTypes == EditorTypes.Crop || EditorData.EditorTypes == EditorTypes.Video)
+                                    if (EditorData.EditorTypes == EditorTypes.PrintPackEditor || EditorData.EditorTypes == EditorTypes.NonPhotoEditor)
                                     {
                                         ServerProcessing();
                                     }
@@ -1305,7 +1305,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
 
                     await RefreshChildRequest();
 
-                    if (EditorData.EditorTypes == EditorTypes.Print)
+                    if (EditorData.EditorTypes == EditorTypes.PrintsEditor)
                     {
                         EditorData.RefreshItemsUi();
                     }
@@ -1387,7 +1387,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
         for (int i = 0; i < takeItems.Count; i++)
         {
             var file = takeItems[i];
-            if (file.Photo != null && file.Photo.State == OrderResourcePhotoStates.Prepared)
+            if (file.Photo != null && file.Photo.State == OrderResourcePhotoStates.OnStorage)
             {
                 ServerItemProcessing(file);
             }
@@ -1397,7 +1397,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
 
     protected async Task ServerItemProcessing(EditorStandardItem item)
     {
-        if (EditorData.EditorTypes != EditorTypes.Print)
+        if (EditorData.EditorTypes != EditorTypes.PrintsEditor)
         {
             await item.ServerProcessing(FileApiService, FileApiJavaScriptService, SessionService, async () =>
                 {
@@ -1415,7 +1415,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                     {
                         // Take care, only change state on none error state!
                         // We can have some async jobs, which completes, after error occurred!
-                        if (CurrentState != State.Errors && item.Photo.State != OrderResourcePhotoStates.Uploaded)
+                        if (CurrentState != State.Errors && item.Photo.State != OrderResourcePhotoStates.OnServer)
                         {
                             if (EditorData.Items.Any(x => x.Photo != null && x.HasFileAccessError))
                             {
@@ -1953,13 +1953,13 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                         for (int i = 0; i < usedResourcesCount; i++)
                         {
                             var resource = EditorData.UsedResources[i];
-                            if (resource.Storage != null && resource.State == OrderResourcePhotoStates.Uploaded)
+                            if (resource.Storage != null && resource.State == OrderResourcePhotoStates.OnServer)
                             {
                                 _ = Task.Factory.StartNew(async Task() =>
                                 {
                                     if (SessionService.CacheOrderPhotoWithUrlBol.ContainsKey(resource.UId)) return;
 
-                                    var link = resource.GetLink(OrderResourceSize.Size512, SessionService.Order.StorageUri, false);
+                                    var link = resource.GetLink(OrderResourceSize.File512, SessionService.Order.StorageUri, false);
                                     if (string.IsNullOrEmpty(link)) return;
 
                                     var blobUrl = await JsRuntime.InvokeAsync<string>("Editors2Functions.CreateBlobByLink", link);
@@ -2017,19 +2017,19 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 }
 
                 // Remove items which can't be restored
-                if (EditorData.EditorTypes == EditorTypes.Crop || EditorData.EditorTypes == EditorTypes.Video)
+                if (EditorData.EditorTypes == EditorTypes.PrintPackEditor || EditorData.EditorTypes == EditorTypes.NonPhotoEditor)
                 {
                     if (EditorData != null)
                     {
                         Func<EditorStandardItem, bool> isInvalidItem = x =>
                         {
-                            if (x.Photo != null && x.Photo.State == OrderResourcePhotoStates.Prepared) return false;
-                            if (x.Photo?.State == OrderResourcePhotoStates.Uploaded && x.Photo?.Storage == null) return true;
+                            if (x.Photo != null && x.Photo.State == OrderResourcePhotoStates.OnStorage) return false;
+                            if (x.Photo?.State == OrderResourcePhotoStates.OnServer && x.Photo?.Storage == null) return true;
                             return SessionService.Order.Files.Any(r => r.UId == x.Photo?.UId);
                         };
 
                         if (EditorData.Items.Any(x =>
-                                (x.Photo == null || x.Photo.State != OrderResourcePhotoStates.Prepared) &&
+                                (x.Photo == null || x.Photo.State != OrderResourcePhotoStates.OnStorage) &&
                                 x?.Photo?.Storage == null))
                         {
                             do
@@ -2044,11 +2044,11 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                     }
                 }
 
-                if (EditorData.EditorTypes == EditorTypes.Print && EditorData != null)
+                if (EditorData.EditorTypes == EditorTypes.PrintsEditor && EditorData != null)
                 {
                     Func<EditorStandardItem, bool> isNotStoredItem = x =>
                         x.Photo != null &&
-                        x.Photo.State != OrderResourcePhotoStates.Prepared &&
+                        x.Photo.State != OrderResourcePhotoStates.OnStorage &&
                         x.Photo.Storage == null;
 
                     if (EditorData.Items.Any(isNotStoredItem))
@@ -2067,11 +2067,11 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 // Reset interrupted thumbnail creation
                 foreach (var item in EditorData.Items)
                 {
-                    if (item.Photo?.State == OrderResourcePhotoStates.ThumbnailStart)
+                    if (item.Photo?.State == OrderResourcePhotoStates.UploadThumbnail)
                     {
                         if (item.Photo?.Storage == null)
                         {
-                            item.Photo.State = OrderResourcePhotoStates.Prepared;
+                            item.Photo.State = OrderResourcePhotoStates.OnStorage;
                         }
                     }
                 }
@@ -2193,7 +2193,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 LabelAttributes.TryAdd("disabled", "");
             }
 
-            if (EditorData?.EditorTypes == EditorTypes.Print)
+            if (EditorData?.EditorTypes == EditorTypes.PrintsEditor)
             {
                 // Show only one file selector
                 if (EditorData?.Items.Count == 1 && InputAttributes.ContainsKey("multiple"))
@@ -2289,7 +2289,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
             else if (NavigationService.Uri.EndsWith(GetPostfix(ModalViews.SelectorChoose),
                          StringComparison.InvariantCultureIgnoreCase))
             {
-                if (EditorData?.EditorTypes == EditorTypes.Print)
+                if (EditorData?.EditorTypes == EditorTypes.PrintsEditor)
                 {
                     await SetSelectionModeViewState(null, true);
                 }
@@ -2494,7 +2494,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                                     }
                                 }
 
-                                if (item.Crop == Crop.Print)
+                                if (item.Crop == Crop.Crop)
                                 {
                                     displayItem.RefreshUiEvent.Invoke();
                                 }

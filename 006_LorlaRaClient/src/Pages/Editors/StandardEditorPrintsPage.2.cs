@@ -270,7 +270,7 @@ namespace LorlaRa.Client.Pages.Editors
                     builder.AddComponentParameter(96, "Class", ItemColumnClass);
                     // The upload spinner on a tile only appears while that photo is being sent to
                     // the server. Items with no photo never count as uploading.
-                    builder.AddComponentParameter(97, "IsCurrentUpload", item.Photo is not null && item.Photo.State == OrderResourcePhotoStates.UploadServer);
+                    builder.AddComponentParameter(97, "IsCurrentUpload", item.Photo is not null && item.Photo.State == OrderResourcePhotoStates.UploadStorage);
                     builder.AddComponentParameter(98, "OnParentRefresh", EventCallback.Factory.Create(this, RefreshChildRequest));
                     builder.AddComponentParameter(99, "Mode", GetMiniPresenterMode());
                     builder.AddComponentParameter(100, "EditorData", EditorData);
@@ -589,7 +589,7 @@ namespace LorlaRa.Client.Pages.Editors
                                     {
                                         builder.AddContent(277, Lng.ShopApp.EditorTileAndPreviewComponents.Tooltip_State_SuccessUploadThumbnail);
                                     }
-                                    else if (row.Photo.State == OrderResourcePhotoStates.UploadServer)
+                                    else if (row.Photo.State == OrderResourcePhotoStates.UploadStorage)
                                     {
                                         builder.AddContent(278, Lng.ShopApp.EditorTileAndPreviewComponents.Tooltip_State_UploadServer);
                                     }
@@ -819,7 +819,7 @@ namespace LorlaRa.Client.Pages.Editors
                                     {
                                         builder.AddContent(412, Lng.ShopApp.EditorTileAndPreviewComponents.Tooltip_State_SuccessUploadThumbnail);
                                     }
-                                    else if (row.Photo.State == OrderResourcePhotoStates.UploadServer)
+                                    else if (row.Photo.State == OrderResourcePhotoStates.UploadStorage)
                                     {
                                         builder.AddContent(413, Lng.ShopApp.EditorTileAndPreviewComponents.Tooltip_State_UploadServer);
                                     }
@@ -1262,7 +1262,7 @@ namespace LorlaRa.Client.Pages.Editors
                 // The options presenter is reused in bulk mode. Every callback here goes to a
                 // manage-all handler instead of a single item.
                 builder.AddComponentParameter(655, "PrintAllItemsManageMode", true);
-                builder.AddComponentParameter(656, "EditorType", EditorTypes.Prints);
+                builder.AddComponentParameter(656, "EditorType", EditorTypes.PrintsEditor);
                 builder.AddComponentParameter(657, "EditorData", EditorData);
                 builder.AddComponentParameter(658, "OnCropRestoreOriginalClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllRestoreOriginalCropClick()));
                 builder.AddComponentParameter(659, "OnCropCustomClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllCustomCropClick()));
@@ -1470,7 +1470,7 @@ namespace LorlaRa.Client.Pages.Editors
                 content.AddComponentParameter(782, "AlbumIndex", NativeModalPhotoSelectAlbumIndex);
                 // For prints the limit passed is 0; other editor types pass the remaining count,
                 // and 0 when that count is unknown.
-                content.AddComponentParameter(783, "MaxSelectItems", EditorData.EditorTypes == EditorTypes.Prints ? 0 : EditorData.PrintsAvailableItems.GetValueOrDefault());
+                content.AddComponentParameter(783, "MaxSelectItems", EditorData.EditorTypes == EditorTypes.PrintsEditor ? 0 : EditorData.PrintsAvailableItems.GetValueOrDefault());
                 content.AddComponentParameter(784, "OnPhotosSelected", EventCallback.Factory.Create(this, OnNativeModalPhotoSelectUpload));
                 content.AddComponentParameter(785, "OnClose", EventCallback.Factory.Create(this, OnNativeModalPhotoSelectHide));
                 content.AddComponentReferenceCapture(786, value => this.PhotosPage = (LorlaRa.Client.Pages.PhotoBrowser.PhotosPage)value);

@@ -280,7 +280,7 @@ namespace LorlaRa.Client.Pages.Editors
                 {
                     return true;
                 }
-                else if (itemsPhotos.All(x => x.Crop == Crop.Original))
+                else if (itemsPhotos.All(x => x.Crop == Crop.None))
                 {
                     return false;
                 }
@@ -300,7 +300,7 @@ namespace LorlaRa.Client.Pages.Editors
             {
                 IEnumerable<EditorStandardItem> itemsPhotos = EditorData?.Items.Where(x => x.Photo?.CanEdit ?? false);
 
-                if (itemsPhotos.All(x => x.Border == Border.Border))
+                if (itemsPhotos.All(x => x.Border == Border.WithBorder))
                 {
                     return true;
                 }
@@ -542,7 +542,7 @@ namespace LorlaRa.Client.Pages.Editors
             // so their results follow the current IsSelected, Crop and IsSelectedToManageAll
             // values at that moment. The filter also reads Photo.CanEdit without a null check, so
             // every selected item is expected to have a photo.
-            IEnumerable<EditorStandardItem> items = EditorData.Items.Where(x => x.IsSelected && x.Photo.CanEdit && x.Crop != Crop.Original);
+            IEnumerable<EditorStandardItem> items = EditorData.Items.Where(x => x.IsSelected && x.Photo.CanEdit && x.Crop != Crop.None);
             // These are items that were already marked for manage-all when they were enumerated.
             // They are reported as skipped together with their file names.
             IEnumerable<EditorStandardItem> skipedItems = items.Where(x => x.IsSelectedToManageAll);
@@ -639,7 +639,7 @@ namespace LorlaRa.Client.Pages.Editors
         /// </summary>
         private async Task OnModalManageAllAutoCropClick()
         {
-            IEnumerable<EditorStandardItem> items = EditorData.Items.Where(x => x.IsSelected && x.Photo.CanEdit && x.Crop != Crop.Auto);
+            IEnumerable<EditorStandardItem> items = EditorData.Items.Where(x => x.IsSelected && x.Photo.CanEdit && x.Crop != Crop.Crop);
             IEnumerable<EditorStandardItem> skipedItems = items.Where(x => x.IsSelectedToManageAll);
             int total = items.Where(x => x.IsSelectedToManageAll == false).Count();
 
@@ -713,7 +713,7 @@ namespace LorlaRa.Client.Pages.Editors
         /// </summary>
         private async Task OnModalManageAllCustomCropClick()
         {
-            IEnumerable<EditorStandardItem> items = EditorData.Items.Where(x => x.IsSelected && x.Photo.CanEdit && x.Crop != Crop.Custom);
+            IEnumerable<EditorStandardItem> items = EditorData.Items.Where(x => x.IsSelected && x.Photo.CanEdit && x.Crop != Crop.Crop);
             IEnumerable<EditorStandardItem> skipedItems = items.Where(x => x.IsSelectedToManageAll);
             int total = items.Where(x => x.IsSelectedToManageAll == false).Count();
 
@@ -862,7 +862,7 @@ namespace LorlaRa.Client.Pages.Editors
         /// </summary>
         private async Task OnModalManageAllFullFrameOffDivClick()
         {
-            IEnumerable<EditorStandardItem> items = EditorData.Items.Where(x => x.IsSelected && x.Photo.CanEdit && x.Crop != Crop.Original);
+            IEnumerable<EditorStandardItem> items = EditorData.Items.Where(x => x.IsSelected && x.Photo.CanEdit && x.Crop != Crop.None);
             IEnumerable<EditorStandardItem> skipedItems = items.Where(x => x.IsSelectedToManageAll);
             int total = items.Where(x => x.IsSelectedToManageAll == false).Count();
 

@@ -17,7 +17,7 @@ namespace LorlaRa.Client.Pages.Editors
 {
     public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardEditorPrintsPage>
     {
-        public async Task AddToBasketClick(bool isAfterExceptionTry, bool redirectToBasket)
+        protected override async Task AddToBasketClick(bool isAfterExceptionTry, bool redirectToBasket)
         {
             //Prevent double click
             if (AddToBaskedClicked || AddToBasketRequested)
@@ -60,7 +60,7 @@ namespace LorlaRa.Client.Pages.Editors
                         .AddParams("Order.SalesChannel is Null", (SessionService.Order?.SalesChannel == null).ToString())
                         .AddParams("User is Null", (SessionService.User == null).ToString())
                         .Error("Can't add to basket", nameof(AddToBasketClick))
-                        .Send(logLevel: PtLogLevel.Warn);
+                        .Send(logLevel: PtLogLevel.Warning);
                     return;
                 }
 
@@ -133,7 +133,7 @@ namespace LorlaRa.Client.Pages.Editors
                             .AddParams("Order.SalesChannel is Null", (SessionService.Order?.SalesChannel == null).ToString())
                             .AddParams("User is Null", (SessionService.User == null).ToString())
                             .Error("Can't add to basket", nameof(AddToBasketClick))
-                            .Send(logLevel: PtLogLevel.Warn);
+                            .Send(logLevel: PtLogLevel.Warning);
                     }
 
                     //Update order sales channel

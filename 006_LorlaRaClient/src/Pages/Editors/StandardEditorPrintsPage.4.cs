@@ -107,7 +107,7 @@ public partial class StandardEditorPrintsPage
 
 public partial class StandardEditorPrintsPage
 {
-    protected async Task PrepareWebUpload(bool isTryAgain = false)
+    protected override async Task PrepareNativeUpload(bool isTryAgain = false)
     {
         if (CurrentSelectedElements > 0)
         {
@@ -120,7 +120,7 @@ public partial class StandardEditorPrintsPage
         await Task.Delay(2); // -> Otherwise the "prepare" indicator will not be displayed as it involves many tasks
 
         UploadLogCreate();
-        var log = new PtLogItem("Prepare upload - Native").SetSource($"{nameof(StandardEditorPrintsPage)}.{nameof(PrepareWebUpload)}")
+        var log = new PtLogItem("Prepare upload - Native").SetSource($"{nameof(StandardEditorPrintsPage)}.{nameof(PrepareNativeUpload)}")
             .AddParam("IsTryAgain", isTryAgain.ToString())
             .AddParam("Files", HandleNativeFiles?.Count.ToString());
 
@@ -216,9 +216,9 @@ public partial class StandardEditorPrintsPage
                             field.Photo.WebFileHandle = null;
                         }
 
-                        if (field.Photo.State == OrderResourcePhotoStates.Processing) field.DisplayItemsChange(OrderResourcePhotoStates.Ok);
+                        if (field.Photo.State == OrderResourcePhotoStates.UploadServerProcessing) field.DisplayItemsChange(OrderResourcePhotoStates.OnServer);
 
-                        if (hasToCreateNewCancellationTokenSource && field.Photo.State != OrderResourcePhotoStates.Ok &&
+                        if (hasToCreateNewCancellationTokenSource && field.Photo.State != OrderResourcePhotoStates.OnServer &&
                             field.Photo.NativeFileHandle != null)
                         {
                             field.SetCancellationTokenSource(CancellationTokenSource);
@@ -233,17 +233,17 @@ public partial class StandardEditorPrintsPage
                 foreach (var field in EditorData.Items)
                     if (field.Photo != null)
                     {
-                        if (field.Photo.State != OrderResourcePhotoStates.Preparing)
+                        if (field.Photo.State != OrderResourcePhotoStates.UploadPrepare)
                             if (field.Photo.IsUploadError || field.Photo.IsUploadCancelled || field.CancellationTokenSource.IsCancellationRequested)
                                 if (field.Photo.NativeFileHandle != null)
                                 {
                                     if (!string.IsNullOrEmpty(field.Photo.FileThumbnailBlobUrl))
-                                        field.DisplayItemsChange(OrderResourcePhotoStates.ThumbnailUploadOk);
+                                        field.DisplayItemsChange(OrderResourcePhotoStates.SuccessUploadThumbnail);
                                     else
-                                        field.DisplayItemsChange(OrderResourcePhotoStates.New);
+                                        field.DisplayItemsChange(OrderResourcePhotoStates.UploadPrepare);
                                 }
 
-                        if (field.Photo.State != OrderResourcePhotoStates.Ok && field.Photo.NativeFileHandle != null)
+                        if (field.Photo.State != OrderResourcePhotoStates.OnServer && field.Photo.NativeFileHandle != null)
                         {
                             if (field.Photo.CancellationTokenSource.IsCancellationRequested)
                             {

@@ -63,7 +63,7 @@ namespace LorlaRa.Client.Pages.Editors
             __builder2.AddComponentParameter(782, "AlbumIndex", NativeModalPhotoSelectAlbumIndex);
             // Package editors pass 0; other editors pass the remaining print slots, with 0 when
             // PrintsAvailableItems is null. For example, 12 free slots give a limit of 12.
-            __builder2.AddComponentParameter(783, "MaxSelectItems", EditorData.EditorTypes == EditorTypes.Package ? 0 : (EditorData.PrintsAvailableItems ?? 0));
+            __builder2.AddComponentParameter(783, "MaxSelectItems", EditorData.EditorTypes == EditorTypes.PrintsEditor ? 0 : (EditorData.PrintsAvailableItems ?? 0));
             __builder2.AddComponentParameter(784, "OnPhotosSelected", EventCallback.Factory.Create(this, OnNativeModalPhotoSelectUpload));
             __builder2.AddComponentParameter(785, "OnClose", EventCallback.Factory.Create(this, OnNativeModalPhotoSelectHide));
             // Keeps a reference to the rendered photos page so the page code can call into it; the
@@ -188,7 +188,7 @@ namespace LorlaRa.Client.Pages.Editors
                     // The message format receives two counts: photos in the Default state, and
                     // photos with a crop error. Items without a photo are left out of both. For
                     // example, 10 default photos with 3 crop errors fill the slots with 10 and 3.
-                    __builder2.AddContent(869, String.Format(((PagesProductEditorBase)Lng.ShopApp.EditorPrintsProductPage).Validation_CropperMessage, EditorData.Items.Count(x => (object)x.Photo != null && x.Photo.State == OrderResourcePhotoStates.Default), EditorData.Items.Count(x => (object)x.Photo != null && x.IsCropperError)));
+                    __builder2.AddContent(869, String.Format(((PagesProductEditorBase)Lng.ShopApp.EditorPrintsProductPage).Validation_CropperMessage, EditorData.Items.Count(x => (object)x.Photo != null && x.Photo.State == OrderResourcePhotoStates.OnServer), EditorData.Items.Count(x => (object)x.Photo != null && x.IsCropperError)));
                     __builder2.CloseElement();
                     __builder2.OpenComponent<MpkButton>(870);
                     __builder2.AddComponentParameter(871, "Class", " mt-5 my-1");

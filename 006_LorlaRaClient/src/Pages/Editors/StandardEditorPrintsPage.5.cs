@@ -23,7 +23,7 @@ public partial class StandardEditorPrintsPage:StandardEditorBasePage<StandardEdi
 	/// were cancelled without re-reading input. Every exit leaves IsPreparing false through the
 	/// finally block.
 	/// </summary>
-	private async ValueTask PrepareWebUpload( bool isTryAgain )
+	protected override async ValueTask PrepareWebUpload( bool isTryAgain )
 	{
 		if ( CurrentSelectedElements > 0 )
 			OnModalManageAllHide( true );
@@ -50,7 +50,7 @@ public partial class StandardEditorPrintsPage:StandardEditorBasePage<StandardEdi
 
 			if ( EditorData == null )
 			{
-				_logPrepare.SwitchTo( PtLogLevel.Critical, "EditorData can't be null" );
+				_logPrepare.SwitchTo( PtLogLevel.Fatal, "EditorData can't be null" );
 				return;
 			}
 
@@ -151,12 +151,12 @@ public partial class StandardEditorPrintsPage:StandardEditorBasePage<StandardEdi
 
 						// A photo with a stale upload error is shown as uploaded again before the
 						// new batch starts.
-						if ( item.Photo.State == OrderResourcePhotoStates.UploadError )
-							item.DisplayItemsChange( OrderResourcePhotoStates.Uploaded );
+						if ( item.Photo.State == OrderResourcePhotoStates.ErrorUploadServerProcessing )
+							item.DisplayItemsChange( OrderResourcePhotoStates.OnServer );
 
 						// Handles were cleared just above, so the WebFileHandle test here is false
 						// and this rebinding does not run.
-						if(cancelled && item.Photo.State != OrderResourcePhotoStates.Uploaded && item.Photo.WebFileHandle is not null )
+						if(cancelled && item.Photo.State != OrderResourcePhotoStates.OnServer && item.Photo.WebFileHandle is not null )
 							item.SetCancellationTokenSource( CancellationTokenSource );
 					}
 				}
@@ -173,47 +173,47 @@ public partial class StandardEditorPrintsPage:StandardEditorBasePage<StandardEdi
 						// Items that errored or were cancelled keep their thumbnail if one exists;
 						// otherwise they become Error, except unsupported web files, which return
 						// to Idle.
-						if ( item.Photo.State != OrderResourcePhotoStates.Idle )
+						if ( item.Photo.State != OrderResourcePhotoStates.UploadPrepare )
 							if ( item.Photo.IsUploadError || item.Photo.IsUploadCancelled || item.CancellationTokenSource.IsCancellationRequested )
 								if ( item.Photo.WebFileHandle is not null )
 								{
 									if ( !string.IsNullOrEmpty( item.Photo.FileThumbnailBlobUrl ) )
 									{
-										item.DisplayItemsChange( OrderResourcePhotoStates.SuccessThumbnail );
-										item.Photo.State = OrderResourcePhotoStates.SuccessThumbnail;
+										item.DisplayItemsChange( OrderResourcePhotoStates.SuccessUploadThumbnail );
+										item.Photo.State = OrderResourcePhotoStates.SuccessUploadThumbnail;
 									}
-									else if ( item.Photo.State == OrderResourcePhotoStates.NotSupported )
+									else if ( item.Photo.State == OrderResourcePhotoStates.FileToBig )
 									{
-										item.DisplayItemsChange( OrderResourcePhotoStates.Idle );
-										item.Photo.State = OrderResourcePhotoStates.Idle;
+										item.DisplayItemsChange( OrderResourcePhotoStates.UploadPrepare );
+										item.Photo.State = OrderResourcePhotoStates.UploadPrepare;
 									}
 									else
 									{
-										item.DisplayItemsChange( OrderResourcePhotoStates.Error );
-										item.Photo.State = OrderResourcePhotoStates.Error;
+										item.DisplayItemsChange( OrderResourcePhotoStates.ErrorGeneral );
+										item.Photo.State = OrderResourcePhotoStates.ErrorGeneral;
 									}
 								}
                         
-						if ( item.Photo.State != OrderResourcePhotoStates.Idle )
+						if ( item.Photo.State != OrderResourcePhotoStates.UploadPrepare )
 							if ( item.Photo.IsUploadError || item.Photo.IsUploadCancelled || item.CancellationTokenSource.IsCancellationRequested )
 								if ( item.Photo.NativeFileHandle is not null )
 								{
 									if ( !string.IsNullOrEmpty( item.Photo.FileThumbnailBlobUrl ) )
 									{
-										item.DisplayItemsChange( OrderResourcePhotoStates.SuccessThumbnail );
-										item.Photo.State = OrderResourcePhotoStates.SuccessThumbnail;
+										item.DisplayItemsChange( OrderResourcePhotoStates.SuccessUploadThumbnail );
+										item.Photo.State = OrderResourcePhotoStates.SuccessUploadThumbnail;
 									}
 									else
 									{
-										item.DisplayItemsChange( OrderResourcePhotoStates.Error );
-										item.Photo.State = OrderResourcePhotoStates.Error;
+										item.DisplayItemsChange( OrderResourcePhotoStates.ErrorGeneral );
+										item.Photo.State = OrderResourcePhotoStates.ErrorGeneral;
 									}
 								}
 
 						// Items still pending get a usable token: a cancelled per-photo source is
 						// reset or replaced, and after a page-level replacement they are bound to
 						// the new shared source.
-						if ( item.Photo.State != OrderResourcePhotoStates.Uploaded && item.Photo.WebFileHandle is not null )
+						if ( item.Photo.State != OrderResourcePhotoStates.OnServer && item.Photo.WebFileHandle is not null )
 						{
 							if ( item.Photo.CancellationTokenSource.IsCancellationRequested && !item.Photo.CancellationTokenSource.TryReset() )
 								item.Photo.CancellationTokenSource = new CancellationTokenSource();
@@ -222,7 +222,7 @@ public partial class StandardEditorPrintsPage:StandardEditorBasePage<StandardEdi
 								item.SetCancellationTokenSource( CancellationTokenSource );
 						}
 
-						if ( item.Photo.State != OrderResourcePhotoStates.Uploaded && item.Photo.NativeFileHandle is not null )
+						if ( item.Photo.State != OrderResourcePhotoStates.OnServer && item.Photo.NativeFileHandle is not null )
 						{
 							if ( item.Photo.CancellationTokenSource.IsCancellationRequested && !item.Photo.CancellationTokenSource.TryReset() )
 								item.Photo.CancellationTokenSource = new CancellationTokenSource();

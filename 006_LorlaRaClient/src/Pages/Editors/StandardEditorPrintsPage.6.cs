@@ -21,7 +21,7 @@ namespace LorlaRa.Client.Pages.Editors
         /// may be null. Passing ignoreQuestion skips the check that turns off thumbnails when more
         /// files arrive than can be shown with views.
         /// </summary>
-        public async Task StartPrintsUpload(List<Photo> argsNative, InputFileChangeEventArgs argsWeb, bool ignoreQuestion)
+        protected override async Task StartPrintsUpload(InputFileChangeEventArgs argsWeb, List<Photo> argsNative, bool ignoreQuestion)
         {
             // Re-entry guard: a second call while one is running returns at once. The flag is
             // reset in finally, so a thrown exception never leaves the page locked.

@@ -24,7 +24,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
             {
                 // Croppers are disposed only for items whose photo is missing or not in the Free
                 // state; croppers of Free photos are left as they are before the list is cleared.
-                if (item.Photo == null || item.Photo.State != OrderResourcePhotoStates.Free)
+                if (item.Photo == null || item.Photo.State != OrderResourcePhotoStates.Deleted)
                 {
                     if (item.DisplayItems != null)
                     {

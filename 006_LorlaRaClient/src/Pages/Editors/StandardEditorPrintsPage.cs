@@ -194,9 +194,9 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
             // failed and cancelled items do not count towards the price or the image limit.
             var allPhotosQuantity = EditorData.Items
                 .Where(x => x.Photo != null
-                            && (x.Photo.State == OrderResourcePhotoStates.Prepared
-                                || x.Photo.State == OrderResourcePhotoStates.Uploading
-                                || x.Photo.State == OrderResourcePhotoStates.UploadDone))
+                            && (x.Photo.State == OrderResourcePhotoStates.OnServer
+                                || x.Photo.State == OrderResourcePhotoStates.UploadServerProcessing
+                                || x.Photo.State == OrderResourcePhotoStates.OnStorage))
                 .Sum(x => x.Quantity);
 
             CurrentDataPrintsCount = allPhotosQuantity;
@@ -223,7 +223,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
             }
 
             // For posters the set price is a single item price and is not multiplied by the count.
-            if (EditorData.EditorTypes == EditorTypes.PrintPoster)
+            if (EditorData.EditorTypes == EditorTypes.PrintPackEditor)
             {
                 CurrentDataPriceSet = CurrentDataPricePerItem;
                 CurrentDataPriceText = $"{CurrentDataPricePerItem.ToString("#,##0.00 " + $"{SessionService.Shop.CurrencySymbol}")}" ?? "";
@@ -306,7 +306,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
         {
             // Removes items whose upload failed or was cancelled. Items still uploading are
             // removed only once the page-wide cancellation has been requested.
-            foreach (var item in EditorData.Items.Where(x => x.Photo != null && x.Photo.State != OrderResourcePhotoStates.Removed &&
+            foreach (var item in EditorData.Items.Where(x => x.Photo != null && x.Photo.State != OrderResourcePhotoStates.Deleted &&
                                                              (x.Photo.IsUploadError
                                                               || x.Photo.IsUploadCancelled
                                                               || (x.Photo.IsUploading && CancellationTokenSource.IsCancellationRequested))))
@@ -318,7 +318,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
 
                 if (item.Photo != null)
                 {
-                    item.Photo.State = OrderResourcePhotoStates.Removed;
+                    item.Photo.State = OrderResourcePhotoStates.Deleted;
                     item.Photo.WebFileHandle = null;
                     if (item.Photo.NativeFileHandle != null)
                     {
@@ -329,7 +329,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
 
                 // The display items are switched to Removed even though the item stays in
                 // EditorData.Items.
-                item.DisplayItemsChange(OrderResourcePhotoStates.Removed);
+                item.DisplayItemsChange(OrderResourcePhotoStates.Deleted);
             }
 
             await RefreshChildRequest();
@@ -356,8 +356,8 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
             await Task.Delay(50);
             // The page returns to Prepare only when every remaining photo is in a usable state. If
             // no photos remain, All is true, so the page also returns to Prepare.
-            if (EditorData.Items.Where(x => x.Photo != null && x.Photo.State != OrderResourcePhotoStates.Removed).All(x =>
-                    x.Photo.State == OrderResourcePhotoStates.Prepared || x.Photo.State == OrderResourcePhotoStates.Uploading || x.Photo.State == OrderResourcePhotoStates.UploadDone))
+            if (EditorData.Items.Where(x => x.Photo != null && x.Photo.State != OrderResourcePhotoStates.Deleted).All(x =>
+                    x.Photo.State == OrderResourcePhotoStates.OnServer || x.Photo.State == OrderResourcePhotoStates.UploadServerProcessing || x.Photo.State == OrderResourcePhotoStates.OnStorage))
             {
                 await ManageUiState(State.Prepare);
             }
@@ -436,17 +436,17 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
                     {
                         itemToDelete.Photo.ClearNativeBlob();
                     }
-                    itemToDelete.Photo.State = OrderResourcePhotoStates.Removed;
+                    itemToDelete.Photo.State = OrderResourcePhotoStates.Deleted;
                 }
             }
 
-            itemToDelete.DisplayItemsChange(OrderResourcePhotoStates.Removed);
+            itemToDelete.DisplayItemsChange(OrderResourcePhotoStates.Deleted);
 
             // With no image limit, RefreshChildRequest never leaves OverLimit or another state, so
             // the state is set back to Prepare here whenever a usable photo remains.
             if (EditorData.ImageLimit == null)
             {
-                if (EditorData.Items.Any(x => x.Photo != null && (x.Photo.State == OrderResourcePhotoStates.Prepared || x.Photo.State == OrderResourcePhotoStates.Uploading || x.Photo.State == OrderResourcePhotoStates.UploadDone)))
+                if (EditorData.Items.Any(x => x.Photo != null && (x.Photo.State == OrderResourcePhotoStates.OnServer || x.Photo.State == OrderResourcePhotoStates.UploadServerProcessing || x.Photo.State == OrderResourcePhotoStates.OnStorage)))
                 {
                     await ManageUiState(State.Prepare);
                 }
@@ -497,7 +497,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
                 return;
             }
 
-            itemToCancel.DisplayItemsChange(OrderResourcePhotoStates.UploadCancelled);
+            itemToCancel.DisplayItemsChange(OrderResourcePhotoStates.Cancelled);
             // A single cancel lowers both pending counters by one, for the full file and for its
             // thumbnail.
             CurrentFilesToUpload--;
@@ -538,7 +538,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
 
             // Display items are switched to Prepared only after the render, so that the list
             // element whose UId is used for scrolling exists.
-            editorStandardItem.DisplayItemsChange(OrderResourcePhotoStates.Prepared);
+            editorStandardItem.DisplayItemsChange(OrderResourcePhotoStates.OnServer);
 
             // If no list display item exists, a null id is passed to the scroll function.
             await JsRuntime.InvokeVoidAsync("LorlaRaFunctions.ScrollToElementId", editorStandardItem.DisplayItems.FirstOrDefault(x => x.Type == EditorStandardItem.DisplayItem.Types.List)?.UId);
@@ -563,7 +563,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
             await Task.Delay(2);
 
             // -----here for logging try ... for detection not calculatind photos during repair cropper
-            var countUploadedFiles = EditorData.Items.Count(x => x.Photo != null && x.Photo.State == OrderResourcePhotoStates.Prepared);
+            var countUploadedFiles = EditorData.Items.Count(x => x.Photo != null && x.Photo.State == OrderResourcePhotoStates.OnServer);
             var itemsWithError = EditorData.Items.Where(x => x.IsCropperError).ToList();
             var logger = PtMpkLogger
                 .Create("Editor prints - RepairAllCropper 1 - Warn", SessionService, "StandardEditorPrintsPage.RepairAllCropper")

@@ -21,7 +21,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
     private async Task<EditorStandard> LocalUpdateMpkOrder(MpkOrder order, MpkProduct product, EditorStandard editorData) {
         try {
             
-            Func<EditorStandardItem, bool> filterGoodAndUnchingedPrintFiles = x => x.Photo != null && (x.Photo.State == OrderResourcePhotoStates.Success || x.Photo.State == OrderResourcePhotoStates.WaitingToUpload || x.Photo.State == OrderResourcePhotoStates.BorderExpanded);
+            Func<EditorStandardItem, bool> filterGoodAndUnchingedPrintFiles = x => x.Photo != null && (x.Photo.State == OrderResourcePhotoStates.OnServer || x.Photo.State == OrderResourcePhotoStates.OnStorage || x.Photo.State == OrderResourcePhotoStates.SuccessUploadThumbnail);
             Func<EditorStandardItem, bool> filterByIsSelected =  x => CurrentSelectedElements <= 0 || x.IsSelected;
             // The whole editor state is copied through JSON first so that replacing Items and
             // UsedResources below leaves the live EditorData untouched.
@@ -39,7 +39,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
                 ProductId = copyEditorData.ProductId,
                 DownloadLocationUid = copyEditorData.DownloadLocationUid,
                 ProductVersion = copyEditorData.ProductVersion,
-                ThumbnailUrl = await SessionService.GetLinkAsync(product.Image, ResourceSize.Size128),
+                ThumbnailUrl = await SessionService.GetLinkAsync(product.Image, ResourceSize.File128),
                 OptionCodes = copyEditorData.OptionCodes,
                 OptionNames = copyEditorData.OptionNames,
                 ProductName = copyEditorData.ProductName,
@@ -49,7 +49,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
                 OutputType = product.OutputType,
 
                 // Set the value of Prints using the Items from the filtered editor
-                Prints = copyEditorData.Items.Where(x => x.Photo != null && (x.Photo.State == OrderResourcePhotoStates.WaitingToUpload || x.Photo.State == OrderResourcePhotoStates.Success)).Select(x => new PrintFile { 
+                Prints = copyEditorData.Items.Where(x => x.Photo != null && (x.Photo.State == OrderResourcePhotoStates.OnStorage || x.Photo.State == OrderResourcePhotoStates.OnServer)).Select(x => new PrintFile { 
                     ResourceUId = x.Photo.UId,
                     Crop = x.Crop,
                     CropInfo = x.CropInfo,
@@ -306,8 +306,8 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
 
         // The item is set back to WaitingToUpload and the UI is refreshed before server processing
         // runs again. The short delay gives the new state a chance to render.
-        item.Photo.State = OrderResourcePhotoStates.WaitingToUpload;
-        item.DisplayItemsChange(OrderResourcePhotoStates.WaitingToUpload);
+        item.Photo.State = OrderResourcePhotoStates.OnStorage;
+        item.DisplayItemsChange(OrderResourcePhotoStates.OnStorage);
         item.DisplayItemsRefreshUi();
         await Task.Delay(10);
         

@@ -31,7 +31,7 @@ namespace LorlaRa.Client.Pages.Editors
                 {
                     // Items that are already canceled are skipped, so running the delete twice
                     // never touches the same photo again.
-                    if (item.Photo.State != OrderResourcePhotoStates.Canceled)
+                    if (item.Photo.State != OrderResourcePhotoStates.Deleted)
                     {
                         try
                         {
@@ -58,13 +58,13 @@ namespace LorlaRa.Client.Pages.Editors
                                     item.Photo.ClearNativeBlob();
                                 }
 
-                                item.Photo.State = OrderResourcePhotoStates.Canceled;
+                                item.Photo.State = OrderResourcePhotoStates.Deleted;
                             }
 
                             // The display items are switched to canceled even when
                             // FilesUploadWithoutView is false. In that case the photo state itself
                             // is left unchanged.
-                            item.DisplayItemsChange(OrderResourcePhotoStates.Canceled);
+                            item.DisplayItemsChange(OrderResourcePhotoStates.Deleted);
                         }
                         catch (Exception ex)
                         {
@@ -81,7 +81,7 @@ namespace LorlaRa.Client.Pages.Editors
                 // photo is still not canceled.
                 if (EditorData.ImageLimit == null)
                 {
-                    if (EditorData.Items.Any(x => x.Photo.State != OrderResourcePhotoStates.Canceled))
+                    if (EditorData.Items.Any(x => x.Photo.State != OrderResourcePhotoStates.Deleted))
                     {
                         // Align the ui of the buttons
                         await ManageUiState(State.Prepare);

@@ -5,6 +5,7 @@ using LorlaRa.Client.Components;
 using LorlaRa.Client.Pages.Base;
 using LorlaRa.Client.Pages.Error.Components;
 using LorlaRa.Client.PlatformsBase;
+using Device = LorlaRa.Client.PlatformsBase.Device;
 using MelnoLia.CosmosDb.Model.Texts;
 
 namespace LorlaRa.Client.Pages.Error;

@@ -58,7 +58,7 @@ public partial class AddressDataPage : OrderProcessBasePage
                 CurrentDelivery = FakeInstantPrintingDelivery;
             }
 
-            if (SessionService.Order.DeliveryMethod == DeliveryMethod.Electronic)
+            if (SessionService.Order.DeliveryMethod == DeliveryMethod.ElectronicDelivery)
             {
                 CurrentDelivery = FakeElectronicDelivery;
             }
@@ -96,7 +96,7 @@ public partial class AddressDataPage : OrderProcessBasePage
         // it cannot go ahead.
         if (SessionService.User?.IsNotRegisteredUser == false
             && SessionService.User?.Addresses.Count > 0
-            && SessionService.OrderMode == OrderMode.Normal)
+            && SessionService.OrderMode == OrderMode.Standard)
         {
             if (Items.Count == 0)
             {
@@ -413,7 +413,7 @@ public partial class AddressDataPage : OrderProcessBasePage
         {
             SessionService.Order.Invoice = value;
 
-            if (SessionService.Order?.DeliveryMethod == DeliveryMethod.Pickup && !SessionService.Order.Invoice)
+            if (SessionService.Order?.DeliveryMethod == DeliveryMethod.InStorePickup && !SessionService.Order.Invoice)
             {
                 FormModel!.IsAddressDataMustSet = false;
             }
@@ -451,7 +451,7 @@ public partial class AddressDataPage : OrderProcessBasePage
         {
             RefreshUser(user);
             SessionService = sessionService;
-            if (sessionService.Order?.DeliveryMethod == DeliveryMethod.Pickup && !sessionService.Order.Invoice)
+            if (sessionService.Order?.DeliveryMethod == DeliveryMethod.InStorePickup && !sessionService.Order.Invoice)
             {
                 IsAddressDataMustSet = false;
             }

@@ -15,7 +15,6 @@ using static MelnoLia.CosmosDb.Model.Mpk.Availability;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using MelnoLia.Extensions;
 using Radzen;
-using IErrorHandler = LorlaRa.Shared.Interface.IErrorHandler;
 
 namespace LorlaRa.Client.Pages.Main;
 
@@ -106,12 +105,12 @@ public partial class BasketPage : OrderProcessBasePage
             }
 
             //remove not existed resources in order
-            while (SessionService.Order.Files.Any(x => x.State != OrderResourcePhotoStates.Available && x.State != OrderResourcePhotoStates.DownloadStart && x.Storage == null))
+            while (SessionService.Order.Files.Any(x => x.State != OrderResourcePhotoStates.OnStorage && x.State != OrderResourcePhotoStates.OnServer && x.Storage == null))
             {
                 // Drops one stale file per pass and rescans from the start, so it never removes
                 // from the list while enumerating it. A file stays only if it is Available, is
                 // still downloading (DownloadStart), or already has Storage.
-                SessionService.Order.Files.Remove(SessionService.Order.Files.FirstOrDefault(x => x.State != OrderResourcePhotoStates.Available && x.State != OrderResourcePhotoStates.DownloadStart && x.Storage == null));
+                SessionService.Order.Files.Remove(SessionService.Order.Files.FirstOrDefault(x => x.State != OrderResourcePhotoStates.OnStorage && x.State != OrderResourcePhotoStates.OnServer && x.Storage == null));
             }
 
             foreach (var item in SessionService.Order.Products)
@@ -125,13 +124,13 @@ public partial class BasketPage : OrderProcessBasePage
 
                 // Cards and service products have no photo references, so there is nothing to
                 // prune.
-                if (product.ProductTemplate.ProductKind == ProductKind.Card || product.ProductTemplate.EditorType == EditorTypes.Service)
+                if (product.ProductTemplate.ProductKind == ProductKind.Card || product.ProductTemplate.EditorType == EditorTypes.NonPhotoEditor)
                     continue;
 
                 // Standard and proof-print products keep a flat Prints list. Each print whose
                 // ResourceUId no longer matches a file left in Order.Files is dropped, so the
                 // previews and the editor never point at a removed photo.
-                if (product.ProductTemplate.EditorType == EditorTypes.Standard || product.ProductTemplate.EditorType == EditorTypes.ProofPrint)
+                if (product.ProductTemplate.EditorType == EditorTypes.PrintsEditor || product.ProductTemplate.EditorType == EditorTypes.PrintPackEditor)
                     while (item.Prints.FirstOrDefault(i => !SessionService.Order.Files.Any(r => r.UId == i.ResourceUId)) is { } image)
                     {
                         item.Prints.Remove(image);
@@ -140,7 +139,7 @@ public partial class BasketPage : OrderProcessBasePage
                 // Photo-book pages keep their slots: a missing photo is replaced by an empty
                 // PageFile rather than removed, so page positions stay in line with the template
                 // items. Slots that are already empty (ResourceUId == Guid.Empty) are skipped.
-                if (product.ProductTemplate.EditorType == EditorTypes.PhotoBook && item.Pages.Count > 0)
+                if (product.ProductTemplate.EditorType == EditorTypes.AdvanceEditor && item.Pages.Count > 0)
                 {
                     // Both loop conditions look only at the first page, so only item.Pages.First()
                     // is cleared here. The outer condition is false once the inner loop has
@@ -563,8 +562,8 @@ public partial class BasketPage : OrderProcessBasePage
             var editorType = basketItem.Product.ProductTemplate.EditorType;
             switch (editorType)
             {
-                case EditorTypes.Standard:
-                case EditorTypes.ProofPrint:
+                case EditorTypes.PrintsEditor:
+                case EditorTypes.PrintPackEditor:
                 {
                     var editor = new EditorStandard
                     {
@@ -582,7 +581,7 @@ public partial class BasketPage : OrderProcessBasePage
                         OptionNames = basketItem.OrderProduct.OptionNames,
                         ProductName = basketItem.OrderProduct.ProductName,
                         UsedResources = new List<OrderResource>(),
-                        ImageLimit = basketItem.Product.ProductTemplate.EditorType == EditorTypes.ProofPrint ? basketItem.Product.ProductTemplate.PrintPackPhotosQuantity : null,
+                        ImageLimit = basketItem.Product.ProductTemplate.EditorType == EditorTypes.PrintPackEditor ? basketItem.Product.ProductTemplate.PrintPackPhotosQuantity : null,
                         Items = new List<EditorStandardItem>()
                     };
 
@@ -619,7 +618,7 @@ public partial class BasketPage : OrderProcessBasePage
 
                     break;
                 }
-                case EditorTypes.PhotoBook:
+                case EditorTypes.AdvanceEditor:
                 {
                     var editor = new EditorStandard
                     {
@@ -681,7 +680,7 @@ public partial class BasketPage : OrderProcessBasePage
                     );
                     break;
                 }
-                case EditorTypes.Service:
+                case EditorTypes.NonPhotoEditor:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -715,17 +714,17 @@ public partial class BasketPage : OrderProcessBasePage
             // mobile it is picked on the next page. Electronic transmission and printing-point
             // orders need no delivery choice.
             if (!isFromMobileSize && CurrentDelivery is null &&
-                (SessionService.Order.DeliveryMethod != DeliveryMethod.ElectronicTransmission && SessionService.Order.DeliveryMethod != DeliveryMethod.PrintingPoint)) return true;
-            if (AvailableDeliveryMethods.Count <= 0 && SessionService.Order.DeliveryMethod != DeliveryMethod.ElectronicTransmission
-                                                    && SessionService.Order.DeliveryMethod != DeliveryMethod.PrintingPoint) return true;
+                (SessionService.Order.DeliveryMethod != DeliveryMethod.ElectronicDelivery && SessionService.Order.DeliveryMethod != DeliveryMethod.InstantPrinting)) return true;
+            if (AvailableDeliveryMethods.Count <= 0 && SessionService.Order.DeliveryMethod != DeliveryMethod.ElectronicDelivery
+                                                    && SessionService.Order.DeliveryMethod != DeliveryMethod.InstantPrinting) return true;
             return false;
         }
 
         if (SessionService.Order.Products.Count == 0) return true;
-        if (CurrentDelivery is null && SessionService.Order.DeliveryMethod != DeliveryMethod.ElectronicTransmission
-                                    && SessionService.Order.DeliveryMethod != DeliveryMethod.PrintingPoint) return true;
-        if (AvailableDeliveryMethods.Count <= 0 && SessionService.Order.DeliveryMethod != DeliveryMethod.ElectronicTransmission
-                                             && SessionService.Order.DeliveryMethod != DeliveryMethod.PrintingPoint) return true;
+        if (CurrentDelivery is null && SessionService.Order.DeliveryMethod != DeliveryMethod.ElectronicDelivery
+                                    && SessionService.Order.DeliveryMethod != DeliveryMethod.InstantPrinting) return true;
+        if (AvailableDeliveryMethods.Count <= 0 && SessionService.Order.DeliveryMethod != DeliveryMethod.ElectronicDelivery
+                                             && SessionService.Order.DeliveryMethod != DeliveryMethod.InstantPrinting) return true;
         return false;
     }
 
@@ -746,7 +745,7 @@ public partial class BasketPage : OrderProcessBasePage
             // instead of moving on. EaV2 subscriptions skip this check.
             if (CurrentDelivery is
                 {
-                    PaymentMethod: PaymentMethod.PaymentProvider 
+                    PaymentMethod: PaymentMethod.Online 
                 } && Providers.Count == 0 && SessionService.Subscription.Kind != PtSubscriptionKind.EaV2)
             {
                 await NoOnlineProvidersShow();

@@ -20,7 +20,7 @@ namespace LorlaRa.Client.Pages.Main
             if (selectedDelivery == null) {
                 if(SessionService.Order.DeliveryMethod == DeliveryMethod.InstantPrinting)
                     selectedDelivery = FakeInstantPrintingDelivery;
-                if(SessionService.Order.DeliveryMethod == DeliveryMethod.ElectronicPhoto)
+                if(SessionService.Order.DeliveryMethod == DeliveryMethod.ElectronicDelivery)
                     selectedDelivery = FakeElectronicDelivery;
             } 
             
@@ -28,10 +28,10 @@ namespace LorlaRa.Client.Pages.Main
 
             // With no delivery method resolved, every null-conditional check below is false, so
             // the full postal address rule applies.
-            if (customerData.AddressType == AddressType.Person) {
+            if (customerData.AddressType == AddressType.Private) {
                 // Print and electronic orders need both phone and email, on top of the pickup
                 // fields.
-                if (selectedDelivery?.DeliveryMethod == DeliveryMethod.InstantPrinting || selectedDelivery?.DeliveryMethod == DeliveryMethod.ElectronicPhoto) {
+                if (selectedDelivery?.DeliveryMethod == DeliveryMethod.InstantPrinting || selectedDelivery?.DeliveryMethod == DeliveryMethod.ElectronicDelivery) {
                     return IsVerifiedAddressForInStorePickup(customerData) &&
                            !string.IsNullOrEmpty(customerData.Phone) &&
                            !string.IsNullOrEmpty(customerData.Email);
@@ -49,7 +49,7 @@ namespace LorlaRa.Client.Pages.Main
             } else {
                 // Business buyers with pickup or parcel point also get the full address rule, plus
                 // company name and VAT id.
-                if (selectedDelivery?.DeliveryMethod == DeliveryMethod.InstantPrinting || selectedDelivery?.DeliveryMethod == DeliveryMethod.ElectronicPhoto) {
+                if (selectedDelivery?.DeliveryMethod == DeliveryMethod.InstantPrinting || selectedDelivery?.DeliveryMethod == DeliveryMethod.ElectronicDelivery) {
                     return IsVerifiedAddressForInStorePickup(customerData) &&
                            !string.IsNullOrEmpty(customerData.Phone) &&
                            !string.IsNullOrEmpty(customerData.Email) &&

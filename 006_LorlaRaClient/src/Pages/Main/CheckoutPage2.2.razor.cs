@@ -133,7 +133,7 @@ namespace LorlaRa.Client.Pages.Main
                         // delivery paid in cash. It also applies to a registered user with no
                         // email, even for parcel delivery with cash. Otherwise the lighter
                         // in-store pickup check is used.
-                        if (SessionService.Order.DeliveryMethod != DeliveryMethod.ParcelDelivery || SessionService.Order.PaymentMethod != PaymentMethod.Cash || (SessionService.User.IsNotRegisteredUser == false && string.IsNullOrEmpty(SessionService.User.Email)))
+                        if (SessionService.Order.DeliveryMethod != DeliveryMethod.InStorePickup || SessionService.Order.PaymentMethod != PaymentMethod.PayOnPickup || (SessionService.User.IsNotRegisteredUser == false && string.IsNullOrEmpty(SessionService.User.Email)))
                         {
                             __builder2.OpenComponent<Radzen.Blazor.RadzenCustomValidator>(72);
                             __builder2.AddComponentParameter(73, "Component", "AddressContactFake");
@@ -236,7 +236,7 @@ namespace LorlaRa.Client.Pages.Main
                         // Unlike normal checkout, this condition has no
                         // registered-user-without-email clause. Here the email is entered and
                         // validated directly on this page.
-                        if (SessionService.Order.DeliveryMethod != DeliveryMethod.ParcelDelivery || SessionService.Order.PaymentMethod != PaymentMethod.Cash)
+                        if (SessionService.Order.DeliveryMethod != DeliveryMethod.InStorePickup || SessionService.Order.PaymentMethod != PaymentMethod.PayOnPickup)
                         {
                             __builder2.OpenComponent<Radzen.Blazor.RadzenCustomValidator>(129);
                             __builder2.AddComponentParameter(130, "Component", "AddressContactFake");
@@ -389,7 +389,7 @@ namespace LorlaRa.Client.Pages.Main
                     // Stores and kiosk take-away have no delivery cost row. Every other delivery
                     // method shows the provider name (empty when null) and its cost, even when the
                     // cost is zero.
-                    if (SessionService.Order.DeliveryMethod != DeliveryMethod.DeliveryAtTheStore && SessionService.Order.DeliveryMethod != DeliveryMethod.KioskTakeAway)
+                    if (SessionService.Order.DeliveryMethod != DeliveryMethod.InStorePickup && SessionService.Order.DeliveryMethod != DeliveryMethod.InstantPrinting)
                     {
                         __builder2.OpenElement(217, "div");
                         __builder2.AddAttribute(218, "class", "d-flex flex-row flex-grow-1 justify-content-between");
@@ -587,7 +587,7 @@ namespace LorlaRa.Client.Pages.Main
 
                     // The payment provider name is added in brackets only for electronic payment,
                     // and only when a provider type is recorded.
-                    if (FormModel.Order.PaymentMethod == PaymentMethod.Electronic && string.IsNullOrEmpty(FormModel.Order.PaymentProviderStringType) == false)
+                    if (FormModel.Order.PaymentMethod == PaymentMethod.Online && string.IsNullOrEmpty(FormModel.Order.PaymentProviderStringType) == false)
                     {
                         __builder2.OpenElement(346, "span");
                         __builder2.AddAttribute(347, "class", "ptl-section-summary-info me-1");
@@ -607,7 +607,7 @@ namespace LorlaRa.Client.Pages.Main
 
                     // The condition matches the delivery cost row above. Store and kiosk take-away
                     // orders get an empty column instead, which keeps the grid's column order.
-                    if (SessionService.Order.DeliveryMethod != DeliveryMethod.DeliveryAtTheStore && SessionService.Order.DeliveryMethod != DeliveryMethod.KioskTakeAway)
+                    if (SessionService.Order.DeliveryMethod != DeliveryMethod.InStorePickup && SessionService.Order.DeliveryMethod != DeliveryMethod.InstantPrinting)
                     {
                         __builder2.OpenElement(352, "div");
                         __builder2.AddAttribute(353, "class", "col-12 order-2 order-lg-3 col-lg-7 ptl-section-delivery");
@@ -633,7 +633,7 @@ namespace LorlaRa.Client.Pages.Main
                         // The change-delivery-address button is offered only for courier delivery
                         // and order-to-complete-in-store. It is never offered in ReCheckout, where
                         // the address is edited inline.
-                        if (FormModel.Order.DeliveryMethod == DeliveryMethod.CourierDelivery || FormModel.Order.DeliveryMethod == DeliveryMethod.OrderToCompleteInstore)
+                        if (FormModel.Order.DeliveryMethod == DeliveryMethod.Shipping || FormModel.Order.DeliveryMethod == DeliveryMethod.RegionalDelivery)
                         {
                             if (SessionService.OrderMode != OrderMode.ReCheckout)
                             {
@@ -657,7 +657,7 @@ namespace LorlaRa.Client.Pages.Main
 
                         // Parcel delivery shows the sales channel's own details as the pickup
                         // point.
-                        if (FormModel.Order.DeliveryMethod == DeliveryMethod.ParcelDelivery)
+                        if (FormModel.Order.DeliveryMethod == DeliveryMethod.InStorePickup)
                         {
                             __builder2.OpenElement(380, "div");
                             __builder2.AddAttribute(381, "class", "row ptl-delivery-pickup-item");
@@ -704,7 +704,7 @@ namespace LorlaRa.Client.Pages.Main
                             __builder2.CloseElement();
                             __builder2.CloseElement();
                         }
-                        else if (FormModel.Order.DeliveryMethod == DeliveryMethod.CourierDelivery || FormModel.Order.DeliveryMethod == DeliveryMethod.OrderToCompleteInstore)
+                        else if (FormModel.Order.DeliveryMethod == DeliveryMethod.Shipping || FormModel.Order.DeliveryMethod == DeliveryMethod.RegionalDelivery)
                         {
                             __builder2.OpenElement(412, "div");
                             __builder2.AddAttribute(413, "class", "row ptl-delivery-pickup-item");
@@ -794,7 +794,7 @@ namespace LorlaRa.Client.Pages.Main
                             __builder2.CloseElement();
                             __builder2.CloseElement();
                         }
-                        else if (FormModel.Order.DeliveryMethod == DeliveryMethod.InPost)
+                        else if (FormModel.Order.DeliveryMethod == DeliveryMethod.ParcelPoint)
                         {
                             __builder2.OpenElement(468, "div");
                             __builder2.AddAttribute(469, "class", "row ptl-delivery-pickup-item");

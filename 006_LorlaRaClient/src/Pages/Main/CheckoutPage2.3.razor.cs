@@ -13,9 +13,6 @@ using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model;
 using MelnoLia.Extensions;
 using Radzen;
-using EnumResources = LorlaRa.Shared.Resources.EnumResources;
-using CommonResources = LorlaRa.Shared.Resources.CommonResources;
-using Platform = MelnoLia.CosmosDb.Model.Mpk.Platform;
 using LorlaRa.Client.Shared;
 using Microsoft.Maui.Controls;
 
@@ -32,11 +29,6 @@ namespace LorlaRa.Client.Pages.Main
     [Route("/{ConfigParameter}/checkout/summary/tc")]
     public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDisposable
     {
-        protected override async Task PtOnParametersSetAsync()
-        {
-            await base.PtOnParametersSetAsync();
-        }
-
         #region Properties
         private string FakeBinding { get; set; } = "FakeBinding";
         private string ModalErrorOkButton { get; set; } = "Ok";
@@ -142,7 +134,7 @@ namespace LorlaRa.Client.Pages.Main
 
                     if (order.DeliveryAddress != null)
                         CustomerDataDelivery = new CustomerData(order.DeliveryAddress);
-                    else if (order.DeliveryAddress == null && (order.DeliveryMethod == DeliveryMethod.PersonalPickup || order.DeliveryMethod == DeliveryMethod.DownloadFromKiosk))
+                    else if (order.DeliveryAddress == null && (order.DeliveryMethod == DeliveryMethod.InStorePickup || order.DeliveryMethod == DeliveryMethod.InstantPrinting))
                         CustomerDataDelivery = new CustomerData(order.Customer);
                 }
             }

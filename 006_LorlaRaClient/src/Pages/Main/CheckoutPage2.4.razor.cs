@@ -108,7 +108,7 @@ namespace LorlaRa.Client.Pages.Main
                 // so the order gets the corrected values.
                 FormModel.Order.Customer = new CustomerData(FormModel.CustomerDataContact);
 
-                if (FormModel.Order.DeliveryMethod == DeliveryMethod.CourierDestination || FormModel.Order.DeliveryMethod == DeliveryMethod.CourierEconomy)
+                if (FormModel.Order.DeliveryMethod == DeliveryMethod.Shipping || FormModel.Order.DeliveryMethod == DeliveryMethod.RegionalDelivery)
                 {
                     if (FormModel.DeliveryIsThisSameAsContact)
                     {
@@ -146,7 +146,7 @@ namespace LorlaRa.Client.Pages.Main
                                 {
                                     LocationUId = product.DownloadLocationUid.Value,
                                     LocationName = product.DownloadLocationName,
-                                    DownloadStatus = DownloadStatus.Unknown,
+                                    DownloadStatus = DownloadStatus.NotDownloaded,
                                     DownloadCount = 0,
                                     DedicatedForTerminal = isForTerminal,
                                 });
@@ -158,7 +158,7 @@ namespace LorlaRa.Client.Pages.Main
                             {
                                 LocationUId = FormModel.Order.SalesChannel.SalesChannelId,
                                 LocationName = SessionService?.SalesChannel?.ShortInternalName,
-                                DownloadStatus = DownloadStatus.Unknown,
+                                DownloadStatus = DownloadStatus.NotDownloaded,
                                 DownloadCount = 0,
                                 DedicatedForTerminal = isForTerminal,
                             });
@@ -169,14 +169,14 @@ namespace LorlaRa.Client.Pages.Main
                         // prints and to files inside pages alike.
                         foreach (var print in orderProduct.Prints)
                         {
-                            if (print.Border == Border.On) print.BorderSizeMm = product.BorderSizeMm;
+                            if (print.Border == Border.WithBorder) print.BorderSizeMm = product.BorderSizeMm;
                             else print.BorderSizeMm = 0;
                         }
                         foreach (var page in orderProduct.Pages)
                         {
                             foreach (var file in page.Files)
                             {
-                                if (file.Border == Border.On) file.BorderSizeMm = product.BorderSizeMm;
+                                if (file.Border == Border.WithBorder) file.BorderSizeMm = product.BorderSizeMm;
                                 else file.BorderSizeMm = 0;
                             }
                         }
@@ -191,7 +191,7 @@ namespace LorlaRa.Client.Pages.Main
                     {
                         LocationUId = FormModel.Order.SalesChannel.SalesChannelId,
                         LocationName = SessionService?.SalesChannel?.ShortInternalName,
-                        DownloadStatus = DownloadStatus.Unknown,
+                        DownloadStatus = DownloadStatus.NotDownloaded,
                         DownloadCount = 0,
                     });
                 }
@@ -211,13 +211,13 @@ namespace LorlaRa.Client.Pages.Main
                 FormModel.Order.OrderStorageLifetimeInDays = SessionService.Shop.OrderStorageLifetimeInDays;
                 FormModel.Order.EnterProcessingStatus = SessionService.Shop.EnterProcessingStatus;
 
-                FormModel.Order.PaymentStatus = PaymentStatus.WaitingForPayment;
+                FormModel.Order.PaymentStatus = PaymentStatus.Pending;
                 // An online order starts as Completed while waiting for payment. A non-online
                 // order becomes Processing when the shop enters orders as Completed, and Submitted
                 // otherwise.
                 FormModel.Order.OrderStatus = (FormModel.Order.PaymentMethod == PaymentMethod.Online) ?
                     OrderStatus.Completed :
-                    (SessionService.Shop.EnterProcessingStatus == EnterProcessingStatus.Completed) ? OrderStatus.Processing : OrderStatus.Submitted;
+                    (SessionService.Shop.EnterProcessingStatus == EnterProcessingStatus.AutoToProcessing) ? OrderStatus.Processing : OrderStatus.Placed;
 
                 //zero PLN
                 if (FormModel.Order.TotalValue == 0 && FormModel.Order.PaymentMethod == PaymentMethod.Online)
@@ -226,7 +226,7 @@ namespace LorlaRa.Client.Pages.Main
                     // the same status as a non-online order. Its Paid status also keeps it out of
                     // the payment redirect further down.
                     FormModel.Order.PaymentStatus = PaymentStatus.Paid;
-                    FormModel.Order.OrderStatus = (SessionService.Shop.EnterProcessingStatus == EnterProcessingStatus.Completed) ? OrderStatus.Processing : OrderStatus.Submitted;
+                    FormModel.Order.OrderStatus = (SessionService.Shop.EnterProcessingStatus == EnterProcessingStatus.AutoToProcessing) ? OrderStatus.Processing : OrderStatus.Placed;
                 }
 
                 // Totals are recomputed only after every price, border and status field above has
@@ -346,7 +346,7 @@ namespace LorlaRa.Client.Pages.Main
                                     couponData.LastType = FormModel.Order.Coupon.CouponType;
 
                                     //UPDATE: COUPON STICKY
-                                    if (FormModel.Order.Coupon.CouponType == CouponTypes.PromotionalWithStickyUser)
+                                    if (FormModel.Order.Coupon.CouponType == CouponTypes.Sticky)
                                     {
                                         backupShopData.CouponSticky = FormModel.Order.DiscountCouponCode;
                                     }

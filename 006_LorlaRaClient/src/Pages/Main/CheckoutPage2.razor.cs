@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using LorlaRa.Client.ViewModels.Main;
 using MelnoLia.CosmosDb.Model.Mpk;
 using Radzen.Blazor;
-using CheckboxElement = LorlaRa.Client.ViewModels.Main.CheckboxElement;
 using LorlaRa.Client.Interfaces;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Maui.Controls;
@@ -201,7 +200,7 @@ public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDi
                     return;
                 // Continues unless InPost locker delivery is chosen without a point ID. That case
                 // falls through to the parcel point error below.
-                if (FormModel.Order?.DeliveryMethod != DeliveryMethod.ParcelPointInpost || !String.IsNullOrEmpty(FormModel.Order?.DeliveryParcelPoint?.PointID))
+                if (FormModel.Order?.DeliveryMethod != DeliveryMethod.ParcelPoint || !String.IsNullOrEmpty(FormModel.Order?.DeliveryParcelPoint?.PointID))
                 {
                     if (SessionService.Subscription!.CanPlaceOrder)
                     {

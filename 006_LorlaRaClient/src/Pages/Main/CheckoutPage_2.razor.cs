@@ -22,12 +22,10 @@ namespace LorlaRa.Client.Pages.Main
     [Route("/{ConfigParameter}/checkout/summary/tc")]
     public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDisposable
     {
-        public enum AddressMode { Contact, Delivery }
-
-        protected enum ModalViews { None, AddressContactSelect, DeliverySelect, AddressChange, Error, Demo, InPostGeowidget }
-        
-        public override async Task PtOnParametersSetAsync()
+        protected override async Task PtOnParametersSetAsync()
         {
+            await base.PtOnParametersSetAsync();
+
             if (IsRedirecting)
                 return;
 
@@ -100,13 +98,13 @@ namespace LorlaRa.Client.Pages.Main
             // precedence, and the user's default address is used only when the order has none.
             if (SessionService.Order.DeliveryAddress != null)
             {
-                if (SessionService.Order.DeliveryAddress?.AddressType == AddressType.CompanyBuilding)
+                if (SessionService.Order.DeliveryAddress?.AddressType == AddressType.Company)
                     SessionService.Order.Invoice = true;
             }
             else
             {
                 var defaultDeliveryAddress = SessionService.User.GetDefaultDeliveryAddress();
-                if (defaultDeliveryAddress != null && defaultDeliveryAddress.AddressType == AddressType.CompanyBuilding)
+                if (defaultDeliveryAddress != null && defaultDeliveryAddress.AddressType == AddressType.Company)
                     SessionService.Order.Invoice = true;
             }
             // The form is marked ready before the awaited delivery-time and consent loads, so it

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.AspNetCore.Components.Web;
 using MelnoLia.BlazorComponents.Components;
-using LngCommon = MelnoLia.Lng.Common;
 using LorlaRa.Client.Components;
 
 namespace LorlaRa.Client.Pages.Main
@@ -66,10 +65,10 @@ namespace LorlaRa.Client.Pages.Main
                 if (SessionService.Order.Products.Count == 0)
                     return true;
 
-                if (CurrentDelivery == null && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.Electronic && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
+                if (CurrentDelivery == null && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ElectronicDelivery && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
                     return true;
 
-                if (AvailableDeliveryMethods.Count <= 0 && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.Electronic && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
+                if (AvailableDeliveryMethods.Count <= 0 && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ElectronicDelivery && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
                     return true;
             }
             else
@@ -77,10 +76,10 @@ namespace LorlaRa.Client.Pages.Main
                 if (SessionService.Order.Products.Count == 0)
                     return true;
 
-                if (CurrentDelivery == null && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.Electronic && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
+                if (CurrentDelivery == null && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ElectronicDelivery && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
                     return true;
 
-                if (AvailableDeliveryMethods.Count <= 0 && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.Electronic && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
+                if (AvailableDeliveryMethods.Count <= 0 && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ElectronicDelivery && SessionService.Order.DeliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
                     return true;
             }            
 
@@ -141,7 +140,7 @@ namespace LorlaRa.Client.Pages.Main
         /// </summary>
         bool IsPaymentSectionVisible =>
             (CurrentDelivery != null && CurrentDelivery.PaymentMethod == MelnoLia.CosmosDb.Model.Mpk.PaymentMethod.IPG)
-            || SessionService.Order.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.Electronic
+            || SessionService.Order.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ElectronicDelivery
             || SessionService.Order.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting;
 
         string FormatPrice(decimal value)
@@ -290,7 +289,7 @@ namespace LorlaRa.Client.Pages.Main
 
             var deliveryMethod = SessionService.Order.DeliveryMethod;
 
-            if (deliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.Electronic && deliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
+            if (deliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ElectronicDelivery && deliveryMethod != MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
             {
                 // Options are grouped by delivery method with a heading per group. Items inside a
                 // group keep the order of AvailableDeliveryMethods.
@@ -316,7 +315,7 @@ namespace LorlaRa.Client.Pages.Main
                     builder.CloseElement();
                 }
             }
-            else if (deliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.Electronic)
+            else if (deliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ElectronicDelivery)
             {
                 // Electronic and instant-printing orders show one fixed, preselected and enabled
                 // item, labelled with IPG as its payment method.

@@ -71,7 +71,7 @@ public class HomePage : BasePage
         if (SessionService.IsGeoAvailable && SessionService.Latitude.HasValue && SessionService.Longitude.HasValue)
         {
             foreach (var c in salesChannelsDisplay.Where(c =>
-                         c.SalesChannel.LocationType != LocationType.Store &&
+                         c.SalesChannel.LocationType != LocationType.PhysicalShop &&
                          c.SalesChannel.GpsLocation != null &&
                          c.SalesChannel.GpsLocation.Latitude != 0 && c.SalesChannel.GpsLocation.Longitude != 0))
             {
@@ -341,7 +341,7 @@ public class HomePage : BasePage
     private IEnumerable<SalesChannelSelectListItem> OrderSalesChannels(List<SalesChannelSelectListItem> channels)
     {
         return channels
-            .OrderByDescending(x => x.SalesChannel.LocationType == LocationType.Store)
+            .OrderByDescending(x => x.SalesChannel.LocationType == LocationType.PhysicalShop)
             .ThenBy(x => x.SalesChannel.Name);
     }
 
@@ -568,7 +568,7 @@ public class HomePage : BasePage
         builder.OpenElement(3, "div");
         builder.AddAttribute(4, "class", "d-flex flex-fill flex-column h-100");
 
-        if (SessionService.Subscription?.Edition != MpkEdition.Premium || !SessionService.Shop.WhiteLabeling)
+        if (SessionService.Subscription?.Edition != MpkEdition.Pro || !SessionService.Shop.WhiteLabeling)
         {
             if (SessionService.Brand == MpkBrand.Lanralin)
             {
@@ -860,7 +860,7 @@ public class HomePage : BasePage
     {
         const string itemClass = "d-flex flex-row justify-content-start align-items-center ptl-info-item";
         const string desktopItemClass = "d-flex flex-row justify-content-start align-items-center ptl-info-item me-3";
-        var showOpenHours = selected.SalesChannel.LocationType != LocationType.Store && !string.IsNullOrEmpty(selected.SalesChannel.OpenHourDescription);
+        var showOpenHours = selected.SalesChannel.LocationType != LocationType.PhysicalShop && !string.IsNullOrEmpty(selected.SalesChannel.OpenHourDescription);
 
         builder.OpenRegion(sequence);
 

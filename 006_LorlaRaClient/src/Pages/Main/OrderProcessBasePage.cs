@@ -167,13 +167,13 @@ public partial class OrderProcessBasePage : BasePage
             AllElectronicDeliveredProduct = Items.Where(x => x.Product != null)
                 .All(x => x.Product.DeliveryType == ProductDelivery.Electronic);
             AllInstantPrintDeliveredProduct = Items.Where(x => x.Product != null)
-                .All(x => x.Product.DeliveryType == ProductDelivery.PrintingLaboratory);
+                .All(x => x.Product.DeliveryType == ProductDelivery.Terminal);
 
             foreach (var item in Items.Where(x => x.Product != null))
             {
                 var sumPriceTiers = -1;
                 int sumParcelSize = -1;
-                ParcelSizeRoot summedType = ParcelSizeRoot.Product;
+                ParcelSizeRoot summedType = ParcelSizeRoot.IndividualQuantity;
                 PriceTier value;
                 ProductParcelSizeTier currentParcelSizeTier = null;
 
@@ -223,17 +223,17 @@ public partial class OrderProcessBasePage : BasePage
                             item.CategorySummedQuantityParcelSizeTiers.Id)
                         .Sum(x => x.OrderProduct.Quantity);
                     sumParcelSize = sumUnits;
-                    summedType = ParcelSizeRoot.Group;
+                    summedType = ParcelSizeRoot.GroupSumQuantity;
                 }
                 else
                 {
                     var sumUnits = Items.Where(x => x.OrderProduct.ProductId == item.OrderProduct.ProductId)
                         .Sum(x => x.OrderProduct.Quantity);
                     sumParcelSize = sumUnits;
-                    summedType = ParcelSizeRoot.Product;
+                    summedType = ParcelSizeRoot.IndividualQuantity;
                 }
 
-                if (item.Product.DeliveryType == ProductDelivery.StandardDeliveryOptionSize &&
+                if (item.Product.DeliveryType == ProductDelivery.ParcelSize &&
                     item.Product.ParcelSizesTier.Count > 0)
                 {
                     if (sumParcelSize == 0 || item.Product.ParcelSizesTier.Count < 2)
@@ -284,12 +284,12 @@ public partial class OrderProcessBasePage : BasePage
                 pc += item.OrderProduct.Quantity;
                 item.OrderProduct.Value = (basePrice + optionPrice) * pc;
 
-                if (item.Product.DeliveryType == ProductDelivery.StandardDeliveryOptionSize &&
+                if (item.Product.DeliveryType == ProductDelivery.ParcelSize &&
                     currentParcelSizeTier != null && item.Product.ParcelSizesTier.Count > 0)
                 {
                     item.OrderProduct.CurrentParcelSizeRoot = summedType;
 
-                    if (summedType == ParcelSizeRoot.Group)
+                    if (summedType == ParcelSizeRoot.GroupSumQuantity)
                     {
                         item.OrderProduct.CurrentParcelSizeGroupName = item.CategorySummedQuantityParcelSizeTiers.Name;
                     }
@@ -359,7 +359,7 @@ public partial class OrderProcessBasePage : BasePage
                         // Offline-payment methods are offered only when no product is lab-printed.
                         // Online-payment methods are offered only when there is at least one
                         // payment provider, so providers must be loaded first.
-                        if (SessionService.Order.Products.All(x => x.Delivery != ProductDelivery.PrintingLaboratory) &&
+                        if (SessionService.Order.Products.All(x => x.Delivery != ProductDelivery.Terminal) &&
                             sdp.PaymentMethod != PaymentMethod.Online)
                         {
                             AvailableDeliveryMethods.Add(sdp);
@@ -474,9 +474,9 @@ public partial class OrderProcessBasePage : BasePage
                     CurrentDelivery = FakeElectronicDelivery;
                     // Electronic and lab orders have no address or delivery uid, cost nothing to
                     // deliver, and are paid online.
-                    SessionService.Order.DeliveryMethod = DeliveryMethod.NoPhysicalMedium;
-                    SessionService.Order.DeliveryMethodName = LngCommon.Enums.DeliveryMethods[DeliveryMethod.NoPhysicalMedium];
-                    SessionService.Order.DeliveryProvider = LngCommon.Enums.DeliveryMethods[DeliveryMethod.NoPhysicalMedium];
+                    SessionService.Order.DeliveryMethod = DeliveryMethod.ElectronicDelivery;
+                    SessionService.Order.DeliveryMethodName = LngCommon.Enums.DeliveryMethods[DeliveryMethod.ElectronicDelivery];
+                    SessionService.Order.DeliveryProvider = LngCommon.Enums.DeliveryMethods[DeliveryMethod.ElectronicDelivery];
                 }
                 else if (AllInstantPrintDeliveredProduct)
                 {
@@ -674,12 +674,12 @@ public partial class OrderProcessBasePage : BasePage
     /// </summary>
     public Delivery FakeElectronicDelivery => new()
     {
-        DeliveryMethod = DeliveryMethod.NoPhysicalMedium,
+        DeliveryMethod = DeliveryMethod.ElectronicDelivery,
         IsDefault = true,
-        Name = SessionService.LngCommon.Enums.DeliveryMethods[DeliveryMethod.NoPhysicalMedium],
+        Name = SessionService.LngCommon.Enums.DeliveryMethods[DeliveryMethod.ElectronicDelivery],
         PaymentMethod = PaymentMethod.Online,
-        OrderAccessibilityEmail = DeliveryOrderAccessibility.Always,
-        OrderAccessibilityPhone = DeliveryOrderAccessibility.Always,
+        OrderAccessibilityEmail = DeliveryOrderAccessibility.Required,
+        OrderAccessibilityPhone = DeliveryOrderAccessibility.Required,
     };
     public Delivery FakeInstantPrintingDelivery => new()
     {
@@ -687,8 +687,8 @@ public partial class OrderProcessBasePage : BasePage
         IsDefault = true,
         Name = SessionService.LngCommon.Enums.DeliveryMethods[DeliveryMethod.InstantPrinting],
         PaymentMethod = PaymentMethod.Online,
-        OrderAccessibilityEmail = DeliveryOrderAccessibility.Always,
-        OrderAccessibilityPhone = DeliveryOrderAccessibility.Always,
+        OrderAccessibilityEmail = DeliveryOrderAccessibility.Required,
+        OrderAccessibilityPhone = DeliveryOrderAccessibility.Required,
     };
 
     public bool NoOnlineProvidersIsActive { get; set; }
@@ -986,7 +986,7 @@ public partial class OrderProcessBasePage : BasePage
     {
         #region is electonic delivery 
 
-        if (delivery.DeliveryMethod == DeliveryMethod.NoPhysicalMedium)
+        if (delivery.DeliveryMethod == DeliveryMethod.ElectronicDelivery)
         {
             if (basket.All(p => p.OrderProduct.Delivery == ProductDelivery.Electronic))
             {
@@ -1009,7 +1009,7 @@ public partial class OrderProcessBasePage : BasePage
 
         if (delivery.DeliveryMethod == DeliveryMethod.InstantPrinting)
         {
-            if (basket.All(p => p.OrderProduct.Delivery == ProductDelivery.PrintingLaboratory))
+            if (basket.All(p => p.OrderProduct.Delivery == ProductDelivery.Terminal))
             {
                 return true;
             }
@@ -1018,7 +1018,7 @@ public partial class OrderProcessBasePage : BasePage
         }
         else
         {
-            if (basket.All(p => p.OrderProduct.Delivery == ProductDelivery.PrintingLaboratory))
+            if (basket.All(p => p.OrderProduct.Delivery == ProductDelivery.Terminal))
             {
                 return false;
             }
@@ -1028,7 +1028,7 @@ public partial class OrderProcessBasePage : BasePage
 
         // Parcel-in-post ignores the parcel size. Only the value limits apply, and a null maximum
         // means no upper limit.
-        if (delivery.DeliveryMethod == DeliveryMethod.ParcelInPost && orderValue >= delivery.MinOrderValue &&
+        if (delivery.DeliveryMethod == DeliveryMethod.InStorePickup && orderValue >= delivery.MinOrderValue &&
             orderValue <= delivery.MaxOrderValue.GetValueOrDefault(decimal.MaxValue))
         {
             return true;
@@ -1076,7 +1076,7 @@ public partial class OrderProcessBasePage : BasePage
             // is by thickness, one general message is shown. Otherwise a message is given per
             // item.
             if (items.Any(p => p.OrderProduct.Delivery == ProductDelivery.Thickness ||
-                               (p.OrderProduct.Delivery == ProductDelivery.StandardDeliveryOptionSize &&
+                               (p.OrderProduct.Delivery == ProductDelivery.ParcelSize &&
                                 (delivery.EnabledParcelSizes.Contains(p.OrderProduct
                                      .CurrentParcelSize.Value) || delivery.EnabledParcelSizes.Contains(p
                                      .OrderProduct.MinParcelSize.Value))
@@ -1084,7 +1084,7 @@ public partial class OrderProcessBasePage : BasePage
             {
                 foreach (var item in items)
                 {
-                    if (item.OrderProduct.Delivery == ProductDelivery.StandardDeliveryOptionSize &&
+                    if (item.OrderProduct.Delivery == ProductDelivery.ParcelSize &&
                         (item.OrderProduct.CurrentParcelSize == requiredParcelSize ||
                          item.OrderProduct.CurrentParcelSize.Value > delivery.MaxParcelSize.GetValueOrDefault()))
                     {
@@ -1096,7 +1096,7 @@ public partial class OrderProcessBasePage : BasePage
                             preparedList.Add(string.Format(Lng.MainApp.BasketPage.UnavailableDue_ProductSize,
                                 item.OrderProduct.ProductName));
                         }
-                        else if (item.OrderProduct.CurrentParcelSizeRoot == ParcelSizeRoot.Product)
+                        else if (item.OrderProduct.CurrentParcelSizeRoot == ParcelSizeRoot.IndividualQuantity)
                         {
                             preparedList.Add(string.Format(Lng.MainApp.BasketPage.UnavailableDue_ProductQuantity,
                                 item.OrderProduct.ProductName));

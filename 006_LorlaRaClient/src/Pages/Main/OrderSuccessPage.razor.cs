@@ -36,7 +36,7 @@ namespace LorlaRa.Client.Pages.Main
                 // provider string matches TraditionalWireTransfer, case-insensitively; the markup
                 // repeats this exact test before reading WireTransfer, so the two checks must stay
                 // identical or the bank-details block will dereference a null WireTransfer.
-                if (Order.PaymentMethod == PaymentMethod.WireTransfer && PaymentProviderType.TraditionalWireTransfer.ToString().Equals(Order.PaymentProviderStringType, StringComparison.InvariantCultureIgnoreCase))
+                if (Order.PaymentMethod == PaymentMethod.Online && PaymentProviderType.WireTransfer.ToString().Equals(Order.PaymentProviderStringType, StringComparison.InvariantCultureIgnoreCase))
                 {
                     WireTransfer = await SessionService.GetPaymentProviderWireTransfer(Order.SalesChannel.SalesChannelId);
                 }

@@ -147,13 +147,13 @@ public class SearchTalreniaShopPage : ComponentBase
 		// Sorting by distance happens only when the user's location is known and both its values
 		// are non-zero. Otherwise the list falls back to sorting by name.
 		var searchType = (LocationHelper.Location != null && LocationHelper.Location.Latitude != 0 && LocationHelper.Location.Longitude != 0) 
-			? ShopSearchSortBy.Distance 
+			? ShopSearchSortBy.Nearest 
 			: ShopSearchSortBy.Name;
 		
 		switch (searchType)
 		{
 			// Union also drops duplicates, so a partner that has a distance is listed only once.
-			case ShopSearchSortBy.Distance:
+			case ShopSearchSortBy.Nearest:
 				//  Shops with personal shop numbers,
 				//  then shops sorted by distance from search coords,
 				//  then shops with no coords sorted by name

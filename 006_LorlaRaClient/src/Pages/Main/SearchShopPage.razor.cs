@@ -42,7 +42,7 @@ public partial class SearchShopPage : ComponentBase
     public string FilterCountryIsoCode { get; set; }
 
     public bool FirstAfterRender { get; set; } = true;
-    public ShopSearchSortBy SortBy { get; set; } = ShopSearchSortBy.Query;
+    public ShopSearchSortBy SortBy { get; set; } = ShopSearchSortBy.Name;
     public string DistanceDisplay { get; set; }
     public List<ShopDeliveryFilter> DeliveryFiltersDisplay { get; set; } = new();
     public List<ShopOtherFilter> OtherFiltersDisplay { get; set; } = new();
@@ -85,10 +85,10 @@ public partial class SearchShopPage : ComponentBase
             switch (startParam)
             {
                 case StartParamEnum.Query:
-                    SortBy = ShopSearchSortBy.Query;
+                    SortBy = ShopSearchSortBy.Name;
                     break;
                 case StartParamEnum.Geolocation:
-                    SortBy = ShopSearchSortBy.Geolocation;
+                    SortBy = ShopSearchSortBy.Nearest;
                     break;
                 case StartParamEnum.Filters:
                     ShowFilters = true;
@@ -313,10 +313,10 @@ public partial class SearchShopPage : ComponentBase
             {
                 switch (other)
                 {
-                    case ShopOtherFilterType.ShowroomPrint:
-                        displays = displays.Where(x => x.Edition == MpkEdition.Revelado);
+                    case ShopOtherFilterType.PremiumMember:
+                        displays = displays.Where(x => x.Edition == MpkEdition.Pro);
                         break;
-                    case ShopOtherFilterType.PaypalPayment:
+                    case ShopOtherFilterType.OnlinePayment:
                         displays = displays.Where(x => x.CanOnlinePayment == true);
                         break;
                     default:
@@ -335,17 +335,17 @@ public partial class SearchShopPage : ComponentBase
         // Auto, or having no location at all, falls back to Geolocation only when a non-zero
         // position is known, and to Query otherwise. So a stored Geolocation choice becomes Query
         // when the location is missing.
-        if (sortBy == ShopSearchSortBy.Auto || LocationHelper.Location == null)
+        if (sortBy == ShopSearchSortBy.SortBySelect || LocationHelper.Location == null)
         {
             if(LocationHelper.Location != null && LocationHelper.Location.Latitude != 0 && LocationHelper.Location.Longitude != 0)
-                sortBy = ShopSearchSortBy.Geolocation;
+                sortBy = ShopSearchSortBy.Nearest;
             else
-                sortBy = ShopSearchSortBy.Query;
+                sortBy = ShopSearchSortBy.Name;
         }
 
         switch (sortBy)
         {
-            case ShopSearchSortBy.Geolocation:
+            case ShopSearchSortBy.Nearest:
                 // Shops with a distance come first, nearest first, and shops without one follow by
                 // display name. The second half starts from the unsorted input, and Union drops
                 // duplicates, so LINQ does not promise the combined order. Rely on the result only
@@ -353,7 +353,7 @@ public partial class SearchShopPage : ComponentBase
                 displays = displays.Where(x => x.DistanceKm != null).OrderBy(x => x.DistanceKm)
                     .Union(query.Where(x => x.DistanceKm == null).OrderBy(x => x.DisplayName));
                 break;
-            case ShopSearchSortBy.Query:
+            case ShopSearchSortBy.Name:
                 displays = displays.OrderBy(x => x.DisplayName);
                 break;
             default:
@@ -442,10 +442,10 @@ public partial class SearchShopPage : ComponentBase
         {
             switch (otherFilter.Value)
             {
-                case ShopOtherFilterType.ShowroomPrint:
-                    otherFilter.Quantity = query.Count(x => x.Edition == MpkEdition.Revelado);
+                case ShopOtherFilterType.PremiumMember:
+                    otherFilter.Quantity = query.Count(x => x.Edition == MpkEdition.Pro);
                     break;
-                case ShopOtherFilterType.PaypalPayment:
+                case ShopOtherFilterType.OnlinePayment:
                     otherFilter.Quantity = query.Count(x => x.CanOnlinePayment);
                     break;
                 default:

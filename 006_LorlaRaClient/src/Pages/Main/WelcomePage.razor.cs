@@ -492,7 +492,7 @@ public class WelcomePage : ComponentBase
         {
             builder.OpenElement(3, "div");
             builder.AddAttribute(4, "class", "row ptl-welcome-first-page " +
-                (AppEnvironment.Brand == MpkBrand.Mpk
+                (AppEnvironment.Brand == MpkBrand.MPK
                     ? "ptl-welcome-first-page-mpk"
                     : AppEnvironment.Brand == MpkBrand.Talrenia
                         ? "ptl-welcome-first-page-talrenia"
@@ -503,7 +503,7 @@ public class WelcomePage : ComponentBase
             builder.AddAttribute(7, "class", "ptl-first-section");
             builder.AddAttribute(8, "onclick", EventCallback.Factory.Create(this, TapToStart));
             builder.AddAttribute(9, CssScopeAttribute);
-            if (AppEnvironment.Brand == MpkBrand.Mpk)
+            if (AppEnvironment.Brand == MpkBrand.MPK)
             {
                 builder.AddMarkupContent(10, "<img src=\"./images/logos/MPKWeLovePhotos.svg\" alt=\"Mobile Photo Kiosk\" class=\"ptl-claim\" b-w5uciowyyb>");
             }
@@ -594,7 +594,7 @@ public class WelcomePage : ComponentBase
                 builder.CloseElement();
                 builder.CloseElement();
             }
-            else if (AppEnvironment.Brand == MpkBrand.Mpk)
+            else if (AppEnvironment.Brand == MpkBrand.MPK)
             {
                 builder.AddMarkupContent(67, "<img src=\"./images/logos/MelnoLia.svg\" alt=\"MelnoLia\" class=\"ptl-bottomLogo\" b-w5uciowyyb>");
             }

@@ -782,7 +782,7 @@ namespace LorlaRa.Client.Pages.PhotoBrowser
                     album.AddParam("Album is null", "Is null");
                 }
 
-                ptLogger.Send(logTimeLevel: PtLogLevel.Information);
+                ptLogger.Send(logTimeLevel: PtLogLevel.Info);
                 NotificationService.Notify(new NotificationMessage()
                 {
                     Severity = NotificationSeverity.Info,

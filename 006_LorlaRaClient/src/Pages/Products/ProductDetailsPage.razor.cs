@@ -180,7 +180,7 @@ namespace LorlaRa.Client.Pages.Products
 
                         // Only normal-product categories offer their sibling products as variants.
                         // Any other category type clears the variant list.
-                        if (this.Category.Type == CategoryType.NormalProduct)
+                        if (this.Category.Type == CategoryType.VariantGroup)
                         {
                             this.Variants = this.Category.Products;
 
@@ -248,7 +248,7 @@ namespace LorlaRa.Client.Pages.Products
                     {
                         foreach (var option in Product.Options.Where(option => option.SelectedItem is not null && option.SelectedItem.PreviewImage is not null))
                         {
-                            option.PreviewUrl = await this.SessionService.GetLinkAsync(option.SelectedItem.PreviewImage, ResourceSize.Size512);
+                            option.PreviewUrl = await this.SessionService.GetLinkAsync(option.SelectedItem.PreviewImage, ResourceSize.File512);
                             option.ShowPreview = true;
                         }
                     }
@@ -262,7 +262,7 @@ namespace LorlaRa.Client.Pages.Products
 
                 // Non-photo products start with a quantity of 1, matching the minimum on the
                 // quantity input.
-                if (this.Product.ProductTemplate.EditorType == EditorTypes.NonPhotoProduct)
+                if (this.Product.ProductTemplate.EditorType == EditorTypes.NonPhotoEditor)
                 {
                     ItemNonPhotoQuantity = 1;
                 }
@@ -344,7 +344,7 @@ namespace LorlaRa.Client.Pages.Products
 
                 // Both print-pack editors share one setup. Only the plain print pack is capped by
                 // the template's photo quantity; the cyanotype variant gets no limit.
-                if (this.Product.ProductTemplate.EditorType == EditorTypes.PrintPack || this.Product.ProductTemplate.EditorType == EditorTypes.CyanotypePrintPack)
+                if (this.Product.ProductTemplate.EditorType == EditorTypes.PrintPackEditor || this.Product.ProductTemplate.EditorType == EditorTypes.PrintPackEditor)
                 {
                     Interfaces.EditorStandard newEditor = new Interfaces.EditorStandard()
                     {
@@ -359,14 +359,14 @@ namespace LorlaRa.Client.Pages.Products
                         OptionKeywords = tempProductOptionKeywords,
                         OptionNames = tempProductOptionNames,
                         ProductName = this.Product.Name,
-                        ImageLimit = this.Product.ProductTemplate.EditorType == EditorTypes.PrintPack ? this.Product.ProductTemplate.PrintPackPhotosQuantity : null,
+                        ImageLimit = this.Product.ProductTemplate.EditorType == EditorTypes.PrintPackEditor ? this.Product.ProductTemplate.PrintPackPhotosQuantity : null,
                     };
 
                     await this.SessionService.UpdateEditorStandardData(newEditor, true);
 
                     await this.RedirectToProductEditor(Product.FriendlyId, "ProductDetailsPage.OpenProductEditor3_5", this.Product.ProductTemplate.EditorType);
                 }
-                else if (this.Product.ProductTemplate.EditorType == EditorTypes.AdvancedPhotoProduct)
+                else if (this.Product.ProductTemplate.EditorType == EditorTypes.AdvanceEditor)
                 {
                     // The advanced editor gets one empty editor item per template item, bound to
                     // the order's storage.
@@ -399,7 +399,7 @@ namespace LorlaRa.Client.Pages.Products
 
                     await this.RedirectToProductEditor(Product.FriendlyId, "ProductDetailsPage.OpenProductEditor3_6", this.Product.ProductTemplate.EditorType);
                 }
-                else if (this.Product.ProductTemplate.EditorType == EditorTypes.NonPhotoProduct)
+                else if (this.Product.ProductTemplate.EditorType == EditorTypes.NonPhotoEditor)
                 {
                     // GET CURRENT ETAG and make sure that shop is up to date
                     var currentEtag = await this.SessionService.GetShopETag();
@@ -433,7 +433,7 @@ namespace LorlaRa.Client.Pages.Products
                         ProductName = Product.Name,
                         SetQuantity = ItemNonPhotoQuantity,
                         EditorType = Product.ProductTemplate.EditorType,
-                        ThumbnailUrl = await this.SessionService.GetLinkAsync(Product.Image, ResourceSize.Size128, false)
+                        ThumbnailUrl = await this.SessionService.GetLinkAsync(Product.Image, ResourceSize.File128, false)
                     };
 
                     // PRODUCT STARTING PRICE FOR QUANTITY=1 + Options
@@ -536,7 +536,7 @@ namespace LorlaRa.Client.Pages.Products
                         // or is unknown. On mobile the main image is left as it is.
                         if (AppEnvironment.UserAgent.IsMobileDevice is null || AppEnvironment.UserAgent.IsMobileDevice.Value==false)
                         {
-                            ProductPreview.QuickPreviewImageUri = await this.SessionService.GetLinkAsync(item.PreviewImage, ResourceSize.Size512);
+                            ProductPreview.QuickPreviewImageUri = await this.SessionService.GetLinkAsync(item.PreviewImage, ResourceSize.File512);
                             ProductPreview.ShowQuickPreview = true;
                             // Remembering the selection lets mouse-out restore it and adds the
                             // extra thumbnail slot with the modal preview.
@@ -591,7 +591,7 @@ namespace LorlaRa.Client.Pages.Products
                     {
                         if (item.PreviewImage != null)
                         {
-                            ProductPreview.QuickPreviewImageUri = await this.SessionService.GetLinkAsync(item.PreviewImage, ResourceSize.Size512);
+                            ProductPreview.QuickPreviewImageUri = await this.SessionService.GetLinkAsync(item.PreviewImage, ResourceSize.File512);
                             ProductPreview.ShowQuickPreview = true;
                             ProductPreview.Refresh();
                         }
@@ -609,7 +609,7 @@ namespace LorlaRa.Client.Pages.Products
                         {
                             // On mouse-out the URI is fetched again from the remembered resource,
                             // because hovering replaced it.
-                            ProductPreview.QuickPreviewImageUri = LastSelectedOptionPreview != null ? await this.SessionService.GetLinkAsync(LastSelectedOptionPreview, ResourceSize.Size512) : string.Empty;
+                            ProductPreview.QuickPreviewImageUri = LastSelectedOptionPreview != null ? await this.SessionService.GetLinkAsync(LastSelectedOptionPreview, ResourceSize.File512) : string.Empty;
                             ProductPreview.ShowQuickPreview = LastSelectedOptionPreview != null;
                             ProductPreview.Refresh();
                         }
@@ -717,7 +717,7 @@ namespace LorlaRa.Client.Pages.Products
                             builder.OpenComponent<ResourceImage>(36);
                             builder.AddComponentParameter(37, "ResourceLink", Product.Image);
                             builder.AddComponentParameter(38, "CenterImage", true);
-                            builder.AddComponentParameter(39, "ResourceSize", ResourceSize.Size1024);
+                            builder.AddComponentParameter(39, "ResourceSize", ResourceSize.File1024);
                             builder.AddComponentParameter(40, "OnClick", EventCallback.Factory.Create(this, () => OnModalPreviewImage(0)));
                             builder.CloseComponent();
                             builder.CloseElement();
@@ -749,7 +749,7 @@ namespace LorlaRa.Client.Pages.Products
                                 builder.OpenComponent<ResourceImage>(44);
                                 builder.AddComponentParameter(45, "ResourceLink", additionalImage);
                                 builder.AddComponentParameter(46, "CenterImage", true);
-                                builder.AddComponentParameter(47, "ResourceSize", ResourceSize.Size1024);
+                                builder.AddComponentParameter(47, "ResourceSize", ResourceSize.File1024);
                                 builder.AddComponentParameter(48, "OnClick", EventCallback.Factory.Create(this, () => OnModalPreviewImage(index)));
                                 builder.CloseComponent();
                                 builder.CloseElement();
@@ -882,7 +882,7 @@ namespace LorlaRa.Client.Pages.Products
 
                     // A product without a template is treated as a photo product and gets the
                     // editor button.
-                    if (Product.ProductTemplate == null || Product.ProductTemplate.EditorType != EditorTypes.NonPhotoProduct)
+                    if (Product.ProductTemplate == null || Product.ProductTemplate.EditorType != EditorTypes.NonPhotoEditor)
                     {
                         builder.OpenComponent<MpkButton>(115);
                         builder.AddComponentParameter(116, "Text", Lng.ShopApp.ProductDetailsPage.Button_ChoosePhotos ?? "");

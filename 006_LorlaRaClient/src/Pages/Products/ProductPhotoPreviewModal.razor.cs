@@ -166,7 +166,7 @@ namespace LorlaRa.Client.Pages.Products
             builder.OpenComponent<Components.ResourceImage>(6);
             builder.AddComponentParameter(7, "ClassDiv", "ptl-image-main-obj");
             builder.AddComponentParameter(8, "ResourceLink", DisplayCurrent);
-            builder.AddComponentParameter(9, "ResourceSize", ResourceSize.Size2048);
+            builder.AddComponentParameter(9, "ResourceSize", ResourceSize.File2048);
             builder.CloseComponent();
             builder.CloseElement();
 
@@ -213,7 +213,7 @@ namespace LorlaRa.Client.Pages.Products
                     builder.AddComponentParameter(22, "ClassDiv", thumbnailClass);
                     builder.AddComponentParameter(23, "ResourceLink", DisplayItems[i]);
                     builder.AddComponentParameter(24, "OnClick", EventCallback.Factory.Create(this, () => OnThumbnailClick(thumbnailIndex)));
-                    builder.AddComponentParameter(25, "ResourceSize", ResourceSize.Size256);
+                    builder.AddComponentParameter(25, "ResourceSize", ResourceSize.File256);
                     builder.CloseComponent();
                 }
 

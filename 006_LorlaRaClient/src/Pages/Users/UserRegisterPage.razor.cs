@@ -12,7 +12,6 @@ using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Pages.Users.Components;
 using LorlaRa.Client.Services;
 using MelnoLia.Extensions;
-using DeviceType = LorlaRa.Client.Enums.DeviceType;
 using MelnoLia.CosmosDb.Model.Lng;
 using MelnoLia.CosmosDb.Model.Texts;
 using MelnoLia.CosmosDb.Model.MelnoLia;
@@ -203,7 +202,7 @@ public partial class UserRegisterPage : BasePage
             if (string.IsNullOrEmpty(ModalMpkTermsAndConditionsText))
             {
                 var response = await SystemApiService.GetDocument(SessionService.Shop.Brand,
-                    SessionService.Lng.SelectedLng, DocumentTypes.TermsAndConditions);
+                    SessionService.Lng.SelectedLng, DocumentTypes.MpkAppTermsAndCondition);
                 
                 ModalMpkTermsAndConditionsText = response?.HtmlContent;
             }
@@ -226,7 +225,7 @@ public partial class UserRegisterPage : BasePage
             if (string.IsNullOrEmpty(ModalMpkPrivacyPolicyText))
             {
                 var response = await SystemApiService.GetDocument(SessionService.Shop.Brand,
-                    SessionService.Lng.SelectedLng, DocumentTypes.PrivacyPolicy);
+                    SessionService.Lng.SelectedLng, DocumentTypes.MpkAppPrivacyPolicy);
                     
                 ModalMpkPrivacyPolicyText = response?.HtmlContent;
             }

@@ -6,7 +6,6 @@ using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Shared.Communication;
 using MelnoLia.BlazorComponents.Components;
-using Lng = LorlaRa.Client.Languages.Lng;
 
 namespace LorlaRa.Client.Pages.Users
 {

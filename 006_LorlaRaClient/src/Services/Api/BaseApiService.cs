@@ -3,7 +3,7 @@ using DorroLor.Communication;
 
 namespace LorlaRa.Client.Services.Api;
 
-public class MpkClient : BaseMpkClient
+public class MpkClient : BaseAlvarixClient
 {
 #if DEBUG || BASEURLLOCALHOST
     public static string HttpClientServer = "https://localhost:7225/";

@@ -27,7 +27,7 @@ public class FileApiService : BaseApiService
 
     public async Task<GetSasTokenResponse?> GetAzureStorage2SasToken(string shopNumber, Guid orderUId, Uri orderStorageUri, CancellationToken cancellationToken = default)
     {
-        // Token requests get a 20 second limit, passed to the base post as timeoutAfter.
+        // Token requests get a 20 second limit, passed to the base post as timeout.
         var timeoutAfter = TimeSpan.FromSeconds(20);
         var request = new GetSasTokenRequest
         {
@@ -35,7 +35,7 @@ public class FileApiService : BaseApiService
             OrderUId = orderUId,
             StorageBaseUri = orderStorageUri,
         };
-        var response = await PostAsync<GetSasTokenResponse, GetSasTokenRequest>("shop/File/generate-azure-storage-sas-token", request, true, cancellationToken, timeoutAfter: timeoutAfter);
+        var response = await PostAsync<GetSasTokenResponse, GetSasTokenRequest>("shop/File/generate-azure-storage-sas-token", request, true, cancellationToken, timeout: timeoutAfter);
         // Both branches return the same value; the result is null only when no response came back.
         if (response == null) return null;
 

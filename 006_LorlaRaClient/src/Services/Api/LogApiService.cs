@@ -74,39 +74,39 @@ public class LogApiService : BaseApiService
         // unlisted AppType throws.
         switch (AppEnvironment.UserAgent.AppType)
         {
-            case AppType.WebBrowser:
+            case AppType.Web:
                 if (!string.IsNullOrEmpty(AppEnvironment.UserAgent.String))
                 {
                     // Order matters: the first match wins. An Android user agent usually also
                     // contains "Linux", so the Android check must stay ahead of the Linux one.
                     if (RegexWindowsCheck.IsMatch(AppEnvironment.UserAgent.String))
-                        return PtLogPlatform.WindowsBrowser;
+                        return PtLogPlatform.Windows;
                     if (RegexMacRegexCheck.IsMatch(AppEnvironment.UserAgent.String))
-                        return PtLogPlatform.MacBrowser;
+                        return PtLogPlatform.MacOS;
                     if (RegexAndroidCheck.IsMatch(AppEnvironment.UserAgent.String))
-                        return PtLogPlatform.AndroidApp;
+                        return PtLogPlatform.Android;
                     if (RegexIOSCheck.IsMatch(AppEnvironment.UserAgent.String))
-                        return PtLogPlatform.IosApp;
+                        return PtLogPlatform.iOS;
                     // A Huawei browser is reported as HuaweiApp here, while the native Huawei app
                     // below is reported as AndroidApp.
                     if (RegexHauweiCheck.IsMatch(AppEnvironment.UserAgent.String))
-                        return PtLogPlatform.HuaweiApp;
+                        return PtLogPlatform.Huawei;
                     if (RegexLinuxCheck.IsMatch(AppEnvironment.UserAgent.String))
                         return PtLogPlatform.Linux;
-                    return PtLogPlatform.Other;
+                    return PtLogPlatform.Unrecognized;
                 }
-                return PtLogPlatform.Other;
-            case AppType.NativeAndroidApp:
-                return PtLogPlatform.AndroidApp;
-            case AppType.NativeIosApp:
-                return PtLogPlatform.IosApp;
-            case AppType.NativeMacApp:
-                return PtLogPlatform.MacBrowser;
-            case AppType.NativeHuaweiApp:
-                return PtLogPlatform.AndroidApp;
-            case AppType.NativeWindowsApp:
-                return PtLogPlatform.WindowsBrowser;
-            case AppType.NativeLinuxApp:
+                return PtLogPlatform.Unrecognized;
+            case AppType.Android:
+                return PtLogPlatform.Android;
+            case AppType.iOS:
+                return PtLogPlatform.iOS;
+            case AppType.MacOS:
+                return PtLogPlatform.MacOS;
+            case AppType.Huawei:
+                return PtLogPlatform.Android;
+            case AppType.Windows:
+                return PtLogPlatform.Windows;
+            case AppType.Linux:
                 return PtLogPlatform.Linux;
             default:
                 throw new ArgumentOutOfRangeException();
@@ -174,13 +174,13 @@ public class LogApiService : BaseApiService
         var ptMpkLog = new PtMpkLog();
         ptMpkLog.ShopNumber = sessionService?.Shop?.ShopNumber;
         ptMpkLog.OrderUid = sessionService?.Order?.Uid;
-        ptMpkLog.Solution = PtLogSolution.MpkTs;
+        ptMpkLog.Solution = PtLogSolution.MobilePhotoKiosk;
         ptMpkLog.Browser = AppEnvironment.UserAgent.Browser;
         ptMpkLog.IsMobileDevice = AppEnvironment.IsMobileDevice;
         ptMpkLog.Platform = GetPlatform();
 
         ptMpkLog.ProgramVersion = AppInfo.VersionString;
-        ptMpkLog.Program = PtLogProgram.WebApp;
+        ptMpkLog.Program = PtLogProgram.LorlaRa;
         ptMpkLog.Device = $"{DeviceInfo.Current.DeviceType} {DeviceInfo.Current.Manufacturer} {DeviceInfo.Current.Model}";
         ptMpkLog.OSVersion = $"{DeviceInfo.Platform}, {DeviceInfo.VersionString}";
 

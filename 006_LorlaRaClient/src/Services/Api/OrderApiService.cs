@@ -117,7 +117,7 @@ namespace LorlaRa.Client.Services.Api
                     StorageExpirationDate = DateTimeOffset.Now.AddDays(7),
                     UserUId = user.Uid,
                     OrderStatus = OrderStatus.INIT,
-                    PaymentStatus = PaymentStatus.PENDING,
+                    PaymentStatus = PaymentStatus.Pending,
                     Storage = StorageType.LOCAL,
                     Language = shop.LanguageCode,
                     CurrencyCode = shop.CurrencyCode,

@@ -43,4 +43,14 @@ public class SystemApiService : BaseApiService
     {
         return await PostAsync<GetSettingsResponse, GetSettingsRequest>("shop/System/get-settings", new GetSettingsRequest() { Brand = brand }, true, cancellationToken);
     }
+
+    /// <summary>
+    /// Reads one product version as Product/get-product does; the shop comes from the token, so
+    /// only the id and version are sent. Null when the call fails.
+    /// </summary>
+    public async Task<MpkProduct> GetPreviewProductAsync(Guid productId, int version, CancellationToken cancellationToken = default)
+    {
+        var response = await PostAsync<GetProductResponse, GetProductRequest>("shop/System/get-preview-product", new GetProductRequest() { Id = productId, Version = version }, true, cancellationToken);
+        return response?.Product;
+    }
 }

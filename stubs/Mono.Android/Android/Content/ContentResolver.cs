@@ -1,6 +1,8 @@
-// Stand-in for Mono.Android's Android.Content.ContentResolver over the gallery folder: it opens
-// and thumbnails the picture a URI names (content://media/external/images/media/<id>, file://
-// or a plain path; see MediaStore for the ids).
+// Stand-in for Mono.Android's Android.Content.ContentResolver over the gallery folder: it queries
+// the images table (MediaStore.Images.Media.ExternalContentUri), and opens and thumbnails the
+// picture a URI names (content://media/external/images/media/<id>, file:// or a plain path; see
+// MediaStore for the ids).
+using Android.Database;
 using Android.Graphics;
 using Android.Provider;
 
@@ -8,6 +10,12 @@ namespace Android.Content;
 
 public class ContentResolver
 {
+    /// <summary>Only the images table is here; a query of another URI finds nothing (null), as on Android.</summary>
+    public ICursor? Query(Android.Net.Uri uri, string[]? projection, string? selection, string[]? selectionArgs, string? sortOrder)
+        => uri.ToString() == MediaStore.Images.Media.ExternalContentUri.ToString()
+            ? MediaStore.QueryImages(projection, selection, selectionArgs, sortOrder)
+            : null;
+
     public Stream? OpenInputStream(Android.Net.Uri uri) => File.OpenRead(MediaStore.PathOf(uri));
 
     /// <summary>

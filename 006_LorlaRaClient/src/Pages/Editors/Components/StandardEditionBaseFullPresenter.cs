@@ -257,11 +257,11 @@ namespace LorlaRa.Client.Pages.Editors.Components
                 // Delete. Items without a photo stay in. Other editor types use the raw list and
                 // keep the earlier count.
                 if (ItemsCount == 0
-                    || EditorStandard.EditorTypes == EditorTypes.Standard
-                    || EditorStandard.EditorTypes == EditorTypes.Brilavio
+                    || EditorStandard.EditorTypes == EditorTypes.PrintsEditor
+                    || EditorStandard.EditorTypes == EditorTypes.PrintPackEditor
                     )
                 {
-                    items = EditorStandard.Items.Where(x => x.Photo == null || x.Photo != null && !x.Photo.IsUploadError && x.Photo.State != OrderResourcePhotoStates.Delete).ToList();
+                    items = EditorStandard.Items.Where(x => x.Photo == null || x.Photo != null && !x.Photo.IsUploadError && x.Photo.State != OrderResourcePhotoStates.Deleted).ToList();
                     ItemsCount = items.Count;
                 }
                 else
@@ -276,7 +276,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
                 if (Item == null) Item = items.FirstOrDefault(x => x.UId == itemUId);
                 if (Item != null)
                 {
-                    if (Item.Photo != null && Item.Photo.State == OrderResourcePhotoStates.Delete) return;
+                    if (Item.Photo != null && Item.Photo.State == OrderResourcePhotoStates.Deleted) return;
                     // This is a 1-based position in the list chosen above. The third usable photo
                     // gives 3.
                     ItemIndex = items.IndexOf(Item) + 1;
@@ -702,13 +702,13 @@ namespace LorlaRa.Client.Pages.Editors.Components
                 var newIndex = index > 0 ? index - 1 : EditorStandard.Items.Count - 1;
                 var newItem = EditorStandard.Items[newIndex];
 
-                if (EditorStandard.EditorTypes == EditorTypes.Standard
-                    || EditorStandard.EditorTypes == EditorTypes.Brilavio
+                if (EditorStandard.EditorTypes == EditorTypes.PrintsEditor
+                    || EditorStandard.EditorTypes == EditorTypes.PrintPackEditor
                     )
                 {
                     // Standard and Brilavio skip ahead recursively until they find a usable photo.
                     // Unlike the Refresh filter, items without a photo are skipped here too.
-                    if (newItem.Photo != null && !newItem.Photo.IsUploadError && newItem.Photo.State != OrderResourcePhotoStates.Delete)
+                    if (newItem.Photo != null && !newItem.Photo.IsUploadError && newItem.Photo.State != OrderResourcePhotoStates.Deleted)
                     {
 
                         return newItem;
@@ -718,7 +718,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
                         return GetPrevItem(newItem);
                     }
                 }
-                else if (EditorStandard.EditorTypes == EditorTypes.Mosaik)
+                else if (EditorStandard.EditorTypes == EditorTypes.AdvanceEditor)
                 {
                     return newItem;
                 }
@@ -752,10 +752,10 @@ namespace LorlaRa.Client.Pages.Editors.Components
                 var newItem = EditorStandard.Items[newIndex];
 
 
-                if (EditorStandard.EditorTypes == EditorTypes.Standard ||
-                    EditorStandard.EditorTypes == EditorTypes.Brilavio)
+                if (EditorStandard.EditorTypes == EditorTypes.PrintsEditor ||
+                    EditorStandard.EditorTypes == EditorTypes.PrintPackEditor)
                 {
-                    if (newItem.Photo != null && !newItem.Photo.IsUploadError && newItem.Photo.State != OrderResourcePhotoStates.Delete)
+                    if (newItem.Photo != null && !newItem.Photo.IsUploadError && newItem.Photo.State != OrderResourcePhotoStates.Deleted)
                     {
 
                         return newItem;
@@ -765,7 +765,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
                         return GetNextItem(newItem);
                     }
                 }
-                else if (EditorStandard.EditorTypes == EditorTypes.Mosaik)
+                else if (EditorStandard.EditorTypes == EditorTypes.AdvanceEditor)
                 {
                     return newItem;
                 }

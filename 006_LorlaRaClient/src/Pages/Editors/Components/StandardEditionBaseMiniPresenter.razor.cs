@@ -100,7 +100,7 @@ public class StandardEditionBaseMiniPresenter : ComponentBase, IDisposable, IAsy
             {
                 if (Item.Photo != null)
                 {
-                    if (Item.Photo.State == OrderResourcePhotoStates.CanNotBeConverted)
+                    if (Item.Photo.State == OrderResourcePhotoStates.ErrorGeneral)
                     {
                         // A photo that cannot be converted skips all image and cropper setup but
                         // must still render, so its state can be shown.
@@ -120,7 +120,7 @@ public class StandardEditionBaseMiniPresenter : ComponentBase, IDisposable, IAsy
                     {
                         // First use on this item creates a tiny list-type display item that calls
                         // back into OnRefreshUi.
-                        DisplayItem = Item.AddDisplayItem(EditorStandardItem.DisplayItem.Types.List, OnRefreshUi, OrderResourceSize.Tiny2);
+                        DisplayItem = Item.AddDisplayItem(EditorStandardItem.DisplayItem.Types.List, OnRefreshUi, OrderResourceSize.File128);
                     }
                     else
                     {
@@ -189,7 +189,7 @@ public class StandardEditionBaseMiniPresenter : ComponentBase, IDisposable, IAsy
                         IsAfterImageInitialize = true;
                     }
 
-                    if (!BlockCreateCropper && IsAfterImageInitialize && Item.Crop == Crop.Yes)
+                    if (!BlockCreateCropper && IsAfterImageInitialize && Item.Crop == Crop.Crop)
                     {
                         var success = await Item.TryCreateCropper(DisplayItem);
                         
@@ -249,7 +249,7 @@ public class StandardEditionBaseMiniPresenter : ComponentBase, IDisposable, IAsy
     {
         try
         {
-            if (Item?.Photo?.State == OrderResourcePhotoStates.CanNotBeConverted)
+            if (Item?.Photo?.State == OrderResourcePhotoStates.ErrorGeneral)
             {
                 IsShouldRender = true;
             }

@@ -139,7 +139,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
 
                         // The text option cannot stay selected for a product with no custom text,
                         // so the view falls back to the info option and forces a redraw.
-                        if (CurrentOption == StandardEditorPhotoOptionsPresenter.EditorOption.Text && Item.ProductItem?.CustomTextOption == CustomTextOption.None)
+                        if (CurrentOption == StandardEditorPhotoOptionsPresenter.EditorOption.Text && Item.ProductItem?.CustomTextOption == CustomTextOption.NotAllowed)
                         {
                             CurrentOption = StandardEditorPhotoOptionsPresenter.EditorOption.Info;
 

@@ -52,7 +52,7 @@ public class StandardEditorAdvanceMiniPresenter : StandardEditionBaseMiniPresent
             __builder.AddAttribute(2, "class", $"{Class} {(ImageSelectIsDisabled ? "ptl-block-upload" : "")}");
             // A deleted upload keeps its outer div, hidden with display none, so the element id
             // and position survive while the inner content below is skipped.
-            __builder.AddAttribute(3, "style", $" {Style} {(Item.Photo?.State == OrderResourcePhotoStates._14_02_UploadPhotoDeleted ? "display: none !important;" : "")}");
+            __builder.AddAttribute(3, "style", $" {Style} {(Item.Photo?.State == OrderResourcePhotoStates.Deleted ? "display: none !important;" : "")}");
             __builder.AddAttribute(4, CssScope);
             __builder.OpenElement(5, "div");
             __builder.AddAttribute(6, "class", "d-flex flex-column ptl-standard-editor-advance-mini-presenter");
@@ -61,7 +61,7 @@ public class StandardEditorAdvanceMiniPresenter : StandardEditionBaseMiniPresent
             {
                 // Same deleted-upload check as the style above; both must change together or a
                 // hidden tile will still build its content, or a visible one will stay empty.
-                if (Item.Photo?.State != OrderResourcePhotoStates._14_02_UploadPhotoDeleted)
+                if (Item.Photo?.State != OrderResourcePhotoStates.Deleted)
                 {
                     BuildPreview(__builder);
                     __builder.AddMarkupContent(50, " ");
@@ -117,7 +117,7 @@ public class StandardEditorAdvanceMiniPresenter : StandardEditionBaseMiniPresent
                 builder.AddComponentParameter(28, "ResourceLink", Item.ProductItem?.Image);
                 // The overlay uses the standard size while the placeholder below asks for
                 // HighResolutionX4, since the placeholder fills the whole box itself.
-                builder.AddComponentParameter(29, "ResourceSize", ResourceSize.Standard);
+                builder.AddComponentParameter(29, "ResourceSize", ResourceSize.File128);
                 builder.AddComponentParameter(30, "OnClick", OnImageSelect);
                 builder.CloseComponent();
                 builder.CloseElement();
@@ -146,7 +146,7 @@ public class StandardEditorAdvanceMiniPresenter : StandardEditionBaseMiniPresent
                 builder.AddComponentParameter(45, "StyleImg", "");
                 builder.AddComponentParameter(46, "WithDivContainer", false);
                 builder.AddComponentParameter(47, "ResourceLink", Item.ProductItem?.Image);
-                builder.AddComponentParameter(48, "ResourceSize", ResourceSize.HighResolutionX4);
+                builder.AddComponentParameter(48, "ResourceSize", ResourceSize.File512);
                 builder.AddComponentParameter(49, "OnClick", OnImageSelect);
                 builder.CloseComponent();
                 builder.CloseElement();
@@ -199,7 +199,7 @@ public class StandardEditorAdvanceMiniPresenter : StandardEditionBaseMiniPresent
             builder.CloseElement();
             builder.CloseElement();
         }
-        else if ((Item.ProductItem.Required || Item.Photo?.State == OrderResourcePhotoStates._14_00_Uploading) && Item.ProductItem.CustomTextOption == CustomTextOption.IsRequiredAndUserDefined && string.IsNullOrEmpty(Item.CustomText))
+        else if ((Item.ProductItem.Required || Item.Photo?.State == OrderResourcePhotoStates.OnServer) && Item.ProductItem.CustomTextOption == CustomTextOption.Required && string.IsNullOrEmpty(Item.CustomText))
         {
             builder.OpenElement(75, "span");
             builder.AddAttribute(76, "class", "rz-message rz-messages-error");
@@ -223,7 +223,7 @@ public class StandardEditorAdvanceMiniPresenter : StandardEditionBaseMiniPresent
             builder.AddContent(86, Lng.ShopApp.EditorTileAndPreviewComponents.ProductOptional);
             builder.CloseElement();
         }
-        else if ((Item.Photo != null && Item.Photo.State != OrderResourcePhotoStates._14_00_Uploading) || Item.GetCurrentQuality() != PhotoDpiQuality.Good)
+        else if ((Item.Photo != null && Item.Photo.State != OrderResourcePhotoStates.OnServer) || Item.GetCurrentQuality() != PhotoDpiQuality.OK)
         {
             builder.OpenElement(87, "div");
             builder.AddAttribute(88, "class", "d-flex ptl-top-right-state-info");
@@ -259,11 +259,11 @@ public class StandardEditorAdvanceMiniPresenter : StandardEditionBaseMiniPresent
         }
         else
         {
-            if (Item.Photo.State == OrderResourcePhotoStates._14_00_Uploading)
+            if (Item.Photo.State == OrderResourcePhotoStates.OnServer)
             {
                 // The text button is shown for any custom-text option other than IsNone, not just
                 // when text is required.
-                if (Item.ProductItem.CustomTextOption != CustomTextOption.IsNone)
+                if (Item.ProductItem.CustomTextOption != CustomTextOption.NotAllowed)
                 {
                     builder.OpenComponent<PtIcon>(103);
                     builder.AddComponentParameter(104, "Src", PtMaterialIcons.TEXT_FORMAT);

@@ -152,7 +152,7 @@ public class StandardEditorFullFramePresenter : ComponentBase
     {
         // The scaler runs on parameter changes only once the first scaler call from
         // OnAfterRenderAsync has happened. Before that, the element may not exist yet.
-        if (Item?.CropInfo != null && Item.Crop == Crop.NoCropper && InvokeScalerRunAfterFirstRender)
+        if (Item?.CropInfo != null && Item.Crop == Crop.FullFrame && InvokeScalerRunAfterFirstRender)
         {
             // This call is not awaited, so OnParametersSetAsync goes on while the script call is
             // still running.

@@ -510,15 +510,15 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             {
                 if (PrintSelectedItemsManageMode == true)
                 {
-                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.ShopProduct.BorderMode == BorderMode.WhiteWithBlack || x.ShopProduct.BorderMode == BorderMode.WhiteWithWhite);
+                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.ShopProduct.BorderMode == BorderMode.UserChoice || x.ShopProduct.BorderMode == BorderMode.WithBorder);
                 }
 
-                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.ShopProduct.BorderMode == BorderMode.WhiteWithBlack || x.ShopProduct.BorderMode == BorderMode.WhiteWithWhite);
+                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.ShopProduct.BorderMode == BorderMode.UserChoice || x.ShopProduct.BorderMode == BorderMode.WithBorder);
             }
             
             if (Item != null && DisplayItem != null && Item?.Photo is not null)
             {
-                return Item?.ShopProduct?.BorderMode == BorderMode.WhiteWithBlack || Item?.ShopProduct?.BorderMode == BorderMode.WhiteWithWhite;
+                return Item?.ShopProduct?.BorderMode == BorderMode.UserChoice || Item?.ShopProduct?.BorderMode == BorderMode.WithBorder;
             }
             return false;
         }
@@ -537,15 +537,15 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             {
                 if (PrintSelectedItemsManageMode == true)
                 {
-                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.ShopProduct.BorderMode == BorderMode.WhiteWithBlack || x.ShopProduct.BorderMode == BorderMode.WhiteWithoutBorder);
+                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.ShopProduct.BorderMode == BorderMode.UserChoice || x.ShopProduct.BorderMode == BorderMode.NoBorder);
                 }
 
-                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.ShopProduct.BorderMode == BorderMode.WhiteWithBlack || x.ShopProduct.BorderMode == BorderMode.WhiteWithoutBorder);
+                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.ShopProduct.BorderMode == BorderMode.UserChoice || x.ShopProduct.BorderMode == BorderMode.NoBorder);
             }
 
             if (Item != null && DisplayItem != null && Item?.Photo is not null)
             {
-                return Item?.ShopProduct?.BorderMode == BorderMode.WhiteWithBlack || Item?.ShopProduct?.BorderMode == BorderMode.WhiteWithoutBorder;
+                return Item?.ShopProduct?.BorderMode == BorderMode.UserChoice || Item?.ShopProduct?.BorderMode == BorderMode.NoBorder;
             }
 
             return false;
@@ -564,15 +564,15 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             {
                 if (PrintSelectedItemsManageMode == true)
                 {
-                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Border == Border.White);
+                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Border == Border.WithBorder);
                 }
 
-                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Border == Border.White);
+                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Border == Border.WithBorder);
             }
             
             if (Item != null && DisplayItem != null && Item?.Photo is not null)
             {
-                return Item?.Border == Border.White;
+                return Item?.Border == Border.WithBorder;
             }
             return false;
         }
@@ -672,15 +672,15 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             {
                 if (PrintSelectedItemsManageMode == true)
                 {
-                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Crop != Crop.CropFullFrame);
+                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Crop != Crop.FullFrame);
                 }
 
-                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Crop != Crop.CropFullFrame);
+                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Crop != Crop.FullFrame);
             }
             
             if (Item != null && DisplayItem != null && Item?.Photo is not null)
             {
-                return Item?.Crop != Crop.CropFullFrame;
+                return Item?.Crop != Crop.FullFrame;
             }
 
             return false;
@@ -693,7 +693,7 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
     }
     
     /// <summary>
-    /// Auto and custom are told apart by IsCropperAuto. Both require Crop.CropPhoto.
+    /// Auto and custom are told apart by IsCropperAuto. Both require Crop.Crop.
     /// </summary>
     private bool GetCropAutoSelected()
     {
@@ -703,15 +703,15 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             {
                 if (PrintSelectedItemsManageMode == true)
                 {
-                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.CropPhoto && x.IsCropperAuto);
+                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.Crop && x.IsCropperAuto);
                 }
 
-                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.CropPhoto && x.IsCropperAuto);
+                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.Crop && x.IsCropperAuto);
             }
             
             if (Item != null && DisplayItem != null && Item?.Photo is not null)
             {
-                return Item?.Crop == Crop.CropPhoto && Item?.IsCropperAuto == true;
+                return Item?.Crop == Crop.Crop && Item?.IsCropperAuto == true;
             }
             return false;
         }
@@ -730,15 +730,15 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             {
                 if (PrintSelectedItemsManageMode == true)
                 {
-                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.CropPhoto && x.IsCropperAuto == false);
+                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.Crop && x.IsCropperAuto == false);
                 }
 
-                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.CropPhoto && x.IsCropperAuto == false);
+                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.Crop && x.IsCropperAuto == false);
             }
             
             if (Item != null && DisplayItem != null && Item?.Photo is not null)
             {
-                return Item?.Crop == Crop.CropPhoto && Item?.IsCropperAuto == false;
+                return Item?.Crop == Crop.Crop && Item?.IsCropperAuto == false;
             }
             return false;
         }
@@ -759,15 +759,15 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             {
                 if (PrintSelectedItemsManageMode == true)
                 {
-                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.CropFullFrame);
+                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.FullFrame);
                 }
 
-                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.CropFullFrame);
+                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).All(x => x.Crop == Crop.FullFrame);
             }
             
             if (Item != null && DisplayItem != null && Item?.Photo is not null)
             {
-                return Item?.Crop == Crop.CropFullFrame;
+                return Item?.Crop == Crop.FullFrame;
             }
 
             return false;
@@ -811,7 +811,7 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
                 {
                     // Rotating the crop is ignored for minimum crop options and for items with no
                     // crop.
-                    if (Item.CropOptions == CropOptions.CropOptionMinimum)
+                    if (Item.CropOptions == CropOptions.CentralFixedCrop)
                     {
                         return;
                     }
@@ -939,7 +939,7 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             {
                 // Auto crop only excludes minimum crop options. Custom crop below requires the
                 // full crop options.
-                if (Item.CropOptions == CropOptions.CropOptionMinimum)
+                if (Item.CropOptions == CropOptions.CentralFixedCrop)
                 {
                     return;
                 }
@@ -1003,7 +1003,7 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             
             if (Item != null && DisplayItem != null && Item?.Photo is not null)
             {
-                if (Item.CropOptions != CropOptions.CropOptionsFull)
+                if (Item.CropOptions != CropOptions.Crop)
                 {
                     return;
                 }
@@ -1065,7 +1065,7 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
         
         if (PrintAllItemsManageMode == false)
         {
-            if (GetCropCustomEnabled() && Item?.Crop != Crop.CropFullFrame)
+            if (GetCropCustomEnabled() && Item?.Crop != Crop.FullFrame)
             {
             }
             else
@@ -1107,15 +1107,15 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
             {
                 if (PrintSelectedItemsManageMode == true)
                 {
-                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).Any(x => x.Crop == Crop.CropPhoto);
+                    return EditorData.Items.Where(x => x.IsSelected == true).Where(x => x.Photo?.CanEdit == true).Any(x => x.Crop == Crop.Crop);
                 }
 
-                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).Any(x => x.Crop == Crop.CropPhoto);
+                return EditorData.Items.Where(x => x.Photo?.CanEdit == true).Any(x => x.Crop == Crop.Crop);
             }
 
             if (Item != null && DisplayItem != null && Item?.Photo is not null)
             {
-                return Item.MyCropEnabled() && Item.CropOptions != CropOptions.CropOptionMinimum && EditorData.EditorTypes != EditorTypes.OnlyOneMPixelphoto;
+                return Item.MyCropEnabled() && Item.CropOptions != CropOptions.CentralFixedCrop && EditorData.EditorTypes != EditorTypes.AdvanceEditor;
             }
             return false;
         }

@@ -50,7 +50,7 @@ public class StandardEditorPhotoPresenter : ComponentBase
     {
         try
         {
-            if (Item?.Border == Border.Yes)
+            if (Item?.Border == Border.WithBorder)
             {
                 if (AppEnvironment.IsMobileDevice == true || AppEnvironment.IsMobileMaui())
                 {
@@ -131,11 +131,11 @@ public class StandardEditorPhotoPresenter : ComponentBase
 
             switch (Item.Effect)
             {
-                case Effect.Grayscale:
+                case Effect.BlackAndWhite:
                     return "grayscale(100%)";
                 case Effect.Sepia:
                     return "brightness(85%) sepia(100%)";
-                case Effect.Normal:
+                case Effect.None:
                     return "";
                 default:
                     // An effect not listed here is logged and rethrown by the catch below, so the
@@ -316,25 +316,25 @@ public class StandardEditorPhotoPresenter : ComponentBase
         // them can add the cropper or full-frame view in the same container. For a Ready photo
         // whose cropper is not initialized, the preview and spinner show while the cropper loads
         // underneath.
-        if (photo.State is OrderResourcePhotoStates.Processing or OrderResourcePhotoStates.Converting ||
-            Item.CropOptions != CropOptions.Disabled && photo.State == OrderResourcePhotoStates.Ready &&
+        if (photo.State is OrderResourcePhotoStates.UploadServerProcessing or OrderResourcePhotoStates.OnStorage ||
+            Item.CropOptions != CropOptions.NoCrop && photo.State == OrderResourcePhotoStates.OnServer &&
             (DisplayItem.Cropper == null || DisplayItem.Cropper?.IsInitialized == false))
         {
             BuildNoCropPreview(builder, 5, DisplayItem.ImageUrl, withId: true, ratioStyle: true, clickable: true,
                 showImage: !string.IsNullOrEmpty(DisplayItem.ImageUrl));
             BuildSpinner(builder, 6, "content-visibility: auto");
         }
-        else if (photo.State == OrderResourcePhotoStates.Ready && string.IsNullOrEmpty(DisplayItem.ImageUrl))
+        else if (photo.State == OrderResourcePhotoStates.OnServer && string.IsNullOrEmpty(DisplayItem.ImageUrl))
         {
             BuildNoCropPreview(builder, 7, AppEnvironment.ImageNoFound);
         }
-        else if (photo.State is OrderResourcePhotoStates.UploadError or OrderResourcePhotoStates.DownloadError
-                 or OrderResourcePhotoStates.ProcessingError or OrderResourcePhotoStates.ConvertError
-                 or OrderResourcePhotoStates.NotFound)
+        else if (photo.State is OrderResourcePhotoStates.ErrorUploadStorage or OrderResourcePhotoStates.ErrorUploadThumbnail
+                 or OrderResourcePhotoStates.ErrorUploadServerProcessing or OrderResourcePhotoStates.ErrorGeneral
+                 or OrderResourcePhotoStates.ErrorCropper)
         {
             BuildNoCropPreview(builder, 8, AppEnvironment.ImageError);
         }
-        else if (photo.State == OrderResourcePhotoStates.Local)
+        else if (photo.State == OrderResourcePhotoStates.FileToBig)
         {
             if (string.IsNullOrEmpty(DisplayItem.ImageUrl))
             {
@@ -365,14 +365,14 @@ public class StandardEditorPhotoPresenter : ComponentBase
 
             // The thumbnail blob is shown while the photo is still moving through upload or
             // download. Without a URL, the placeholder branch below shows a spinner instead.
-            if (photo.State is OrderResourcePhotoStates.Downloading or OrderResourcePhotoStates.Uploading
-                    or OrderResourcePhotoStates.Uploaded or OrderResourcePhotoStates.Queued &&
+            if (photo.State is OrderResourcePhotoStates.UploadPrepare or OrderResourcePhotoStates.UploadStorage
+                    or OrderResourcePhotoStates.SuccessUploadThumbnail or OrderResourcePhotoStates.UploadThumbnail &&
                 thumbnailSizeMissing && !string.IsNullOrEmpty(photo.FileThumbnailBlobUrl))
             {
                 BuildNoCropPreview(builder, 13, photo.FileThumbnailBlobUrl, withId: true, ratioStyle: true);
             }
-            else if (photo.State is OrderResourcePhotoStates.Uploading or OrderResourcePhotoStates.Uploaded
-                         or OrderResourcePhotoStates.Queued &&
+            else if (photo.State is OrderResourcePhotoStates.UploadStorage or OrderResourcePhotoStates.SuccessUploadThumbnail
+                         or OrderResourcePhotoStates.UploadThumbnail &&
                      (thumbnailSizeMissing || string.IsNullOrEmpty(photo.FileThumbnailBlobUrl)))
             {
                 BuildLoadingPlaceholder(builder, 14);
@@ -381,7 +381,7 @@ public class StandardEditorPhotoPresenter : ComponentBase
 
         // Ready photos, and any photo whose thumbnail size and URL are both known, get the
         // interactive view. This runs even after a preview above, so both can be present.
-        if (photo.State == OrderResourcePhotoStates.Ready ||
+        if (photo.State == OrderResourcePhotoStates.OnServer ||
             photo.FileThumbnailOrgWidth != 0 && photo.FileThumbnailOrgHeight != 0 &&
             !string.IsNullOrEmpty(photo.FileThumbnailBlobUrl))
         {
@@ -393,7 +393,7 @@ public class StandardEditorPhotoPresenter : ComponentBase
             {
                 // Mobile devices use the product's mobile crop setting, and other devices use
                 // CropOptions.
-                if (Item.ShopProduct.CropOptionsForMobile == CropOptions.Disabled)
+                if (Item.ShopProduct.CropOptionsForMobile == CropOptions.NoCrop)
                 {
                     BuildNoCropOrFullFrame(builder, 16);
                 }
@@ -404,7 +404,7 @@ public class StandardEditorPhotoPresenter : ComponentBase
                     BuildCropper(builder, 17, null, clickOnCropperContainer: false);
                 }
             }
-            else if (Item.ShopProduct.CropOptions == CropOptions.Disabled)
+            else if (Item.ShopProduct.CropOptions == CropOptions.NoCrop)
             {
                 BuildNoCropOrFullFrame(builder, 18);
             }
@@ -412,8 +412,8 @@ public class StandardEditorPhotoPresenter : ComponentBase
             {
                 // Fill crops drop content-visibility once processing ends; the other crop modes
                 // keep it.
-                var containerStyle = Item.Crop != Crop.Fill ||
-                                     photo.State is OrderResourcePhotoStates.Processing or OrderResourcePhotoStates.Converting
+                var containerStyle = Item.Crop != Crop.Crop ||
+                                     photo.State is OrderResourcePhotoStates.UploadServerProcessing or OrderResourcePhotoStates.OnStorage
                     ? " content-visibility: auto; "
                     : "";
                 BuildCropper(builder, 19, containerStyle, clickOnCropperContainer: true);
@@ -425,7 +425,7 @@ public class StandardEditorPhotoPresenter : ComponentBase
 
     private string GetPresenterClass()
     {
-        var grayscale = Item.Effect == Effect.Grayscale ? " ptg-image-filter-grayscale" : "";
+        var grayscale = Item.Effect == Effect.BlackAndWhite ? " ptg-image-filter-grayscale" : "";
         var sepia = Item.Effect == Effect.Sepia ? " ptg-image-filter-sepia" : "";
         // GetCurrentDpi returns -1 when there is nothing to rate, which maps to the class suffix
         // "None".
@@ -435,9 +435,9 @@ public class StandardEditorPhotoPresenter : ComponentBase
 
     private string GetCropperClass()
     {
-        var cropper = Item.Crop == Crop.Fill ? "ptl-img-type-cropper" : "";
+        var cropper = Item.Crop == Crop.Crop ? "ptl-img-type-cropper" : "";
         // A blocked cropper also hides its points, independently of DisableCropperPoints.
-        var blocked = Item.CropOptions != CropOptions.Enabled || DisableCropper
+        var blocked = Item.CropOptions != CropOptions.Crop || DisableCropper
             ? "ptg-image-cropper-blocked ptg-image-cropper-disable-points"
             : "";
         var fullFrame = Item.Crop == Crop.FullFrame ? "ptl-img-type-full-frame" : "";

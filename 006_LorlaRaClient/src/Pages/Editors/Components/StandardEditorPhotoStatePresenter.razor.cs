@@ -124,19 +124,19 @@ namespace LorlaRa.Client.Pages.Editors.Components
             {
                 // Prepared is checked first, so a prepared photo shows its quality even if an
                 // error or cancel flag is still set.
-                if (Item?.Photo?.State == OrderResourcePhotoStates.Prepared)
+                if (Item?.Photo?.State == OrderResourcePhotoStates.OnServer)
                 {
                     return Item.GetCurrentQuality().ToString();
                 }
 
                 if (Item?.Photo?.IsUploadError == true)
                 {
-                    return PhotoDpiQuality.Error.ToString();
+                    return PhotoDpiQuality.ToLowRes.ToString();
                 }
 
                 if (Item?.Photo?.IsUploadCancelled == true)
                 {
-                    return PhotoDpiQuality.Cancel.ToString();
+                    return PhotoDpiQuality.Warning.ToString();
                 }
 
                 return "null";
@@ -173,7 +173,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
 
                 // The icon box is always emitted when ShowIcons is set, but it stays empty for
                 // prepared photos and for uploading states not listed below.
-                if (photo.State != OrderResourcePhotoStates.Prepared)
+                if (photo.State != OrderResourcePhotoStates.OnServer)
                 {
                     if (photo.IsUploading)
                     {
@@ -192,7 +192,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
                         {
                             AddIcon(builder, 12, PtMaterialIcons.CloudUpload, "ptl-icon ptl-icon-pt");
                         }
-                        else if (photo.State == OrderResourcePhotoStates.Processing || photo.State == OrderResourcePhotoStates.UploadServer)
+                        else if (photo.State == OrderResourcePhotoStates.UploadServerProcessing || photo.State == OrderResourcePhotoStates.UploadStorage)
                         {
                             AddIcon(builder, 15, PtMaterialIcons.Sync, "ptl-icon ptl-icon-pt");
                         }
@@ -223,7 +223,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
 
             // A DPI of -1 gives no quality text, and then the upload and error branches are
             // checked instead.
-            if (photo.State == OrderResourcePhotoStates.Prepared && Item.GetCurrentDpi() != -1)
+            if (photo.State == OrderResourcePhotoStates.OnServer && Item.GetCurrentDpi() != -1)
             {
                 builder.OpenElement(30, "span");
                 builder.AddAttribute(31, "class", "ptl-texts-first");
@@ -254,11 +254,11 @@ namespace LorlaRa.Client.Pages.Editors.Components
                 {
                     builder.AddContent(43, texts.Tooltip_State_SuccessUploadThumbnail);
                 }
-                else if (photo.State == OrderResourcePhotoStates.UploadServer)
+                else if (photo.State == OrderResourcePhotoStates.UploadStorage)
                 {
                     builder.AddContent(44, texts.Tooltip_State_UploadServer);
                 }
-                else if (photo.State == OrderResourcePhotoStates.Processing)
+                else if (photo.State == OrderResourcePhotoStates.UploadServerProcessing)
                 {
                     builder.AddContent(45, texts.Tooltip_State_Processing);
                 }

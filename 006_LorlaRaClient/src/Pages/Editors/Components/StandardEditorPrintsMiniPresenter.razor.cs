@@ -105,7 +105,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
         {
             if (Item?.Photo is not null)
             {
-                if (Item.Photo.State is OrderResourcePhotoStates.Pending or OrderResourcePhotoStates.Full)
+                if (Item.Photo.State is OrderResourcePhotoStates.OnServer or OrderResourcePhotoStates.OnStorage)
                 {
                     if (ShowSelectButton)
                     {
@@ -204,7 +204,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
 
         // The state badge is skipped for a Pending photo of Good quality. It is also skipped
         // whenever the DPI is -1.
-        if ((Item.Photo.State != OrderResourcePhotoStates.Pending || Item.GetCurrentQuality() != PhotoDpiQuality.Good) && Item.GetCurrentDpi() != -1)
+        if ((Item.Photo.State != OrderResourcePhotoStates.OnServer || Item.GetCurrentQuality() != PhotoDpiQuality.OK) && Item.GetCurrentDpi() != -1)
         {
             builder.OpenComponent<StandardEditorPhotoStatePresenter>(16);
             builder.AddComponentParameter(17, "Class", "ptl-top-right-state-info");
@@ -218,7 +218,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
         builder.OpenElement(21, "div");
         builder.AddAttribute(22, "class", "d-flex align-items-center justify-content-end ptl-top-right");
 
-        if (Item.Photo.State == OrderResourcePhotoStates.Pending && !Item.IsCropperError)
+        if (Item.Photo.State == OrderResourcePhotoStates.OnServer && !Item.IsCropperError)
         {
             // The duplicate button is rendered with d-none, so it is present in the markup but
             // hidden.
@@ -233,7 +233,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
         }
 
         // Retrying a stuck Processing photo is offered only while the page is in its Normal state.
-        if (Item.Photo.State == OrderResourcePhotoStates.Processing && CurrentState == StandardEditorBasePage.State.Normal)
+        if (Item.Photo.State == OrderResourcePhotoStates.UploadServerProcessing && CurrentState == StandardEditorBasePage.State.Normal)
         {
             RenderIconButton(builder, 25, PtMaterialIcons.Refresh, OnRefreshProcessing, "ptl-icon-pt ");
         }
@@ -245,7 +245,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
             RenderIconButton(builder, 26, PtMaterialIcons.Delete, OnDeleteClick, "ptl-icon-pt ");
         }
 
-        if (Item.Photo.State == OrderResourcePhotoStates.Pending && ShowSelectButton)
+        if (Item.Photo.State == OrderResourcePhotoStates.OnServer && ShowSelectButton)
         {
             if (Mode == Modes.Simple)
             {
@@ -302,7 +302,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
 
         // Error messages take priority over the info and quantity row. File-too-large comes first,
         // then upload or processing failure, and only then the normal content.
-        if (Item.Photo.State == OrderResourcePhotoStates.FileTooLarge)
+        if (Item.Photo.State == OrderResourcePhotoStates.FileToBig)
         {
             // Only Premium subscriptions use the shop's configured limit. Every other edition
             // shows the enum's default entry, and that entry must exist in the display table or
@@ -322,7 +322,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
             builder.AddAttribute(7, "class", "ptl-text-error");
             // An upload error raised while the photo is still Processing is reported as a
             // processing failure rather than an upload failure.
-            builder.AddContent(8, Item.Photo.State == OrderResourcePhotoStates.Processing
+            builder.AddContent(8, Item.Photo.State == OrderResourcePhotoStates.UploadServerProcessing
                 ? Lng.ShopApp.EditorTileAndPreviewComponents.Notification_ProcessingFailed
                 : Lng.ShopApp.EditorTileAndPreviewComponents.Notification_UploadFailed);
             builder.CloseElement();

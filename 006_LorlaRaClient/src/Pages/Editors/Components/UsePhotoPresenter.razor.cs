@@ -74,7 +74,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
             try
             {
                 ModalTitle = Lng.CommonApp.DialogTitlePrivacyPolicy;
-                var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, DocumentTypes.PrivacyPolicy);
+                var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, DocumentTypes.MpkAppPrivacyPolicy);
                 // A null response leaves the panel open with empty content instead of throwing.
                 ModalHtmlConsent = response?.HtmlContent;
                 IsModalConsentActive = true;
@@ -105,7 +105,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
             try
             {
                 ModalTitle = Lng.CommonApp.DialogTitleTermsAndConditions;
-                var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, DocumentTypes.TermsAndConditions);
+                var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, DocumentTypes.MpkAppTermsAndCondition);
                 ModalHtmlConsent = response?.HtmlContent;
                 IsModalConsentActive = true;
                 if (!ignoreJsNavi)

@@ -5,7 +5,7 @@ using LorlaRa.Client.Services;
 
 namespace LorlaRa.Client.Pages.Main.Components
 {
-    public partial class DeliveryAndPaymentsPresenter
+    public partial class DeliveryAndPaymentPresenter
     {
         [Inject]
         public required SessionService SessionService { get; set; }
@@ -47,7 +47,7 @@ namespace LorlaRa.Client.Pages.Main.Components
         public static async Task ShowModal(Radzen.DialogService dialogService, string title)
         {
             // The dialog takes no parameters because everything is read from the session.
-            await dialogService.OpenAsync<DeliveryAndPaymentsPresenter>(title,
+            await dialogService.OpenAsync<DeliveryAndPaymentPresenter>(title,
             new Dictionary<string, object>() { },
             new Radzen.DialogOptions() { Style = "min-width: 50%; min-height: 50%; ", AutoFocusFirstElement = false });
         }

@@ -3,7 +3,7 @@ using MelnoLia.CosmosDb.Model.Mpk;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MelnoLia.BlazorComponents.Components;
-using OrderItem = OrderProcessBasePage.OrderItem;
+using OrderItem = LorlaRa.Client.Pages.Main.OrderProcessBasePage.OrderItem;
 using MelnoLia.BlazorComponents.Extensions;
 using MelnoLia.Extensions;
 using LorlaRa.Client.Components;
@@ -177,7 +177,7 @@ namespace LorlaRa.Client.Pages.Main.Components;
             if (IsDevParcelSizes)
             {
                 var parcelSizes = Delivery.ParcelSizes.GetEnabledAsList();
-                if (Delivery.DeliveryMethod != DeliveryMethod.PickUp && parcelSizes.Count > 0)
+                if (Delivery.DeliveryMethod != DeliveryMethod.InStorePickup && parcelSizes.Count > 0)
                 {
                     builder.OpenElement(22, "div");
                     builder.AddAttribute(23, "class", "d-flex flex-row");
@@ -214,7 +214,7 @@ namespace LorlaRa.Client.Pages.Main.Components;
                 {
                     // Pick-up ignores parcel size and always shows the base price; other methods
                     // use the size-specific price once a size is required.
-                    var price = Delivery.DeliveryMethod != DeliveryMethod.PickUp && RequiredParcelSize.HasValue
+                    var price = Delivery.DeliveryMethod != DeliveryMethod.InStorePickup && RequiredParcelSize.HasValue
                         ? Delivery.GetPrice(RequiredParcelSize)
                         : Delivery.Price;
                     builder.OpenElement(33, "span");

@@ -263,7 +263,7 @@ namespace LorlaRa.Client.Pages.Main.Components
                 builder.AddAttribute(31, "class", "ptl-item-name");
                 LngEnum<ProductKind> productKindDisplay = SessionService.LngCommon.Enums.ProductKindDisplay;
                 // Unknown is only a display fallback for a group item rendered without a Group.
-                builder.AddContent(33, productKindDisplay[Group.HasValue ? Group.Value.Key : ProductKind.Unknown]);
+                builder.AddContent(33, productKindDisplay[Group.HasValue ? Group.Value.Key : ProductKind.Select]);
                 builder.CloseElement();
                 builder.OpenElement(35, "span");
                 builder.AddAttribute(36, "class", "ptl-item-quantity");

@@ -256,7 +256,7 @@ public class SalesChannelItemPresenter : ComponentBase
         {
             builder.OpenElement(81, "div");
             builder.AddAttribute(82, "class", "d-flex align-items-center justify-content-end ptl-resourceimage-alternative-image");
-            if (channel.LocationType == LocationType.Store || channel.LocationType == LocationType.PickupPoint)
+            if (channel.LocationType == LocationType.PhysicalShop || channel.LocationType == LocationType.PickupPoint)
             {
                 builder.OpenComponent<PtIcon>(83);
                 builder.AddComponentParameter(84, "Src", PtMaterialIcons.Store);

@@ -11,7 +11,7 @@ using MelnoLia.CosmosDb.Model.MelnoLia;
 
 namespace LorlaRa.Client.Pages.Main.Components;
 
-public partial class ShopSearchItemPresenter
+public partial class ShopSearchItemPresenter : ComponentBase
 {
     /// <summary>
     /// Controls only the banner and logo components. All the text and info rows render whatever its

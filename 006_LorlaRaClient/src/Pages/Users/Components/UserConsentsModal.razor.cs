@@ -191,7 +191,7 @@ namespace LorlaRa.Client.Pages.Users.Components
                 if (!this.IsModalConsentActive)
                 {
                     this.ModalConsentTitle = Lng.CommonApp.DialogTitleTermsAndConditions;
-                    var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, Lng.SelectedLng, DocumentTypes.TermsAndConditions);
+                    var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, Lng.SelectedLng, DocumentTypes.MpkAppTermsAndCondition);
                     // A null response leaves the HTML empty, and the modal still opens with only
                     // the title.
                     this.ModalConsentHtml = response?.HtmlContent;
@@ -300,7 +300,7 @@ namespace LorlaRa.Client.Pages.Users.Components
                     this.ModalConsentTitle = Lng.CommonApp.DialogTitlePrivacyPolicy;
                     // This reads the language through SessionService.Lng, which is the same object
                     // the Lng property returns.
-                    var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, DocumentTypes.PrivacyPolicy);
+                    var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, DocumentTypes.MpkAppPrivacyPolicy);
                     this.ModalConsentHtml = response?.HtmlContent;
                     this.IsModalConsentActive = true;
                     await SessionService.ReferenceBasePage.NavigationService.PushState("UserConsentsModal.OnOpenSystemPrivacyPolicy_1", "/consent");

@@ -705,7 +705,7 @@ public class UserSignInSectionLogin : ComponentBase
         {
             IsBusy = true;
             GetDocumentResponse response =
-                await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, MelnoLia.CosmosDb.Model.MelnoLia.DocumentTypes.PrivacyPolicy);
+                await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, MelnoLia.CosmosDb.Model.MelnoLia.DocumentTypes.MpkAppPrivacyPolicy);
 
             ModalMpkPrivacyPolicyText = response?.HtmlContent;
             StateHasChanged();
@@ -730,7 +730,7 @@ public class UserSignInSectionLogin : ComponentBase
         {
             IsBusy = true;
             GetDocumentResponse response =
-                await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, MelnoLia.CosmosDb.Model.MelnoLia.DocumentTypes.TermsAndConditions);
+                await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, MelnoLia.CosmosDb.Model.MelnoLia.DocumentTypes.MpkAppTermsAndCondition);
 
             ModalMpkTermsAndConditionsText = response?.HtmlContent;
             StateHasChanged();

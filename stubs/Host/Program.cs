@@ -1,0 +1,50 @@
+// Stand-in for Android and the MAUI platform, which start the app on a phone. It plays their part and
+// no more: it creates MainApplication and MainActivity and calls them as Android does, gives the
+// window that App makes a handler, answers the platform's dialogs and popups on its console, and shows
+// MainPage's BlazorWebView in a browser through a loopback server.
+// Usage: Host [app link, e.g. lanralin://open.shop/1050]; env LORLARA_PORT (default 5080);
+// console commands: "resume", "link <url>".
+using Android.Content;
+using Android.Runtime;
+using CommunityToolkit.Maui.Views;
+using Microsoft.AspNetCore.Components.WebView.Maui;
+using Microsoft.Maui.Dispatching;
+using Host;
+using MpkMauiApp;
+
+var port = int.Parse(Environment.GetEnvironmentVariable("LORLARA_PORT") ?? "5080");
+var link = args.FirstOrDefault(a => a.Contains("://"));
+
+DispatcherProvider.SetCurrent(new HostDispatcherProvider());
+Android.App.DeviceStandIn.Install();
+
+// Android creates the application object, then the launcher activity with its intent.
+var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+application.OnCreate();
+var app = (Application)application.Application;
+var context = new MauiContext(new HostServices(application.Services));
+var window = (Window)((IApplication)app).CreateWindow(new ActivationState(context));
+var handler = new HostWindowHandler();
+handler.SetMauiContext(context);
+window.Handler = handler;
+PopupExtensions.Presenter = HostDialogs.ShowPopupAsync;
+
+var activity = new MainActivity { Intent = link is null ? new Intent(Intent.ActionMain) : new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)) };
+activity.PerformCreate(null);
+activity.PerformResume();
+
+var mainPage = (Page)((NavigationPage)window.Page!).RootPage;
+var webView = mainPage.FindByName<BlazorWebView>("WebView");
+var cropper = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "006_LorlaRaClient", "node_modules", "cropperjs", "dist");
+var url = await BlazorWebViewHost.StartAsync(webView, application.Services, AppContext.BaseDirectory, port,
+    new Dictionary<string, string> { ["/lib/cropperjs"] = Path.GetFullPath(cropper) });
+Console.WriteLine($"The app runs: open {url} in Chromium.");
+
+while (Console.ReadLine() is string line)
+{
+    if (line.Trim() == "resume")
+        activity.PerformResume();
+    else if (line.StartsWith("link "))
+        activity.PerformNewIntent(new Intent(Intent.ActionView, Android.Net.Uri.Parse(line[5..].Trim())));
+}
+await Task.Delay(Timeout.Infinite);

@@ -1,0 +1,147 @@
+// Stand-in for BlazorWebView's platform handler. On a phone the handler shows HostPage in the
+// platform's web view and passes its messages to a WebViewManager; here a web server on
+// 127.0.0.1 serves the host page, its files and the messages (over a WebSocket), so that a browser
+// plays the phone's web view. One browser page at a time is the web view.
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading.Channels;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.FileProviders;
+using Microsoft.Extensions.Hosting;
+
+namespace Microsoft.AspNetCore.Components.WebView.Maui;
+
+public static class BlazorWebViewHost
+{
+    const string Shim = """
+        // Plays the phone's web view for blazor.webview.js: its messages go over a WebSocket to the host.
+        (() => {
+            const socket = new WebSocket(`ws://${location.host}/_webview`);
+            const pending = [], receivers = [];
+            socket.onopen = () => pending.splice(0).forEach(m => socket.send(m));
+            socket.onmessage = e => e.data.startsWith('_navigate:') ? location.assign(e.data.substring(10)) : receivers.forEach(r => r(e.data));
+            window.external = {
+                sendMessage: m => socket.readyState === 1 ? socket.send(m) : pending.push(m),
+                receiveMessage: r => receivers.push(r)
+            };
+            window.addEventListener('load', () => Blazor.start());
+        })();
+        """;
+
+    /// <summary>
+    /// Serves the view's HostPage from the app package folder (with the static web assets of the app's
+    /// libraries and the given extra folders) on 127.0.0.1:port, attaches its RootComponents to the
+    /// app's services and navigates to StartPath. Returns the address to open.
+    /// </summary>
+    public static async Task<Uri> StartAsync(BlazorWebView view, IServiceProvider services, string appPackageFolder, int port, IDictionary<string, string>? extraFolders = null)
+    {
+        var hostPageFolder = Path.Combine(appPackageFolder, Path.GetDirectoryName(view.HostPage) ?? string.Empty);
+        var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = appPackageFolder, WebRootPath = hostPageFolder, EnvironmentName = Environments.Development });
+        builder.WebHost.UseStaticWebAssets().UseUrls($"http://127.0.0.1:{port}");
+        var app = builder.Build();
+        var baseUri = new Uri($"http://127.0.0.1:{port}/");
+        var manager = new LoopbackWebViewManager(services, baseUri, app.Environment.WebRootFileProvider, Path.GetFileName(view.HostPage)!);
+
+        app.UseWebSockets();
+        foreach (var (path, folder) in extraFolders ?? new Dictionary<string, string>())
+            app.UseStaticFiles(new StaticFileOptions { RequestPath = path, FileProvider = new PhysicalFileProvider(folder) });
+        app.Run(async context =>
+        {
+            if (context.Request.Path == "/_webview" && context.WebSockets.IsWebSocketRequest)
+                await manager.ConnectAsync(await context.WebSockets.AcceptWebSocketAsync());
+            else if (context.Request.Path == "/_webview.js")
+            {
+                context.Response.ContentType = "text/javascript";
+                await context.Response.WriteAsync(Shim);
+            }
+            else if (context.Request.Path == "/")
+                context.Response.Redirect(manager.StartUrl);
+            else
+                await manager.RespondAsync(context);
+        });
+        await app.StartAsync();
+
+        foreach (var root in view.RootComponents)
+            await manager.Dispatcher.InvokeAsync(() => manager.AddRootComponentAsync(root.ComponentType!, root.Selector!, ParameterView.FromDictionary(root.Parameters ?? new Dictionary<string, object?>())));
+        manager.Navigate(view.StartPath);
+        return baseUri;
+    }
+
+    class LoopbackWebViewManager : WebViewManager
+    {
+        readonly Uri baseUri;
+        readonly Channel<string> outgoing = Channel.CreateUnbounded<string>();
+        WebSocket? socket;
+
+        public LoopbackWebViewManager(IServiceProvider services, Uri baseUri, IFileProvider files, string hostPage)
+            : base(services, Dispatcher.CreateDefault(), baseUri, files, new JSComponentConfigurationStore(), hostPage)
+            => this.baseUri = baseUri;
+
+        /// <summary>Where the view was last navigated before a browser connected.</summary>
+        public string StartUrl { get; private set; } = "/";
+
+        protected override void NavigateCore(Uri absoluteUri)
+        {
+            StartUrl = absoluteUri.ToString();
+            if (socket?.State == WebSocketState.Open)
+                SendMessage("_navigate:" + absoluteUri);
+        }
+
+        protected override void SendMessage(string message) => outgoing.Writer.TryWrite(message);
+
+        /// <summary>Takes a newly loaded page as the web view: sends it the queued messages and passes its messages on.</summary>
+        public async Task ConnectAsync(WebSocket webSocket)
+        {
+            socket?.Abort();
+            socket = webSocket;
+            var sending = Task.Run(async () =>
+            {
+                await foreach (var message in outgoing.Reader.ReadAllAsync())
+                {
+                    if (webSocket.State != WebSocketState.Open) { outgoing.Writer.TryWrite(message); return; }
+                    await webSocket.SendAsync(Encoding.UTF8.GetBytes(message), WebSocketMessageType.Text, true, default);
+                }
+            });
+            var buffer = new byte[64 * 1024];
+            var text = new StringBuilder();
+            while (webSocket.State == WebSocketState.Open)
+            {
+                WebSocketReceiveResult result;
+                try { result = await webSocket.ReceiveAsync(buffer, default); }
+                catch (WebSocketException) { break; }
+                if (result.MessageType == WebSocketMessageType.Close) break;
+                text.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
+                if (!result.EndOfMessage) continue;
+                MessageReceived(baseUri, text.ToString());
+                text.Clear();
+            }
+        }
+
+        /// <summary>Answers a file of the web view as the platform's web view resource handler does; the host page gets the shim.</summary>
+        public async Task RespondAsync(HttpContext context)
+        {
+            var url = new Uri(baseUri, context.Request.Path + context.Request.QueryString).ToString();
+            if (!TryGetResponseContent(url, !Path.HasExtension(context.Request.Path), out var status, out _, out var content, out var headers))
+            {
+                context.Response.StatusCode = 404;
+                return;
+            }
+            context.Response.StatusCode = status;
+            foreach (var (name, value) in headers)
+                context.Response.Headers[name] = value;
+            if (headers.TryGetValue("Content-Type", out var type) && type.StartsWith("text/html"))
+            {
+                var page = await new StreamReader(content).ReadToEndAsync();
+                page = page.Replace("<script src=\"_framework/blazor.webview.js\"", "<script src=\"_webview.js\"></script>\n    <script src=\"_framework/blazor.webview.js\"");
+                context.Response.Headers.ContentLength = null;
+                await context.Response.WriteAsync(page);
+                return;
+            }
+            await using (content)
+                await content.CopyToAsync(context.Response.Body);
+        }
+    }
+}
