@@ -12,6 +12,7 @@ using Microsoft.Maui.Dispatching;
 using Host;
 using MpkMauiApp;
 
+using var stop = System.Runtime.InteropServices.PosixSignalRegistration.Create(System.Runtime.InteropServices.PosixSignal.SIGTERM, _ => Environment.Exit(0));
 var port = int.Parse(Environment.GetEnvironmentVariable("LORLARA_PORT") ?? "5080");
 var link = args.FirstOrDefault(a => a.Contains("://"));
 
@@ -29,7 +30,7 @@ handler.SetMauiContext(context);
 window.Handler = handler;
 PopupExtensions.Presenter = HostDialogs.ShowPopupAsync;
 
-var activity = new MainActivity { Intent = link is null ? new Intent(Intent.ActionMain) : new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)) };
+var activity = new MainActivity { Intent = link is null ? new Intent("android.intent.action.MAIN", null) : new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)) };
 activity.PerformCreate(null);
 activity.PerformResume();
 

@@ -11,6 +11,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
 
 namespace Microsoft.AspNetCore.Components.WebView.Maui;
 
@@ -41,6 +42,7 @@ public static class BlazorWebViewHost
         var hostPageFolder = Path.Combine(appPackageFolder, Path.GetDirectoryName(view.HostPage) ?? string.Empty);
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = appPackageFolder, WebRootPath = hostPageFolder, EnvironmentName = Environments.Development });
         builder.WebHost.UseStaticWebAssets().UseUrls($"http://127.0.0.1:{port}");
+        builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
         var app = builder.Build();
         var baseUri = new Uri($"http://127.0.0.1:{port}/");
         var manager = new LoopbackWebViewManager(services, baseUri, app.Environment.WebRootFileProvider, Path.GetFileName(view.HostPage)!);
@@ -78,7 +80,10 @@ public static class BlazorWebViewHost
 
         public LoopbackWebViewManager(IServiceProvider services, Uri baseUri, IFileProvider files, string hostPage)
             : base(services, Dispatcher.CreateDefault(), baseUri, files, new JSComponentConfigurationStore(), hostPage)
-            => this.baseUri = baseUri;
+        {
+            this.baseUri = baseUri;
+            _ = Task.Run(SendAllAsync);
+        }
 
         /// <summary>Where the view was last navigated before a browser connected.</summary>
         public string StartUrl { get; private set; } = "/";
@@ -90,21 +95,28 @@ public static class BlazorWebViewHost
                 SendMessage("_navigate:" + absoluteUri);
         }
 
-        protected override void SendMessage(string message) => outgoing.Writer.TryWrite(message);
+        protected override void SendMessage(string message)
+        {
+            if (Environment.GetEnvironmentVariable("LORLARA_WEBVIEW_TRACE") is not null) Console.WriteLine("web view <- " + message[..Math.Min(200, message.Length)]);
+            outgoing.Writer.TryWrite(message);
+        }
 
-        /// <summary>Takes a newly loaded page as the web view: sends it the queued messages and passes its messages on.</summary>
+        /// <summary>Sends the messages in order to the page that is the web view now (a closed page's messages are dropped: a new page attaches afresh).</summary>
+        async Task SendAllAsync()
+        {
+            await foreach (var message in outgoing.Reader.ReadAllAsync())
+            {
+                while (socket is null)
+                    await Task.Delay(50);
+                try { await socket.SendAsync(Encoding.UTF8.GetBytes(message), WebSocketMessageType.Text, true, default); }
+                catch (Exception) { }
+            }
+        }
+
+        /// <summary>Takes a newly loaded page as the web view and passes its messages on.</summary>
         public async Task ConnectAsync(WebSocket webSocket)
         {
-            socket?.Abort();
             socket = webSocket;
-            var sending = Task.Run(async () =>
-            {
-                await foreach (var message in outgoing.Reader.ReadAllAsync())
-                {
-                    if (webSocket.State != WebSocketState.Open) { outgoing.Writer.TryWrite(message); return; }
-                    await webSocket.SendAsync(Encoding.UTF8.GetBytes(message), WebSocketMessageType.Text, true, default);
-                }
-            });
             var buffer = new byte[64 * 1024];
             var text = new StringBuilder();
             while (webSocket.State == WebSocketState.Open)
@@ -115,6 +127,7 @@ public static class BlazorWebViewHost
                 if (result.MessageType == WebSocketMessageType.Close) break;
                 text.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
                 if (!result.EndOfMessage) continue;
+                if (Environment.GetEnvironmentVariable("LORLARA_WEBVIEW_TRACE") is not null) Console.WriteLine("web view -> " + text.ToString()[..Math.Min(200, text.Length)]);
                 MessageReceived(baseUri, text.ToString());
                 text.Clear();
             }

@@ -79,6 +79,7 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
                 MacStore = 3,
                 WindowsStore = 4,
                 Ignore = 5,
+                Globe = 6,
             }
 
             public string CurrentVersion { get; set; }

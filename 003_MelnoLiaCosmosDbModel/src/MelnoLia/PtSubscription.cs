@@ -52,7 +52,7 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
         Pro = 8,
         Custom = 9,
         Partner = 10,
-        EaV2 = 11,
+        OwnShop = 11,
     };
 
     public enum PtSubscriptionProduct
@@ -63,7 +63,8 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
     public enum MpkEdition
     {
         Std = 00,
-        Pro = 1
+        Pro = 1,
+        Enterprise = 2,
     };
 
     public enum LocationQuantityEnum

@@ -717,6 +717,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         WireTransfer = 16,
         SystemPay = 17,
         Cash = 18,
+        NoServices = 19,
     }
     
     public enum PaymentProviderState

@@ -578,7 +578,7 @@ namespace LorlaRa.Client.Interfaces
             {
                 return false;
             }
-            if (Photo.State == PhotoPresenterModel.States.NotStarted ||
+            if (Photo.State == PhotoPresenterModel.States.OnServer ||
                 Photo.State == PhotoPresenterModel.States.Cancelled ||
                 Photo.State == PhotoPresenterModel.States.FileToBig)
                 return true;
@@ -594,7 +594,7 @@ namespace LorlaRa.Client.Interfaces
             {
                 return false;
             }
-            if (Photo.State == PhotoPresenterModel.States.NotStarted ||
+            if (Photo.State == PhotoPresenterModel.States.OnServer ||
                 Photo.State == PhotoPresenterModel.States.Cancelled ||
                 Photo.State == PhotoPresenterModel.States.FileToBig)
                 return true;
@@ -745,7 +745,7 @@ namespace LorlaRa.Client.Interfaces
                 return false;
             }
             if (Photo.State == PhotoPresenterModel.States.SuccessUploadThumbnail ||
-                Photo.State == PhotoPresenterModel.States.NotStarted ||
+                Photo.State == PhotoPresenterModel.States.OnServer ||
                 Photo.State == PhotoPresenterModel.States.UploadServer)
                 return true;
             return false;

@@ -978,7 +978,7 @@ namespace LorlaRa.Client.Interfaces
             try
             {
                 JavascriptException? javascriptException = JsonSerializer.Deserialize<JavascriptException>(csharpException);
-                SessionService.LogApiService?.SendLogError($"Cropper2Js.ExceptionHandle1 JS \r\n {javascriptException?.GetStringLog(true)}", nameof(Cropper2Js),exceptionName: nameof(Cropper2Js.ExceptionHandle));
+                SessionService.LogApiService?.SendLogError($"Cropper2Js.ExceptionHandle1 JS \r\n {javascriptException?.GetStringLog(true)}", nameof(Cropper2Js),callerMemberName: nameof(Cropper2Js.ExceptionHandle));
             }
             catch (Exception ex)
             {
@@ -990,7 +990,7 @@ namespace LorlaRa.Client.Interfaces
                     ExStack = ex?.StackTrace,
                 };
 
-                SessionService.LogApiService?.SendLogError($"Cropper2Js.ExceptionHandle2 C# \r\n {cSharpException?.GetStringLog(true)}", nameof(Cropper2Js), ex, exceptionName: nameof(Cropper2Js.ExceptionHandle));
+                SessionService.LogApiService?.SendLogError($"Cropper2Js.ExceptionHandle2 C# \r\n {cSharpException?.GetStringLog(true)}", nameof(Cropper2Js), ex, callerMemberName: nameof(Cropper2Js.ExceptionHandle));
             }
         }
 

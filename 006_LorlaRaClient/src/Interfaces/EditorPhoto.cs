@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components.Forms;
 using LorlaRa.Client.PlatformsBase;
 using MelnoLia.CosmosDb.Model.Mpk;
+using MelnoLia.CosmosDb.Model.MelnoLia;
 using System;
 using System.Runtime.Serialization;
 using System.Threading;
@@ -229,6 +230,40 @@ public class EditorPhoto : OrderResource
         }
 
         return string.Empty;
+    }
+
+
+    /// <summary>
+    /// Adds an entry about this photo (its name, UId and state) to the upload log; fill sets the
+    /// entry's level, exception and the like. Nothing is logged without an upload log.
+    /// </summary>
+    public void Log(Func<PtLogItem, PtLogItem> fill, PtMpkLoggerBase uploadLog, string title = null)
+    {
+        if (uploadLog == null)
+            return;
+
+        var item = new PtLogItem(title ?? $"Photo {Name}")
+            .AddParam("Photo name", Name)
+            .AddParam("Photo Uid", UId.ToString())
+            .AddParam("Photo state", State.ToString());
+
+        uploadLog.AddInnerItem(fill(item));
+    }
+
+    /// <summary>
+    /// Adds a fatal entry about this photo to the upload log.
+    /// </summary>
+    public void LogFatal(string title, PtMpkLoggerBase uploadLog)
+    {
+        Log(x => x.SetLevel(PtLogLevel.Fatal), uploadLog, title);
+    }
+
+    /// <summary>
+    /// Adds a fatal entry about this photo with its exception to the upload log.
+    /// </summary>
+    public void LogFatal(Exception exception, string title, PtMpkLoggerBase uploadLog)
+    {
+        Log(x => x.SetException(exception).SetLevel(PtLogLevel.Fatal), uploadLog, title);
     }
 
 }

@@ -42,7 +42,7 @@ namespace LorlaRa.Client.Interfaces
         {
             get
             {
-                if (EditorTypes == MelnoLia.CosmosDb.Model.Mpk.EditorTypes.CalendarDesktop1)
+                if (EditorTypes == MelnoLia.CosmosDb.Model.Mpk.EditorTypes.PrintPackEditor)
                 { 
                     if (ImageLimit != null)
                     { 
@@ -170,7 +170,7 @@ namespace LorlaRa.Client.Interfaces
                 if (Items.Any(x => x.Photo != null && x.Photo.IsUploading))
                     return false;
 
-                if (this.EditorTypes == MelnoLia.CosmosDb.Model.Mpk.EditorTypes.Catalog
+                if (this.EditorTypes == MelnoLia.CosmosDb.Model.Mpk.EditorTypes.PrintPackEditor
                     || this.EditorTypes==MelnoLia.CosmosDb.Model.Mpk.EditorTypes.PrintsEditor)
                 { 
                     if(ImageLimit!=null)
@@ -193,7 +193,7 @@ namespace LorlaRa.Client.Interfaces
 
                 }    
 
-                if (this.EditorTypes == MelnoLia.CosmosDb.Model.Mpk.EditorTypes.Editor1)
+                if (this.EditorTypes == MelnoLia.CosmosDb.Model.Mpk.EditorTypes.AdvanceEditor)
                 {
 
                     if (Items.Any(x => x.Photo != null && (x.Photo.State ==MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage ) && x.IsCropperError))

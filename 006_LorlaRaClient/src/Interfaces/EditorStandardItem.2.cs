@@ -14,6 +14,7 @@ using MelnoLia.CosmosDb.Model;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using Azure.Storage.Blobs;
+using Microsoft.JSInterop;
 
 using static LorlaRa.Client.Services.Editors2JsService;
 
@@ -173,7 +174,7 @@ public partial class EditorStandardItem
 		{
 			Photo = new EditorPhoto();
 		}
-		await Photo.SetDataFromFile(editorsJsService, inputFile.FileName, inputFile.File, true, thumbnailMaxFileSize, quality, onUploadFinish, uploadLog);
+		await SetWebThumbnailPhoto(editorsJsService, inputFile, thumbnailMaxFileSize, quality, uploadLog, maxFileSize, onUploadFinish);
 	}
 
 	//
@@ -189,243 +190,16 @@ public partial class EditorStandardItem
 		{
 			Photo = new EditorPhoto();
 		}
-		await Photo.SetDataFromFile(editorsJsService, photo.Name, photo, true,thumbnailMaxFileSize, quality, onUploadFinish, uploadLog);
+		await SetNativeThumbnailPhoto(photo, uploadLog, maxFileSize, onUploadFinish);
 	}
 	#endregion
 
 	#region Upload version Storage.Net
 
-	public async Task UploadStorageDotNet(SessionService sessionService, BlobClient? blobClient, FileApiService fileApiService, FileApiJavaScriptService fileApiJavaScriptService, Action? onSuccess, Action? onUploadFinish, PtMpkLogger uploadLog, int currentTry, bool filesUploadWithoutView = false)
-	{
-		if ((Photo != null) && (Photo.ReadyForUpload))
-		{
-			// The item's own token source and the photo's token source are linked below, so
-			// cancelling either one stops this upload.
-			var cancellationTokenSource = CancellationTokenSource;
-			var token = cancellationTokenSource.Token;
-			try
-			{
-				// Retries recurse with currentTry + 1, and callers pass a starting value; if they
-				// start at 1, this allows two attempts before the item is marked as failed. A
-				// caller starting at 3 or higher skips this check, and then only the non-retryable
-				// exceptions end the recursion.
-				if (currentTry == 3)
-				{
-					if (filesUploadWithoutView)
-					{
-						Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
-					}
-					DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
-					return;
-				}
-
-				if (filesUploadWithoutView)
-				{
-					Photo.State = OrderResourcePhotoStates.UploadServerProcessing;
-				}
-				DisplayItemsChange(OrderResourcePhotoStates.UploadServerProcessing);
-				uploadLog.AddStep($"EditorStandardItem({EditorType}).UploadStorageDotNet - Blob client created.");
-
-				var cancellationTokenSourceGlobal = Photo.CancellationTokenSource;
-				var globalToken = cancellationTokenSourceGlobal.Token;
-				using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(token, globalToken);
-				linkedCts.Token.ThrowIfCancellationRequested();
-
-				// The discard-named variable holds the upload response; a non-OK status code sends
-				// the item to the error state in AfterServerProcessing.
-				var _ = await Photo.UploadAzureStorageDotNet(blobClient, fileApiService, sessionService, linkedCts.Token);
-
-				await AfterServerProcessing(_.StatusCode == MpkStatusCode.OK, _, onSuccess, onUploadFinish, filesUploadWithoutView);
-			}
-			catch (Exception ex)
-			{
-				// Retries are the default. Only a wrapped Azure request failure, a lost JS
-				// connection or a browser file permission error stop them, because those fail the
-				// same way again on every attempt.
-				bool tryAgain = true;
-
-				if (ex is AggregateException aggregateException &&
-					aggregateException.InnerExceptions.OfType<Azure.RequestFailedException>().Any())
-				{
-					tryAgain = false;
-				}
-
-				if (ex is Microsoft.JSInterop.JSException jsException)
-				{
-					if (ex is Microsoft.JSInterop.JSDisconnectedException)
-					{
-						tryAgain = false;
-					}
-					if (jsException.Message.Contains("permission problems", StringComparison.InvariantCultureIgnoreCase))
-					{ // https://github.com/dotnet/aspnetcore/issues/25273
-						tryAgain = false;
-					}
-				}
-
-				if (tryAgain == true)
-				{
-					if (Photo != null)
-					{
-						try
-						{
-							// Releases the photo's stream lock before the recursive attempt, so
-							// the next try is not blocked by this one. The finally block below
-							// releases it again, which may throw, so both releases swallow
-							// exceptions.
-							Photo.StreamSemaphoreRelease();
-						}
-						catch (Exception)
-						{ }
-					}
-					await UploadStorageDotNet(sessionService, blobClient, fileApiService, fileApiJavaScriptService, onSuccess, onUploadFinish, uploadLog, currentTry + 1, filesUploadWithoutView);
-					return;
-				}
-				else //Show error
-				{
-					if (ex is MpkRestException)
-					{
-						var mpkException = ex as MpkRestException;
-						uploadLog.AddErrorStep($"EditorStandardItem({EditorType}).UploadStorageDotNet", mpkException.GetDevMessage());
-					}
-					else
-					{
-						uploadLog.AddErrorStep($"EditorStandardItem({EditorType}).UploadStorageDotNet", ex.Message);
-					}
-				}
-
-				// Only background uploads (filesUploadWithoutView) write the failed state to the
-				// photo itself. Visible items show the failure through their display items, and
-				// IsUploadError is always set.
-				if (Photo != null)
-				{
-					Photo.IsUploadError = true;
-					if (filesUploadWithoutView)
-					{
-						Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
-					}
-				}
-				DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
-			}
-			finally
-			{
-				if (Photo != null)
-				{
-					try
-					{
-						Photo.StreamSemaphoreRelease();
-					}
-					catch (Exception)
-					{ }
-				}
-			}
-		}
-	}
 	#endregion
 
 	#region Upload version JavaScript
 
-	public async Task UploadStorageJavaScript(SessionService sessionService, Microsoft.AspNetCore.Components.Forms.InputFile refFileInput, GetSasTokenResponse sasToken, FileApiService fileApiService, FileApiJavaScriptService fileApiJavaScriptService, Action? onSuccess, Action? onUploadFinish, PtMpkLogger uploadLog, int currentTry, bool filesUploadWithoutView = false)
-	{
-		if ((Photo != null) && (Photo.ReadyForUpload))
-		{
-			// This mirrors UploadStorageDotNet, but the browser reads the file from the InputFile
-			// element and uploads it with a SAS token instead of a BlobClient.
-			var cancellationTokenSource = CancellationTokenSource;
-			var token = cancellationTokenSource.Token;
-			try
-			{
-				if (currentTry == 3)
-				{
-					if (filesUploadWithoutView)
-					{
-						Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
-					}
-					DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
-					return;
-				}
-
-				if (filesUploadWithoutView)
-				{
-					Photo.State = OrderResourcePhotoStates.UploadServerProcessing;
-				}
-				DisplayItemsChange(OrderResourcePhotoStates.UploadServerProcessing);
-
-				var cancellationTokenSourceGlobal = Photo.CancellationTokenSource;
-				var globalToken = cancellationTokenSourceGlobal.Token;
-				using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(token, globalToken);
-				linkedCts.Token.ThrowIfCancellationRequested();
-
-				var _ = await Photo.UploadAzureStorageJavaScript(refFileInput, sasToken, fileApiService, fileApiJavaScriptService, sessionService, linkedCts.Token);
-				
-				await AfterServerProcessing(_.StatusCode == DorroLor.Communication.MpkStatusCode.OK, _, onSuccess, onUploadFinish, filesUploadWithoutView);
-			}
-			catch (Exception ex)
-			{
-				bool tryAgain = true;
-
-				if (ex is AggregateException aggregateException && aggregateException.InnerExceptions.OfType<Azure.RequestFailedException>().Any())
-				{
-					tryAgain = false;
-				}
-
-				if (ex is Microsoft.JSInterop.JSException jsException)
-				{
-					if (ex is Microsoft.JSInterop.JSDisconnectedException)
-					{
-						tryAgain = false;
-					}
-					if (jsException.Message.Contains("permission problems", StringComparison.InvariantCultureIgnoreCase))
-					{ // https://github.com/dotnet/aspnetcore/issues/25273
-						tryAgain = false;
-					}
-				}
-
-				if (tryAgain == true)
-				{
-					if (Photo != null)
-					{
-						try
-						{
-							Photo.StreamSemaphoreRelease();
-						}
-						catch (Exception)
-						{ }
-					}
-					await UploadStorageJavaScript(sessionService, refFileInput, sasToken, fileApiService, fileApiJavaScriptService, onSuccess, onUploadFinish, uploadLog, currentTry + 1, filesUploadWithoutView);
-					return;
-				}
-				else //Show error
-				{
-					// Uses the REST exception's developer message when there is one, otherwise the
-					// plain exception message.
-					MpkRestException? mpkException = ex as MpkRestException;
-					uploadLog.AddErrorStep($"EditorStandardItem({EditorType}).UploadStorageJavaScript", mpkException?.GetDevMessage() ?? ex.Message);
-				}
-
-				if (Photo != null)
-				{
-					Photo.IsUploadError = true;
-					if (filesUploadWithoutView)
-					{
-						Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
-					}
-				}
-				DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
-			}
-			finally
-			{
-				if (Photo != null)
-				{
-					try
-					{
-						Photo.StreamSemaphoreRelease();
-					}
-					catch (Exception)
-					{ }
-				}
-			}
-		}
-	}
 	#endregion
 
 	#region Upload version Server process

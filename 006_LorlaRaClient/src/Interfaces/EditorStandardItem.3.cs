@@ -91,7 +91,7 @@ public partial class EditorStandardItem
     [System.Text.Json.Serialization.JsonIgnore]
     public bool IsEditOptionTextEnabled => EditorType == EditorTypes.AdvanceEditor &&
                                            ProductItem != null &&
-                                           ProductItem.CustomTextOption != ProductCustomTextOption.TextNoAllow;
+                                           ProductItem.CustomTextOption != CustomTextOption.NotAllowed;
 
     [JsonIgnore]
     [IgnoreDataMember]
@@ -103,7 +103,7 @@ public partial class EditorStandardItem
     [IgnoreDataMember]
     [System.Text.Json.Serialization.JsonIgnore]
     public bool IsEditOptionBorderEnabled => EditorType != EditorTypes.AdvanceEditor &&
-                                             ShopProduct.BorderMode != BorderOptions.NoBorder;
+                                             ShopProduct.BorderMode != BorderMode.NoBorder;
 
     // Operations edition info
     public async Task OperationRotateRightImage(DisplayItem displayItem)
@@ -194,7 +194,7 @@ public partial class EditorStandardItem
 
                                 await Task.Delay(2);
 
-                                await displayItem.Cropper.SetAspectRatioAsync(GetAspectRatio());
+                                await displayItem.Cropper.SetAspectRatioAsync(GetAspectRatio(CropInfo));
 
                                 await Task.Delay(2);
                                 
@@ -417,31 +417,6 @@ public partial class EditorStandardItem
         }
     }
 
-    public async Task OperationCustomCrop(DisplayItem displayItem)
-    {
-        decimal? result =
-            await (DialogService as PtMpkDialogService).ShowCustomCropDialog(OrientationImage, OrientationCropper);
-
-        if (result != null)
-        {
-            if (displayItem != null)
-            {
-                if (displayItem.Cropper == null)
-                {
-                    bool? t = await TryCreateCropper(displayItem, result);
-                    // If the cropper component cannot be found, nothing is changed.
-                    if (!t.GetValueOrDefault())
-                    {
-                        return;
-                    }
-                }
-
-                await displayItem.Cropper.SetNewAspectRatio(result);
-                CropInfo cropInfo = (await displayItem.Cropper.GetCropInfoAsync())?.Object;
-                CropInfoSetSize(cropInfo);
-            }
-        }
-    }
 
     public async Task OperationAutoCrop(DisplayItem displayItem)
     {
@@ -451,7 +426,7 @@ public partial class EditorStandardItem
             {
                 if (displayItem.Cropper == null)
                 {
-                    bool? t = await TryCreateCropper(displayItem);
+                    bool? t = await TryCreateCropper(displayItem, null);
                     if (!t.GetValueOrDefault())
                     {
                         return;
@@ -479,7 +454,7 @@ public partial class EditorStandardItem
 
                 if (displayItem != null)
                 {
-                    await displayItem.Cropper.SetAspectRatioAsync(GetAspectRatio());
+                    await displayItem.Cropper.SetAspectRatioAsync(GetAspectRatio(CropInfo));
                     await displayItem.Cropper.ResetCropperAsync();
                 }
 
@@ -489,7 +464,7 @@ public partial class EditorStandardItem
             {
                 if (displayItem != null)
                 {
-                    await displayItem.Cropper.SetAspectRatioAsync(GetAspectRatio());
+                    await displayItem.Cropper.SetAspectRatioAsync(GetAspectRatio(CropInfo));
                     await displayItem.Cropper.ResetCropperAsync();
                 }
             }
@@ -606,15 +581,7 @@ public partial class EditorStandardItem
 
     public async Task OperationEffect(DisplayItem displayItem, Effect effect)
     {
-        bool? response = await (DialogService as PtMpkDialogService)!.ShowEffectDialog(
-            ((DialogParameters<Effect>)displayItem.DialogParameters)!.Content,
-            ((DialogParameters<Effect>)displayItem.DialogParameters).Content, effect);
-
-        if (response.GetValueOrDefault())
-        {
-            Effect = effect;
-            displayItem.RefreshUiEvent();
-        }
+        await OperationEffect(effect, displayItem);
     }
 
     // Resize event
@@ -969,36 +936,6 @@ public partial class EditorStandardItem
         }
     }
 
-    public async Task<bool?> TryCreateCropper(DisplayItem displayItem, decimal? aspectRatio = null)
-    {
-        try
-        {
-            // Returns false when no cropper component is registered under the display item's key.
-            PtMpkCropperCreateComponent _TryRefCropComponent =
-                PtMpkUserControll.GetTryComponent<PtMpkCropperCreateComponent>(displayItem.RegisterKey);
-
-            if (_TryRefCropComponent != null)
-            {
-                if (aspectRatio.HasValue)
-                {
-                    _TryRefCropComponent!.SetOptions(displayItem.Id, aspectRatio);
-                }
-                else
-                {
-                    _TryRefCropComponent!.SetOptions(displayItem.Id, aspectRatio);
-                }
-
-                return true;
-            }
-
-            return false;
-        }
-        catch (Exception ex)
-        {
-            SendLog($"EditorStandardItem({EditorType}).TryCreateCropper -> throw an unexpected exception.", ex);
-            throw;
-        }
-    }
 
     // CropInfo
     private void CropInfoSetSize(CropInfo? args)

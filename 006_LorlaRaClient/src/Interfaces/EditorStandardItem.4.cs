@@ -174,7 +174,7 @@ public partial class EditorStandardItem
                     {
                         var item = DisplayItems[i];
                         if (Crop == Crop.Crop)
-                            await TryCreateCropper(item);
+                            await TryCreateCropper(item, null);
                     }
                 }
             }
@@ -272,7 +272,7 @@ public partial class EditorStandardItem
     /// Tears down one display item and passes its crop state to the other live croppers. The crop
     /// data is read before disposal, because it cannot be read once the cropper is gone.
     /// </summary>
-    private async Task DisplayItemDispose(DisplayItem item)
+    public async Task DisplayItemDispose(DisplayItem item)
     {
         try
         {
@@ -367,7 +367,7 @@ public partial class EditorStandardItem
     /// This is async void, so callers cannot await it, and an exception rethrown here does not go
     /// back to the caller.
     /// </summary>
-    private async void DisplayItemRefreshImage(DisplayItem item)
+    public async void DisplayItemRefreshImage(DisplayItem item)
     {
         try
         {
@@ -392,7 +392,7 @@ public partial class EditorStandardItem
         }
     }
 
-    private async Task OperationCustomCrop(DisplayItem displayItem)
+    public async Task OperationCustomCrop(DisplayItem displayItem)
     {
         try
         {

@@ -1,6 +1,7 @@
 // Ignore Spelling: UId deserialized
 
 using CommunityToolkit.Maui.Core;
+using MelnoLia.Extensions;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
@@ -23,6 +24,19 @@ namespace LorlaRa.Client.Interfaces;
 
 public partial class EditorStandardItem
 {
+    /// <summary>
+    /// The CSS classes of the icon that shows how the thumbnail load of the photo ended.
+    /// </summary>
+    [Newtonsoft.Json.JsonIgnore]
+    [System.Runtime.Serialization.IgnoreDataMember]
+    [System.Text.Json.Serialization.JsonIgnore]
+    public string IconClass { get; private set; }
+
+    private void SetClassForIcon(string iconClass)
+    {
+        IconClass = iconClass;
+    }
+
     async Task OperationEffect(MelnoLia.CosmosDb.Model.Mpk.Effect effect, DisplayItem? displayItem)
     {
         try
@@ -160,7 +174,7 @@ public partial class EditorStandardItem
                 }
                 else if (photo.Corrupted)
                 {
-                    uploadLog?.Warn("File Corrupted", [
+                    uploadLog?.Warn("File Corrupted", parameters: [
                         "PhotoUid",$"{Photo.UId}",
                     "PhotoName", Photo.Name
                     ]);
@@ -197,7 +211,7 @@ public partial class EditorStandardItem
             }
             else
             {
-                uploadLog?.Warn("Unexpected exception", ex, [
+                uploadLog?.Warn("Unexpected exception", ex, parameters: [
                     "PhotoUid",$"{Photo.UId}",
                     "PhotoName", Photo.Name
                 ]);
@@ -243,7 +257,7 @@ public partial class EditorStandardItem
                 // the original dimensions; other photos are only checked against the size limit.
                 if (Photo.NeedConvert)
                 {
-                    Editors2JsService.Editor2JsImageResult? editor2JsImageResult = await editorsJsService.GetImageData(inputFile,
+                    Editor2JsImageResult? editor2JsImageResult = await editorsJsService.GetImageData(inputFile,
                         Photo.WebFileHandle, thumbnailMaxFileSize, quality, cancelToken);
 
                     if (editor2JsImageResult != null && editor2JsImageResult.Status == false)
@@ -291,7 +305,7 @@ public partial class EditorStandardItem
                             if (!cancelToken.IsCancellationRequested && uploadLog != null)
                             {
                                 uploadLog.Warn("JavaScript return null ImageData",
-                                    ["PhotoUid", $"{Photo.UId}",
+                                    parameters: ["PhotoUid", $"{Photo.UId}",
                                     "PhotoName", Photo.Name
                                     ]);
                             }
@@ -303,7 +317,7 @@ public partial class EditorStandardItem
                         if (uploadLog != null)
                         {
                             uploadLog.Warn("Javascript status is not true", "EditorStandardItem.SetWebThumbnailPhoto.GetImageData",
-                                ["JavaScript",$"JsMessage: {editor2JsImageResult?.Message} \r\n Js Exception: {editor2JsImageResult?.Exception?.GetStringLog(true)}",
+                                parameters: ["JavaScript",$"JsMessage: {editor2JsImageResult?.Message} \r\n Js Exception: {editor2JsImageResult?.Exception?.GetStringLog(true)}",
                                 "PhotoUid", $"{Photo.UId}",
                                 "PhotoName", Photo.Name
                             ]);
@@ -344,7 +358,7 @@ public partial class EditorStandardItem
             {
                 if (uploadLog != null)
                 {
-                    uploadLog.Warn("Unexpected exception", ex, ["Uid", $"{Photo.UId}",
+                    uploadLog.Warn("Unexpected exception", ex, parameters: ["Uid", $"{Photo.UId}",
                     "PhotoName", Photo.Name]);
                 }
                 DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);

@@ -1,6 +1,9 @@
+using Microsoft.JSInterop;
 using LorlaRa.Client.PlatformsBase;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
+using MelnoLia.CosmosDb.Model.Mpk;
+using MelnoLia.Extensions;
 using Task = System.Threading.Tasks.Task;
 
 namespace LorlaRa.Client.Interfaces;
@@ -299,5 +302,22 @@ public partial class EditorStandardItem
 
             return null;
         }
+    }
+
+    /// <summary>
+    /// The cropper reports a finished change of the crop box: the crop info, DPI, quality and
+    /// orientation follow it.
+    /// </summary>
+    private void OnPhotoCropChange(object sender, CropInfo cropInfo)
+    {
+        CropInfoSetSize(cropInfo);
+    }
+
+    /// <summary>
+    /// The crop box is being moved: the crop info follows it as it moves.
+    /// </summary>
+    private void OnPhotoCropMove(object sender, CropInfo cropInfo)
+    {
+        CropInfoSetSize(cropInfo);
     }
 }

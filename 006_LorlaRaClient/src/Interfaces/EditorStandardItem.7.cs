@@ -328,7 +328,7 @@ public partial class EditorStandardItem
                 // that processing finishes.
                 if (EditorType == EditorTypes.AdvanceEditor)
                     // ReSharper disable once MethodHasAsyncOverloadWithCancellationToken
-                    ServerProcessing(fileApiService, fileApiJavaScriptService, sessionService, null, exifInfo: null, onSuccess: null, onUploadFinish: null, filesUploadWithoutView);
+                    ServerProcessing(fileApiService, fileApiJavaScriptService, sessionService, null, onFinishProcessing: null, onSuccess: null, onUploadFinish: null, filesUploadWithoutView);
             }
             finally
             {

@@ -75,9 +75,9 @@ public partial class EditorStandardItem
                 var token = this.CancellationTokenSource.Token;
                 token.ThrowIfCancellationRequested();
 
-                if (sasToken == null || sasToken.Uri == null)
+                if (sasToken == null || sasToken.StorageUri == null)
                 {
-                    Photo.Log(z => z.AddException(new Exception("Token is null")).SetLevel(PtLogLevel.Fatal), uploadLog);
+                    Photo.Log(z => z.SetException(new Exception("Token is null")).SetLevel(PtLogLevel.Fatal), uploadLog);
                     if (filesUploadWithoutView == true) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
                     DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                     return;
@@ -191,8 +191,8 @@ public partial class EditorStandardItem
                     }
 
                     // The SAS URI addresses the container. FileId names the blob inside it.
-                    var newClient = new BlobContainerClient(sasToken.Uri, new BlobClientOptions());
-                    var blockBlob = newClient.GetBlobClient(sasToken.FileId);
+                    var newClient = new BlobContainerClient(new Uri(sasToken.StorageUri), new AzureSasCredential(sasToken.SasToken), new BlobClientOptions());
+                    var blockBlob = newClient.GetBlobClient($"{Photo.UId}{Photo.FileExt}");
 
                     token.ThrowIfCancellationRequested();
 
@@ -296,9 +296,9 @@ public partial class EditorStandardItem
                     // checks and the server-processing step.
                     token.ThrowIfCancellationRequested();
 
-                    if (this.sessionService.Order == null || this.sessionService.Shop == null)
+                    if (sessionService.Order == null || sessionService.Shop == null)
                     {
-                        uploadLog?.Fatal($"Some data is null (sessionService.Order == null: {this.sessionService.Order == null} / sessionService.Shop == null: {this.sessionService.Shop == null} )");
+                        uploadLog?.Fatal($"Some data is null (sessionService.Order == null: {sessionService.Order == null} / sessionService.Shop == null: {sessionService.Shop == null} )");
                         if (filesUploadWithoutView == true && Photo != null) Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
                         DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
                         return;
@@ -308,7 +308,7 @@ public partial class EditorStandardItem
                     // so its failures are not seen here.
                     if (EditorType == EditorTypes.AdvanceEditor)
                     {
-                        _ = Task.Run(async () => await ServerProcessing(fileApiService, fileApiJavaScriptService, sessionService, null, null, filesUploadWithoutView: filesUploadWithoutView));
+                        _ = Task.Run(async () => await ServerProcessing(fileApiService, fileApiJavaScriptService, sessionService, null, null, null, null, filesUploadWithoutView: filesUploadWithoutView));
                     }
                 }
                 finally
@@ -364,7 +364,7 @@ public partial class EditorStandardItem
     /// there and repeats the same open-stream and upload steps. It retries itself until currentTry
     /// reaches 3, and only the outermost call runs onUploadFinish.
     /// </summary>
-    private async Task UploadStorageDotNet(SessionService sessionService, BlobClient blobClient, FileApiService fileApiService,
+    public async Task UploadStorageDotNet(SessionService sessionService, BlobClient blobClient, FileApiService fileApiService,
         FileApiJavaScriptService fileApiJavaScriptService, Action onSuccess, Action onUploadFinish,
         PtMpkLogger? uploadLog = null, int currentTry = 0, bool filesUploadWithoutView = false)
     {
@@ -658,7 +658,7 @@ public partial class EditorStandardItem
                         // This method calls ServerProcessing directly without awaiting it, while
                         // UploadServer wraps the same call in Task.Run. Either way the result is
                         // not observed.
-                        _ = ServerProcessing(fileApiService, fileApiJavaScriptService, sessionService, null, null, filesUploadWithoutView: filesUploadWithoutView);
+                        _ = ServerProcessing(fileApiService, fileApiJavaScriptService, sessionService, null, null, null, null, filesUploadWithoutView: filesUploadWithoutView);
                     }
                 }
                 finally

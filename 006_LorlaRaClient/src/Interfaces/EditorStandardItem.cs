@@ -381,6 +381,23 @@ public partial class EditorStandardItem
     [System.Text.Json.Serialization.JsonIgnore]
     public bool IsDisposed { get; set; }
 
+    /// <summary>
+    /// The item's photo is deleted, so bulk edits of the prints leave it out.
+    /// </summary>
+    [JsonIgnore]
+    [IgnoreDataMember]
+    [System.Text.Json.Serialization.JsonIgnore]
+    public bool ToBeRemoved => Photo?.State == OrderResourcePhotoStates.Deleted;
+
+    /// <summary>
+    /// The item holds a photo (or its file) that stays in the order, i.e. one that is not deleted;
+    /// bulk edits of the prints apply to such items.
+    /// </summary>
+    [JsonIgnore]
+    [IgnoreDataMember]
+    [System.Text.Json.Serialization.JsonIgnore]
+    public bool IsPhotoOrFileNotUploadedPreparedForUpload => Photo != null && !ToBeRemoved;
+
     private SemaphoreSlim cropperResizeSemaphore = new SemaphoreSlim(1, 1);
 
     #endregion
@@ -652,13 +669,7 @@ public partial class EditorStandardItem
         }
     }
 
-    public async void DisplayItemRefreshImage(DisplayItem item)
-    {
-    }
 
-    public async Task DisplayItemDispose(DisplayItem item)
-    {
-    }
 
     #endregion
 

@@ -380,7 +380,7 @@ namespace LorlaRa.Client.Interfaces
 
         public bool IsDeleteVisible()
         {
-            if (State == States.Queued || State == States.Cancelled || State == States.FileToBig)
+            if (State == States.OnServer || State == States.Cancelled || State == States.FileToBig)
             { 
                 return true;
             }
@@ -390,7 +390,7 @@ namespace LorlaRa.Client.Interfaces
 
         public bool IsDeleteEnable()
         {
-            if (State == States.Queued || State == States.Cancelled || State == States.FileToBig)
+            if (State == States.OnServer || State == States.Cancelled || State == States.FileToBig)
             {
                 return true;
             }

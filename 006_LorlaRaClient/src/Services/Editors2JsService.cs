@@ -51,7 +51,7 @@ namespace LorlaRa.Client.Services
                 // returned data.
                 LogApiService.SendLogError(JsonSerializer.Serialize(new ImageEditorData(),
                                 new JsonSerializerOptions() { WriteIndented = true,  ReferenceHandler=System.Text.Json.Serialization.ReferenceHandler.IgnoreCycles }) +
-                                "\r\nGetImageData() -> throw unexpected exception." + "\r\n" + ex.BuildExceptionMessage(), Editors2JsService.LogCustomFolder, SessionService, "GetImageData");
+                                "\r\nGetImageData() -> throw unexpected exception." + "\r\n" + ex.BuildExceptionMessage(), Editors2JsService.LogCustomFolder, sessionService: SessionService, callerMemberName: "GetImageData");
             }
 
             return null;
@@ -80,7 +80,7 @@ namespace LorlaRa.Client.Services
                 LogApiService.SendLogError(JsonSerializer.Serialize(new ImageEditorData(),
                                 new JsonSerializerOptions() { WriteIndented = true,  ReferenceHandler=System.Text.Json.Serialization.ReferenceHandler.IgnoreCycles }) +
                                 "\r\nGetImageData() -> throw unexpected exception." + "\r\n" + ex.BuildExceptionMessage(), 
-                                Editors2JsService.LogCustomFolder, null, "GetImageHeicData");
+                                Editors2JsService.LogCustomFolder, sessionService: null, callerMemberName: "GetImageHeicData");
             }
 
             return null;
@@ -108,7 +108,7 @@ namespace LorlaRa.Client.Services
                 LogApiService.SendLogError(JsonSerializer.Serialize(new ImageEditorData(), 
                                 new JsonSerializerOptions() { WriteIndented = true,  ReferenceHandler=System.Text.Json.Serialization.ReferenceHandler.IgnoreCycles }) +
                                 "\r\nGetThumbnailImageData() -> throw unexpected exception." + "\r\n" + ex.BuildExceptionMessage(), 
-                                Editors2JsService.LogCustomFolder, SessionService, "GetThumbnailImageData");
+                                Editors2JsService.LogCustomFolder, sessionService: SessionService, callerMemberName: "GetThumbnailImageData");
             }
 
             return null;

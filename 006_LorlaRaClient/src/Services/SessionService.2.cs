@@ -99,7 +99,7 @@ namespace LorlaRa.Client.Services
                         {
                             var lngService = cachedLngInterface.GetValue<LngService>();
 
-                            Lng.SetValues(lngService, LngSharedBaseService.Types.Interface);
+                            Lng.SetValues(lngService, LngSharedBaseService.Types.App);
                             Lng.SetSelectedInfo(lngService);
                             await browserHelperService.SetDocumentLanguage(Lng.SelectedCulture.TwoLetterISOLanguageName);
                             Logger.LogConsole($"Lng Set -> from cache: {cachedLngInterface!.TranslationId}-{cachedLngInterface!.Culture} (UId: {cachedLngInterface!.UId} eTag: {cachedLngInterface!.ETag})");
@@ -150,14 +150,14 @@ namespace LorlaRa.Client.Services
                         if (apiNewestLng != null)
                         {
                             //Lng
-                            if (apiNewestLng.Value.LngService != null)
+                            if (apiNewestLng.Value.Resource != null)
                             {
                                 // The document language is set from the API culture before Lng is
                                 // overwritten, so the two come from the same source.
-                                await browserHelperService.SetDocumentLanguage(apiNewestLng.Value.LngService.SelectedCulture.TwoLetterISOLanguageName);
-                                Lng.SetValues(apiNewestLng.Value.LngService, LngSharedBaseService.Types.Interface);
-                                Lng.SetSelectedInfo(apiNewestLng.Value.LngService);
-                                Logger.LogConsole($"Lng Set -> from api: {apiNewestLng.Value.LngService.TranslationId}-{apiNewestLng.Value.LngService.SelectedCulture} (UId: {apiNewestLng.Value.LngService.TranslationCosmosUId} eTag: {apiNewestLng.Value.LngService.ETag})");
+                                await browserHelperService.SetDocumentLanguage(apiNewestLng.Value.Resource.SelectedCulture.TwoLetterISOLanguageName);
+                                Lng.SetValues(apiNewestLng.Value.Resource, LngSharedBaseService.Types.App);
+                                Lng.SetSelectedInfo(apiNewestLng.Value.Resource);
+                                Logger.LogConsole($"Lng Set -> from api: {apiNewestLng.Value.Resource.TranslationId}-{apiNewestLng.Value.Resource.SelectedCulture} (UId: {apiNewestLng.Value.Resource.TranslationCosmosUId} eTag: {apiNewestLng.Value.Resource.ETag})");
 
                                 // The entry is built from Lng after SetValues, so culture, ETag
                                 // and UId describe what is now active.
@@ -175,11 +175,11 @@ namespace LorlaRa.Client.Services
                             }
 
                             //LngCommon
-                            if (apiNewestLng.Value.LngCommonService != null)
+                            if (apiNewestLng.Value.ResourceCommon != null)
                             {
-                                LngCommon.SetValues(apiNewestLng.Value.LngCommonService);
-                                LngCommon.SetSelectedInfo(apiNewestLng.Value.LngCommonService);
-                                Logger.LogConsole($"LngCommon Set -> from api: {apiNewestLng.Value.LngCommonService.TranslationId}-{apiNewestLng.Value.LngCommonService.SelectedCulture} (UId: {apiNewestLng.Value.LngCommonService.TranslationCosmosUId} eTag: {apiNewestLng.Value.LngCommonService.ETag})");
+                                LngCommon.SetValues(apiNewestLng.Value.ResourceCommon);
+                                LngCommon.SetSelectedInfo(apiNewestLng.Value.ResourceCommon);
+                                Logger.LogConsole($"LngCommon Set -> from api: {apiNewestLng.Value.ResourceCommon.TranslationId}-{apiNewestLng.Value.ResourceCommon.SelectedCulture} (UId: {apiNewestLng.Value.ResourceCommon.TranslationCosmosUId} eTag: {apiNewestLng.Value.ResourceCommon.ETag})");
 
                                 var cachedLng = new CacheLng()
                                 {
@@ -195,11 +195,11 @@ namespace LorlaRa.Client.Services
                             }
 
                             //LngCountries
-                            if (apiNewestLng.Value.LngCountriesService != null)
+                            if (apiNewestLng.Value.ResourceLngCountry != null)
                             {
-                                LngCountries.SetValues(apiNewestLng.Value.LngCountriesService);
-                                LngCountries.SetSelectedInfo(apiNewestLng.Value.LngCountriesService);
-                                Logger.LogConsole($"LngCountries Set -> from api: {apiNewestLng.Value.LngCountriesService.TranslationId}-{apiNewestLng.Value.LngCountriesService.SelectedCulture} (UId: {apiNewestLng.Value.LngCountriesService.TranslationCosmosUId} eTag: {apiNewestLng.Value.LngCountriesService.ETag})");
+                                LngCountries.SetValues(apiNewestLng.Value.ResourceLngCountry);
+                                LngCountries.SetSelectedInfo(apiNewestLng.Value.ResourceLngCountry);
+                                Logger.LogConsole($"LngCountries Set -> from api: {apiNewestLng.Value.ResourceLngCountry.TranslationId}-{apiNewestLng.Value.ResourceLngCountry.SelectedCulture} (UId: {apiNewestLng.Value.ResourceLngCountry.TranslationCosmosUId} eTag: {apiNewestLng.Value.ResourceLngCountry.ETag})");
 
                                 var cachedLng = new CacheLng()
                                 {
@@ -237,7 +237,7 @@ namespace LorlaRa.Client.Services
                         // neutral culture, the exception is swallowed and UserTimeZone keeps its
                         // previous value.
                         RegionInfo info = new RegionInfo(culture.LCID);
-                        UserTimeZone = new PtTimeZone(info.TwoLetterISORegionName);
+                        UserTimeZone = new PtTimeZone(info.TwoLetterISORegionName, null, null);
                     }
                     catch (Exception) { }
                 }

@@ -276,7 +276,7 @@ namespace LorlaRa.Client.Services
 		{
 			try
 			{
-				MpkOrder? order = await orderApiService.GetOrderAsync(shopNumber, orderUid, cancellationToken: cancellationToken);
+				MpkOrder? order = await orderApiService.GetOrderAsync(shopNumber, orderUid, null, cancellationToken: cancellationToken);
 				if (order != null)
 				{
 					order.PaymentStatus = PaymentStatus.Error;
@@ -673,7 +673,7 @@ namespace LorlaRa.Client.Services
 			// kept on later user changes.
 			if (UserTimeZone == null)
 			{
-				UserTimeZone = new PtTimeZone(user.GetDefaultContactAddress()?.CountryIsoCode);
+				UserTimeZone = new PtTimeZone(user.GetDefaultContactAddress()?.CountryIsoCode, null, null);
 			}
 		}
 	}

@@ -264,7 +264,7 @@ namespace LorlaRa.Client.Services
             {
                 // GetHash must run first, because it is what sets CacheNeedUpdate for the check
                 // below.
-                item.GetHash();
+                item.GetHash(null);
 
                 if (!item.CacheNeedUpdate) return;
 
@@ -329,7 +329,7 @@ namespace LorlaRa.Client.Services
                     // ignoreNeedUpdate is set. They get saved on a later call.
                     if (ignoreNeedUpdate || (item.Photo != null && !item.Photo.IsUploading))
                     {
-                        item.GetHash();
+                        item.GetHash(null);
 
                         // GetHash above decides CacheNeedUpdate. Only changed items are rewritten.
                         if (ignoreNeedUpdate || item.CacheNeedUpdate)
@@ -400,7 +400,7 @@ namespace LorlaRa.Client.Services
                     // the Editor folder, which UpdateEditorStandardData writes per item.
                     cacheEditorData.Items = [];
 
-                    var files = Directory.GetFiles(Path.Combine(PlatformsBase.Constants.GetLocalStorageFolder(), "Editor"));
+                    var files = Directory.GetFiles(Path.Combine(PlatformsBase.Storage.GetStoragePath(), "Editor"));
                     if (files != null && files.Any())
                     {
                         foreach (var fileName in files)
@@ -409,28 +409,22 @@ namespace LorlaRa.Client.Services
                             var item = await JsonHelper.DeserializeAsync<EditorStandardItem>(itemJson, SettingsNewtonsoft);
                             if (item != null && item.Photo != null)
                             {
-                                // An upload cannot still be running after a restore. Progress is
-                                // reset, and any Uploading status becomes UploadError so it can be
-                                // retried.
-                                item.Photo.UploadProgress = 0;
-                                item.Photo.IsUploading = false;
-                                if (item.Photo.UploadStatus == EditorStandardMedia.EnumUploadStatus.Uploading) item.Photo.UploadStatus = EditorStandardMedia.EnumUploadStatus.UploadError;
-                                item.Video.UploadProgress = 0;
-                                item.Video.IsUploading = false;
-                                if (item.Video.UploadStatus == EditorStandardMedia.EnumUploadStatus.Uploading) item.Video.UploadStatus = EditorStandardMedia.EnumUploadStatus.UploadError;
-                                item.Audio.UploadProgress = 0;
-                                item.Audio.IsUploading = false;
-                                if (item.Audio.UploadStatus == EditorStandardMedia.EnumUploadStatus.Uploading) item.Audio.UploadStatus = EditorStandardMedia.EnumUploadStatus.UploadError;
-                                item.User.UploadProgress = 0;
-                                item.User.IsUploading = false;
-                                if (item.User.UploadStatus == EditorStandardMedia.EnumUploadStatus.Uploading) item.User.UploadStatus = EditorStandardMedia.EnumUploadStatus.UploadError;
+                                // An upload cannot still be running after a restore. A photo left
+                                // in an upload step gets that step's error state (as the editor
+                                // does when its upload job stops), so it can be retried.
+                                if (item.Photo.State == OrderResourcePhotoStates.UploadThumbnail)
+                                    item.Photo.State = OrderResourcePhotoStates.ErrorUploadThumbnail;
+                                else if (item.Photo.State == OrderResourcePhotoStates.UploadStorage || item.Photo.State == OrderResourcePhotoStates.UploadPrepare)
+                                    item.Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
+                                else if (item.Photo.State == OrderResourcePhotoStates.UploadServerProcessing)
+                                    item.Photo.State = OrderResourcePhotoStates.ErrorUploadServerProcessing;
                             }
                             if (item != null)
                             {
                                 // The first GetHash call refreshes state. CacheNeedUpdate is then
                                 // forced false, so freshly loaded items are not written back
                                 // straight away.
-                                item.GetHash();
+                                item.GetHash(null);
                                 item.CacheNeedUpdate = false;
                                 item.CacheHash = item.GetHash((EditorStandardItem.DisplayItem)null);
                                 cacheEditorData.Items.Add(item);
@@ -446,25 +440,11 @@ namespace LorlaRa.Client.Services
                         }
                     }
 
-                    // Missing item resources are only fetched when the editor can be edited.
-                    if (!IsEditorReadonly)
-                    {
-                        var resourceLinks = new List<ResourceLink>();
-                        foreach (var item in cacheEditorData.Items)
-                        {
-                            if (item.LinkResource != null)
-                            {
-                                resourceLinks.Add(item.LinkResource);
-                            }
-                        }
-                        await InitLinkAsync(resourceLinks);
-                    }
-
                     // ToList makes a copy, so entries can be removed from the original while
-                    // iterating. Entries with an empty ResourceUId are dropped.
+                    // iterating. Entries with an empty UId are dropped.
                     foreach (var item in cacheEditorData.UsedResources.ToList())
                     {
-                        if (item.ResourceUId == Guid.Empty)
+                        if (item.UId == Guid.Empty)
                         {
                             cacheEditorData.UsedResources.Remove(item);
                         }
@@ -527,7 +507,7 @@ namespace LorlaRa.Client.Services
 
         public async Task SaveApiCacheLng()
         {
-            Storage.SaveText("Cache", "lng.json", await JsonHelper.SerializeAsync(CachedLng), true);
+            Storage.PreserveText(await JsonHelper.SerializeAsync(CachedLng), "Cache", "lng.json", true);
         }
 
         public async Task UpdateApiCacheLng()

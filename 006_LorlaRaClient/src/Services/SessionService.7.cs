@@ -164,7 +164,7 @@ namespace LorlaRa.Client.Services
                 PtMpkLogger.Create("Unexpected exception - get order etag", this, "GetOrderETag")
                     .AddParams("Order.ShopNumber", Order?.ShopNumber)
                     .AddParams("Order.Uid", Order?.Uid.ToString())
-                    .AddParams("Order.DocumentLink", LogExtension.GetStringLog(Order?.DocumentLink, true, null))
+                    .AddParams("Order.DocumentLink", ObjectExtension.GetStringLog(Order?.DocumentLink, true))
                     .Send(null, ex, "SessionService.GetOrderETag", PtLogLevel.Error);
             }
             return null;

@@ -427,7 +427,7 @@ public partial class SessionService
             .AddParams("BrowserLanguages", string.Join(", ", AppEnvironment.BrowserLanguages ?? []))
             .Send(
                 exception: ex
-                , path: "SessionService.AutoSelectLanguageByBrowser"
+                , source: "SessionService.AutoSelectLanguageByBrowser"
                 , level: PtLogLevel.Error
             );
             return;

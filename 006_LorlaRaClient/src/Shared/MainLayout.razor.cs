@@ -113,6 +113,17 @@ public partial class MainLayout : LayoutComponentBase
         }
         await SessionService.ReferenceBasePage.RedirectToBasket("MainLayout.razor_2");
     }
+    /// <summary>
+    /// A click on the header's logo and shop name opens the shop's home page; on the home page
+    /// itself it does nothing (RedirectToHomePage skips it there).
+    /// </summary>
+    private async Task OnHeaderLogoClick()
+    {
+        if (SessionService.Shop == null || SessionService.ReferenceBasePage == null)
+            return;
+
+        await SessionService.ReferenceBasePage.RedirectToHomePage("MainLayout.OnHeaderLogoClick", replaceInHistory: false);
+    }
     public PtMaterialIcons GetBasketIcon()
     {
         // An outlined cart icon marks an order in shared mode.
@@ -242,7 +253,7 @@ public partial class MainLayout : LayoutComponentBase
     }
     private string GetSharedOrderLink()
     {
-        var sharedUrl = SessionService.ReferenceBasePage.GetCategoryRoute(shopNumber: SessionService.Shop.ShopNumber, salesChannelId: SessionService.SalesChannel.FriendlyId);
+        var sharedUrl = SessionService.ReferenceBasePage.GetCategoryRoute(shopNumber: SessionService.Shop.ShopNumber, salesChannelFriendlyId: SessionService.SalesChannel.FriendlyId, catFriendlyId: null);
         // SharedUId.Value throws when no share id exists, so the link can only be built after
         // OnShareOrderClick has succeeded.
         var sharedQueryString = $"?shared={SessionService.Order.SharedUId.Value}";
@@ -441,12 +452,12 @@ public partial class MainLayout : LayoutComponentBase
     {
         // Each text is fetched only while its cached value is null or empty; a null API response
         // leaves it null, so the fetch is retried on the next call.
-        if ((documentTypes == DocumentTypes.PrivacyPolicy) && string.IsNullOrEmpty(ModalMpkPrivacyPolicyText))
+        if ((documentTypes == DocumentTypes.MpkAppPrivacyPolicy) && string.IsNullOrEmpty(ModalMpkPrivacyPolicyText))
         {
             var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, documentTypes);
             ModalMpkPrivacyPolicyText = response?.HtmlContent;
         }
-        if ((documentTypes == DocumentTypes.TermsAndConditions) && string.IsNullOrEmpty(ModalMpkTermsAndConditionsText))
+        if ((documentTypes == DocumentTypes.MpkAppTermsAndCondition) && string.IsNullOrEmpty(ModalMpkTermsAndConditionsText))
         {
             var response = await SystemApiService.GetDocument(SessionService.Shop.Brand, SessionService.Lng.SelectedLng, documentTypes);
             ModalMpkTermsAndConditionsText = response?.HtmlContent;
@@ -572,9 +583,8 @@ public partial class MainLayout : LayoutComponentBase
         // saved product version even if EditorMpkProduct changed meanwhile.
         var mpkProduct = await SessionService.GetMpkProduct(EditorData.ProductId, EditorData.ProductVersion);
         await SessionService.ReferenceBasePage.RedirectToProductEditor(
-                productFriendlyId: mpkProduct.FriendlyId,
-                reason: "MainLayout.RedirectToProductEditor_1",
-                reloadProduct: false,
+                pfid: mpkProduct.FriendlyId,
+                debugInfo: "MainLayout.RedirectToProductEditor_1",
                 editorType: mpkProduct.ProductTemplate.EditorType);
     }
     public async Task TemporaryOrderProductDiscard()

@@ -777,7 +777,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
                 // this shop is updated.
                 if (!await SessionService.OrderExistsInitialize(ShopNumber, userShopData.CurrentOrderUid.Value))
                 {
-                  await SessionService.UserUpdateCurrentOrder(SessionService.Shop.ShopNumber);
+                  await SessionService.UserUpdateCurrentOrder(SessionService.Shop.ShopNumber, null);
                 }
               }
             }
@@ -1478,7 +1478,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
                 var confirmSettings = new ConfirmDialogSettings
                 {
                   CssClass = "ptg-basket-merge-dialog",
-                  DialogMode = ConfirmDialogSettings.Mode.Confirm,
+                  DialogMode = ConfirmDialogSettings.Mode.Cancellable,
                   TextDisplay = Lng.UserApp.UserSignInPage.Confirm_MergeOrderText,
                   TextButtonConfirm = Lng.UserApp.UserSignInPage.Confirm_MergeOrderButtonConfirm,
                   TextButtonCancel = Lng.UserApp.UserSignInPage.Confirm_MergeOrderButtonCancel
@@ -1492,7 +1492,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
                   await SessionService.ReferenceMainLayout.RefreshAsync();
                 }
                 
-                if (result.Result.HasValue && result.Result.Value == ConfirmDialogResult.Results.Confirm)
+                if (result.Result.HasValue && result.Result.Value == ConfirmDialogResult.Results.Confirmed)
                 {
                   if (await SessionService.MergeInitializeOrder(SessionService.Order.Uid, (Guid)currentShopData.CurrentOrderUid, user.Uid, SessionService.Shop.ShopNumber, CancellationTokenSource.Token))
                   {
@@ -1512,7 +1512,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
                     var errorConfirmSettings = new ConfirmDialogSettings
                     {
                       CssClass = "ptg-basket-merge-dialog",
-                      DialogMode = ConfirmDialogSettings.Mode.Warning,
+                      DialogMode = ConfirmDialogSettings.Mode.OnlyApprove,
                       TextDisplay = Lng.UserApp.UserSignInPage.Confirm_ErrorMergeOrderText,
                       TextButtonConfirm = Lng.UserApp.UserSignInPage.Confirm_ErrorMergeOrderButtonConfirm
                     };
@@ -1591,7 +1591,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
             {
               if (!await SessionService.OrderExistsInitialize(shopNumber, userShopData.CurrentOrderUid.Value))
               {
-                await SessionService.UserUpdateCurrentOrder(shopNumber);
+                await SessionService.UserUpdateCurrentOrder(shopNumber, null);
               }
             }
           }
@@ -1629,7 +1629,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
 
           var errorConfirmSettings = new ConfirmDialogSettings
           {
-            DialogMode = ConfirmDialogSettings.Mode.Warning,
+            DialogMode = ConfirmDialogSettings.Mode.OnlyApprove,
             TextDisplay = Lng.UserApp.UserSignInPage.Confirm_ErrorRewriteOrderText,
             TextButtonConfirm = Lng.UserApp.UserSignInPage.Confirm_ErrorRewriteOrderButtonConfirm
           };
@@ -1896,7 +1896,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     result.Append($"ep/{pfid}");
     // Collapses a double slash made when the shop route already ends with "/".
     result = result.Replace("//", "/");
-    NavigationService.NavigateTo(result.ToString(), debugInfo, urlHistoryReplace: urlHistoryReplace);
+    NavigationService.NavigateTo(result.ToString(), debugInfo, replaceInHistory: urlHistoryReplace);
   }
 
   private void RedirectToAdvanceEditor(int pfid, string debugInfo, bool urlHistoryReplace = false)
@@ -1905,7 +1905,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     result.Append(GetShopRoute(SessionService.Shop.ShopNumber, SessionService.SalesChannel.FriendlyId.ToString()));
     result.Append($"ea/{pfid}");
     result = result.Replace("//", "/");
-    NavigationService.NavigateTo(result.ToString(), debugInfo, urlHistoryReplace: urlHistoryReplace);
+    NavigationService.NavigateTo(result.ToString(), debugInfo, replaceInHistory: urlHistoryReplace);
   }
 
   public async Task RedirectToHomePage(string debugInfo, string? shopNumber = null, string? salesChannelFriendlyId = null,
@@ -2079,7 +2079,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     result.Append("notfound");
     UrlAppendLanguage(result, null, true);
 
-    NavigationService.NavigateTo(result.ToString(), debugInfo, urlHistoryReplace: true);
+    NavigationService.NavigateTo(result.ToString(), debugInfo, replaceInHistory: true);
   }
   
   public void RedirectToShopUnderConstructionPage(string shopNumber, string debugInfo, string? salesChannelFriendlyId = null)
@@ -2091,7 +2091,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     result.Append("underconstruction");
     UrlAppendLanguage(result, null, true);
 
-    NavigationService.NavigateTo(result.ToString(), debugInfo, urlHistoryReplace: true);
+    NavigationService.NavigateTo(result.ToString(), debugInfo, replaceInHistory: true);
   }
   
   public void RedirectToShopClosedPage(string shopNumber, string debugInfo, string? salesChannelFriendlyId = null)
@@ -2103,7 +2103,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     result.Append("closed");
     UrlAppendLanguage(result, null, true);
 
-    NavigationService.NavigateTo(result.ToString(), debugInfo, urlHistoryReplace: true);
+    NavigationService.NavigateTo(result.ToString(), debugInfo, replaceInHistory: true);
   }
 
   public async Task RedirectToAppNewVersionPage( string debugInfo)
@@ -2115,7 +2115,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     result.Append("newversion");
     UrlAppendLanguage(result, null, true);
 
-    NavigationService.NavigateTo(result.ToString(), debugInfo, false, urlHistoryReplace: true);
+    NavigationService.NavigateTo(result.ToString(), debugInfo, false, replaceInHistory: true);
   }
 
   public async Task RedirectToOrderSuccessPage(Guid orderUId, string debugInfo)
@@ -2131,7 +2131,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     result.AppendLine(orderUId.ToString());
     UrlAppendLanguage(result, null, true);
 
-    NavigationService.NavigateTo(result.ToString(), debugInfo, false, urlHistoryReplace: true);
+    NavigationService.NavigateTo(result.ToString(), debugInfo, false, replaceInHistory: true);
   }
 
   public async Task RedirectToTalreniaOrderReturnPage(Guid orderUId, string shopNumber, string debugInfo)
@@ -2147,7 +2147,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     result.AppendLine(shopNumber);
     UrlAppendLanguage(result, null, true);
 
-    NavigationService.NavigateTo(result.ToString(), debugInfo, false, urlHistoryReplace: true);
+    NavigationService.NavigateTo(result.ToString(), debugInfo, false, replaceInHistory: true);
   }
 
   public async Task RedirectToSignIn(string debugInfo, bool forceLoad = false, bool replaceInHistory = false)

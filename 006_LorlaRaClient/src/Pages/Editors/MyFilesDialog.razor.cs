@@ -335,7 +335,7 @@ public class MyFilesDialog : ComponentBase, IDisposable
             }
             else
             {
-                return PtMaterialIcons.check_box;
+                return PtMaterialIcons.Checkbox;
             }
         }
         catch (Exception ex)

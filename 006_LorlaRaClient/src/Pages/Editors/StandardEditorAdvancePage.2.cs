@@ -44,7 +44,6 @@ namespace LorlaRa.Client.Pages.Editors;
 [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/tc")]
 public partial class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
 {
-    private int EditorDataItemsCount => EditorData.Items.Count;
 
 
     // Places the picked device photos into empty print slots. With a managed item set, the first
@@ -208,7 +207,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     {
         try
         {
-            if (CurrentModal == EditorModal.None)
+            if (CurrentModal == ModalViews.None)
             {
                 if (editorOption is not null)
                 {
@@ -260,37 +259,8 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
         }
     }
 
-    // Reverts an automatic crop on the current selection item before the view changes, using the
-    // crop type the item has selected. Single throws if that id is missing from the crop types or
-    // appears more than once.
-    protected override async Task SetSelectionModeViewState(EditorStandardItem? item, bool ignoreJsNav)
-    {
-        if (SelectionMode.Enabled && SelectionMode.Item.Photo?.CropInfo?.SelectedOption == EditTypeOption.Automatic)
-        {
-            CommonResources.AutomaticSelectionRevert(SelectionMode.Item.Photo.CropInfo, EditorData
-                .EditorTypes.CropTypes.Single(x => x.Id == SelectionMode.Item.SelectedEditorTypeCropOptionId));
-        }
-
-        // A null item hides selection mode directly instead of going through the base state
-        // change.
-        if (item is null)
-        {
-            SelectionMode.Hide(ignoreJsNav);
-        }
-        else
-        {
-            await base.SetSelectionModeViewState(item, ignoreJsNav);
-        }
-    }
 
 
-    // Closing the add-from-basket dialog clears the managed slot and the option, so later device
-    // picks fill free slots in order again.
-    protected override async Task OnModalAddPhotosFromBasketClose(MyFilesDialogResult result)
-    {
-        CurrentManageItem = null;
-        CurrentOption = StandardEditorPhotoOptionsPresenter.EditorOption.None;
-    }
 
 
     // The page is marked disposed before the base dispose runs. Pending work is then cancelled

@@ -19,45 +19,16 @@ using static LorlaRa.Client.Pages.Editors.Components.StandardEditorAdvanceFullPr
 namespace LorlaRa.Client.Pages.Editors
 {
 
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom")]
 
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/pp")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/tc")]
 
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyOrder")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice/Album")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
 
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyOrder")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice/Album")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
 
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView")]
 
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")] 
          
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Error")]
     
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FileAccessError")]
 
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/TransformationInfo")]
 
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/DeleteAllQuestion")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll/DeleteAllQuestion")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll/TransformationInfo")]
 
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Validation")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Options")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/file-info")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/pp")]
-    [Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/tc")]
     public partial class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
     {
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -247,7 +218,7 @@ namespace LorlaRa.Client.Pages.Editors
                 // still reports IsUploading, or while the page is not in the Normal state.
                 bool imageSelectDisabled = EditorData.Items
                     .Where(x => x.Photo != null && x.Photo.State != OrderResourcePhotoStates.UploadStorage)
-                    .Any(x => x.Photo.IsUploading) || CurrentState != StandardEditorBasePage.State.Normal;
+                    .Any(x => x.Photo.IsUploading) || CurrentState != StandardEditorBasePage.State.Prepare;
 
                 builder.OpenComponent<StandardEditorAdvanceMiniPresenter>(91);
                 builder.AddComponentParameter(92, "Item", item);
@@ -274,7 +245,7 @@ namespace LorlaRa.Client.Pages.Editors
             builder.CloseElement();
 
             // Bottom bar
-            if (CurrentState == StandardEditorBasePage.State.Normal)
+            if (CurrentState == StandardEditorBasePage.State.Prepare)
             {
                 // While preparing, the Normal state draws no bottom bar at all. The spinner
                 // further down takes its place.
@@ -539,7 +510,7 @@ namespace LorlaRa.Client.Pages.Editors
                 content.AddComponentParameter(257, "EditorStandard", EditorData);
                 // This is the same lock as the per-tile rule, except that it checks every photo
                 // without excluding those in the Uploading state.
-                content.AddComponentParameter(258, "ImageSelectIsDisabled", EditorData.Items.Any(x => x.Photo?.IsUploading ?? false) || CurrentState != StandardEditorBasePage.State.Normal);
+                content.AddComponentParameter(258, "ImageSelectIsDisabled", EditorData.Items.Any(x => x.Photo?.IsUploading ?? false) || CurrentState != StandardEditorBasePage.State.Prepare);
                 content.AddComponentParameter(259, "Item", CurrentManageItem);
                 content.AddComponentParameter(260, "ItemChanged", EventCallback.Factory.Create<EditorStandardItem>(this, value => CurrentManageItem = value));
                 content.AddComponentParameter(261, "ItemUId", FullPresenterItemUId);

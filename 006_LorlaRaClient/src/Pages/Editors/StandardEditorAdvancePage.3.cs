@@ -7,38 +7,10 @@ using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using System.ComponentModel.DataAnnotations;
+using LorlaRa.Client.Services;
 
 namespace LorlaRa.Client.Pages.Editors;
 
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/pp")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/tc")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyOrder")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice/Album")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyOrder")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice/Album")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Error")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FileAccessError")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/TransformationInfo")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/DeleteAllQuestion")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll/DeleteAllQuestion")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll/TransformationInfo")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Validation")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Options")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/file-info")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/pp")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/tc")]
 public partial class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
 {
     /// <summary>
@@ -115,7 +87,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                     var isShopInitializedSuccess = await SessionService.ShopInitialize(SessionService.Shop.ShopNumber, SessionService.Shop.IsPreview);
                     if (!isShopInitializedSuccess)
                     {
-                        await OnModalErrorMessageShow(Lng.ShopApp.EditorMultiProductPage.Notification_ShopConfigRefreshErrorTitle, Lng.ShopApp.EditorMultiProductPage.Notification_ShopConfigRefreshErrorDetails, onOkClicked: EventCallback.Factory.Create(this, () => OnRetryPageRestore("AddToBasketClick")));
+                        await OnModalErrorMessageShow(Lng.ShopApp.EditorMultiProductPage.Notification_ShopConfigRefreshErrorTitle, Lng.ShopApp.EditorMultiProductPage.Notification_ShopConfigRefreshErrorDetails, customAction: EventCallback.Factory.Create(this, () => NavigationService.Reload()));
                         return;
                     }
                 }
@@ -125,7 +97,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
             {
                 PtMpkLogger
                     .Create("Editor advance - AddToBasketClick - Warn", SessionService, $"{nameof(StandardEditorAdvancePage)}.{nameof(AddToBasketClick)}")
-                    .Warn("Unexpected exception - AddToBasketClick - check shop eTag, next try in basket", ex, memberName: "AddToBasketClick")
+                    .Warn("Unexpected exception - AddToBasketClick - check shop eTag, next try in basket", ex, source: "AddToBasketClick")
                     .Send(null, null, "AddToBasketClick");
             }
 
@@ -178,7 +150,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                 // so the stored order matches its items.
                 SessionService.Order.UpdateStatsAndTotals();
 
-                var success = await SessionService.OrderUpdate(memberName: "AddToBasketClick");
+                var success = await SessionService.OrderUpdate(callerMemberName: "AddToBasketClick");
                 if (success)
                 {
                     // Editor data is cleared only after the order saved successfully. A failed
@@ -199,7 +171,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
             }
             catch (Exception ex)
             {
-                SessionService.SendLogError($"{nameof(StandardEditorAdvancePage)}.{nameof(AddToBasketClick)}_2 -> throw an unexpected exception", ex, memberName: nameof(AddToBasketClick));
+                SessionService.SendLogError($"{nameof(StandardEditorAdvancePage)}.{nameof(AddToBasketClick)}_2 -> throw an unexpected exception", ex, callerMemberName: nameof(AddToBasketClick));
 
                 // Only a user-concurrency REST error is handled here. Every other exception is
                 // rethrown to the outer catch, which shows the generic add-to-basket error.
@@ -214,7 +186,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                     bool isOrderExistsInitialize = await SessionService.OrderExistsInitialize(SessionService.Shop!.ShopNumber, SessionService.Order!.Uid);
                     if (!isOrderExistsInitialize)
                     {
-                        await OnModalErrorMessageShow(Lng.ShopApp.EditorMultiProductPage.ModalError_UpdateUserConcurrencyTitle, Lng.ShopApp.EditorMultiProductPage.ModalError_UpdateUserConcurrencyMessage, onOkClicked: EventCallback.Factory.Create(this, () => OnRetryPageRestore("AddToBasketClick")));
+                        await OnModalErrorMessageShow(Lng.ShopApp.EditorMultiProductPage.ModalError_UpdateUserConcurrencyTitle, Lng.ShopApp.EditorMultiProductPage.ModalError_UpdateUserConcurrencyMessage, customAction: EventCallback.Factory.Create(this, () => NavigationService.Reload()));
                     }
                     else
                     {
@@ -231,7 +203,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
         }
         catch(Exception ex)
         {
-            SessionService.SendLogError($"{nameof(StandardEditorAdvancePage)}.{nameof(AddToBasketClick)}_3 -> throw an unexpected exception", ex, memberName: nameof(AddToBasketClick));
+            SessionService.SendLogError($"{nameof(StandardEditorAdvancePage)}.{nameof(AddToBasketClick)}_3 -> throw an unexpected exception", ex, callerMemberName: nameof(AddToBasketClick));
 
             await OnModalErrorMessageShow(title: Lng.ShopApp.EditorMultiProductPage.Notification_AddToBasketUnexpectedErrorTitle,
                                           message: Lng.ShopApp.EditorMultiProductPage.Notification_AddToBasketUnexpectedDetails);

@@ -28,17 +28,17 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     /// </summary>
     private void OnOptionAndPriceClose()
     {
-        this.ModalOptionAndPriceShow(show: false);
+        this.ModalOptionAndPriceShow(false);
     }
 
     private void OnPricesClose()
     {
-        this.ModalOptionAndPriceShow(show: false);
+        this.ModalOptionAndPriceShow(false);
     }
 
     private void OnOptionsClose()
     {
-        this.ModalOptionAndPriceShow(show: false);
+        this.ModalOptionAndPriceShow(false);
     }
 
     private Task OnSelectionModeViewClose()
@@ -83,7 +83,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     {
         // The basket is added to with setQuantity false and isPreparing true, which differs from
         // other calls that pass their own flags.
-        return this.AddToBasketClick(setQuantity: false, isPreparing: true);
+        return this.AddToBasketClick(isAfterExceptionTry: false, redirectToBasket: true);
     }
 
     private Task CancelUploadClick()

@@ -1,6 +1,7 @@
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Services.Api;
 using MelnoLia.CosmosDb.Model.Mpk;
+using LorlaRa.Client.Services;
 
 namespace LorlaRa.Client.Pages.Editors;
 

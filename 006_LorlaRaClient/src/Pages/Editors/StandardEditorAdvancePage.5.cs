@@ -148,7 +148,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
             {
                 logNativeFiles.AddStep("Files limit reached", $"Max files to send: {MaxFilesToSend}");
 
-                await OnModalErrorMessageShow(Lng.ShopApp.EditorMultiProductPage.Notification_FileLimitTitle, string.Format(Lng.ShopApp.EditorMultiProductPage.Notification_FileLimitDetails, MaxFilesToSend), onOk: EventCallback.Factory.Create(this, UploadFinish));
+                await OnModalErrorMessageShow(Lng.ShopApp.EditorMultiProductPage.Notification_FileLimitTitle, string.Format(Lng.ShopApp.EditorMultiProductPage.Notification_FileLimitDetails, MaxFilesToSend), customAction: EventCallback.Factory.Create(this, UploadFinish));
                 return;
             }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using LorlaRa.Client.Services.Api;
+using LorlaRa.Client.Services;
 
 namespace LorlaRa.Client.Pages.Editors;
 

@@ -3,6 +3,7 @@ using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.PlatformsBase;
 using LorlaRa.Client.Services.Api;
+using LorlaRa.Client.Services;
 using Newtonsoft.Json;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
@@ -16,6 +17,11 @@ namespace LorlaRa.Client.Pages.Editors;
 
 public partial class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
 {
+    /// <summary>
+    /// The name this page's log entries start their source with.
+    /// </summary>
+    private const string DebugSource = nameof(StandardEditorAdvancePage);
+
     private async Task CancelUploadClick(EditorStandardItem itemToCancel = null)
     {
         try
@@ -126,7 +132,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
 
             var orderProduct = new OrderProduct
             {
-                Editor = OrderProduct.EditorVersion.Advance,
+                Editor = OrderProduct.EditorVersion.V3,
                 ProductId = copyEditorData.ProductId,
                 DownloadLocationUid = copyEditorData.DownloadLocationUid,
                 ProductVersion = copyEditorData.ProductVersion,
@@ -143,7 +149,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
 
             foreach (var editorDataItem in copyEditorData.Items)
             {
-                var page = new Page();
+                var page = new MelnoLia.CosmosDb.Model.Mpk.Page();
                 orderProduct.Pages.Add(page);
 
                 var pageFile = new PageFile
@@ -272,7 +278,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
     /// </summary>
     protected override async Task TryAgainUpload()
     {
-        if (LastUploadSource == LastUploadSources.Web)
+        if (LastUploadSource == LastUploadSources.WebInput)
         {
             await PrepareWebUpload(true);
         }

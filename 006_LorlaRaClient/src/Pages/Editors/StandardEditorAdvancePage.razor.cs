@@ -6,41 +6,13 @@ using Microsoft.AspNetCore.Components;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Pages.Editors.Components;
 using LorlaRa.Client.Services.Api;
+using LorlaRa.Client.Services;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using MelnoLia.Extensions;
 
 namespace LorlaRa.Client.Pages.Editors;
 
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/pp")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/tc")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyOrder")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice/Album")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyOrder")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice/Album")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Error")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/FileAccessError")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/TransformationInfo")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/DeleteAllQuestion")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll/DeleteAllQuestion")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/PrintsManageAll/TransformationInfo")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Validation")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/Options")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/file-info")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/pp")]
-[Route("{ConfigParameter}/ea/{ProductFriendlyId:int}/tc")]
 public partial class StandardEditorAdvancePage : StandardEditorBasePage<StandardEditorAdvancePage>
 {
     private int EditorDataItemsCount => EditorData?.Items.Count ?? 0;
@@ -266,8 +238,8 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                                 // surrounding try, so a failed ApiPut goes unobserved.
                                 Task.Run(async () =>
                                 {
-                                    await editorStandardItem.ApiPut();
-                                    editorStandardItem.DisplayItemsChange();
+                                    await ServerItemProcessing(editorStandardItem);
+                                    editorStandardItem.DisplayItemsChange(editorStandardItem.Photo.State);
                                     await InvokeAsync(StateHasChanged);
                                 });
                             }
@@ -315,7 +287,7 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
         // when no other modal is showing.
         await CurrentManageItem.DisplayItemDispose(CurrentManageItem.DisplayItems.FirstOrDefault(x => x.Type == EditorStandardItem.DisplayItem.Types.Editor));
 
-        if (CurrentModal == ModalViews.NoView)
+        if (CurrentModal == ModalViews.None)
         {
             CurrentModal = ModalViews.FullPresenter;
             await InvokeAsync(StateHasChanged);

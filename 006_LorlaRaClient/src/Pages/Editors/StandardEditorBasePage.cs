@@ -415,7 +415,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
     {
         UploadLogUid = Guid.NewGuid();
         UploadLog = new PtMpkLogger("Upload info", SessionService, "UploadLogCreate");
-        UploadLog.SetReference(reference2: UploadLogUid);
+        UploadLog.SetReference(nameof(UploadLog), UploadLogUid);
         UploadLog.AddParams("Upload Uid", UploadLogUid.ToString()!);
     }
 
@@ -1435,7 +1435,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                         {
                             var logger = new PtMpkLogger("Server processing", SessionService, "ServerItemProcessing")
                                 .SetSource("StandardEditorBasePage.ServerProcessing");
-                            logger.SetReference(reference2: UploadLogUid);
+                            logger.SetReference(nameof(UploadLog), UploadLogUid);
                             logger.AddParams("Upload Uid", UploadLogUid.ToString()!);
                             logger.AddParams("Name", item.Photo.Name);
                             logger.AddParams("UId", item.Photo.UId.ToString());
@@ -1465,14 +1465,14 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                             AddToBasketClick();
                         }
                     }
-                }, FilesUploadWithoutView, index: 1);
+                }, FilesUploadWithoutView, currentTry: 1);
         }
         else
         {
             await item.ServerProcessing(FileApiService, FileApiJavaScriptService, SessionService, () => { },
                 (errorArgs) => { },
                 () => { },
-                () => { }, false, index: 1);
+                () => { }, false, currentTry: 1);
         }
 
         await SessionService.UpdateEditorStandardDataItem(EditorData, item);
@@ -1616,7 +1616,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                         }
                     }
 
-                    if (disItem.IsDisposed == false && disItem.Type == EditorStandardItem.DisplayItem.Types.MpkCrop)
+                    if (disItem.IsDisposed == false && disItem.Type == EditorStandardItem.DisplayItem.Types.Editor)
                     {
                         try
                         {
@@ -2098,7 +2098,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
             }
 
             int fileSizeExtension = 0;
-            if (SessionService.Subscription.Edition == MpkEdition.Premium)
+            if (SessionService.Subscription.Edition == MpkEdition.Pro)
             {
                 fileSizeExtension = (int)SessionService.Shop.SingleFileSizeLimit;
             }

@@ -1265,12 +1265,12 @@ namespace LorlaRa.Client.Pages.Editors
                 builder.AddComponentParameter(656, "EditorType", EditorTypes.PrintsEditor);
                 builder.AddComponentParameter(657, "EditorData", EditorData);
                 builder.AddComponentParameter(658, "OnCropRestoreOriginalClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllRestoreOriginalCropClick()));
-                builder.AddComponentParameter(659, "OnCropCustomClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllCustomCropClick()));
+                builder.AddComponentParameter(659, "OnCropCustomClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllCustomCropClick(default)));
                 builder.AddComponentParameter(660, "OnCropAutoClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllAutoCropClick()));
                 builder.AddComponentParameter(661, "OnFullFrameClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllFullFrameOnDivClick()));
                 builder.AddComponentParameter(662, "OnFullFrameOffClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllFullFrameOffDivClick()));
                 builder.AddComponentParameter(663, "OnRotateCropClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllRotateCropClick()));
-                builder.AddComponentParameter(664, "OnBorderImageClick", (EventCallback<Border>?)EventCallback.Factory.Create<Border>(this, border => OnModalManageAllBorderCheckboxClick(border)));
+                builder.AddComponentParameter(664, "OnBorderImageClick", (EventCallback<Border>?)EventCallback.Factory.Create<Border>(this, border => OnModalManageAllBorderCheckboxClick(null, border)));
                 builder.AddComponentParameter(665, "OnShowTransformationModal", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalTransformationInfoShow()));
                 builder.AddComponentParameter(666, "OnEffectImageClick", (EventCallback<Effect>?)EventCallback.Factory.Create<Effect>(this, effect => OnModalManageAllEffectClick(effect)));
                 builder.AddComponentParameter(667, "OnFlipImageClick", (EventCallback?)EventCallback.Factory.Create(this, () => OnModalManageAllFlipImageClick()));
@@ -1372,7 +1372,7 @@ namespace LorlaRa.Client.Pages.Editors
                 content.AddMarkupContent(734, "\r\n\r\n                                ");
                 content.OpenComponent<MpkButton>(735);
                 content.AddComponentParameter(736, "Text", Lng.ShopApp.EditorPrintsProductPage.ModalDeleteAllQuestion_Confirm);
-                content.AddComponentParameter(737, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, () => DeleteAllItems()));
+                content.AddComponentParameter(737, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnModalDeleteAllQuestionDeleteClick()));
                 content.AddComponentParameter(738, "Class", "mx-2");
                 content.AddComponentParameter(739, "ButtonType", (MpkButtonType?)MpkButtonType.Danger);
                 content.CloseComponent();
@@ -1436,7 +1436,7 @@ namespace LorlaRa.Client.Pages.Editors
                 content.OpenComponent<MyFilesDialog>(763);
                 // Null means no limit on how many files can be picked from earlier orders.
                 content.AddComponentParameter(764, "MaxSelectItems", (int?)null);
-                content.AddComponentParameter(765, "OnClose", EventCallback.Factory.Create<MyFilesDialogResult>(this, OnModalAddPhotosFromBasketClose));
+                content.AddComponentParameter(765, "OnClose", EventCallback.Factory.Create<MyFilesDialogResult>(this, result => OnModalAddPhotosFromBasketClose(result)));
                 content.CloseComponent();
             }));
             builder.CloseComponent();

@@ -52,7 +52,7 @@ namespace LorlaRa.Client.Pages.Editors
                 {
                     // Logs which session values are missing. The user sees no dialog here; the
                     // click just does nothing.
-                    var ptMpkLogger = new PtMpkLogger($"{nameof(StandardEditorPrintsPage)}.{nameof(AddToBasketClick)}_0 -> Some data is null", SessionService, nameof(AddToBasketClick))
+                    new PtMpkLogger($"{nameof(StandardEditorPrintsPage)}.{nameof(AddToBasketClick)}_0 -> Some data is null", SessionService, nameof(AddToBasketClick))
                         .AddParams("EditorData is Null", (EditorData == null).ToString())
                         .AddParams("Shop is Null", (SessionService.Shop == null).ToString())
                         .AddParams("SalesChannel is Null", (SessionService.SalesChannel == null).ToString())
@@ -60,7 +60,7 @@ namespace LorlaRa.Client.Pages.Editors
                         .AddParams("Order.SalesChannel is Null", (SessionService.Order?.SalesChannel == null).ToString())
                         .AddParams("User is Null", (SessionService.User == null).ToString())
                         .Error("Can't add to basket", nameof(AddToBasketClick))
-                        .Send(logLevel: PtLogLevel.Warning);
+                        .Send(level: PtLogLevel.Warning);
                     return;
                 }
 
@@ -93,7 +93,7 @@ namespace LorlaRa.Client.Pages.Editors
                             await OnModalErrorMessageShow(Lng.ShopApp.EditorPrintsProductPage.Notification_ShopConfigRefreshErrorTitle,
                                                         Lng.ShopApp.EditorPrintsProductPage.Notification_ShopConfigRefreshErrorDetails,
                                                         null,
-                                                        EventCallback.Factory.Create(this, () => InvokeAsync(NavigationManager.ReloadPage)));
+                                                        EventCallback.Factory.Create(this, () => InvokeAsync(NavigationService.Reload)));
                             return;
                         }
                     }
@@ -125,7 +125,7 @@ namespace LorlaRa.Client.Pages.Editors
                 {
                     if (SessionService.Order == null || SessionService.Order.SalesChannel == null || SessionService.SalesChannel == null || SessionService.Shop == null)
                     {
-                        var ptMpkLogger = new PtMpkLogger($"{nameof(StandardEditorPrintsPage)}.{nameof(AddToBasketClick)}_2.0 -> Some data is null", SessionService, nameof(AddToBasketClick))
+                        new PtMpkLogger($"{nameof(StandardEditorPrintsPage)}.{nameof(AddToBasketClick)}_2.0 -> Some data is null", SessionService, nameof(AddToBasketClick))
                             .AddParams("EditorData is Null", (EditorData == null).ToString())
                             .AddParams("Shop is Null", (SessionService.Shop == null).ToString())
                             .AddParams("SalesChannel is Null", (SessionService.SalesChannel == null).ToString())
@@ -133,7 +133,7 @@ namespace LorlaRa.Client.Pages.Editors
                             .AddParams("Order.SalesChannel is Null", (SessionService.Order?.SalesChannel == null).ToString())
                             .AddParams("User is Null", (SessionService.User == null).ToString())
                             .Error("Can't add to basket", nameof(AddToBasketClick))
-                            .Send(logLevel: PtLogLevel.Warning);
+                            .Send(level: PtLogLevel.Warning);
                     }
 
                     //Update order sales channel
@@ -184,7 +184,7 @@ namespace LorlaRa.Client.Pages.Editors
                             await OnModalErrorMessageShow(Lng.ShopApp.EditorPrintsProductPage.ModalError_UpdateUserConcurrencyTitle,
                                                           Lng.ShopApp.EditorPrintsProductPage.ModalError_UpdateUserConcurrencyMessage,
                                                           null,
-                                                          EventCallback.Factory.Create(this, () => InvokeAsync(NavigationManager.ReloadPage)));
+                                                          EventCallback.Factory.Create(this, () => InvokeAsync(NavigationService.Reload)));
                         }
                         else
                         {

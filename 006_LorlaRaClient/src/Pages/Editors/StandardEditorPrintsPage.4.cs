@@ -27,35 +27,6 @@ namespace LorlaRa.Client.Pages.Editors;
 
 #region Parameter Routing
 
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/pp")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/tc")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/MyOrder")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/MyDevice")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/MyDevice/Album")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/MyOrder")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/MyDevice")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/MyDevice/Album")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView/AddFrom")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/Error")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FileAccessError")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/TransformationInfo")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/PrintsManageAll")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/DeleteAllQuestion")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/PrintsManageAll/DeleteAllQuestion")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/PrintsManageAll/TransformationInfo")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/Validation")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/Options")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/file-info")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/pp")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/tc")]
 public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardEditorPrintsPage>
 {
 }
@@ -173,9 +144,9 @@ public partial class StandardEditorPrintsPage
             {
                 await ManageUiState(StandardEditorBasePage.State.Prepare);
 
-                if (CurrentModal != Modals.Hide)
+                if (CurrentModal != ModalViews.None)
                 {
-                    await SetSelectionModeViewState(selectionMode: false, selectionSelectedFiles: true, autoScrollToTopAfterSelect: false);
+                    await SetSelectionModeViewState(false, true, false);
                 }
 
                 await InvokeAsync(StateHasChanged);
@@ -199,7 +170,7 @@ public partial class StandardEditorPrintsPage
                 log.AddStep($"Files limit reached", $"Max files to send: {MaxFilesToSend}");
                 await OnModalErrorMessageShow(Lng.ShopApp.EditorPrintsProductPage.Notification_FileLimitTitle,
                     string.Format(Lng.ShopApp.EditorPrintsProductPage.Notification_FileLimitDetails, MaxFilesToSend),
-                    callback: EventCallback.Factory.Create(this, UploadFinish));
+                    customAction: EventCallback.Factory.Create(this, UploadFinish));
                 return;
             }
 

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using LorlaRa.Client.Services;
 
 namespace LorlaRa.Client.Pages.Editors
 {
@@ -65,7 +66,7 @@ namespace LorlaRa.Client.Pages.Editors
                         // uploads.
                         IsObserverDisplayElementSet = false;
                         // Any JS interop failure here is swallowed, so it cannot stop the upload.
-                        try { await JsRuntime.InvokeVoidAsync($"{nameof(PrintsPageObserverFunctions)}.Remove", dotNetReferencePrintsPage, IdElementToAutoLoadDisplayElements); } catch (Exception) { }
+                        try { await JsRuntime.InvokeVoidAsync("PrintsPageObserverFunctions.Remove", dotNetReferencePrintsPage, IdElementToAutoLoadDisplayElements); } catch (Exception) { }
                     }
 
                     // Re-render so the page drops the disposed thumbnails before the upload runs.

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
+using Microsoft.JSInterop;
 using Microsoft.Extensions.Primitives;
 using LorlaRa.Client.Components;
 using LorlaRa.Client.Interfaces;
@@ -168,51 +169,6 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
         }
     }
 
-    /// <summary>
-    /// Auto crop is applied to the selected prints when at least one is selected; otherwise it is
-    /// applied to all prints.
-    /// </summary>
-    private async Task OnModalManageAllAutoCropClick()
-    {
-        {
-            //CodeBlockId=123
-            try
-            {
-                foreach (var item in EditorData?
-                    .Items
-                    .Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
-                {
-                    // Prints with displays get the operation once per live display.
-                    if (item.DisplayItems?.Count > 0)
-                    {
-                        foreach (var displayItem in item.DisplayItems)
-                        {
-                            // Disposed displays are skipped.
-                            if (!displayItem.IsDisposed)
-                            {
-                                item.OperationAutoCrop(displayItem);
-                            }
-                        }
-                    }
-                    else
-                    {
-                        // A print with no displays still gets the operation, with a null display,
-                        // so unrendered prints are updated too.
-                        item.OperationAutoCrop(null);
-                    }
-                }
-
-            }
-            catch (Exception ex)
-            {
-                SessionService.SendLogError("StandardEditorPrintsPage.OnModalManageAllAutoCropClick -> throw an unexpected exception",
-                    ex,
-                    "OnModalManageAllAutoCropClick");
-                // The exception is logged, then rethrown so the caller still sees the failure.
-                throw;
-            }
-        }
-    }
 
     /// <summary>
     /// The white border is applied with the same rule as auto crop: only selected prints when any

@@ -13,10 +13,9 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
     {
         try
         {
-            // Prints marked for removal are skipped. Disposed prints stay in only while Disposing
-            // is set. When at least one print is selected, only selected prints change; with zero
-            // selected, every print changes.
-            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && (!x.IsDisposed || (x.Disposing != null))).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
+            // Prints marked for removal and disposed prints are skipped. When at least one print is
+            // selected, only selected prints change; with zero selected, every print changes.
+            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && !x.IsDisposed).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
             {
                 // A print with one or more display items gets the change on each of them. A null
                 // or empty list falls to the branch below.
@@ -55,7 +54,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
     {
         try
         {
-            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && (!x.IsDisposed || (x.Disposing != null))).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
+            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && !x.IsDisposed).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
             {
                 if (editorItem.DisplayItems?.Count > 0)
                 {
@@ -86,7 +85,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
     {
         try
         {
-            foreach (var editorItem in EditorData.Items.Where(x => !x.ToBeRemoved && (!x.IsDisposed || (x.Disposing != null))).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
+            foreach (var editorItem in EditorData.Items.Where(x => !x.ToBeRemoved && !x.IsDisposed).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
             {
                 if (editorItem.DisplayItems?.Count > 0)
                 {
@@ -117,7 +116,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
     {
         try
         {
-            foreach (var editorItem in EditorData.Items.Where(x => !x.ToBeRemoved && (!x.IsDisposed || (x.Disposing != null))).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
+            foreach (var editorItem in EditorData.Items.Where(x => !x.ToBeRemoved && !x.IsDisposed).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
             {
                 if (editorItem.DisplayItems?.Count > 0)
                 {
@@ -149,7 +148,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
     {
         try
         {
-            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && (!x.IsDisposed || (x.Disposing != null))).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
+            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && !x.IsDisposed).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
             {
                 if (editorItem.DisplayItems?.Count > 0)
                 {
@@ -213,7 +212,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
     {
         try
         {
-            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && (!x.IsDisposed || (x.Disposing != null))).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
+            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && !x.IsDisposed).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
             {
                 if (editorItem.DisplayItems?.Count > 0)
                 {
@@ -244,7 +243,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
     {
         try
         {
-            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && (!x.IsDisposed || (x.Disposing != null))).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
+            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && !x.IsDisposed).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
             {
                 if (editorItem.DisplayItems?.Count > 0)
                 {
@@ -264,6 +263,27 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
         {
             SessionService.SendLogError(
                 $"StandardEditorPrintsPage.OnModalManageAllRotateLeftImageClick -> throw an unexpected exception", ex, nameof(OnModalManageAllRotateLeftImageClick));
+            throw;
+        }
+    }
+
+    /// <summary>
+    /// Gives every print, or only the selected ones, the crop its product starts with.
+    /// </summary>
+    private async Task OnModalManageAllRestoreOriginalCropClick()
+    {
+        try
+        {
+            foreach (var editorItem in EditorData?.Items.Where(x => !x.ToBeRemoved && !x.IsDisposed).Where(x => CurrentSelectedElements > 0 ? x.IsSelected : true))
+            {
+                editorItem.Crop = editorItem.GetBaseCrop();
+                editorItem.DisplayItemsRefreshUi();
+            }
+        }
+        catch (Exception ex)
+        {
+            SessionService.SendLogError(
+                $"StandardEditorPrintsPage.OnModalManageAllRestoreOriginalCropClick -> throw an unexpected exception", ex, nameof(OnModalManageAllRestoreOriginalCropClick));
             throw;
         }
     }

@@ -16,43 +16,11 @@ using Azure;
 
 namespace LorlaRa.Client.Pages.Editors;
 
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/pp")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/tc")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/MyOrder")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/MyDevice")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/MyDevice/Album")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/MyOrder")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/MyDevice")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/MyDevice/Album")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView/AddFrom")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FullView/AddFrom/MyDevice/Album/{NativeModalPhotoSelectAlbumIndex:int}")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/Error")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/FileAccessError")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/TransformationInfo")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/PrintsManageAll")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/DeleteAllQuestion")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/PrintsManageAll/DeleteAllQuestion")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/PrintsManageAll/TransformationInfo")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/Validation")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/Options")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/file-info")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/pp")]
-[Route("{ConfigParameter}/ep/{ProductFriendlyId:int}/tc")]
 public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardEditorPrintsPage>
 {
     #region Props
 
-    private int CurrentSelectedElements { get; set; }
     private List<int> ModalManageAllQuantities;
-    private string IdElementToAutoLoadDisplayElements { get; set; }
-    private DotNetObjectReference<StandardEditorPrintsPage> dotNetReferencePrintsPage { get; set; }
 
     private decimal CurrentDataPricePerItem { get; set; }
     private int CurrentDataPrintsCount { get; set; }
@@ -374,30 +342,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
         }
     }
 
-    private async Task SelectItemClick(EditorStandardItem item)
-    {
-        item.IsSelected = !item.IsSelected;
 
-        // The short delay lets the selection render before the handler completes.
-        await InvokeAsync(StateHasChanged);
-        await Task.Delay(2);
-    }
-
-    private async Task UnSelectAllItemsClick()
-    {
-        foreach (var item in EditorData.Items.Where(x => x.IsSelected))
-        {
-            item.IsSelected = false;
-        }
-
-        // The busy flag is set for one render cycle so the deselection is drawn before the page
-        // accepts input again.
-        IsBusy = true;
-        await InvokeAsync(StateHasChanged);
-        await Task.Delay(2);
-        IsBusy = false;
-        await InvokeAsync(StateHasChanged);
-    }
 
     /// <summary>
     /// flag

@@ -35,7 +35,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
             copyEditorData.UsedResources = copyEditorDataUsedResources;
 
             OrderProduct orderStandardItem = new() {
-                Editor = OrderProduct.EditorVersion.NewVersion,
+                Editor = OrderProduct.EditorVersion.V3,
                 ProductId = copyEditorData.ProductId,
                 DownloadLocationUid = copyEditorData.DownloadLocationUid,
                 ProductVersion = copyEditorData.ProductVersion,
@@ -174,7 +174,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
         PhotosNotUploadInfoShopDisplay = false;
         // A retry repeats the last upload source. When no source is known, the pending work is
         // cancelled, given a short delay to stop, and the files are then deleted.
-        if (LastUploadSource == LastUploadSources.Web) {
+        if (LastUploadSource == LastUploadSources.WebInput) {
             await PrepareWebUpload(true);
         } else if (LastUploadSource == LastUploadSources.Native) {
             await PrepareNativeUpload(true);
@@ -211,7 +211,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
 
             logItem.AddStep("Initialize - Start");
             foreach (var file in browseFiles) {
-                EditorStandardItem editorItem = new EditorStandardItem(SessionService, SessionService.Order.StorageUri);
+                EditorStandardItem editorItem = new EditorStandardItem(SessionService, SessionService.Order.StorageUri, null);
                 editorItem.SetPrintEditor(JsRuntime, ProductShop, EditorData.EditorTypes, CancellationTokenSource, SessionService);
                 editorItem.SetWebBrowserFile(file, logItem);
                 EditorData.Items.Add(editorItem);
@@ -257,7 +257,7 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
 
             logItem.AddStep("Initialize - Start");
             foreach (var file in browseFiles) {
-                EditorStandardItem editorItem = new EditorStandardItem(SessionService, SessionService.Order.StorageUri);
+                EditorStandardItem editorItem = new EditorStandardItem(SessionService, SessionService.Order.StorageUri, null);
                 editorItem.SetPrintEditor(JsRuntime, ProductShop, EditorData.EditorTypes, CancellationTokenSource, SessionService);
                 editorItem.SetNativeBrowserFile(file, logItem);
                 EditorData.Items.Add(editorItem);

@@ -14,7 +14,7 @@ public class ShopClosedPage : BaseErrorPages
 {
     public async Task OnHomePageClick()
     {
-        string uri = GetSelectShopMauiBaseUrl(NavigationService);
+        string uri = BasePage.GetSelectShopMauiBaseUrl(NavigationService);
         NavigationService.NavigateTo(uri, "ShopClosedPage.OnHomePageClick_1", false, true);
     }
 

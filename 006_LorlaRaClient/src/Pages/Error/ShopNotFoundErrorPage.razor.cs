@@ -14,7 +14,7 @@ public class ShopNotFoundErrorPage : BaseErrorPages
 {
     public async Task OnHomePageClick()
     {
-        string uri = GetSelectShopMauiBaseUrl(NavigationService);
+        string uri = BasePage.GetSelectShopMauiBaseUrl(NavigationService);
         NavigationService.NavigateTo(uri, "ShopNotFoundErrorPage.OnHomePageClick_1", false, true);
     }
 

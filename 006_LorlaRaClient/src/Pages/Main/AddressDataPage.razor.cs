@@ -87,7 +87,7 @@ public partial class AddressDataPage : OrderProcessBasePage
                 this.IsInitialized = false;
 
                 OrderProcessBasePage.OrderProgressStep.RemoveStep(OrderProcessBasePage.OrderProgressSteps, typeof(AddressDataPage));
-                await OnGoNext(button: null, orderUpdateSync: null, refreshPreview: false, "PtOnParametersSetAsync");
+                await OnGoNext(null, null, false, "PtOnParametersSetAsync");
             }
         }
 
@@ -352,7 +352,7 @@ public partial class AddressDataPage : OrderProcessBasePage
                 // sent home with a warning.
                 if (SessionService.User == null)
                 {
-                    await SessionService.ReferenceBasePage!.RedirectToHomePage("AddressDataPage.OnFormValid_1", hasWarning: true);
+                    await SessionService.ReferenceBasePage!.RedirectToHomePage("AddressDataPage.OnFormValid_1");
                 }
 
                 // A registered user with no account e-mail gets the first non-empty address e-mail

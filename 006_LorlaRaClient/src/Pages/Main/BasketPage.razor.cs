@@ -742,11 +742,11 @@ public partial class BasketPage : OrderProcessBasePage
         try
         {
             // Online payment was chosen but no providers are available, so the modal is shown
-            // instead of moving on. EaV2 subscriptions skip this check.
+            // instead of moving on. Own-shop subscriptions skip this check.
             if (CurrentDelivery is
                 {
                     PaymentMethod: PaymentMethod.Online 
-                } && Providers.Count == 0 && SessionService.Subscription.Kind != PtSubscriptionKind.EaV2)
+                } && Providers.Count == 0 && SessionService.Subscription.Kind != PtSubscriptionKind.OwnShop)
             {
                 await NoOnlineProvidersShow();
             }
@@ -825,7 +825,7 @@ public partial class BasketPage : OrderProcessBasePage
     private async Task OnClearBasketClose()
     {
         ClearBaskedQuestionContentActive = false;
-        await NavigationService.NativeBack("BasketPage.OnClearBasketClose",decrease:1);
+        await NavigationService.NativeBack("BasketPage.OnClearBasketClose",step:1);
         await InvokeAsync(StateHasChanged);
     }
 

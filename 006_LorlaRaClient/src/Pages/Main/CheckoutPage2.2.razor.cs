@@ -1282,3 +1282,32 @@ namespace LorlaRa.Client.Pages.Main
         #endregion
     }
 }
+namespace __Blazor.LorlaRa.Client.Pages.Main.CheckoutPage2
+{
+    /// <summary>
+    /// The type-inference helpers the Razor compiler emits beside a component's render tree for
+    /// generic components; BuildRenderTree above calls them for its two bound checkboxes.
+    /// </summary>
+    internal static class TypeInference
+    {
+        public static void CreateRadzenCheckBox_0<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, TValue __arg1, int __seq2, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg2, int __seq3, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg3)
+        {
+            __builder.OpenComponent<global::Radzen.Blazor.RadzenCheckBox<TValue>>(seq);
+            __builder.AddAttribute(__seq0, "class", __arg0);
+            __builder.AddComponentParameter(__seq1, "Value", __arg1);
+            __builder.AddComponentParameter(__seq2, "ValueChanged", __arg2);
+            __builder.AddComponentParameter(__seq3, "ValueExpression", __arg3);
+            __builder.CloseComponent();
+        }
+
+        public static void CreateRadzenCheckBox_1<TValue>(global::Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder, int seq, int __seq0, global::System.Object __arg0, int __seq1, TValue __arg1, int __seq2, global::Microsoft.AspNetCore.Components.EventCallback<TValue> __arg2, int __seq3, global::System.Linq.Expressions.Expression<global::System.Func<TValue>> __arg3)
+        {
+            __builder.OpenComponent<global::Radzen.Blazor.RadzenCheckBox<TValue>>(seq);
+            __builder.AddAttribute(__seq0, "class", __arg0);
+            __builder.AddComponentParameter(__seq1, "Value", __arg1);
+            __builder.AddComponentParameter(__seq2, "ValueChanged", __arg2);
+            __builder.AddComponentParameter(__seq3, "ValueExpression", __arg3);
+            __builder.CloseComponent();
+        }
+    }
+}

@@ -18,15 +18,6 @@ using Microsoft.Maui.Controls;
 
 namespace LorlaRa.Client.Pages.Main
 {
-    [Route("/{ConfigParameter}/checkout/summary")]
-    [Route("/{ConfigParameter}/checkout/summary/address")]
-    [Route("/{ConfigParameter}/checkout/summary/address/address-change")]
-    [Route("/{ConfigParameter}/checkout/summary/address-change")]
-    [Route("/{ConfigParameter}/checkout/summary/error")]
-    [Route("/{ConfigParameter}/checkout/summary/demo")]
-    [Route("/{ConfigParameter}/checkout/summary/inpost-geowidget")]
-    [Route("/{ConfigParameter}/checkout/summary/pp")]
-    [Route("/{ConfigParameter}/checkout/summary/tc")]
     public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDisposable
     {
         #region Properties

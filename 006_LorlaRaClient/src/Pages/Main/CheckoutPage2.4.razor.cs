@@ -12,21 +12,13 @@ using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model;
 using static MelnoLia.CosmosDb.Model.Mpk.Availability;
 using MelnoLia.CosmosDb.Model.Texts;
+using MelnoLia.Extensions;
 using static MelnoLia.CosmosDb.Model.Mpk.MpkCoupon;
 
 using ZXing.Net.Maui.Controls;
 
 namespace LorlaRa.Client.Pages.Main
 {
-    [Route("/{ConfigParameter}/checkout/summary")]//ADDRESS
-    [Route("/{ConfigParameter}/checkout/summary/address")]//ADDRESS
-    [Route("/{ConfigParameter}/checkout/summary/address/address-change")]//ADDRESS
-    [Route("/{ConfigParameter}/checkout/summary/address-change")]//ADDRESS
-    [Route("/{ConfigParameter}/checkout/summary/error")]//ERROR
-    [Route("/{ConfigParameter}/checkout/summary/demo")]//PAYMENT
-    [Route("/{ConfigParameter}/checkout/summary/inpost-geowidget")]
-    [Route("/{ConfigParameter}/checkout/summary/pp")]
-    [Route("/{ConfigParameter}/checkout/summary/tc")]
 
     public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDisposable
     {
@@ -45,7 +37,7 @@ namespace LorlaRa.Client.Pages.Main
                 // goes out with the coupon and files it already had.
                 if (SessionService.OrderMode != OrderMode.ReCheckout)
                 {
-                    if (FormModel.Order.Coupon != null && FormModel.Order.Coupon.CouponState == MpkCoupon.States.Available)
+                    if (FormModel.Order.Coupon != null && FormModel.Order.Coupon.CouponState == MpkCoupon.States.Active)
                     {
                         // Asks the server again because a coupon that was available when it was
                         // applied may have been used up or withdrawn since. Only coupons still
@@ -531,9 +523,9 @@ namespace LorlaRa.Client.Pages.Main
                 if (mpkRestException.Code == ErrorCode.CheckoutConcurrencyDetectedOfMetadata)
                 {
                     //no part of concurrency pprocess failed so user must refresh view in app
-                    await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, Lng.MainApp.PageCheckout.Notification_ErrorCheckoutConcurrencyCheck, eventCallback: EventCallback.Factory.Create(this, OnCheckoutConcurrencyErrorClosed));
+                    await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, Lng.MainApp.PageCheckout.Notification_ErrorCheckoutConcurrencyCheck, customAction: EventCallback.Factory.Create(this, irc));
                 }
-                else await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, string.Format(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderDesc, FormModel.Order.OrderNumber, FormModel.Order.OrderStatus), eventCallback: EventCallback.Factory.Create(this, OnCheckoutRestErrorClosed));
+                else await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, string.Format(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderDesc, FormModel.Order.OrderNumber, FormModel.Order.OrderStatus), customAction: EventCallback.Factory.Create(this, ird));
             }
             catch (Exception ex)
             {
@@ -542,7 +534,7 @@ namespace LorlaRa.Client.Pages.Main
                 // the REST errors above.
                 IsMakeOrderUnexpectedException = true;
                 SessionService.SendLogError($"CheckoutPage - > error.", ex, "MakeOrderAndUpdateUser");
-                await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, string.Format(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderDesc, FormModel.Order.OrderNumber, FormModel.Order.OrderStatus), eventCallback: EventCallback.Factory.Create(this, OnCheckoutUnexpectedErrorClosed));
+                await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, string.Format(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderDesc, FormModel.Order.OrderNumber, FormModel.Order.OrderStatus), customAction: EventCallback.Factory.Create(this, ire));
             }
             finally
             {

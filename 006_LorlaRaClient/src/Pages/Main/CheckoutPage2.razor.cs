@@ -96,7 +96,7 @@ public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDi
         // throws InvalidCastException.
         if (String.IsNullOrEmpty((string)val))
             return false;
-        if (StringExtension.AllIsWhitespace((string)val))
+        if (StringValidationExtension.AllIsWhitespace((string)val))
             return false;
         return true;
     }

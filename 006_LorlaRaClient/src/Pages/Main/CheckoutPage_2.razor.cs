@@ -11,15 +11,6 @@ using Newtonsoft.Json;
 
 namespace LorlaRa.Client.Pages.Main
 {
-    [Route("/{ConfigParameter}/checkout/summary")]
-    [Route("/{ConfigParameter}/checkout/summary/address")]
-    [Route("/{ConfigParameter}/checkout/summary/address/address-change")]
-    [Route("/{ConfigParameter}/checkout/summary/address-change")]
-    [Route("/{ConfigParameter}/checkout/summary/error")]
-    [Route("/{ConfigParameter}/checkout/summary/demo")]
-    [Route("/{ConfigParameter}/checkout/summary/inpost-geowidget")]
-    [Route("/{ConfigParameter}/checkout/summary/pp")]
-    [Route("/{ConfigParameter}/checkout/summary/tc")]
     public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDisposable
     {
         protected override async Task PtOnParametersSetAsync()
@@ -111,7 +102,7 @@ namespace LorlaRa.Client.Pages.Main
             // can render while they run.
             IsInitialized = true;
             await GetProductDeliveryTime();
-            await CheckConsents();
+            await SessionService.CheckMpkConsentsLastUpdate();
         }
     }
 }

@@ -103,7 +103,7 @@ namespace LorlaRa.Client.Pages.Main
                 // An online-payment delivery with no payment provider cannot continue, so the
                 // notice is shown instead. Own-shop subscriptions are exempt and proceed even with
                 // an empty provider list.
-                if (CurrentDelivery?.PaymentMethod == MelnoLia.CosmosDb.Model.Mpk.PaymentMethod.IPG
+                if (CurrentDelivery?.PaymentMethod == MelnoLia.CosmosDb.Model.Mpk.PaymentMethod.Online
                     && Providers.Count == 0
                     && SessionService.Subscription.Kind != MelnoLia.CosmosDb.Model.MelnoLia.PtSubscriptionKind.OwnShop
                     )
@@ -139,7 +139,7 @@ namespace LorlaRa.Client.Pages.Main
         /// IPG below.
         /// </summary>
         bool IsPaymentSectionVisible =>
-            (CurrentDelivery != null && CurrentDelivery.PaymentMethod == MelnoLia.CosmosDb.Model.Mpk.PaymentMethod.IPG)
+            (CurrentDelivery != null && CurrentDelivery.PaymentMethod == MelnoLia.CosmosDb.Model.Mpk.PaymentMethod.Online)
             || SessionService.Order.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.ElectronicDelivery
             || SessionService.Order.DeliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting;
 
@@ -320,12 +320,12 @@ namespace LorlaRa.Client.Pages.Main
                 // Electronic and instant-printing orders show one fixed, preselected and enabled
                 // item, labelled with IPG as its payment method.
                 RenderDeliveryItem(builder, 50, FakeElectronicDelivery, false, true,
-                    LngCommon.Enums.PaymentMethods[MelnoLia.CosmosDb.Model.Mpk.PaymentMethod.IPG]);
+                    LngCommon.Enums.PaymentMethods[MelnoLia.CosmosDb.Model.Mpk.PaymentMethod.Online]);
             }
             else if (deliveryMethod == MelnoLia.CosmosDb.Model.Mpk.DeliveryMethod.InstantPrinting)
             {
                 RenderDeliveryItem(builder, 60, FakeInstantPrintingDelivery, false, true,
-                    LngCommon.Enums.PaymentMethods[MelnoLia.CosmosDb.Model.Mpk.PaymentMethod.IPG]);
+                    LngCommon.Enums.PaymentMethods[MelnoLia.CosmosDb.Model.Mpk.PaymentMethod.Online]);
             }
 
             builder.CloseRegion();

@@ -15,6 +15,7 @@ using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Pages.Base;
 using LorlaRa.Client.Pages.Main.Components;
+using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Shared.Helpers;
 using MelnoLia.BlazorComponents.Components;
@@ -279,7 +280,7 @@ public class HomePage : BasePage
         try
         {
             await SetRedirectingFlag();
-            await SessionService.SalesChannelInitialize(salesChannelUid);
+            await SessionService.SetSalesChannel(salesChannelUid);
             SessionService.ReferenceMainLayout?.RefreshAsync();
 
             if (SessionService.SalesChannel == null)
@@ -1064,7 +1065,7 @@ public class HomePage : BasePage
             if (isListRefreshing)
             {
                 builder.OpenComponent<Spinner>(15);
-                builder.AddComponentParameter(16, "SpinnerType", Spinner.Type.Circle);
+                builder.AddComponentParameter(16, "SpinnerType", Spinner.Type.Embedded);
                 builder.AddComponentParameter(17, "Smoky", true);
                 builder.CloseComponent();
             }

@@ -764,7 +764,7 @@ public partial class OrderProcessBasePage : BasePage
             // Navigation errors are logged and swallowed, unlike the refresh methods, which
             // rethrow.
             NavigationService.NavigateTo(nextProgressStep.Url, debugInfo ?? $"{nameof(OrderProcessBasePage)}.{nameof(OnGoNext)}_1",
-                isReplace: replaceInHistory);
+                replaceInHistory: replaceInHistory);
         }
         catch (Exception e)
         {
@@ -838,7 +838,7 @@ public partial class OrderProcessBasePage : BasePage
             var positionUnavailableInternalE = false;
             Product product =
                 ProductHelper.SearchProduct(
-                    SessionService: SessionService, Id: orderProduct.ProductId);
+                    SessionService, null, orderProduct.ProductId);
             MpkProduct mpkProduct = null;
 
             try
@@ -1398,7 +1398,7 @@ public partial class OrderProcessBasePage : BasePage
 
             // Any coupon type other than Base needs the Pro edition. When it is missing, this
             // reports the same "no coupon" flag as a missing coupon.
-            if (coupon.CouponType != MpkCoupon.CouponTypes.Base &&
+            if (coupon.CouponType != MpkCoupon.CouponTypes.Standard &&
                 sessionService.Subscription.Edition != MpkEdition.Pro)
             {
                 // brak profesjonalnej wersji
@@ -1406,14 +1406,14 @@ public partial class OrderProcessBasePage : BasePage
                 return;
             }
 
-            if (coupon.TargetGroup == MpkCoupon.TargetGroups.RegisteredUser &&
+            if (coupon.TargetGroup == MpkCoupon.TargetGroups.RegisteredUsers &&
                 sessionService.User.IsNotRegisteredUser)
             {
                 ShowNoCouponOnlyForRegisteredUser = true;
                 return;
             }
 
-            if (coupon.TargetGroup == MpkCoupon.TargetGroups.RegisteredAndMobileUser &&
+            if (coupon.TargetGroup == MpkCoupon.TargetGroups.RegisteredAndNativeUsers &&
                 sessionService.User.IsTempUser)
             {
                 ShowNoCouponOnlyForRegisteredAndMobileUser = true;
@@ -1442,7 +1442,7 @@ public partial class OrderProcessBasePage : BasePage
                 return;
             }
 
-            if (coupon.CouponType == MpkCoupon.CouponTypes.OneTimeUse)
+            if (coupon.CouponType == MpkCoupon.CouponTypes.OneTimeUser)
             {
                 // Missing shop data counts as "never used", so a one-time coupon is allowed.
                 if (sessionService.User.GetShopData(coupon.ShopNumber)?.IsCouponAnyUsed(coupon.Code) ?? false)
@@ -1481,7 +1481,7 @@ public partial class OrderProcessBasePage : BasePage
                 // none, and the method then ends with ShowNoCouponDiscountInfo set to true.
                 if (coupon.Products == null || coupon.Products.Contains(orderProduct.ProductId))
                 {
-                    if (coupon.DiscountType == MpkCoupon.DiscountTypes.DiscountPercent)
+                    if (coupon.DiscountType == MpkCoupon.DiscountTypes.Percentage)
                     {
                         // Percent coupons add up per product: 10% on line values 20 and 30 gives 2
                         // + 3 = 5. DiscountPercent is divided by 100 before the null check, so a

@@ -7,6 +7,7 @@ using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Pages.Main.Components;
 using LorlaRa.Client.Pages.PhotoBrowser;
 using LorlaRa.Client.PlatformsBase;
+using Device = LorlaRa.Client.PlatformsBase.Device;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Shared.Interfaces;
@@ -536,7 +537,7 @@ public partial class SearchShopPage : ComponentBase
             SessionService.SelectedSortBy = SortBy;
             // This flag makes the next visit restore the filters in OnParametersSetAsync.
             SessionService.FilterSettingsAvailable = true;
-            navigationService.NavigateTo($"/{shopToken}?iToken={iToken}", $"{nameof(SearchShopPage)}.{nameof(OnOpenSalesChannel)}_1", fixAbsoluteUrl: false);
+            navigationService.NavigateTo($"/{shopToken}?iToken={iToken}", $"{nameof(SearchShopPage)}.{nameof(OnOpenSalesChannel)}_1");
         }
         else if (!infoAccess.AccessToPhotos && !infoAccess.PhotoInfoShown)
         {
@@ -579,7 +580,7 @@ public partial class SearchShopPage : ComponentBase
                     SessionService.SearchValue = SearchValue ?? "";
                     SessionService.SelectedSortBy = SortBy;
                     SessionService.FilterSettingsAvailable = true;
-                    navigationService.NavigateTo($"/{shopToken}?iToken={iToken}", $"{nameof(SearchShopPage)}.{nameof(OnOpenScannerPopup)}_1", fixAbsoluteUrl: false);
+                    navigationService.NavigateTo($"/{shopToken}?iToken={iToken}", $"{nameof(SearchShopPage)}.{nameof(OnOpenScannerPopup)}_1");
                 }
                 else if (!infoAccess.AccessToPhotos && !infoAccess.PhotoInfoShown)
                 {

@@ -132,12 +132,12 @@ public partial class SelectShopPage : ComponentBase
                 // The number is stored so the next start prefills it in OnInitialized.
                 Device.Instance.SetLastShopNumber(ShopNumber);
 
-                navigationService.NavigateTo($"/{ShopNumber}?iToken={iToken}");
+                navigationService.NavigateTo($"/{ShopNumber}?iToken={iToken}", $"{nameof(SelectShopPage)}.{nameof(OnShopSelectClick)}_1");
             }
             else if (!accessPhotos.AccessToPhotos && !accessPhotos.PhotoInfoShown)
-                dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.PhotosAccessTitle, SessionService.Lng.MauiApp.WelcomePage.PhotosAccessMessage.ToSolutionText(AppEnvironment.Brand));
+                dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.PhotosAccessTitle, SessionService.Lng.MauiApp.WelcomePage.PhotosAccessMessage.ToSolutionText(AppEnvironment.Brand), "OK");
             else if (!accessPhotos.AccessToDrive && !accessPhotos.DriveInfoShown && !accessPhotos.DriveInfoIgnore)
-                dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.StorageAccessTitle, SessionService.Lng.MauiApp.WelcomePage.StorageAccessMessage.ToSolutionText(AppEnvironment.Brand));
+                dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.StorageAccessTitle, SessionService.Lng.MauiApp.WelcomePage.StorageAccessMessage.ToSolutionText(AppEnvironment.Brand), "OK");
 
             StateHasChanged();
             // The guard is reset before the one-second delay, so the delay does not block the next
@@ -197,12 +197,12 @@ public partial class SelectShopPage : ComponentBase
                         await SessionService.ClearSessionInfo();
                         Device.Instance.SetLastShopNumber(shopToken);
 
-                        navigationService.NavigateTo($"/{shopToken}?iToken={iToken}");
+                        navigationService.NavigateTo($"/{shopToken}?iToken={iToken}", $"{nameof(SelectShopPage)}.{nameof(OnScanQrCodeClick)}_1");
                     }
                     else if (!accessPhotos.AccessToPhotos && !accessPhotos.PhotoInfoShown)
-                        dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.PhotosAccessTitle, SessionService.Lng.MauiApp.WelcomePage.PhotosAccessMessage.ToSolutionText(AppEnvironment.Brand));
+                        dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.PhotosAccessTitle, SessionService.Lng.MauiApp.WelcomePage.PhotosAccessMessage.ToSolutionText(AppEnvironment.Brand), "OK");
                     else if (!accessPhotos.AccessToDrive && !accessPhotos.DriveInfoShown && !accessPhotos.DriveInfoIgnore)
-                        dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.StorageAccessTitle, SessionService.Lng.MauiApp.WelcomePage.StorageAccessMessage.ToSolutionText(AppEnvironment.Brand));
+                        dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.StorageAccessTitle, SessionService.Lng.MauiApp.WelcomePage.StorageAccessMessage.ToSolutionText(AppEnvironment.Brand), "OK");
                 }
             }
 
@@ -238,7 +238,7 @@ public partial class SelectShopPage : ComponentBase
             await SessionService.ClearSessionInfo();
             // The route segment is 1 when location permission was granted and 0 when it was not.
             // Product search uses 2 whatever the permission result.
-            navigationService.NavigateTo($"/SearchShop/{(SessionService.IsLocationAvailable ? 1 : 0)}");
+            navigationService.NavigateTo($"/SearchShop/{(SessionService.IsLocationAvailable ? 1 : 0)}", $"{nameof(SelectShopPage)}.{nameof(OnShowNearestShopsClick)}_1");
             (((Application.Current.MainPage as NavigationPage)?.CurrentPage) as MainPage)?.ChangeStatusBarColor(true);
 
             OnShowNearestShopsClicked = false;
@@ -266,7 +266,7 @@ public partial class SelectShopPage : ComponentBase
             SessionService.IsLocationAvailable = await PermissionHelper.SetLocationPermission();
 
             await SessionService.ClearSessionInfo();
-            navigationService.NavigateTo($"/SearchShop/2");
+            navigationService.NavigateTo($"/SearchShop/2", $"{nameof(SelectShopPage)}.{nameof(OnFindProductClick)}_1");
             (((Application.Current.MainPage as NavigationPage)?.CurrentPage) as MainPage)?.ChangeStatusBarColor(true);
 
             OnFindProductClicked = false;
@@ -300,13 +300,13 @@ public partial class SelectShopPage : ComponentBase
                 SessionService.SalesChannel = null;
                 // Each brand has its own demo shop: MPK opens 1000, Talrenia opens 1070, and every
                 // other brand opens 1050.
-                navigationService.NavigateTo(AppEnvironment.Brand == MpkBrand.MPK ? "/1000" : AppEnvironment.Brand == MpkBrand.Talrenia ? "/1070" : "/1050");
+                navigationService.NavigateTo(AppEnvironment.Brand == MpkBrand.MPK ? "/1000" : AppEnvironment.Brand == MpkBrand.Talrenia ? "/1070" : "/1050", $"{nameof(SelectShopPage)}.{nameof(OnCheckDemoClick)}_1");
                 StateHasChanged();
             }
             else if (!accessPhotos.AccessToPhotos && !accessPhotos.PhotoInfoShown)
-                dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.PhotosAccessTitle, SessionService.Lng.MauiApp.WelcomePage.PhotosAccessMessage.ToSolutionText(AppEnvironment.Brand));
+                dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.PhotosAccessTitle, SessionService.Lng.MauiApp.WelcomePage.PhotosAccessMessage.ToSolutionText(AppEnvironment.Brand), "OK");
             else if (!accessPhotos.AccessToDrive && !accessPhotos.DriveInfoShown && !accessPhotos.DriveInfoIgnore)
-                dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.StorageAccessTitle, SessionService.Lng.MauiApp.WelcomePage.StorageAccessMessage.ToSolutionText(AppEnvironment.Brand));
+                dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.StorageAccessTitle, SessionService.Lng.MauiApp.WelcomePage.StorageAccessMessage.ToSolutionText(AppEnvironment.Brand), "OK");
 
             OnCheckDemoClicked = false;
             await Task.Delay(1000);

@@ -219,7 +219,7 @@ public class WelcomePage : ComponentBase
             // Opens the known shop on the first navigation, or whenever an update is involved.
             // Otherwise shop selection is opened.
             if (handshake != null && !string.IsNullOrWhiteSpace(lastShopNo) &&
-                (FirstNavigation || handshake.VersionResponse != MauiHandshakeResponse.VersionResponses.NoUpdateNeeded))
+                (FirstNavigation || handshake.VersionResponse != MauiHandshakeResponse.VersionResponses.UpToDate))
             {
                 // Both photo access and storage access are needed before a shop opens. If either
                 // is missing, at most one explanatory alert is shown, and only if the matching
@@ -236,7 +236,7 @@ public class WelcomePage : ComponentBase
 
                     switch (handshake.VersionResponse)
                     {
-                        case MauiHandshakeResponse.VersionResponses.NoUpdateNeeded:
+                        case MauiHandshakeResponse.VersionResponses.UpToDate:
                             FirstNavigation = false;
                             // The user token from the handshake is passed in the query string of
                             // the shop route.
@@ -245,7 +245,7 @@ public class WelcomePage : ComponentBase
                         // For an optional update, Install opens the store link and Cancel
                         // continues to the shop. If the message box cannot be shown, the await
                         // yields null, which is not true, so the flow continues to the shop.
-                        case MauiHandshakeResponse.VersionResponses.OptionalUpdate:
+                        case MauiHandshakeResponse.VersionResponses.OptionalUpdateAvailable:
                             await MainThread.InvokeOnMainThreadAsync(async () =>
                             {
                                 if (await (((Application.Current.MainPage as NavigationPage)?.CurrentPage as MainPage)?.ShowMessageBox(SessionService.Lng.MauiApp.WelcomePage.UpdateTitle,
@@ -278,7 +278,7 @@ public class WelcomePage : ComponentBase
                         // For an obligatory update there is no path to the shop: Cancel only
                         // closes the dialog. TapToStartClicked is reset further down, so the user
                         // can tap again.
-                        case MauiHandshakeResponse.VersionResponses.ObligatoryUpdate:
+                        case MauiHandshakeResponse.VersionResponses.ObligatoryUpdateAvailable:
                             await MainThread.InvokeOnMainThreadAsync(async () =>
                             {
                                 if (await (((Application.Current.MainPage as NavigationPage)?.CurrentPage as MainPage)?.ShowMessageBox(SessionService.Lng.MauiApp.WelcomePage.UpdateTitle,
@@ -301,7 +301,7 @@ public class WelcomePage : ComponentBase
                                 }
                             });
                             break;
-                        case MauiHandshakeResponse.VersionResponses.ShopPatchAdvice:
+                        case MauiHandshakeResponse.VersionResponses.TreateAsRCVersion:
                             // Marks the session as RC, then continues to the shop after an
                             // optional notice.
                             SessionService.IsRCVersion = true;
@@ -316,7 +316,7 @@ public class WelcomePage : ComponentBase
                             navigationService.NavigateTo($"/{lastShopNo}?iToken={handshake.UserToken}", "WelcomePage.TapToStart_3");
                             break;
                         // Shows the server message and stays on this page; no navigation follows.
-                        case MauiHandshakeResponse.VersionResponses.ShopBreakMessage:
+                        case MauiHandshakeResponse.VersionResponses.TemporaryDisabled:
                             ((Application.Current.MainPage as NavigationPage)?.CurrentPage as MainPage)?.ShowMessageBox(SessionService.Lng.MauiApp.WelcomePage.GeneralMessageTitle,
                                 handshake.ResponseMessage, SessionService.Lng.MauiApp.Buttons.Ok);
                             break;

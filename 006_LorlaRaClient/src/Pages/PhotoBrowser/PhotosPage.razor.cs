@@ -688,12 +688,12 @@ namespace LorlaRa.Client.Pages.PhotoBrowser
             try
             {
                 if (Album == null)
-                    return PtMaterialIcons.select_all;
+                    return PtMaterialIcons.SelectAll;
                 return Album.Photos.Where(p => p != null && !p.Corrupted).Where(x => x.IsSelected).Count() >= 0 &&
                     Album.Photos.Where(p => !p.Corrupted).Count() != Album.Photos.Where(p => p != null && !p.Corrupted).Where(x => x.IsSelected).Count() &&
                     (MaxSelectItems == 0 || Album.Photos.Where(p => !p.Corrupted).Where(x => x.IsSelected).Count() < MaxSelectItems) ?
-                    PtMaterialIcons.check_box_outline_blank :
-                    PtMaterialIcons.check_box;
+                    PtMaterialIcons.CheckBoxOutlineBlank :
+                    PtMaterialIcons.Checkbox;
             }
             catch(Exception ex) 
             { 
@@ -782,7 +782,7 @@ namespace LorlaRa.Client.Pages.PhotoBrowser
                     album.AddParam("Album is null", "Is null");
                 }
 
-                ptLogger.Send(logTimeLevel: PtLogLevel.Info);
+                ptLogger.Send(level: PtLogLevel.Info);
                 NotificationService.Notify(new NotificationMessage()
                 {
                     Severity = NotificationSeverity.Info,
@@ -827,7 +827,7 @@ namespace LorlaRa.Client.Pages.PhotoBrowser
                 builder.AddAttribute(9, "class", "d-flex align-items-center");
                 builder.OpenComponent<PtIcon>(10);
                 builder.AddComponentParameter(11, "Class", "ptl-icon-back");
-                builder.AddComponentParameter(12, "Src", PtMaterialIcons.arrow_back);
+                builder.AddComponentParameter(12, "Src", PtMaterialIcons.ArrowBack);
                 builder.AddComponentParameter(13, "OnClick", EventCallback.Factory.Create(this, () => OnBackButtonClick()));
                 builder.CloseComponent();
                 builder.OpenElement(14, "span");
@@ -850,7 +850,7 @@ namespace LorlaRa.Client.Pages.PhotoBrowser
                 }
                 builder.OpenComponent<PtIcon>(23);
                 builder.AddComponentParameter(24, "Class", "ptl-icon-refresh");
-                builder.AddComponentParameter(25, "Src", PtMaterialIcons.refresh);
+                builder.AddComponentParameter(25, "Src", PtMaterialIcons.Refresh);
                 builder.AddComponentParameter(26, "OnClick", EventCallback.Factory.Create(this, () => Refresh(true)));
                 builder.CloseComponent();
                 builder.CloseElement();

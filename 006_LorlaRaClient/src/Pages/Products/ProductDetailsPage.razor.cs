@@ -5,6 +5,7 @@ using LorlaRa.Client.Components;
 using LorlaRa.Client.Helpers;
 using LorlaRa.Client.Pages.Base;
 using MelnoLia.BlazorComponents;
+using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.Extensions;
 using Radzen;

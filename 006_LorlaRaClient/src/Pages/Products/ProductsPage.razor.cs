@@ -223,12 +223,12 @@ namespace LorlaRa.Client.Pages.Products
                             // redirects to the shop route for the current sales channel.
                             if (NavigationService.CanBackNavigateTo(NavigationService.CurrentUrl + "/s", 1) || NavigationService.CanBackNavigateTo(NavigationService.CurrentUrl.ToString(), 1))
                             {
-                                return EventCallback.Factory.Create(this, async () => await NativeBack($"{nameof(ProductPage)}.{nameof(OnGoBackToSalesChannelSelect)}_1"));   
+                                return EventCallback.Factory.Create(this, async () => await NativeBack($"{nameof(ProductsPage)}.{nameof(OnGoBackToSalesChannelSelect)}_1"));   
                             }
                             else
                             {
                                 var route = this.GetShopRoute(SessionService.Shop.ShopNumber, SessionService.SalesChannel.FriendlyId.ToString());
-                                return EventCallback.Factory.Create(this, async () => await RedirectTo(route, $"{nameof(ProductPage)}.{nameof(OnGoBackToSalesChannelSelect)}_1"));
+                                return EventCallback.Factory.Create(this, async () => await RedirectTo(route, $"{nameof(ProductsPage)}.{nameof(OnGoBackToSalesChannelSelect)}_1"));
                             }
                         }
                     default:
@@ -250,7 +250,7 @@ namespace LorlaRa.Client.Pages.Products
             {
                 // Taps that arrive before the 50 ms delay has passed are dropped.
                 if (IsEnableClick == false) return;
-                await RedirectToCatalog(category, $"{nameof(ProductPage)}.{nameof(OnCategoryRedirect)}_1");
+                await RedirectToCatalog(category, $"{nameof(ProductsPage)}.{nameof(OnCategoryRedirect)}_1");
             }
             catch (Exception ex)
             {
@@ -264,7 +264,7 @@ namespace LorlaRa.Client.Pages.Products
             try
             {
                 if (IsEnableClick == false) return;
-                await RedirectToProduct(product, $"{nameof(ProductPage)}.{nameof(OnProductRedirect)}_1");
+                await RedirectToProduct(product, $"{nameof(ProductsPage)}.{nameof(OnProductRedirect)}_1");
             }
             catch (Exception ex)
             {

@@ -150,8 +150,9 @@ public partial class UserRegisterPage : BasePage
                     : UserApiService.AuthorizationTokenTimeToLiveNativeApp,
                 SessionService.Brand);
 
-            // Auto logout is disabled for the freshly created session.
-            await SetUser(cu.Item1, cu.Item2, autoLogoutEnable: false);
+            // The freshly created session is remembered (no auto logout), as its token is the
+            // long-lived one.
+            await SetUser(cu.Item1, cu.Item2, rememberMe: true);
             
             await NavigationService.BackNavigateTo(
                 NavigationService.GetUrlBefore("/User/"),

@@ -135,7 +135,7 @@ namespace LorlaRa.Client.Pages.Users
                             {
                                 ConfirmDialogSettings modalSettings = new ConfirmDialogSettings
                                 {
-                                    DialogMode = ConfirmDialogSettings.Mode.Information,
+                                    DialogMode = ConfirmDialogSettings.Mode.OnlyApprove,
                                     TextButtonConfirm = Lng.UserApp.UserSignInPage.Confirm_SuccessPasswordChangeButton,
                                     TextDisplay = Lng.UserApp.UserSignInPage.Confirm_SuccessPasswordChangeText
                                 };
@@ -146,7 +146,7 @@ namespace LorlaRa.Client.Pages.Users
                             {
                                 ConfirmDialogSettings modalSettings = new ConfirmDialogSettings
                                 {
-                                    DialogMode = ConfirmDialogSettings.Mode.Information,
+                                    DialogMode = ConfirmDialogSettings.Mode.OnlyApprove,
                                     TextButtonConfirm = Lng.UserApp.UserSignInPage.Confirm_ErrorPasswordChangeButton,
                                     TextDisplay = Lng.UserApp.UserSignInPage.Confirm_ErrorPasswordChangeText
                                 };
@@ -158,7 +158,7 @@ namespace LorlaRa.Client.Pages.Users
                         {
                             ConfirmDialogSettings modalSettings = new ConfirmDialogSettings
                             {
-                                DialogMode = ConfirmDialogSettings.Mode.Information,
+                                DialogMode = ConfirmDialogSettings.Mode.OnlyApprove,
                                 TextButtonConfirm = Lng.UserApp.UserSignInPage.Confirm_ErrorAuthorizationButton,
                                 TextDisplay = Lng.UserApp.UserSignInPage.Confirm_ErrorResetTokenText
                             };

@@ -42,7 +42,7 @@ public class MauiApiService : BaseApiService
 
                 if (manufacturer == "huawei")
                 {
-                    return MobileAppVersion.ManufacturerShops.HuaweiAppGallery;
+                    return MobileAppVersion.ManufacturerShops.AppGallery;
                 }
 
                 return MobileAppVersion.ManufacturerShops.GooglePlay;

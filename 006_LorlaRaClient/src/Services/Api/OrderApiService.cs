@@ -167,7 +167,7 @@ namespace LorlaRa.Client.Services.Api
 
             var request = new CheckoutOrderRequest()
             {
-                RequestMode = recheckout ? CheckoutOrderRequest.Mode.RESOLVE_PAYMENT : CheckoutOrderRequest.Mode.NEW_CHECKOUT, 
+                RequestMode = recheckout ? CheckoutOrderRequest.Mode.ReCheckout : CheckoutOrderRequest.Mode.Checkout, 
                 Order = order,
                 LngIsoCode = lngIsoCode
             };

@@ -289,7 +289,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
                         DisplayItem = Item.DisplayItems.FirstOrDefault(x => x.Type == EditorStandardItem.DisplayItem.Types.Editor);
                         if (DisplayItem == null)
                         {
-                            DisplayItem = Item.AddDisplayItem(EditorStandardItem.DisplayItem.Types.Editor, OnRefreshUi);
+                            DisplayItem = Item.AddDisplayItem(EditorStandardItem.DisplayItem.Types.Editor, OnRefreshUi, OrderResourceSize.File1024);
                         }
                         else
                         {
@@ -401,7 +401,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
                         // set.
                         if (IsAfterImageInitialize && Item.Crop == Crop.Crop)
                         {
-                            var result = await Item.TryCreateCropper(DisplayItem);
+                            var result = await Item.TryCreateCropper(DisplayItem, null);
                             if (result == true)
                             {
                                 if (DisplayItem.Cropper?.IsInitialized ?? false)

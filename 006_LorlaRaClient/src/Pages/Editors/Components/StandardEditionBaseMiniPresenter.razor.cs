@@ -191,7 +191,7 @@ public class StandardEditionBaseMiniPresenter : ComponentBase, IDisposable, IAsy
 
                     if (!BlockCreateCropper && IsAfterImageInitialize && Item.Crop == Crop.Crop)
                     {
-                        var success = await Item.TryCreateCropper(DisplayItem);
+                        var success = await Item.TryCreateCropper(DisplayItem, null);
                         
                         if (success == true)
                         {

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Components;
 using LorlaRa.Client.Components;
 using LorlaRa.Client.Interfaces;
 using LorlaRa.Client.Services.Api;
+using LorlaRa.Client.Services;
 using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
@@ -47,7 +48,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
             catch (Exception ex)
             {
                 PtMpkLogger.Create("Unexpected exception - initialize on advance full editor presenter", SessionService, nameof(OnInitialized))
-                           .Send(ex: ex);
+                           .Send(exception: ex);
 
                 throw;
             }
@@ -100,7 +101,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
             catch (Exception ex)
             {
                 PtMpkLogger.Create("Unexpected exception - parameter set on advance full editor presenter", SessionService, nameof(OnParametersSetAsync))
-                           .Send(ex: ex);
+                           .Send(exception: ex);
 
                 throw;
             }
@@ -151,7 +152,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
             catch (Exception ex)
             {
                 PtMpkLogger.Create("Unexpected exception - refresh on advance full editor presenter", SessionService, nameof(Refresh))
-                           .Send(ex: ex);
+                           .Send(exception: ex);
 
                 throw;
             }
@@ -276,7 +277,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
                 ChangeImageClicked = false;
 
                 PtMpkLogger.Create("Unexpected exception - change image on advance full editor presenter", SessionService, nameof(ChangeImageClick))
-                           .Send(ex: ex);
+                           .Send(exception: ex);
 
                 throw;
             }
@@ -331,7 +332,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
             catch (Exception ex)
             {
                 PtMpkLogger.Create("Unexpected exception - delete on advance full editor presenter", SessionService, nameof(DeleteClick))
-                           .Send(ex: ex);
+                           .Send(exception: ex);
 
                 throw;
             }
@@ -365,7 +366,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
             catch (Exception ex)
             {
                 PtMpkLogger.Create("Unexpected exception - select photo on advance full editor presenter", SessionService, nameof(SelectPhoto))
-                           .Send(ex: ex);
+                           .Send(exception: ex);
 
                 throw;
             }

@@ -285,7 +285,7 @@ public class StandardEditorAdvanceMiniPresenter : StandardEditionBaseMiniPresent
                 if (Item.Photo.IsCancelVisible)
                 {
                     builder.OpenComponent<PtIcon>(114);
-                    builder.AddComponentParameter(115, "Src", PtMaterialIcons.CANCEL);
+                    builder.AddComponentParameter(115, "Src", PtMaterialIcons.Cancel);
                     builder.AddComponentParameter(116, "OnClick", OnCancelClick);
                     builder.AddComponentParameter(117, "Class", "ptl-icon-pt ");
                     builder.AddComponentParameter(118, "Tooltip", GetTooltipOptions(Lng.ShopApp.EditorTileAndPreviewComponents.TooltipCancel));
@@ -294,7 +294,7 @@ public class StandardEditorAdvanceMiniPresenter : StandardEditionBaseMiniPresent
                 if (Item.Photo.IsDeleteVisible)
                 {
                     builder.OpenComponent<PtIcon>(119);
-                    builder.AddComponentParameter(120, "Src", PtMaterialIcons.DELETE);
+                    builder.AddComponentParameter(120, "Src", PtMaterialIcons.Delete);
                     builder.AddComponentParameter(121, "OnClick", OnDeleteClick);
                     builder.AddComponentParameter(122, "Class", "ptl-icon-pt ");
                     builder.AddComponentParameter(123, "Tooltip", GetTooltipOptions(Lng.ShopApp.EditorTileAndPreviewComponents.TooltipDelete));

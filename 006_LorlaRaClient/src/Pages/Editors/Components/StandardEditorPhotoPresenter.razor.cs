@@ -57,7 +57,7 @@ public class StandardEditorPhotoPresenter : ComponentBase
                     return " ptg-border-visualizer-mini ";
                 }
 
-                if (DisplayItem.Type == EditorStandardItem.Types.Bg)
+                if (DisplayItem.Type == EditorStandardItem.DisplayItem.Types.List)
                 {
                     return " ptg-border-visualizer-mini ";
                 }

@@ -88,7 +88,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
                 {
                     // "0" stands in when the item has no hash, so the state flags still produce a
                     // comparable string.
-                    CacheHash = Item.GetHash() ?? "0";
+                    CacheHash = Item.GetHash(null) ?? "0";
                     CacheHash += Item.Photo.IsUploading ? "1" : "0";
                     CacheHash += Item.Photo.IsUploadError ? "1" : "0";
                     CacheHash += Item.Photo.IsUploadCancelled ? "1" : "0";

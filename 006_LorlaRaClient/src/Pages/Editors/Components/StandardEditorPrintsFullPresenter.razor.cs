@@ -7,6 +7,7 @@ using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model.Mpk;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using PtMaterialIcons = MelnoLia.BlazorComponents.Components.PtMaterialIcons;
+using LorlaRa.Client.Services;
 
 namespace LorlaRa.Client.Pages.Editors.Components
 {

@@ -233,7 +233,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
         }
 
         // Retrying a stuck Processing photo is offered only while the page is in its Normal state.
-        if (Item.Photo.State == OrderResourcePhotoStates.UploadServerProcessing && CurrentState == StandardEditorBasePage.State.Normal)
+        if (Item.Photo.State == OrderResourcePhotoStates.UploadServerProcessing && CurrentState == StandardEditorBasePage.State.Prepare)
         {
             RenderIconButton(builder, 25, PtMaterialIcons.Refresh, OnRefreshProcessing, "ptl-icon-pt ");
         }
@@ -260,7 +260,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
             // OnSelectClick.
             if (Item.IsSelected)
             {
-                RenderIconButton(builder, 30, PtMaterialIcons.CheckBox, OnSelectClick, "ptl-icon-pt ptl-full-icon-selected");
+                RenderIconButton(builder, 30, PtMaterialIcons.Checkbox, OnSelectClick, "ptl-icon-pt ptl-full-icon-selected");
             }
             else if (ManageAllIsActive)
             {
@@ -307,7 +307,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
             // Only Premium subscriptions use the shop's configured limit. Every other edition
             // shows the enum's default entry, and that entry must exist in the display table or
             // the lookup throws.
-            var sizeLimit = SessionService.Subscription.Edition == MpkEdition.Premium
+            var sizeLimit = SessionService.Subscription.Edition == MpkEdition.Pro
                 ? (SingleFileSizeLimits)SessionService.Shop.SingleFileSizeLimit
                 : default(SingleFileSizeLimits);
 

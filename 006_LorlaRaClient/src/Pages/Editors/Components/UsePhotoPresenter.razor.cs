@@ -155,7 +155,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
             {
                 // Any open modal is hidden before the redirect, so the sign-in page does not open
                 // underneath it.
-                await SessionService.ReferenceBasePage.NavigationService.HideModal();
+                await SessionService.ReferenceBasePage.NavigationService.HideModal(null);
                 await SessionService.ReferenceBasePage.RedirectToSignIn(nameof(UsePhotoPresenter) + "." + nameof(OnSignInClick) + "_1");
             }
             catch (Exception exc)

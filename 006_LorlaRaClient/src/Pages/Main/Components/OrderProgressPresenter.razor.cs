@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Components.Web;
 using LorlaRa.Client.Components;
 using LorlaRa.Client.Services;
 using MelnoLia.CosmosDb.Model.Texts;
+using static LorlaRa.Client.Pages.Main.OrderProcessBasePage;
 
 
 namespace LorlaRa.Client.Pages.Main.Components;

@@ -120,7 +120,7 @@ public class SalesChannelItemPresenter : ComponentBase
             builder.AddComponentParameter(17, "BannerSvgHeight", isTalrenia ? BannerHelper.TalreniaShopBannerSvgHeight : BannerHelper.DefaultShopBannerSvgHeight);
             builder.AddComponentParameter(18, "LogoBackgroundBrightness", item.Shop!.LogoBackgroundBrightness);
             builder.AddComponentParameter(19, "LogoType", channel.IconEnable
-                ? SvgLogoBannerPresenter.LogoTypes.Icon
+                ? SvgLogoBannerPresenter.LogoTypes.Logo
                 : channel.LocationType == LocationType.Internet
                     ? SvgLogoBannerPresenter.LogoTypes.Internet
                     : SvgLogoBannerPresenter.LogoTypes.Location);

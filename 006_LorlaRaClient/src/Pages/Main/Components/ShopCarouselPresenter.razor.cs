@@ -51,7 +51,7 @@ public class ShopCarouselPresenter : ComponentBase
         {
             builder.OpenComponent<Spinner>(76);
             builder.AddComponentParameter(77, "Smoky", true);
-            builder.AddComponentParameter(78, "SpinnerType", Spinner.Type.Grow);
+            builder.AddComponentParameter(78, "SpinnerType", Spinner.Type.Embedded);
             builder.CloseComponent();
             return;
         }

@@ -433,5 +433,6 @@ public class AddressFormModal : ComponentBase
     {
         Edit = 0,
         Add = 1,
+        None = 2,
     }
 }

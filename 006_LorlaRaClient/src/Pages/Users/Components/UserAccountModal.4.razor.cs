@@ -204,7 +204,7 @@ public partial class UserAccountModal : ComponentBase
         builder.OpenComponent<RadzenCustomValidator>(sequence);
         // Reads the value through the delegate when validation runs, so it checks the current
         // field value rather than the value at render time.
-        builder.AddComponentParameter(sequence + 1, "Validator", new Func<bool>(() => StringExtension.IsValidEmail(getEmail())));
+        builder.AddComponentParameter(sequence + 1, "Validator", new Func<bool>(() => StringValidationExtension.IsValidEmail(getEmail())));
         builder.AddComponentParameter(sequence + 2, "Component", componentName);
         builder.AddComponentParameter(sequence + 3, "Text", Lng.App.Validations.IncorrectEmail);
         builder.CloseComponent();

@@ -74,7 +74,7 @@ public partial class UserOrdersModal : ComponentBase, IAsyncDisposable
         }
         catch (Exception ex)
         {
-            SessionService.SendLogError(strError: $"{nameof(UserOrdersModal)}.{nameof(OnInitializedAsync)} -> throw an unexpected exception.", except: ex, strFunc: nameof(OnInitializedAsync));
+            SessionService.SendLogError(message: $"{nameof(UserOrdersModal)}.{nameof(OnInitializedAsync)} -> throw an unexpected exception.", ex: ex, callerMemberName: nameof(OnInitializedAsync));
             throw;
         }
     }
@@ -114,7 +114,7 @@ public partial class UserOrdersModal : ComponentBase, IAsyncDisposable
         }
         catch (Exception ex)
         {
-            SessionService.SendLogError(strError: $"{nameof(UserOrdersModal)}.{nameof(OnModalOrderDetailsShow)} -> throw an unexpected exception.", except: ex, strFunc: nameof(OnModalOrderDetailsShow));
+            SessionService.SendLogError(message: $"{nameof(UserOrdersModal)}.{nameof(OnModalOrderDetailsShow)} -> throw an unexpected exception.", ex: ex, callerMemberName: nameof(OnModalOrderDetailsShow));
             throw;
         }
     }
@@ -137,7 +137,7 @@ public partial class UserOrdersModal : ComponentBase, IAsyncDisposable
         }
         catch (Exception ex)
         {
-            SessionService.SendLogError(strError: $"{nameof(UserOrdersModal)}.{nameof(OnModalOrderDetailsClose)} -> throw an unexpected exception.", except: ex, strFunc: nameof(OnModalOrderDetailsClose));
+            SessionService.SendLogError(message: $"{nameof(UserOrdersModal)}.{nameof(OnModalOrderDetailsClose)} -> throw an unexpected exception.", ex: ex, callerMemberName: nameof(OnModalOrderDetailsClose));
             throw;
         }
     }
@@ -183,7 +183,7 @@ public partial class UserOrdersModal : ComponentBase, IAsyncDisposable
         }
         catch (Exception ex)
         {
-            SessionService.SendLogError(strError: $"{nameof(UserOrdersModal)}.{nameof(RestoreOrder)}_1 -> throw an unexpected exception.", except: ex, strFunc: nameof(RestoreOrder));
+            SessionService.SendLogError(message: $"{nameof(UserOrdersModal)}.{nameof(RestoreOrder)}_1 -> throw an unexpected exception.", ex: ex, callerMemberName: nameof(RestoreOrder));
             
             IsModalErrorActive = true;
             // A history entry is pushed for the error dialog so that OnModalErrorMessageHide can
@@ -204,7 +204,7 @@ public partial class UserOrdersModal : ComponentBase, IAsyncDisposable
                 {
                     if (backupOrderUid != null)
                     {
-                        var tempOrder = await SessionService.orderApiService.GetOrderAsync(backupShopNumber, backupOrderUid.Value);
+                        var tempOrder = await SessionService.orderApiService.GetOrderAsync(backupShopNumber, backupOrderUid.Value, null);
 
                         // The previous shop is reinitialised only when the session shop differs
                         // from the restored order's shop.

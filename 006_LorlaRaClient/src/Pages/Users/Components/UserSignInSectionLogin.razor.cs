@@ -879,7 +879,7 @@ public class UserSignInSectionLogin : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<RadzenCustomValidator>(34);
-        builder.AddComponentParameter(35, "Validator", (Func<bool>)(() => StringExtension.IsValidEmail(loginModel.EmailAdres)));
+        builder.AddComponentParameter(35, "Validator", (Func<bool>)(() => StringValidationExtension.IsValidEmail(loginModel.EmailAdres)));
         builder.AddComponentParameter(36, "Component", "Login_TextBoxEmail");
         builder.AddComponentParameter(37, "Text", Lng.App.Validations.IncorrectEmail);
         // The format message is hidden while the field is empty, so the required message is the
@@ -1107,7 +1107,7 @@ public class UserSignInSectionLogin : ComponentBase
         if (!string.IsNullOrEmpty(forgotPasswordModel.Email))
         {
             builder.OpenComponent<RadzenCustomValidator>(178);
-            builder.AddComponentParameter(179, "Validator", (Func<bool>)(() => StringExtension.IsValidEmail(forgotPasswordModel.Email)));
+            builder.AddComponentParameter(179, "Validator", (Func<bool>)(() => StringValidationExtension.IsValidEmail(forgotPasswordModel.Email)));
             builder.AddComponentParameter(180, "Component", "EmailField");
             builder.AddComponentParameter(181, "Text", Lng.App.Validations.IncorrectEmail);
             builder.CloseComponent();
