@@ -9,43 +9,53 @@ using Android.Runtime;
 using CommunityToolkit.Maui.Views;
 using Microsoft.AspNetCore.Components.WebView.Maui;
 using Microsoft.Maui.Dispatching;
-using Host;
 using MpkMauiApp;
 
-using var stop = System.Runtime.InteropServices.PosixSignalRegistration.Create(System.Runtime.InteropServices.PosixSignal.SIGTERM, _ => Environment.Exit(0));
-var port = int.Parse(Environment.GetEnvironmentVariable("LORLARA_PORT") ?? "5080");
-var link = args.FirstOrDefault(a => a.Contains("://"));
+namespace Host;
 
-DispatcherProvider.SetCurrent(new HostDispatcherProvider());
-Android.App.DeviceStandIn.Install();
-
-// Android creates the application object, then the launcher activity with its intent.
-var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-application.OnCreate();
-var app = (Application)application.Application;
-var context = new MauiContext(new HostServices(application.Services));
-var window = (Window)((IApplication)app).CreateWindow(new ActivationState(context));
-var handler = new HostWindowHandler();
-handler.SetMauiContext(context);
-window.Handler = handler;
-PopupExtensions.Presenter = HostDialogs.ShowPopupAsync;
-
-var activity = new MainActivity { Intent = link is null ? new Intent("android.intent.action.MAIN", null) : new Intent(Intent.ActionView, Android.Net.Uri.Parse(link)) };
-activity.PerformCreate(null);
-activity.PerformResume();
-
-var mainPage = (Page)((NavigationPage)window.Page!).RootPage;
-var webView = mainPage.FindByName<BlazorWebView>("WebView");
-var cropper = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "006_LorlaRaClient", "node_modules", "cropperjs", "dist");
-var url = await BlazorWebViewHost.StartAsync(webView, application.Services, AppContext.BaseDirectory, port,
-    new Dictionary<string, string> { ["/lib/cropperjs"] = Path.GetFullPath(cropper) });
-Console.WriteLine($"The app runs: open {url} in Chromium.");
-
-while (Console.ReadLine() is string line)
+public static class AndroidHost
 {
-    if (line.Trim() == "resume")
+    public static async Task Main(string[] args)
+    {
+        using var stop = System.Runtime.InteropServices.PosixSignalRegistration.Create(System.Runtime.InteropServices.PosixSignal.SIGTERM, _ => Environment.Exit(0));
+        var (url, activity) = await StartAsync(args.FirstOrDefault(a => a.Contains("://")), int.Parse(Environment.GetEnvironmentVariable("LORLARA_PORT") ?? "5080"));
+        Console.WriteLine($"The app runs: open {url} in Chromium.");
+        while (Console.ReadLine() is string line)
+        {
+            if (line.Trim() == "resume")
+                activity.PerformResume();
+            else if (line.StartsWith("link "))
+                activity.PerformNewIntent(new Intent(Intent.ActionView, Android.Net.Uri.Parse(line[5..].Trim())));
+        }
+        await Task.Delay(Timeout.Infinite);
+    }
+
+    /// <summary>Starts the app as Android does (with an app link as the launch intent's data, if any) and its web view on the port.</summary>
+    public static async Task<(Uri Url, MainActivity Activity)> StartAsync(string? link, int port)
+    {
+        DispatcherProvider.SetCurrent(new HostDispatcherProvider());
+        Android.App.DeviceStandIn.Install();
+
+        // Android creates the application object, then the launcher activity with its intent.
+        var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+        application.OnCreate();
+        var app = (Application)application.Application;
+        var context = new MauiContext(new HostServices(application.Services));
+        var window = (Window)((IApplication)app).CreateWindow(new ActivationState(context));
+        var handler = new HostWindowHandler();
+        handler.SetMauiContext(context);
+        window.Handler = handler;
+        PopupExtensions.Presenter = HostDialogs.ShowPopupAsync;
+
+        var activity = new MainActivity { Intent = new Intent(link is null ? "android.intent.action.MAIN" : Intent.ActionView, link is null ? null : Android.Net.Uri.Parse(link)) };
+        activity.PerformCreate(null);
         activity.PerformResume();
-    else if (line.StartsWith("link "))
-        activity.PerformNewIntent(new Intent(Intent.ActionView, Android.Net.Uri.Parse(line[5..].Trim())));
+
+        var mainPage = (Page)((NavigationPage)window.Page!).RootPage;
+        var webView = mainPage.FindByName<BlazorWebView>("WebView");
+        var repository = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", ".."));
+        var url = await BlazorWebViewHost.StartAsync(webView, application.Services, AppContext.BaseDirectory, port,
+            new Dictionary<string, string> { ["/lib/cropperjs"] = Path.Combine(repository, "006_LorlaRaClient", "node_modules", "cropperjs", "dist") });
+        return (url, activity);
+    }
 }
-await Task.Delay(Timeout.Infinite);

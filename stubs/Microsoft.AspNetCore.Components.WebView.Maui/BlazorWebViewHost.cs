@@ -49,7 +49,8 @@ public static class BlazorWebViewHost
 
         app.UseWebSockets();
         foreach (var (path, folder) in extraFolders ?? new Dictionary<string, string>())
-            app.UseStaticFiles(new StaticFileOptions { RequestPath = path, FileProvider = new PhysicalFileProvider(folder) });
+            if (Directory.Exists(folder))
+                app.UseStaticFiles(new StaticFileOptions { RequestPath = path, FileProvider = new PhysicalFileProvider(folder) });
         app.Run(async context =>
         {
             if (context.Request.Path == "/_webview" && context.WebSockets.IsWebSocketRequest)

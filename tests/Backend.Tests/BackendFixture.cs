@@ -1,7 +1,8 @@
 using System.Diagnostics;
 using System.Net.Sockets;
-using Backend;
-using DorroLor.Communication;
+using System.Reflection;
+using Android.App;
+using LorlaRa.Client.Services.Api;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
@@ -11,18 +12,23 @@ using Xunit;
 namespace Backend.Tests;
 
 /// <summary>
-/// The server stand-in, started in this process on a free loopback port, with Azurite beside it:
-/// the start script and CI start Azurite; when they have not, it is started here from the npm
-/// install in stubs/Backend.
+/// The server replacement, started in this process on a free loopback port with Azurite beside it
+/// (the start script and CI start Azurite; when they have not, it is started here from the npm
+/// install in stubs/Backend), and the app's own services, joined by the app's AppTuning and
+/// pointed at it through MpkClient.HttpClientServer.
 /// </summary>
 public sealed class BackendFixture : IAsyncLifetime
 {
     private WebApplication app;
+    private ServiceProvider services;
     private Process azurite;
-    private string azuriteFolder;
+    private readonly List<string> folders = new();
 
     public string Url { get; private set; }
     public BackendState State => app.Services.GetRequiredService<BackendState>();
+
+    /// <summary>One of the app's services, as AppTuning registers it.</summary>
+    public T Api<T>() where T : notnull => services.GetRequiredService<T>();
 
     public async Task InitializeAsync()
     {
@@ -30,31 +36,33 @@ public sealed class BackendFixture : IAsyncLifetime
         app = BackendHost.Build(["--urls", "http://127.0.0.1:0"]);
         await app.StartAsync();
         Url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First() + "/";
+
+        Environment.SetEnvironmentVariable("LORLARA_DATA", TempFolder("device"));
+        DeviceStandIn.Install();
+        MpkClient.HttpClientServer = Url;
+        var collection = new ServiceCollection();
+        typeof(MpkClient).Assembly.GetType("LorlaRa.Client.AppTuning")!
+            .GetMethod("ConfigureService", BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, [collection]);
+        services = collection.BuildServiceProvider();
     }
 
     public async Task DisposeAsync()
     {
+        await services.DisposeAsync();
         await app.StopAsync();
-        if (azurite == null) return;
-        azurite.Kill(entireProcessTree: true);
-        await azurite.WaitForExitAsync();
-        Directory.Delete(azuriteFolder, recursive: true);
+        if (azurite != null)
+        {
+            azurite.Kill(entireProcessTree: true);
+            await azurite.WaitForExitAsync();
+        }
+        foreach (var folder in folders) Directory.Delete(folder, recursive: true);
     }
 
-    /// <summary>
-    /// A client that speaks the app's wire form, as MpkClient sets it up.
-    /// </summary>
-    public Client NewClient() => new(Url);
-
-    public sealed class Client : BaseAlvarixClient
+    private string TempFolder(string name)
     {
-        public Client(string url) : base(new HttpClient { BaseAddress = new Uri(url) }, "<client-key>", 3)
-        {
-            HttpClient.BaseAddress = new Uri(HttpClient.BaseAddress!, "/api/");
-            SetAuthorizationRoute("hub/authorize/v2/create");
-        }
-
-        public override void Log(string message) { }
+        var folder = Directory.CreateTempSubdirectory(name).FullName;
+        folders.Add(folder);
+        return folder;
     }
 
     private async Task StartAzuriteIfMissing()
@@ -64,8 +72,7 @@ public sealed class BackendFixture : IAsyncLifetime
         while (root != null && !File.Exists(Path.Combine(root, "Program.slnx"))) root = Path.GetDirectoryName(root);
         var azuriteBlob = Path.Combine(root ?? ".", "stubs", "Backend", "node_modules", ".bin", "azurite-blob");
         if (!File.Exists(azuriteBlob)) return;
-        azuriteFolder = Directory.CreateTempSubdirectory("azurite").FullName;
-        azurite = Process.Start(new ProcessStartInfo(azuriteBlob, ["--silent", "--location", azuriteFolder, "--blobHost", "127.0.0.1", "--blobPort", "10000", "--skipApiVersionCheck"])
+        azurite = Process.Start(new ProcessStartInfo(azuriteBlob, ["--silent", "--location", TempFolder("azurite"), "--blobHost", "127.0.0.1", "--blobPort", "10000", "--skipApiVersionCheck"])
             { RedirectStandardOutput = true });
         for (var i = 0; i < 100 && !await IsListening(10000); i++) await Task.Delay(100);
     }

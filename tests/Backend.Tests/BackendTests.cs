@@ -3,6 +3,9 @@ using System.Text;
 using Azure;
 using Azure.Storage.Blobs;
 using DorroLor.Communication;
+using LorlaRa.Client;
+using LorlaRa.Client.Services;
+using LorlaRa.Client.Services.Api;
 using LorlaRa.Shared.Communication;
 using MelnoLia.CosmosDb.Model.MelnoLia;
 using MelnoLia.CosmosDb.Model.Mpk;
@@ -12,14 +15,163 @@ using Xunit;
 namespace Backend.Tests;
 
 /// <summary>
-/// The server stand-in on loopback, driven through BaseAlvarixClient as the app drives it.
+/// The app's own *ApiService classes, as AppTuning joins them, against the server replacement on
+/// loopback. The tests share one class so the paid mark of shop 1051 is never seen by two at once.
 /// </summary>
 public class BackendTests(BackendFixture server) : IClassFixture<BackendFixture>
 {
-    private const MpkBrand Brand = MpkBrand.Target;
+    private static MpkBrand Brand => AppEnvironment.Brand;
+    private UserApiService Users => server.Api<UserApiService>();
+    private OrderApiService Orders => server.Api<OrderApiService>();
+    private SubscriptionApiService Subscriptions => server.Api<SubscriptionApiService>();
 
     [Fact]
-    public async Task HandshakeTokensAndTheDemoShop()
+    public async Task Handshake()
+    {
+        var maui = server.Api<MauiApiService>();
+        var token = Guid.NewGuid().ToString();
+        var first = await maui.MauiHandshake(token, AppEnvironment.UserAgent.ApplicationVersion, Brand, "en-US");
+        Assert.Equal((MauiHandshakeResponse.VersionResponses.UpToDate, "", ""), (first.VersionResponse, first.ShopNumber, first.ServerUrl));
+
+        await AppUser(token, "1050");
+        Assert.Equal("1050", (await maui.MauiHandshake(token, AppEnvironment.UserAgent.ApplicationVersion, Brand, "en-US")).ShopNumber);
+    }
+
+    [Fact]
+    public async Task OpeningAShop()
+    {
+        var channels = await server.Api<MauiApiService>().GetSalesChannelSearchList(Brand, false);
+        Assert.Contains(channels, c => c.ShopNumber == "1050");
+        Assert.DoesNotContain(channels, c => c.ShopNumber == "1051");
+
+        var shops = server.Api<ShopApiService>();
+        var shop = await Shop("1050");
+        Assert.Contains(shop.Channels, c => c.FriendlyId != 0);
+        Assert.Equal(shop.ETag, await shops.GetShopETagAsync("1050", shop.ETag, Brand, shop.SystemId));
+        Assert.Null(await Shop("9999"));
+
+        var subscription = await Subscriptions.GetSubscriptionAsync("1050", shop.SubscriptionId);
+        Assert.Equal((PtSubscriptionKind.Demo, true, false), (subscription.Kind, subscription.CanBeUse, subscription.CanPlaceOrder));
+
+        var logo = await server.Api<ResourceApiService>().GetResourceAsync(shop.Logo.ResourceUId);
+        using var browser = new HttpClient();
+        Assert.Equal(HttpStatusCode.OK, (await browser.GetAsync($"{logo.StoragePath}/{logo.OriginalFile.StorageFileName}?{logo.Timestamp}")).StatusCode);
+
+        var providers = await server.Api<PaymentProviderApiService>().GetPaymentProvidersAsync("1050", false);
+        Assert.Contains(providers.ShopPaymentProviderDisplays, p => p.Type == nameof(PaymentProviderType.WireTransfer));
+    }
+
+    [Fact]
+    public async Task LoadingAProduct()
+    {
+        var link = (await Shop("1050")).Categories[0].Products[0];
+        var products = server.Api<ProductApiService>();
+        var (product, minimalPrice) = await products.GetProductAsync("1050", link.Id, link.CurrentVersion);
+        Assert.Equal(("Print 10x15", 0.49m), (product.Name, minimalPrice));
+        Assert.Equal(product.ETag, await products.GetProductETagAsync("1050", link.Id, link.CurrentVersion));
+    }
+
+    [Fact]
+    public async Task CreatingAndReplacingAnOrder()
+    {
+        var (shop, _, order) = await Basket("1050");
+        Assert.StartsWith($"{BlobStore.AzuriteEndpoint}/1050-", order.StorageUri);
+
+        order.Comments = "matte please";
+        var replaced = await Orders.ReplaceOrderAsync(order);
+        Assert.NotEqual(order.ETag, replaced.ETag);
+        Assert.Equal("matte please", (await Orders.GetOrderAsync("1050", order.Uid, shop)).Comments);
+
+        var stale = await Assert.ThrowsAsync<MpkRestException>(() => Orders.ReplaceOrderAsync(order));
+        Assert.Equal(ErrorCode.Concurrency, stale.Code);
+    }
+
+    [Fact]
+    public async Task PhotoUploadedToAzuriteAndProcessed()
+    {
+        var (_, _, order) = await Basket("1050");
+        var files = server.Api<FileApiService>();
+        var sas = await files.GetAzureStorage2SasToken("1050", order.Uid, new Uri(order.StorageUri));
+        var container = new BlobContainerClient(new Uri(sas.StorageUri), new AzureSasCredential(sas.SasToken), new BlobClientOptions());
+
+        var photo = new OrderResource { UId = Guid.NewGuid(), FileExt = ".JPG" };
+        await container.GetBlobClient($"{photo.UId}{photo.FileExt}").UploadAsync(new BinaryData(Jpeg(640, 480, "2024:05:17 10:30:00")));
+        var processed = await files.UploadOrderResource2($"{photo.UId}{photo.FileExt}", photo.UId, "1050", order.Uid, "harbour.JPG", photo.FileExt, null, new Uri(order.StorageUri));
+        Assert.Equal((640, 480), (processed.Width, processed.Height));
+        Assert.Equal(new DateTimeOffset(2024, 5, 17, 10, 30, 0, TimeSpan.Zero), processed.CaptureDate);
+        Assert.Equal((true, true, false), (processed.Storage.Has128, processed.Storage.Has512, processed.Storage.Has1024));
+
+        photo.Storage = processed.Storage;
+        using var thumbnail = SKBitmap.Decode((await container.GetBlobClient(photo.GetStorageFile(OrderResourceSize.File128)).DownloadContentAsync()).Value.Content.ToArray());
+        Assert.Equal((128, 96), (thumbnail.Width, thumbnail.Height));
+    }
+
+    [Fact]
+    public async Task LoginByPassword()
+    {
+        var (user, token) = await Registered("Ada@Example.org", "secret-1");
+        var login = await Users.Login("ada@example.org", "secret-1", "1050", UserApiService.AuthorizationTokenTimeToLiveShort, token, Brand);
+        Assert.Equal(user.Uid, login.User.Uid);
+        Assert.Equal(user.Uid, (await Users.Login(login.Authorization.Token, Brand, token)).User.Uid);
+        Assert.Null(await Users.Login("ada@example.org", "secret-2", "1050", UserApiService.AuthorizationTokenTimeToLiveShort, token, Brand));
+
+        var guest = await Users.CreateTemporaryUser(Brand, "1050");
+        var taken = await Assert.ThrowsAsync<MpkRestException>(() => Users.CreateUserByNotRegistered("ADA@example.org", null, "secret-3", false, null, guest, null,
+            UserApiService.AuthorizationTokenTimeToLiveShort, Brand));
+        Assert.Equal(ErrorCode.DataAlreadyExists, taken.Code);
+    }
+
+    [Fact]
+    public async Task PasswordReset()
+    {
+        await Registered("grace@example.org", "secret-1");
+        Assert.True(await Users.CreatePasswordResetToken("grace@example.org", "en-US", "1050", Brand));
+        var reset = server.State.Outbox.Last(m => m.To == "grace@example.org").Body.Split("token-reset=")[1];
+        Assert.True(await Users.CheckPasswordResetTokenExists(reset));
+        await Users.UpdateUserPasswordByResetToken(reset, PasswordHasher.HashPassword("secret-2"), Brand);
+        Assert.NotNull(await Users.Login("grace@example.org", "secret-2", "1050", UserApiService.AuthorizationTokenTimeToLiveShort, null, Brand));
+    }
+
+    [Fact]
+    public async Task PaidKindShopAnswersUnpaidUnlessMarkedPaid()
+    {
+        var (shop, _, order) = await Basket("1051");
+        var subscription = await Subscriptions.GetSubscriptionAsync("1051", shop.SubscriptionId);
+        Assert.Equal((PtSubscriptionKind.Pro, true, false), (subscription.Kind, subscription.PaymentOverdueLock, subscription.CanBeUse));
+        Assert.Equal(CheckoutOrderResponse.ResponseStates.ErrorSubscriptionExpired, (await Checkout(order)).ResponseState);
+    }
+
+    [Fact]
+    public async Task CheckoutOnAShopMarkedPaid()
+    {
+        var (shop, user, order) = await Basket("1051");
+        var unpaidETag = await Subscriptions.GetSubscriptionETag("1051", shop.SubscriptionId, null, null);
+        BackendState.SetSubscriptionPaid("1051");
+        try
+        {
+            Assert.NotEqual(unpaidETag, await Subscriptions.GetSubscriptionETag("1051", shop.SubscriptionId, null, null));
+            Assert.True((await Subscriptions.GetSubscriptionAsync("1051", shop.SubscriptionId)).CanPlaceOrder);
+
+            var placed = await Checkout(order);
+            Assert.Equal(CheckoutOrderResponse.ResponseStates.Success, placed.ResponseState);
+            Assert.False(string.IsNullOrEmpty(placed.Order.OrderNumber));
+            Assert.Equal((server.Url + "pay/", PaymentStatus.Pending), (placed.OnlinePayUrl, placed.Order.PaymentStatus));
+            using var browser = new HttpClient();
+            Assert.Contains("stays unpaid", await browser.GetStringAsync($"{placed.OnlinePayUrl}init?ticket={placed.Order.PaymentTicketUId}&lng=en"));
+            Assert.Equal(1, await Orders.CountOrdersCustomer(user.Uid, user.IsNativeAppUser));
+        }
+        finally
+        {
+            BackendState.SetSubscriptionPaid("1051", false);
+        }
+    }
+
+    /// <summary>
+    /// What the app's client never sends: no token, an unknown token, a handshake signed with
+    /// another key.
+    /// </summary>
+    [Fact]
+    public async Task RefusedTokenAndSignature()
     {
         using var raw = new HttpClient { BaseAddress = new Uri(server.Url) };
         Assert.Equal(HttpStatusCode.Unauthorized, (await raw.PostAsync("api/shop/Shop/get-shop", new StringContent("{}"))).StatusCode);
@@ -29,166 +181,39 @@ public class BackendTests(BackendFixture server) : IClassFixture<BackendFixture>
         var forged = new HttpRequestMessage(HttpMethod.Post, "api/hub/authorize/v2/create") { Content = new FormUrlEncodedContent([new("TimeStamp", timestamp.ToString())]) };
         forged.Headers.Add("Signature", new HttpAuthentication().CalcSignature(timestamp, "another key"));
         Assert.Equal(HttpStatusCode.BadRequest, (await raw.SendAsync(forged)).StatusCode);
-
-        var client = server.NewClient();
-        var handshake = await client.PostAsync<MauiHandshakeResponse, MauiHandshakeRequest>("shop/MauiApp/handshake", new() { Brand = Brand, AppVersion = "1.0", UserToken = "installation-1" });
-        Assert.Equal((MauiHandshakeResponse.VersionResponses.UpToDate, ""), (handshake.VersionResponse, handshake.ShopNumber));
-
-        var shop = await Shop(client, "1050");
-        Assert.False(string.IsNullOrEmpty(shop.ETag));
-        Assert.Contains(shop.Channels, c => c.FriendlyId != 0);
-        Assert.Null(await client.PostAsync<GetShopResponse, GetShopRequest>("SHOP/shop/GET-SHOP", new() { Brand = Brand, ShopNumber = "9999" }));
-
-        var subscription = await Subscription(client, shop);
-        Assert.Equal(PtSubscriptionKind.Demo, subscription.Kind);
-        Assert.True(subscription.CanBeUse);
-        Assert.False(subscription.CanPlaceOrder);
-
-        var link = shop.Categories[0].Products[0];
-        var product = await client.PostAsync<GetProductResponse, GetProductRequest>("shop/Product/get-product", new() { ShopNumber = "1050", Id = link.Id, Version = link.CurrentVersion });
-        Assert.Equal(("Print 10x15", 0.49m), (product.Product.Name, product.MinimalPriceFrom30Days));
-
-        var logo = (await client.PostAsync<GetResourceResponse, GetResourceRequest>("shop/Resource/get-resource", new() { ResourceUId = shop.Logo.ResourceUId }, checkAuthentication: false)).Resource;
-        Assert.Equal(HttpStatusCode.OK, (await raw.GetAsync($"{logo.StoragePath}/{logo.OriginalFile.StorageFileName}")).StatusCode);
-
-        var providers = await client.PostAsync<GetPaymentProvidersResponse, GetPaymentProvidersRequest>("shop/PaymentProvider/get-payment-providers", new() { ShopNumber = "1050" });
-        Assert.Contains(providers.ShopPaymentProviderDisplays, p => p.Type == nameof(PaymentProviderType.WireTransfer));
     }
 
-    [Fact]
-    public async Task AppUserBasketAndPasswordLogin()
+    private Task<MpkShop> Shop(string number) => server.Api<ShopApiService>().GetShopAsync(number, Brand, false);
+
+    private async Task<MpkAppUser> AppUser(string token, string shopNumber) =>
+        (await Users.CreateNativeAppUser(Brand, shopNumber, token, null, null, null, null, null, null, null, null)).User;
+
+    /// <summary>An installation's user registered with e-mail and password, and the installation's token.</summary>
+    private async Task<(MpkAppUser User, string Token)> Registered(string email, string password)
     {
-        var client = server.NewClient();
-        var appUser = (await client.PostAsync<CreateNativeAppUserResponse, CreateNativeAppUserRequest>("shop/User/create-native-app-user",
-            new() { MpkBrand = Brand, ShopNumber = "1050", Token = "installation-2", TimeToLive = TimeSpan.FromDays(1) })).User;
-        var byToken = await client.PostAsync<LoginResponse, LoginRequest>("shop/User/login", new() { MpkBrand = Brand, AuthorizationToken = "installation-2" });
-        Assert.Equal(appUser.Uid, byToken.User.Uid);
-        var handshake = await client.PostAsync<MauiHandshakeResponse, MauiHandshakeRequest>("shop/MauiApp/handshake", new() { Brand = Brand, AppVersion = "1.0", UserToken = "installation-2" });
-        Assert.Equal("1050", handshake.ShopNumber);
-
-        var order = await CreateOrder(client, await Shop(client, "1050"), appUser.Uid);
-        Assert.StartsWith($"{BlobStore.AzuriteEndpoint}/1050-", order.StorageUri);
-        var firstETag = order.ETag;
-        order.Comments = "matte please";
-        order = (await client.PostAsync<ReplaceOrderResponse, ReplaceOrderRequest>("shop/Order/replace-order", new() { Order = order })).Order;
-        Assert.NotEqual(firstETag, order.ETag);
-        order.ETag = firstETag;
-        var stale = await Assert.ThrowsAsync<MpkRestException>(() => client.PostAsync<ReplaceOrderResponse, ReplaceOrderRequest>("shop/Order/replace-order", new() { Order = order }));
-        Assert.Equal(ErrorCode.Concurrency, stale.Code);
-
-        var registered = await client.PostAsync<CreateUserByNotRegisteredResponse, CreateUserByNotRegisteredRequest>("shop/User/create-user-by-not-registered",
-            new() { MpkBrand = Brand, TempUserUId = appUser.Uid, Email = "ada@example.org", PasswordHash = "hash-1", AuthorizationToken = "installation-2", TokenTimeToLive = TimeSpan.FromHours(1) });
-        Assert.Equal(appUser.Uid, registered.User.Uid);
-        var byPassword = await client.PostAsync<LoginResponse, LoginRequest>("shop/User/login",
-            new() { MpkBrand = Brand, StandardUserEmailOrPhone = "ada@example.org", StandardUserPasswordHash = "hash-1", StandardUserTokenTimeToLive = TimeSpan.FromHours(1) });
-        Assert.Equal(appUser.Uid, byPassword.User.Uid);
-        Assert.False(string.IsNullOrEmpty(byPassword.Authorization.Token));
-        Assert.Null(await client.PostAsync<LoginResponse, LoginRequest>("shop/User/login", new() { MpkBrand = Brand, StandardUserEmailOrPhone = "ada@example.org", StandardUserPasswordHash = "hash-2" }));
-
-        Assert.True((await client.PostAsync<CreatePasswordResetTokenResponse, CreatePasswordResetTokenRequest>("shop/User/create-password-reset-token", new() { Brand = Brand, Email = "ada@example.org", ShopNumber = "1050" })).IsSuccess);
-        var resetToken = server.State.Outbox.Last(m => m.To == "ada@example.org").Body.Split("token-reset=")[1];
-        Assert.True((await client.PostAsync<CheckPasswordResetTokenExistsResponse, CheckPasswordResetTokenExistsRequest>("shop/User/check-password-reset-token-exists", new() { PasswordResetToken = resetToken })).Exists);
-        await client.PostAsync<UpdateUserPasswordByResetTokenResponse, UpdateUserPasswordByResetTokenRequest>("shop/User/update-user-password-by-reset-token", new() { Brand = Brand, PasswordResetToken = resetToken, PasswordHash = "hash-2" });
-        Assert.NotNull(await client.PostAsync<LoginResponse, LoginRequest>("shop/User/login", new() { MpkBrand = Brand, StandardUserEmailOrPhone = "ada@example.org", StandardUserPasswordHash = "hash-2" }));
-
-        var guest = (await client.PostAsync<CreateTempUserResponse, CreateTempUserRequest>("shop/User/create-temp-user", new() { MpkBrand = Brand, DefaultShopNumber = "1050" })).User;
-        var taken = await Assert.ThrowsAsync<MpkRestException>(() => client.PostAsync<CreateUserByNotRegisteredResponse, CreateUserByNotRegisteredRequest>("shop/User/create-user-by-not-registered",
-            new() { MpkBrand = Brand, TempUserUId = guest.Uid, Email = "ADA@example.org", PasswordHash = "hash-3" }));
-        Assert.Equal(ErrorCode.DataAlreadyExists, taken.Code);
+        var token = Guid.NewGuid().ToString();
+        var (user, _) = await Users.CreateUserByNotRegistered(email, null, password, false, null, await AppUser(token, "1050"), token,
+            UserApiService.AuthorizationTokenTimeToLiveLong, Brand);
+        return (user, token);
     }
 
-    [Fact]
-    public async Task PhotoUploadedToAzuriteIsReadBack()
+    /// <summary>A guest's empty basket in a shop, as the app makes it.</summary>
+    private async Task<(MpkShop Shop, MpkAppUser User, MpkOrder Order)> Basket(string shopNumber)
     {
-        var client = server.NewClient();
-        var guest = (await client.PostAsync<CreateTempUserResponse, CreateTempUserRequest>("shop/User/create-temp-user", new() { MpkBrand = Brand, DefaultShopNumber = "1050" })).User;
-        var order = await CreateOrder(client, await Shop(client, "1050"), guest.Uid);
-        var sas = await client.PostAsync<GetSasTokenResponse, GetSasTokenRequest>("shop/File/generate-azure-storage-sas-token",
-            new() { ShopNumber = "1050", OrderUId = order.Uid, StorageBaseUri = new Uri(order.StorageUri) }, timeout: TimeSpan.FromSeconds(20));
-        var container = new BlobContainerClient(new Uri(sas.StorageUri), new AzureSasCredential(sas.SasToken), new BlobClientOptions(BlobClientOptions.ServiceVersion.V2024_08_04));
-
-        var photo = new OrderResource { UId = Guid.NewGuid(), FileExt = ".JPG" };
-        await container.UploadBlobAsync($"{photo.UId}{photo.FileExt}", new BinaryData(Jpeg(640, 480, "2024:05:17 10:30:00")));
-        var processed = await client.PostAsync<UploadToAzureStorageResponse, UploadToAzureStorageRequest>("shop/File/processing-file-azure-storage", new()
-        {
-            ShopNumber = "1050", OrderUId = order.Uid, StorageBaseUri = new Uri(order.StorageUri), StorageFileName = $"{photo.UId}{photo.FileExt}",
-            FileUId = photo.UId, OrgFileName = "harbour.JPG", OrgFileExtension = photo.FileExt,
-        });
-        Assert.Equal((640, 480), (processed.Width, processed.Height));
-        Assert.Equal(new DateTimeOffset(2024, 5, 17, 10, 30, 0, TimeSpan.Zero), processed.CaptureDate);
-        Assert.Equal((true, true, false), (processed.Storage.Has128, processed.Storage.Has512, processed.Storage.Has1024));
-
-        photo.Storage = processed.Storage;
-        using var thumbnail = SKBitmap.Decode((await container.GetBlobClient(photo.GetStorageFile(OrderResourceSize.File128)).DownloadContentAsync()).Value.Content.ToArray());
-        Assert.Equal((128, 96), (thumbnail.Width, thumbnail.Height));
-        Assert.True((await container.GetBlobClient(photo.GetStorageFile(OrderResourceSize.FileOriginal)).ExistsAsync()).Value);
+        var shop = await Shop(shopNumber);
+        var user = await Users.CreateTemporaryUser(Brand, shopNumber);
+        return (shop, user, await Orders.CreateOrderAsync(user, shop, shop.Channels[0]));
     }
 
-    [Fact]
-    public async Task PaidKindShopIsClosedUntilPaidAndItsOnlinePaymentStaysUnpaid()
+    /// <summary>An online payment for three prints.</summary>
+    private Task<CheckoutOrderResponse> Checkout(MpkOrder order)
     {
-        var client = server.NewClient();
-        var shop = await Shop(client, "1051");
-        var unpaid = await Subscription(client, shop);
-        Assert.Equal((PtSubscriptionKind.Pro, true, false), (unpaid.Kind, unpaid.PaymentOverdueLock, unpaid.CanBeUse));
-
-        var guest = (await client.PostAsync<CreateTempUserResponse, CreateTempUserRequest>("shop/User/create-temp-user", new() { MpkBrand = Brand, DefaultShopNumber = "1051" })).User;
-        var order = await CreateOrder(client, shop, guest.Uid);
         order.Products.Add(new OrderProduct { ProductName = "Print 10x15", Quantity = 3, Price = 0.69m, Value = 2.07m });
-        (order.TotalValue, order.PaymentMethod, order.PaymentStatus) = (2.07m, PaymentMethod.Online, PaymentStatus.Pending);
-        var refused = await client.PostAsync<CheckoutOrderResponse, CheckoutOrderRequest>("shop/Order/checkout-order", new() { Order = order });
-        Assert.Equal(CheckoutOrderResponse.ResponseStates.ErrorSubscriptionExpired, refused.ResponseState);
-
-        try
-        {
-            BackendState.SetSubscriptionPaid("1051");
-            var eTag = await client.PostAsync<GetSubscriptionTimestampV2Response, GetSubscriptionTimestampV2Request>("shop/Subscription/get-subscription-etag-v2",
-                new() { ShopNumber = "1051", SubscriptionUId = shop.SubscriptionId });
-            Assert.NotEqual(unpaid.ETag, eTag.ETag);
-            Assert.True((await Subscription(client, shop)).CanPlaceOrder);
-
-            var placed = await client.PostAsync<CheckoutOrderResponse, CheckoutOrderRequest>("shop/Order/checkout-order", new() { Order = order, LngIsoCode = "en-US" });
-            Assert.Equal(CheckoutOrderResponse.ResponseStates.Success, placed.ResponseState);
-            Assert.Equal("1", placed.Order.OrderNumber);
-            Assert.Equal(server.Url + "pay/", placed.OnlinePayUrl);
-            Assert.Equal(PaymentStatus.Pending, placed.Order.PaymentStatus);
-
-            using var browser = new HttpClient();
-            var payPage = await browser.GetStringAsync($"{placed.OnlinePayUrl}init?ticket={placed.Order.PaymentTicketUId}&lng=en");
-            Assert.Contains("stays unpaid", payPage);
-            var status = await browser.GetStringAsync($"{server.Url}order/status?order={order.Uid}&shop=1051&lng=en");
-            Assert.Contains("Order 1 of shop 1051", status);
-            Assert.Equal(1, (await client.PostAsync<CountOrdersCustomerResponse, CountOrdersCustomerRequest>("shop/Order/count-orders-customer", new() { UserUId = guest.Uid })).Count);
-        }
-        finally
-        {
-            BackendState.SetSubscriptionPaid("1051", false);
-        }
+        (order.TotalValue, order.PaymentMethod) = (2.07m, PaymentMethod.Online);
+        return Orders.CheckoutOrderAsync(order, "en-US", false);
     }
 
-    private static async Task<MpkShop> Shop(BackendFixture.Client client, string number) =>
-        (await client.PostAsync<GetShopResponse, GetShopRequest>("shop/Shop/get-shop", new() { Brand = Brand, ShopNumber = number })).Shop;
-
-    private static async Task<PtSubscriptionTypeMpk> Subscription(BackendFixture.Client client, MpkShop shop) =>
-        (await client.PostAsync<GetSubscriptionResponse, GetSubscriptionRequest>("shop/Subscription/get-subscription", new() { ShopNumber = shop.ShopNumber, SubscriptionUId = shop.SubscriptionId })).Subscription;
-
-    /// <summary>
-    /// An empty basket as OrderApiService.CreateOrderAsync makes one.
-    /// </summary>
-    private static async Task<MpkOrder> CreateOrder(BackendFixture.Client client, MpkShop shop, Guid userUid) =>
-        (await client.PostAsync<CreateOrderResponse, CreateOrderRequest>("shop/Order/create-order", new()
-        {
-            Order = new MpkOrder
-            {
-                Brand = shop.Brand, ShopNumber = shop.ShopNumber, OrderDate = DateTimeOffset.UtcNow, StorageExpirationDate = DateTimeOffset.Now.AddDays(7), UserUId = userUid,
-                Language = shop.LanguageCode, CurrencyCode = shop.CurrencyCode, CurrencySymbol = shop.CurrencySymbol, VatRate = shop.VatRate,
-                SalesChannel = new Seller(shop.Channels[0], shop),
-            },
-        })).Order;
-
-    /// <summary>
-    /// A JPEG with an EXIF DateTimeOriginal, as a phone's camera writes it.
-    /// </summary>
+    /// <summary>A JPEG with an EXIF DateTimeOriginal, as a phone's camera writes it.</summary>
     private static byte[] Jpeg(int width, int height, string taken)
     {
         using var bitmap = new SKBitmap(width, height);

@@ -1,0 +1,63 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Net.WebSockets;
+using System.Text;
+using System.Text.Json;
+using Xunit;
+
+namespace Host.Tests;
+
+/// <summary>
+/// The start: the host starts the app as Android does and its web view serves the app's own Routes.
+/// The test plays the browser's part of blazor.webview.js over the web view's socket.
+/// </summary>
+public class HostTests
+{
+    [Fact]
+    public async Task WelcomeRendersFromTheAppsRoutes()
+    {
+        Environment.SetEnvironmentVariable("LORLARA_DATA", Path.Combine(Path.GetTempPath(), "lorlara-host-test-" + Guid.NewGuid()));
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+
+        var (url, _) = await AndroidHost.StartAsync(null, port);
+
+        using var http = new HttpClient { BaseAddress = url };
+        Assert.Contains("_webview.js", await http.GetStringAsync("/welcome"));
+
+        using var socket = new ClientWebSocket();
+        await socket.ConnectAsync(new Uri($"ws://127.0.0.1:{port}/_webview"), default);
+        await Send(socket, $"__bwv:[\"AttachPage\",\"{url}\",\"{url}welcome\"]");
+        var rendered = new StringBuilder();
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(60));
+        while (!rendered.ToString().Contains("Tap to start"))
+        {
+            var message = JsonDocument.Parse((await Receive(socket, timeout.Token))["__bwv:".Length..]).RootElement;
+            var id = message[1].ToString();
+            if (message[0].GetString() == "BeginInvokeJS")
+                await Send(socket, $"__bwv:[\"EndInvokeJS\",{id},true,\"[{id},true,null]\"]");
+            if (message[0].GetString() == "RenderBatch")
+            {
+                rendered.Append(Encoding.UTF8.GetString(Convert.FromBase64String(message[2].GetString()!)));
+                await Send(socket, $"__bwv:[\"OnRenderCompleted\",{id},null]");
+            }
+        }
+    }
+
+    static Task Send(WebSocket socket, string message) => socket.SendAsync(Encoding.UTF8.GetBytes(message), WebSocketMessageType.Text, true, default);
+
+    static async Task<string> Receive(WebSocket socket, CancellationToken cancellation)
+    {
+        var buffer = new byte[1 << 20];
+        var text = new StringBuilder();
+        WebSocketReceiveResult result;
+        do
+        {
+            result = await socket.ReceiveAsync(buffer, cancellation);
+            text.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
+        } while (!result.EndOfMessage);
+        return text.ToString();
+    }
+}
