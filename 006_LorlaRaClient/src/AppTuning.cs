@@ -83,7 +83,7 @@ public static class AppEnvironment
     public static bool IsPresentation() => false;
     public static bool IsReleaseAzureTest() => false;
     
-    public static MpkBrand Brand { get; set; } = MpkBrand.Target;
+    public static MpkBrand Brand { get; set; } = MpkBrand.Lanralin;
     
     public static readonly string MpkContactEmail = "contact@photo-vendor.example";
     

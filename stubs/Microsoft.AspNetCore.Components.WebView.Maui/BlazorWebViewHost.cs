@@ -35,7 +35,8 @@ public static class BlazorWebViewHost
     /// <summary>
     /// Serves the view's HostPage from the app package folder (with the static web assets of the app's
     /// libraries and the given extra folders) on 127.0.0.1:port, attaches its RootComponents to the
-    /// app's services and navigates to StartPath. Returns the address to open.
+    /// app's services and navigates to StartPath. Returns the address to open: the phone's web view
+    /// address 0.0.0.0, which reaches 127.0.0.1 on this machine.
     /// </summary>
     public static async Task<Uri> StartAsync(BlazorWebView view, IServiceProvider services, string appPackageFolder, int port, IDictionary<string, string>? extraFolders = null)
     {
@@ -44,7 +45,8 @@ public static class BlazorWebViewHost
         builder.WebHost.UseStaticWebAssets().UseUrls($"http://127.0.0.1:{port}");
         builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
         var app = builder.Build();
-        var baseUri = new Uri($"http://127.0.0.1:{port}/");
+        // The phone's web view serves the app at the address 0.0.0.0, which the app tells apart from a web site.
+        var baseUri = new Uri($"http://0.0.0.0:{port}/");
         var manager = new LoopbackWebViewManager(services, baseUri, app.Environment.WebRootFileProvider, Path.GetFileName(view.HostPage)!);
 
         app.UseWebSockets();
@@ -61,7 +63,7 @@ public static class BlazorWebViewHost
                 await context.Response.WriteAsync(Shim);
             }
             else if (context.Request.Path == "/")
-                context.Response.Redirect(manager.StartUrl);
+                context.Response.Redirect(new Uri(manager.StartUrl).PathAndQuery);
             else
                 await manager.RespondAsync(context);
         });
@@ -83,11 +85,12 @@ public static class BlazorWebViewHost
             : base(services, Dispatcher.CreateDefault(), baseUri, files, new JSComponentConfigurationStore(), hostPage)
         {
             this.baseUri = baseUri;
+            StartUrl = baseUri.ToString();
             _ = Task.Run(SendAllAsync);
         }
 
         /// <summary>Where the view was last navigated before a browser connected.</summary>
-        public string StartUrl { get; private set; } = "/";
+        public string StartUrl { get; private set; }
 
         protected override void NavigateCore(Uri absoluteUri)
         {

@@ -24,7 +24,7 @@ public class HostTests
 
         var (url, _) = await AndroidHost.StartAsync(null, port);
 
-        using var http = new HttpClient { BaseAddress = url };
+        using var http = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") };
         Assert.Contains("_webview.js", await http.GetStringAsync("/welcome"));
 
         using var socket = new ClientWebSocket();

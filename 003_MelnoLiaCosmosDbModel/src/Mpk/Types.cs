@@ -828,7 +828,6 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Talrenia,
         Default,
         None,
-        Target,
     }
 
     public enum DownloaderType
