@@ -49,7 +49,64 @@ static class HostDialogs
     }
 }
 
-/// <summary>The main thread's dispatcher: one thread that runs what is dispatched to it in order.</summary>
+/// <summary>
+/// The phone's main (UI) thread: one thread that runs what is posted to it in order, and is its
+/// own SynchronizationContext, so that awaits there come back to it. On Android the app starts on
+/// it, and MainThread, MAUI's dispatcher and the BlazorWebView's renderer all run there.
+/// </summary>
+sealed class MainLooper : SynchronizationContext
+{
+    public static readonly MainLooper Current = new();
+    readonly System.Collections.Concurrent.BlockingCollection<(SendOrPostCallback Callback, object? State)> queue = new();
+    readonly Thread thread;
+
+    MainLooper()
+    {
+        thread = new Thread(Loop) { IsBackground = true, Name = "main" };
+        thread.Start();
+    }
+
+    public bool IsCurrent => Thread.CurrentThread == thread;
+
+    void Loop()
+    {
+        SetSynchronizationContext(this);
+        foreach (var (callback, state) in queue.GetConsumingEnumerable())
+        {
+            // A phone's app stops on an exception left unhandled on its main thread; the host tells of it and goes on.
+            try { callback(state); }
+            catch (Exception e) { Console.WriteLine($"Unhandled exception on the main thread (the app would stop here on a phone): {e}"); }
+        }
+    }
+
+    public override void Post(SendOrPostCallback d, object? state) => queue.Add((d, state));
+
+    public override void Send(SendOrPostCallback d, object? state)
+    {
+        if (IsCurrent)
+        {
+            d(state);
+            return;
+        }
+        using var done = new ManualResetEventSlim();
+        Exception? error = null;
+        Post(_ => { try { d(state); } catch (Exception e) { error = e; } finally { done.Set(); } }, null);
+        done.Wait();
+        if (error is not null) throw error;
+    }
+
+    public override SynchronizationContext CreateCopy() => this;
+
+    /// <summary>Runs an async function on the main thread and gives its result.</summary>
+    public Task<T> RunAsync<T>(Func<Task<T>> function)
+    {
+        var result = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+        Post(async _ => { try { result.SetResult(await function()); } catch (Exception e) { result.SetException(e); } }, null);
+        return result.Task;
+    }
+}
+
+/// <summary>The main thread's dispatcher: what is dispatched to it runs on the main thread, in order.</summary>
 class HostDispatcherProvider : IDispatcherProvider
 {
     static readonly HostDispatcher dispatcher = new();
@@ -58,17 +115,17 @@ class HostDispatcherProvider : IDispatcherProvider
 
 class HostDispatcher : IDispatcher
 {
-    public bool IsDispatchRequired => false;
+    public bool IsDispatchRequired => !MainLooper.Current.IsCurrent;
 
     public bool Dispatch(Action action)
     {
-        ThreadPool.QueueUserWorkItem(_ => action());
+        MainLooper.Current.Post(_ => action(), null);
         return true;
     }
 
     public bool DispatchDelayed(TimeSpan delay, Action action)
     {
-        Task.Delay(delay).ContinueWith(_ => action());
+        Task.Delay(delay).ContinueWith(_ => Dispatch(action));
         return true;
     }
 

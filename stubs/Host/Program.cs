@@ -23,15 +23,19 @@ public static class AndroidHost
         while (Console.ReadLine() is string line)
         {
             if (line.Trim() == "resume")
-                activity.PerformResume();
+                MainLooper.Current.Post(_ => activity.PerformResume(), null);
             else if (line.StartsWith("link "))
-                activity.PerformNewIntent(new Intent(Intent.ActionView, Android.Net.Uri.Parse(line[5..].Trim())));
+                MainLooper.Current.Post(_ => activity.PerformNewIntent(new Intent(Intent.ActionView, Android.Net.Uri.Parse(line[5..].Trim()))), null);
         }
         await Task.Delay(Timeout.Infinite);
     }
 
     /// <summary>Starts the app as Android does (with an app link as the launch intent's data, if any) and its web view on the port.</summary>
-    public static async Task<(Uri Url, MainActivity Activity)> StartAsync(string? link, int port)
+    public static Task<(Uri Url, MainActivity Activity)> StartAsync(string? link, int port)
+        => MainLooper.Current.RunAsync(() => StartOnMainThreadAsync(link, port));
+
+    /// <summary>Android starts the app on its main thread.</summary>
+    static async Task<(Uri Url, MainActivity Activity)> StartOnMainThreadAsync(string? link, int port)
     {
         DispatcherProvider.SetCurrent(new HostDispatcherProvider());
         Android.App.DeviceStandIn.Install();

@@ -75,6 +75,40 @@ public static class BlazorWebViewHost
         return baseUri;
     }
 
+    /// <summary>The renderer's dispatcher over MAUI's dispatcher of the main thread, as BlazorWebView's own is on a phone.</summary>
+    class MauiDispatcher(Microsoft.Maui.Dispatching.IDispatcher main) : Dispatcher
+    {
+        public override bool CheckAccess() => !main.IsDispatchRequired;
+
+        public override Task InvokeAsync(Action workItem)
+        {
+            if (!CheckAccess()) return Microsoft.Maui.Dispatching.DispatcherExtensions.DispatchAsync(main, workItem);
+            try { workItem(); return Task.CompletedTask; }
+            catch (Exception e) { return Task.FromException(e); }
+        }
+
+        public override Task InvokeAsync(Func<Task> workItem)
+        {
+            if (!CheckAccess()) return Microsoft.Maui.Dispatching.DispatcherExtensions.DispatchAsync(main, workItem);
+            try { return workItem(); }
+            catch (Exception e) { return Task.FromException(e); }
+        }
+
+        public override Task<TResult> InvokeAsync<TResult>(Func<TResult> workItem)
+        {
+            if (!CheckAccess()) return Microsoft.Maui.Dispatching.DispatcherExtensions.DispatchAsync(main, workItem);
+            try { return Task.FromResult(workItem()); }
+            catch (Exception e) { return Task.FromException<TResult>(e); }
+        }
+
+        public override Task<TResult> InvokeAsync<TResult>(Func<Task<TResult>> workItem)
+        {
+            if (!CheckAccess()) return Microsoft.Maui.Dispatching.DispatcherExtensions.DispatchAsync(main, workItem);
+            try { return workItem(); }
+            catch (Exception e) { return Task.FromException<TResult>(e); }
+        }
+    }
+
     class LoopbackWebViewManager : WebViewManager
     {
         readonly Uri baseUri;
@@ -82,7 +116,7 @@ public static class BlazorWebViewHost
         WebSocket? socket;
 
         public LoopbackWebViewManager(IServiceProvider services, Uri baseUri, IFileProvider files, string hostPage)
-            : base(services, Dispatcher.CreateDefault(), baseUri, files, new JSComponentConfigurationStore(), hostPage)
+            : base(services, Microsoft.Maui.Dispatching.Dispatcher.GetForCurrentThread() is { } main ? new MauiDispatcher(main) : Dispatcher.CreateDefault(), baseUri, files, new JSComponentConfigurationStore(), hostPage)
         {
             this.baseUri = baseUri;
             StartUrl = baseUri.ToString();

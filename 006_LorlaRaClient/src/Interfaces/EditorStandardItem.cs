@@ -785,7 +785,7 @@ public partial class EditorStandardItem
             }
         }
         
-        if (ShopProduct.FullFrameOptions == FullFrameOptions.FullFrame)
+        if (ShopProduct.FullFrameOptions == FullFrameOptions.FullFrameAsDefault)
         {
             crop = Crop.FullFrame;
         }

@@ -209,7 +209,7 @@ namespace LorlaRa.Client.Services
 		{
             try
 			{
-                MpkOrder? order = await orderApiService.GetOrderSharedAsync(orderSharedUId, OrderStatus.Invoiced, cancellationToken);
+                MpkOrder? order = await orderApiService.GetOrderSharedAsync(orderSharedUId, OrderStatus.Prepare, cancellationToken);
                 if (order != null)
                 {
                     OrderMode = OrderMode.Shared;
@@ -318,12 +318,12 @@ namespace LorlaRa.Client.Services
 		{
 			try
 			{
-				// Only an Invoiced order is accepted; with a signed-in user it must also belong to
+				// Only a Prepare order is accepted; with a signed-in user it must also belong to
 				// that user, while with no user any matching order is taken.
-				MpkOrder? order = await orderApiService.GetOrderAsync(shopNumber, orderUid, Shop, OrderStatus.Invoiced, cancellationToken);
+				MpkOrder? order = await orderApiService.GetOrderAsync(shopNumber, orderUid, Shop, OrderStatus.Prepare, cancellationToken);
 				if (order != null)
 				{
-					if (order.OrderStatus == OrderStatus.Invoiced)
+					if (order.OrderStatus == OrderStatus.Prepare)
 					{
 						if (User != null)
 						{
@@ -370,7 +370,7 @@ namespace LorlaRa.Client.Services
         {
             try
             {
-                MpkOrder? order = await orderApiService.GetOrderAsync(shopNumber, orderUid, Shop, OrderStatus.Invoiced, cancellationToken);
+                MpkOrder? order = await orderApiService.GetOrderAsync(shopNumber, orderUid, Shop, OrderStatus.Prepare, cancellationToken);
                 if (order != null)
                 {
                     Order = order;

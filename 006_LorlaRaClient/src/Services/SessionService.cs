@@ -249,7 +249,8 @@ public partial class SessionService
                 {
                     LngIsoCode = LngResource.ReferenceResourceKey,
                     SelectedLng = "en-US",
-                    SelectedCulture = new CultureInfo("en-US")
+                    SelectedCulture = new CultureInfo("en-US"),
+                    SelectedRegion = new RegionInfo("en-US")
                 };
             }
             return lng;

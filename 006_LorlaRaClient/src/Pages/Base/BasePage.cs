@@ -916,9 +916,9 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
           return;
         }
 
-        // An order that is neither Paid nor Closed is cleared and the user is sent home, unless
+        // An order that is neither Prepare nor PendingPayment is cleared and the user is sent home, unless
         // the developer restore flag is set.
-        if (SessionService.Order != null && SessionService.Order.OrderStatus != OrderStatus.Paid && SessionService.Order.OrderStatus != OrderStatus.Closed && !DeveloperModal.IsDevRestoreOrder)
+        if (SessionService.Order != null && SessionService.Order.OrderStatus != OrderStatus.Prepare && SessionService.Order.OrderStatus != OrderStatus.PendingPayment && !DeveloperModal.IsDevRestoreOrder)
         {
           IsBaseInitialized = false;
           await SessionService.OrderClear();
@@ -928,9 +928,9 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
           return;
         }
         
-        // A closed re-checkout order whose payment ended as Success, Failure or WebOrigin may stay
+        // A pending-payment re-checkout order whose payment ended as Success, Failure or WebOrigin may stay
         // only on order-process pages. Any other payment status clears the order.
-        if (SessionService.Order != null && SessionService.OrderMode == OrderMode.ReCheckout && SessionService.Order.OrderStatus == OrderStatus.Closed)
+        if (SessionService.Order != null && SessionService.OrderMode == OrderMode.ReCheckout && SessionService.Order.OrderStatus == OrderStatus.PendingPayment)
         {
           // Failed or successful re-payment
           if (SessionService.Order.PaymentStatus == PaymentStatus.Success || 
@@ -1005,7 +1005,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
         shouldRender = true;
         
         // Detekcia poslednej fazy re-checkoutu - nemoze sa vyuzit na hornej lište dopyt na subscriptiona
-        if (SessionService.Order != null && SessionService.OrderMode == OrderMode.ReCheckout && SessionService.Order.OrderStatus == OrderStatus.Closed)
+        if (SessionService.Order != null && SessionService.OrderMode == OrderMode.ReCheckout && SessionService.Order.OrderStatus == OrderStatus.PendingPayment)
         {
           // Failed or successful re-payment
           if (SessionService.Order.PaymentStatus == PaymentStatus.Success || SessionService.Order.PaymentStatus == PaymentStatus.Failed)

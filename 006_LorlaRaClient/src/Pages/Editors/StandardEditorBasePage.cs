@@ -186,7 +186,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
         IsRefreshing = true;
 
         // Set editor item's to canceled
-        if (EditorData != null && EditorData.EditorTypes != EditorTypes.PrintsEditor)
+        if (EditorData != null && EditorData.EditorTypes != EditorTypes.AdvanceEditor)
         {
             for (int i = 0; i < EditorData.Items.Count; i++)
             {
@@ -552,7 +552,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
 
             // Set our file's as UI
             await ManageUiState(StandardEditorBasePage.State.UploadThumbnail);
-            if (EditorData.EditorTypes == EditorTypes.PrintsEditor)
+            if (EditorData.EditorTypes == EditorTypes.AdvanceEditor)
             {
                 EditorData.RefreshItemsUi();
             }
@@ -895,7 +895,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 await ManageUiState(StandardEditorBasePage.State.UploadServer);
             }
 
-            if (EditorData.EditorTypes == EditorTypes.PrintsEditor)
+            if (EditorData.EditorTypes == EditorTypes.AdvanceEditor)
             {
                 EditorData.RefreshItemsUi();
             }
@@ -1156,14 +1156,14 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                                     if (FilesUploadWithoutView == true)
                                     {
                                         // Transform item to print
-                                        if (EditorData.EditorTypes == EditorTypes.PrintPackEditor || EditorData.EditorTypes == EditorTypes.NonPhotoEditor)
+                                        if (EditorData.EditorTypes == EditorTypes.PrintsEditor || EditorData.EditorTypes == EditorTypes.PrintPackEditor)
                                         {
                                             // Default quantity of one (many items per product could be priced)
                                             uploadFile.Quantity = 1;
                                         }
                                     }
 
-                                    if (EditorData.EditorTypes == EditorTypes.PrintPackEditor || EditorData.EditorTypes == EditorTypes.NonPhotoEditor)
+                                    if (EditorData.EditorTypes == EditorTypes.PrintsEditor || EditorData.EditorTypes == EditorTypes.PrintPackEditor)
                                     {
                                         ServerProcessing();
                                     }
@@ -1305,7 +1305,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
 
                     await RefreshChildRequest();
 
-                    if (EditorData.EditorTypes == EditorTypes.PrintsEditor)
+                    if (EditorData.EditorTypes == EditorTypes.AdvanceEditor)
                     {
                         EditorData.RefreshItemsUi();
                     }
@@ -1397,7 +1397,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
 
     protected async Task ServerItemProcessing(EditorStandardItem item)
     {
-        if (EditorData.EditorTypes != EditorTypes.PrintsEditor)
+        if (EditorData.EditorTypes != EditorTypes.AdvanceEditor)
         {
             await item.ServerProcessing(FileApiService, FileApiJavaScriptService, SessionService, async () =>
                 {
@@ -2017,7 +2017,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 }
 
                 // Remove items which can't be restored
-                if (EditorData.EditorTypes == EditorTypes.PrintPackEditor || EditorData.EditorTypes == EditorTypes.NonPhotoEditor)
+                if (EditorData.EditorTypes == EditorTypes.PrintsEditor || EditorData.EditorTypes == EditorTypes.PrintPackEditor)
                 {
                     if (EditorData != null)
                     {
@@ -2044,7 +2044,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                     }
                 }
 
-                if (EditorData.EditorTypes == EditorTypes.PrintsEditor && EditorData != null)
+                if (EditorData.EditorTypes == EditorTypes.AdvanceEditor && EditorData != null)
                 {
                     Func<EditorStandardItem, bool> isNotStoredItem = x =>
                         x.Photo != null &&
@@ -2193,7 +2193,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 LabelAttributes.TryAdd("disabled", "");
             }
 
-            if (EditorData?.EditorTypes == EditorTypes.PrintsEditor)
+            if (EditorData?.EditorTypes == EditorTypes.AdvanceEditor)
             {
                 // Show only one file selector
                 if (EditorData?.Items.Count == 1 && InputAttributes.ContainsKey("multiple"))
@@ -2289,7 +2289,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
             else if (NavigationService.Uri.EndsWith(GetPostfix(ModalViews.SelectorChoose),
                          StringComparison.InvariantCultureIgnoreCase))
             {
-                if (EditorData?.EditorTypes == EditorTypes.PrintsEditor)
+                if (EditorData?.EditorTypes == EditorTypes.AdvanceEditor)
                 {
                     await SetSelectionModeViewState(null, true);
                 }

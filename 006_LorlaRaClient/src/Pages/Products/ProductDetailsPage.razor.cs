@@ -345,7 +345,7 @@ namespace LorlaRa.Client.Pages.Products
 
                 // Both print-pack editors share one setup. Only the plain print pack is capped by
                 // the template's photo quantity; the cyanotype variant gets no limit.
-                if (this.Product.ProductTemplate.EditorType == EditorTypes.PrintPackEditor || this.Product.ProductTemplate.EditorType == EditorTypes.PrintPackEditor)
+                if (this.Product.ProductTemplate.EditorType == EditorTypes.PrintsEditor || this.Product.ProductTemplate.EditorType == EditorTypes.PrintPackEditor)
                 {
                     Interfaces.EditorStandard newEditor = new Interfaces.EditorStandard()
                     {

@@ -105,7 +105,7 @@ namespace LorlaRa.Client.Services.Api
             // afterwards.
             user.ShopsData.TryGetValue(shop.ShopNumber, out var userShopData);
 
-            // A new order always starts as INIT with payment PENDING and LOCAL storage, and copies
+            // A new order always starts as Prepare with payment PENDING and LOCAL storage, and copies
             // language, currency and VAT from the shop.
             var request = new CreateOrderRequest()
             {
@@ -116,7 +116,7 @@ namespace LorlaRa.Client.Services.Api
                     OrderDate = DateTimeOffset.UtcNow,
                     StorageExpirationDate = DateTimeOffset.Now.AddDays(7),
                     UserUId = user.Uid,
-                    OrderStatus = OrderStatus.INIT,
+                    OrderStatus = OrderStatus.Prepare,
                     PaymentStatus = PaymentStatus.Pending,
                     Storage = StorageType.LOCAL,
                     Language = shop.LanguageCode,
