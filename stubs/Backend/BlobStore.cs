@@ -49,7 +49,12 @@ public sealed class BlobStore
     public async Task<Grant> GrantWrite(string container)
     {
         var client = service.GetBlobContainerClient(container);
-        await client.CreateIfNotExistsAsync();
+        // The app links photos as plain "{StorageUri}/{file}" and its cropper loads them cross-origin,
+        // as from the real storage: blobs are readable without a token, from any origin.
+        await client.CreateIfNotExistsAsync(PublicAccessType.Blob);
+        var properties = (await service.GetPropertiesAsync()).Value;
+        properties.Cors = [new BlobCorsRule { AllowedOrigins = "*", AllowedMethods = "GET,HEAD,PUT,OPTIONS", AllowedHeaders = "*", ExposedHeaders = "*", MaxAgeInSeconds = 3600 }];
+        await service.SetPropertiesAsync(properties);
         var (start, end) = (DateTimeOffset.UtcNow.AddMinutes(-5), DateTimeOffset.UtcNow.AddHours(2));
         var sas = new BlobSasBuilder(BlobContainerSasPermissions.Read | BlobContainerSasPermissions.Add | BlobContainerSasPermissions.Create
                                      | BlobContainerSasPermissions.Write | BlobContainerSasPermissions.List, end)

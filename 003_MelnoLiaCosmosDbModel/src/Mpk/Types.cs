@@ -335,10 +335,6 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Completed = 50,
         Cancelled = 60,
         Failed = 80,
-        INIT = 90,
-        Invoiced = 100,
-        Paid = 110,
-        Closed = 120,
     }
 
     /// <summary>

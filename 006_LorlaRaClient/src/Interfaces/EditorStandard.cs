@@ -143,10 +143,9 @@ namespace LorlaRa.Client.Interfaces
                 {
                     if (!Items.All(x => x.Photo == null))
                     { 
-                        // Returns true when every item has a photo and every photo is still in the
-                        // Required state. It also returns true when there are no items or no item
-                        // has a photo.
-                        return Items.All(x=>x.Photo !=null &&  (x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer));
+                        // Returns true when every item has a photo and every photo is deleted. It
+                        // also returns true when there are no items or no item has a photo.
+                        return Items.All(x=>x.Photo !=null &&  (x.Photo.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.Deleted));
                     }
                 }
 
@@ -214,10 +213,10 @@ namespace LorlaRa.Client.Interfaces
                         return false;
 
 
-                    // An item without custom text blocks the basket in three cases: the product
-                    // item is required, the photo is Checked or Mounted, or the text option is
-                    // Required.
-                    if (Items.Where(x => string.IsNullOrEmpty(x.CustomText)).Any(x => x.ProductItem.Required || x.Photo?.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo?.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage || x.ProductItem.CustomTextOption == MelnoLia.CosmosDb.Model.Mpk.CustomTextOption.Required))
+                    // An item without custom text blocks the basket when its text option is
+                    // Required and the product item is required or its photo is on the server or
+                    // storage (the same rule as the item's "text required" message).
+                    if (Items.Where(x => string.IsNullOrEmpty(x.CustomText)).Any(x => (x.ProductItem.Required || x.Photo?.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnServer || x.Photo?.State == MelnoLia.CosmosDb.Model.Mpk.OrderResourcePhotoStates.OnStorage) && x.ProductItem.CustomTextOption == MelnoLia.CosmosDb.Model.Mpk.CustomTextOption.Required))
                         return false;
 
 

@@ -218,7 +218,6 @@ public partial class EditorStandardItem
 				// both see ReadyForUpload and start the upload twice.
 				await Photo.StreamSemaphoreWaitAsync();
 			}
-			Console.WriteLine($"W2DEBUG ServerProcessing: state={Photo?.State} try={currentTry} withoutView={filesUploadWithoutView}"); // W2DEBUG
 			if ((Photo != null) && (Photo.State == OrderResourcePhotoStates.OnStorage))
 			{
 				if (currentTry == 3)
@@ -461,7 +460,6 @@ public partial class EditorStandardItem
 	/// </summary>
 	private async Task AfterServerProcessing(bool status, UploadToAzureStorageResponse? response, Action? onSuccess, Action? onUploadFinish, bool filesUploadWithoutView = false)
 	{
-		Console.WriteLine($"W2DEBUG AfterServerProcessing: status={status} resp={response != null}"); // W2DEBUG
 		if (!status)
 		{
 			if (filesUploadWithoutView)

@@ -160,7 +160,9 @@ namespace LorlaRa.Client.Services
 
         public async Task<bool?> GetRegisteredUserRememberMeStatus()
         {
-            return Preferences.Default.Get<bool?>(PATH_USER_REG_REMEMBER, null);
+            // The status is stored as a bool, so it is read as one (a null default would read it
+            // as text, which fails); null still means nothing was stored.
+            return Preferences.Default.ContainsKey(PATH_USER_REG_REMEMBER) ? Preferences.Default.Get(PATH_USER_REG_REMEMBER, false) : null;
         }
 
         public async Task RemoveRegisteredUserRememberMeStatus()
@@ -405,6 +407,10 @@ namespace LorlaRa.Client.Services
                     {
                         foreach (var fileName in files)
                         {
+                            // Only the item files that the index lists belong to this draft; the
+                            // index itself, the used-resource files and another draft's items do not.
+                            if (!cacheEditorData.ItemsCacheUid.Any(uid => Path.GetFileName(fileName) == $"{PATH_EDITORITEM}_{uid}.json"))
+                                continue;
                             var itemJson = File.ReadAllText(fileName);
                             var item = await JsonHelper.DeserializeAsync<EditorStandardItem>(itemJson, SettingsNewtonsoft);
                             if (item != null && item.Photo != null)

@@ -53,6 +53,24 @@
         });
     };
 
+    // After a turn the picture's bounding box changes; cropperjs keeps its old place and size, so the
+    // picture is fitted into the container again and the crop box laid anew on it (autoCropArea).
+    const fitAfterRotate = (c) => {
+        const container = c.getContainerData();
+        const canvas = c.getCanvasData();
+        const scale = Math.min(container.width / canvas.width, container.height / canvas.height);
+        const width = canvas.width * scale;
+        const height = canvas.height * scale;
+        // The crop box bounds where the picture may lie, so it is taken away while the picture moves.
+        const cropped = c.cropped;
+        if (cropped) c.clear();
+        c.setCanvasData({ left: (container.width - width) / 2, top: (container.height - height) / 2, width, height });
+        if (cropped) {
+            c.crop();
+            c.setAspectRatio(c.options.aspectRatio);
+        }
+    };
+
     window.Cropper2PtFunctions = {
         // Resolves when the picture is loaded; object is cropperjs getImageData().
         Create(dotnetRef, uid, autoCropArea, viewMode, rotate, scaleX, isBlock) {
@@ -101,8 +119,8 @@
         Resize: (uid) => run('Cropper2PtFunctions.Resize', uid, (c) => { c.resize(); }),
         SetAspectRatio: (uid, ratio) => run('Cropper2PtFunctions.SetAspectRatio', uid, (c) => { c.setAspectRatio(Number(ratio)); }),
         // Rotates by degree from the current angle.
-        SetCropperRotate: (uid, degree) => run('Cropper2PtFunctions.SetCropperRotate', uid, (c) => { c.rotate(Number(degree)); }),
-        SetCropperRotateTo: (uid, degree) => run('Cropper2PtFunctions.SetCropperRotateTo', uid, (c) => { c.rotateTo(Number(degree)); }),
+        SetCropperRotate: (uid, degree) => run('Cropper2PtFunctions.SetCropperRotate', uid, (c) => { c.rotate(Number(degree)); fitAfterRotate(c); }),
+        SetCropperRotateTo: (uid, degree) => run('Cropper2PtFunctions.SetCropperRotateTo', uid, (c) => { c.rotateTo(Number(degree)); fitAfterRotate(c); }),
         SetScaleX: (uid, scaleX) => run('Cropper2PtFunctions.SetScaleX', uid, (c) => { c.scaleX(Number(scaleX)); }),
         SetData: (uid, data) => run('Cropper2PtFunctions.SetData', uid, (c) => { c.setData(data); }),
         // Same-size picture at another URL: the crop box stays.

@@ -55,8 +55,21 @@
             navigationRef = dotnetRef;
         },
 
+        // Goes back; the promise settles once the browser has moved (popstate), so a HistoryPushState
+        // the caller makes next builds on the entry gone back to (e.g. closing one modal, opening another).
         HistoryGo(step) {
-            history.go(step);
+            return new Promise((resolve) => {
+                let done = false;
+                const finish = () => {
+                    if (done) return;
+                    done = true;
+                    window.removeEventListener('popstate', finish);
+                    resolve();
+                };
+                window.addEventListener('popstate', finish);
+                setTimeout(finish, 1000);
+                history.go(step);
+            });
         },
 
         // Adds a history entry: the current path with postfix appended (e.g. "/AddFrom").

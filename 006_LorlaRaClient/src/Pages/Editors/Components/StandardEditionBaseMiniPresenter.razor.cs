@@ -189,7 +189,6 @@ public class StandardEditionBaseMiniPresenter : ComponentBase, IDisposable, IAsy
                         IsAfterImageInitialize = true;
                     }
 
-                    Console.WriteLine($"W2DEBUG mini: block={BlockCreateCropper} afterImg={IsAfterImageInitialize} crop={Item.Crop} state={Item.Photo?.State} img={DisplayItem.ImageUrl} canEdit={Item.Photo?.CanEdit} needConv={Item.Photo?.NeedConvert} cropOpt={Item.CropOptions}"); // W2DEBUG
                     if (!BlockCreateCropper && IsAfterImageInitialize && Item.Crop == Crop.Crop)
                     {
                         var success = await Item.TryCreateCropper(DisplayItem, null);
