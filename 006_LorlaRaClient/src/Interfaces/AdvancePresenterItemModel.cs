@@ -318,7 +318,7 @@ namespace LorlaRa.Client.Interfaces
 
             // AlwaysFullFrame is checked after the device choice, so it overrides whatever crop
             // mode that choice picked.
-            if (shopProduct.FullFrameOptions == FullFrameOptions.FullFrame)
+            if (shopProduct.FullFrameOptions == FullFrameOptions.FullFrameAsDefault)
             {
                 Crop = Crop.FullFrame;
             }

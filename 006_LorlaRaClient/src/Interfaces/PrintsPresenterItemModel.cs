@@ -133,7 +133,7 @@ namespace LorlaRa.Client.Interfaces
 
             // Mandatory full frame overrides the crop choice above, so this check has to come
             // after it.
-            if(shopProduct.FullFrameOptions == FullFrameOptions.FullFrame)
+            if(shopProduct.FullFrameOptions == FullFrameOptions.FullFrameAsDefault)
             {
                 Crop = Crop.Crop;
             }
