@@ -4,7 +4,8 @@
 # Android and shows the app in a browser. It prints the address to open in Chromium.
 #   stubs/start.sh [app link, e.g. lanralin://open.shop/1050]
 # Settings: LORLARA_DATA (data folder, default .data), LORLARA_GALLERY (folder of pictures, default
-# $LORLARA_DATA/gallery), LORLARA_QR_IMAGE (picture the QR scanner's camera sees), LORLARA_PORT (5080).
+# $LORLARA_DATA/gallery), LORLARA_QR_IMAGE (picture the QR scanner's camera sees), LORLARA_PORT (5080),
+# LORLARA_NETWORK (none: no network), LORLARA_APP_VERSION, LORLARA_LOCATION.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 export LORLARA_DATA="${LORLARA_DATA:-$PWD/.data}"

@@ -1,5 +1,6 @@
-// Stand-in for the MAUI platform's window handler, dispatcher and dialogs: what a phone's MAUI
+// Stand-in for the MAUI platform's window and page handlers, dispatcher and dialogs: what a phone's MAUI
 // platform gives the app's window and pages, done plainly (dialogs and popups on the console).
+using System.Collections.Concurrent;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Internals;
@@ -12,6 +13,20 @@ namespace Host;
 class HostWindowHandler : WindowHandler
 {
     protected override object CreatePlatformElement() => new();
+}
+
+/// <summary>A page's handler: it makes the page platform-enabled, as a phone's handler does, so that its alerts and modal pages reach the platform.</summary>
+class HostPageHandler() : ViewHandler<IView, object>(ViewMapper)
+{
+    protected override object CreatePlatformView() => new();
+
+    /// <summary>Gives the page a handler in the MAUI context, as the platform does when it shows the page.</summary>
+    public static void Attach(Page page, IMauiContext context)
+    {
+        var handler = new HostPageHandler();
+        handler.SetMauiContext(context);
+        page.Handler = handler;
+    }
 }
 
 /// <summary>The app's services, plus the platform's dialogs that MAUI looks up by key.</summary>
@@ -28,13 +43,27 @@ class HostServices(IServiceProvider services) : IServiceProvider, IKeyedServiceP
         => GetKeyedService(serviceType, serviceKey) ?? throw new InvalidOperationException($"No service {serviceType} keyed {serviceKey}");
 }
 
-static class HostDialogs
+public static class HostDialogs
 {
-    /// <summary>Shows an alert on the console and answers with its accept button (the stated default), or its only button.</summary>
+    static readonly ConcurrentQueue<(AlertArguments Alert, TaskCompletionSource<bool> Answer)> open = new();
+
+    /// <summary>Shows an alert on the console with its buttons; the user's answer there (see Answer) closes it.</summary>
     public static Task<bool> DisplayAlertAsync(Page page, AlertArguments alert)
     {
-        Console.WriteLine($"Alert: {alert.Title}: {alert.Message} [{alert.Accept}{(alert.Cancel is null ? "" : " / " + alert.Cancel)}] -> {alert.Accept ?? alert.Cancel}");
-        return Task.FromResult(alert.Accept is not null);
+        Console.WriteLine($"Alert: {alert.Title}: {alert.Message} [{(alert.Accept is null ? "" : $"accept: {alert.Accept}, ")}cancel: {alert.Cancel}]");
+        var answer = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+        open.Enqueue((alert, answer));
+        return answer.Task;
+    }
+
+    /// <summary>The user taps a button of the oldest open alert: accept, or cancel (an alert's only button). False if none is open.</summary>
+    public static bool Answer(bool accept)
+    {
+        if (!open.TryDequeue(out var alert))
+            return false;
+        Console.WriteLine($"Alert closed: {(accept && alert.Alert.Accept is not null ? alert.Alert.Accept : alert.Alert.Cancel)}");
+        alert.Answer.SetResult(accept && alert.Alert.Accept is not null);
+        return true;
     }
 
     /// <summary>Shows a popup: it is put on the page, so that its views start, and its result is awaited.</summary>

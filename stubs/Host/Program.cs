@@ -1,9 +1,9 @@
 // Stand-in for Android and the MAUI platform, which start the app on a phone. It plays their part and
 // no more: it creates MainApplication and MainActivity and calls them as Android does, gives the
-// window that App makes a handler, answers the platform's dialogs and popups on its console, and shows
-// MainPage's BlazorWebView in a browser through a loopback server.
+// window that App makes and its pages handlers, answers the platform's dialogs and popups on its console,
+// and shows MainPage's BlazorWebView and the pages the app pushes in a browser through a loopback server.
 // Usage: Host [app link, e.g. lanralin://open.shop/1050]; env LORLARA_PORT (default 5080);
-// console commands: "resume", "link <url>".
+// console commands: "resume", "link <url>", "accept" or "cancel" (the answer to an alert).
 using Android.Content;
 using Android.Runtime;
 using CommunityToolkit.Maui.Views;
@@ -26,6 +26,8 @@ public static class AndroidHost
                 MainLooper.Current.Post(_ => activity.PerformResume(), null);
             else if (line.StartsWith("link "))
                 MainLooper.Current.Post(_ => activity.PerformNewIntent(new Intent(Intent.ActionView, Android.Net.Uri.Parse(line[5..].Trim()))), null);
+            else if (line.Trim() is "accept" or "cancel" && !HostDialogs.Answer(line.Trim() == "accept"))
+                Console.WriteLine("No alert is open.");
         }
         await Task.Delay(Timeout.Infinite);
     }
@@ -49,6 +51,9 @@ public static class AndroidHost
         var handler = new HostWindowHandler();
         handler.SetMauiContext(context);
         window.Handler = handler;
+        HostPageHandler.Attach(window.Page!, context);
+        HostPageHandler.Attach(((NavigationPage)window.Page!).RootPage, context);
+        HostPages.Attach(window, context);
         PopupExtensions.Presenter = HostDialogs.ShowPopupAsync;
 
         var activity = new MainActivity { Intent = new Intent(link is null ? "android.intent.action.MAIN" : Intent.ActionView, link is null ? null : Android.Net.Uri.Parse(link)) };

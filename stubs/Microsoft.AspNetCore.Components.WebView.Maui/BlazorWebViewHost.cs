@@ -23,7 +23,19 @@ public static class BlazorWebViewHost
             const socket = new WebSocket(`ws://${location.host}/_webview`);
             const pending = [], receivers = [];
             socket.onopen = () => pending.splice(0).forEach(m => socket.send(m));
-            socket.onmessage = e => e.data.startsWith('_navigate:') ? location.assign(e.data.substring(10)) : receivers.forEach(r => r(e.data));
+            socket.onmessage = e => e.data.startsWith('_navigate:') ? location.assign(e.data.substring(10))
+                : e.data.startsWith('_page:') ? showPage(JSON.parse(e.data.substring(6))) : receivers.forEach(r => r(e.data));
+            // A native page over the web view: its title, the phone's back button and its own web view, if any.
+            const showPage = p => {
+                document.getElementById('_page')?.remove();
+                if (!p) return;
+                const page = Object.assign(document.createElement('div'), { id: '_page', innerHTML: '<div><button>&lsaquo; Back</button> <b></b></div>' });
+                page.style.cssText = 'position:fixed;inset:0;z-index:2147483647;background:#fff;display:flex;flex-direction:column';
+                page.querySelector('b').textContent = p.title;
+                page.querySelector('button').onclick = () => socket.send('_back');
+                if (p.url) page.append(Object.assign(document.createElement('iframe'), { src: p.url, style: 'flex:1;border:0' }));
+                document.body.append(page);
+            };
             window.external = {
                 sendMessage: m => socket.readyState === 1 ? socket.send(m) : pending.push(m),
                 receiveMessage: r => receivers.push(r)
@@ -31,6 +43,15 @@ public static class BlazorWebViewHost
             window.addEventListener('load', () => Blazor.start());
         })();
         """;
+
+    static LoopbackWebViewManager? current;
+
+    /// <summary>The phone's back button, pressed in the browser over a native page.</summary>
+    public static event Action? BackPressed;
+
+    /// <summary>Shows a native page over the web view (its title, and its own web view's address if it has one), or none.</summary>
+    public static void ShowPage(string? title, Uri? webView)
+        => current?.Post("_page:" + (title is null ? "null" : System.Text.Json.JsonSerializer.Serialize(new { title, url = webView })));
 
     /// <summary>
     /// Serves the view's HostPage from the app package folder (with the static web assets of the app's
@@ -47,7 +68,7 @@ public static class BlazorWebViewHost
         var app = builder.Build();
         // The phone's web view serves the app at the address 0.0.0.0, which the app tells apart from a web site.
         var baseUri = new Uri($"http://0.0.0.0:{port}/");
-        var manager = new LoopbackWebViewManager(services, baseUri, app.Environment.WebRootFileProvider, Path.GetFileName(view.HostPage)!);
+        var manager = current = new LoopbackWebViewManager(services, baseUri, app.Environment.WebRootFileProvider, Path.GetFileName(view.HostPage)!);
 
         app.UseWebSockets();
         foreach (var (path, folder) in extraFolders ?? new Dictionary<string, string>())
@@ -133,6 +154,8 @@ public static class BlazorWebViewHost
                 SendMessage("_navigate:" + absoluteUri);
         }
 
+        public void Post(string message) => outgoing.Writer.TryWrite(message);
+
         protected override void SendMessage(string message)
         {
             if (Environment.GetEnvironmentVariable("LORLARA_WEBVIEW_TRACE") is not null) Console.WriteLine("web view <- " + message[..Math.Min(200, message.Length)]);
@@ -166,7 +189,8 @@ public static class BlazorWebViewHost
                 text.Append(Encoding.UTF8.GetString(buffer, 0, result.Count));
                 if (!result.EndOfMessage) continue;
                 if (Environment.GetEnvironmentVariable("LORLARA_WEBVIEW_TRACE") is not null) Console.WriteLine("web view -> " + text.ToString()[..Math.Min(200, text.Length)]);
-                MessageReceived(baseUri, text.ToString());
+                if (text.ToString() == "_back") BackPressed?.Invoke();
+                else MessageReceived(baseUri, text.ToString());
                 text.Clear();
             }
         }

@@ -11,19 +11,44 @@ namespace Host.Tests;
 /// The start: the host starts the app as Android does and its web view serves the app's own Routes.
 /// The test plays the browser's part of blazor.webview.js over the web view's socket.
 /// </summary>
-public class HostTests
+public class HostTests(HostTests.StartedApp app) : IClassFixture<HostTests.StartedApp>
 {
+    /// <summary>The app, started once by the host on a free port.</summary>
+    public sealed class StartedApp : IAsyncLifetime
+    {
+        public int Port { get; private set; }
+        public Uri Url { get; private set; } = null!;
+
+        public async Task InitializeAsync()
+        {
+            Environment.SetEnvironmentVariable("LORLARA_DATA", Path.Combine(Path.GetTempPath(), "lorlara-host-test-" + Guid.NewGuid()));
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            (Url, _) = await AndroidHost.StartAsync(null, Port);
+        }
+
+        public Task DisposeAsync() => Task.CompletedTask;
+    }
+
+    [Fact]
+    public async Task AlertOfTheAppReachesTheHostAndGivesTheAnswer()
+    {
+        var page = (LorlaRa.Client.MainPage)((Microsoft.Maui.Controls.NavigationPage)Microsoft.Maui.Controls.Application.Current!.MainPage!).CurrentPage;
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+        foreach (var accept in new[] { true, false })
+        {
+            var answer = Microsoft.Maui.Dispatching.DispatcherExtensions.DispatchAsync(page.Dispatcher, () => page.ShowMessageBox("Update", "A new version is available", "Cancel", "Install"));
+            while (!HostDialogs.Answer(accept)) await Task.Delay(50, timeout.Token);
+            Assert.Equal(accept, await answer);
+        }
+    }
+
     [Fact]
     public async Task WelcomeRendersFromTheAppsRoutes()
     {
-        Environment.SetEnvironmentVariable("LORLARA_DATA", Path.Combine(Path.GetTempPath(), "lorlara-host-test-" + Guid.NewGuid()));
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-
-        var (url, _) = await AndroidHost.StartAsync(null, port);
-
+        var (port, url) = (app.Port, app.Url);
         using var http = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/") };
         Assert.Contains("_webview.js", await http.GetStringAsync("/welcome"));
 

@@ -36,5 +36,8 @@ internal static class DeviceSettings
         }
     }
 
+    /// <summary>Whether the phone is on a network (LORLARA_NETWORK "none" for none, default Wi-Fi with internet).</summary>
+    public static bool Offline => Setting("LORLARA_NETWORK") == "none";
+
     static string? Setting(string name) => Environment.GetEnvironmentVariable(name) is { Length: > 0 } value ? value : null;
 }

@@ -3,7 +3,8 @@
 // SetCurrent/SetDefault hooks (by reflection), as its Android build does for itself. Permissions
 // has no hook; PermissionsStandIn patches it (see there).
 // Settings (environment): LORLARA_DATA (data folder, default ".data"), LORLARA_LOCATION ("lat,lng"),
-// LORLARA_APP_PACKAGE (the app package files, default the program's folder), LORLARA_APP_VERSION.
+// LORLARA_APP_PACKAGE (the app package files, default the program's folder), LORLARA_APP_VERSION,
+// LORLARA_NETWORK ("none": no network).
 using System.Reflection;
 using Android.Device;
 
