@@ -3,11 +3,8 @@
 // its title and its WebView in a frame. The frame loads the view's source through a loopback server
 // that first passes each page it loads to the WebView's Navigating event, as a phone's web view does,
 // and loads none that the app cancels. The browser's back button there is the phone's back button.
-using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
-using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Components.WebView.Maui;
 
 namespace Host;
@@ -53,6 +50,7 @@ static class HostPages
     {
         var builder = WebApplication.CreateSlimBuilder();
         builder.WebHost.UseUrls("http://127.0.0.1:0");
+        builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
         var app = builder.Build();
         var site = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false });
         app.Run(async context =>
