@@ -57,7 +57,15 @@ public sealed class BackendState
     private BackendState(Seed data)
     {
         Data = data;
-        foreach (var shop in data.Shops) shop.RefreshLocalValues();
+        foreach (var product in data.Products) product.RefreshMinimalPrice();
+        foreach (var shop in data.Shops)
+        {
+            shop.RefreshLocalValues();
+            // Each channel's count of the shop's catalogued products per kind, as the search list shows it.
+            var stats = data.Products.Where(p => p.ShopNumber == shop.ShopNumber && shop.GetProductById(p.Id) != null).DistinctBy(p => p.Id)
+                .CountBy(p => p.ProductKind).Select(k => new ProductStat { Kind = k.Key, Quantity = k.Value }).ToList();
+            foreach (var channel in shop.Channels) channel.ProductsStats = stats;
+        }
         foreach (var document in data.Shops.Cast<ICosmosDocument>().Concat(data.Subscriptions).Concat(data.Products)
                      .Concat(data.Resources).Concat(data.Coupons).Concat(data.Documents))
             Touch(document);

@@ -40,15 +40,17 @@ public sealed partial class Handlers
     }
 
     /// <summary>
-    /// One row per channel of the brand's public shops that a mobile user can order from.
+    /// One row per channel of the brand's public shops that a mobile user can order from, with its
+    /// links (to the shop's resources, else the placeholder picture) and display fields set.
     /// </summary>
-    private object SalesChannelsForSearch(GetSalesChannelRequest r, Call _)
+    private object SalesChannelsForSearch(GetSalesChannelRequest r, Call c)
     {
         var list = new List<SalesChannelSearchListItem>();
         foreach (var shop in state.Data.Shops.Where(s => s.Brand == r.Brand && s.ShopVisibility == ShopVisibility.Public))
         {
             var subscription = state.Subscription(shop);
             if (!subscription.CanBeUse && r.DebugMode != true) continue;
+            var resources = state.Data.Resources.Where(x => x.ShopNumber == shop.ShopNumber).Select(x => Resource(x.Uid, c)).ToList();
             foreach (var channel in shop.Channels.Where(c => c.Searchable && c.Availability.IsAvailable(Availability.Platform.Mobile)))
             {
                 var item = new SalesChannelSearchListItem
@@ -65,6 +67,8 @@ public sealed partial class Handlers
                     ProductsStats = channel.ProductsStats, GpsLocation = channel.GpsLocation, CountriesIsoCodes = channel.CountriesIsoCodes,
                 };
                 item.InitSubscription(new MpkSimpleSubscription(subscription));
+                item.InitLinks(new Uri(new Uri(c.BaseUrl), "resources/placeholder.svg").ToString(), resources, ResourceSize.File256);
+                item.InitDisplayItems();
                 list.Add(item);
             }
         }

@@ -2,6 +2,7 @@
 // post to, each answered from the request and the in-memory state by a small handler in the
 // Handlers.*.cs files.
 using LorlaRa.Shared.Communication;
+using MelnoLia.CosmosDb.Model.Lng;
 using MelnoLia.CosmosDb.Model.Texts;
 
 namespace Backend;
@@ -27,7 +28,7 @@ public sealed partial class Handlers(BackendState state, BlobStore storage)
         On<GetLogSettingsRequest>("shop/System/get-log-settings", (r, _) => new GetLogSettingsResponse { LogSettings = state.Data.Solution.LogSetting }),
         On<GetDocumentsLastDateRequest>("shop/System/get-documents-last-date", DocumentsLastDate),
         On<GetDocumentRequest>("shop/System/get-document", GetDocument),
-        On<GetBestTranslations3Request>("shop/Lng/get-best-translations-v3", (r, _) => new GetBestTranslations3Response(null, null, CountryNames())),
+        On<GetBestTranslations3Request>("shop/Lng/get-best-translations-v3", (r, _) => new GetBestTranslations3Response(null, null, CountryNames(r.UserLanguages))),
         On<PtLogRequest>("shop/log/pt-mpk-log-v1", SaveLog),
         On<GetProductRequest>("shop/Product/get-product", GetProduct),
         On<GetProductRequest>("shop/System/get-preview-product", GetProduct),
@@ -91,11 +92,15 @@ public sealed partial class Handlers(BackendState state, BlobStore storage)
         Api.OnAsync<UploadToAzureStorageRequest>("shop/File/processing-file-azure-storage", ProcessFile),
     ];
 
-    /// <summary>The app's texts are compiled in; only the country names (for address forms) come from here, as the reference resource builds them.</summary>
-    private static LngCountryService CountryNames()
+    /// <summary>
+    /// The app's texts are compiled in; only the country names (for address forms) come from here, as the reference resource
+    /// builds them (in English): named by the user's first English culture, else as the reference.
+    /// </summary>
+    private static LngCountryService CountryNames(string[] userLanguages)
     {
         var countries = new LngCountryService();
         countries.RefInitialize();
+        countries.SelectedLng = countries.LngIsoCode = userLanguages?.FirstOrDefault(l => l.StartsWith("en-", StringComparison.OrdinalIgnoreCase)) ?? LngResource.ReferenceResourceKey;
         return countries;
     }
 

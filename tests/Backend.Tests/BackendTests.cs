@@ -72,6 +72,29 @@ public class BackendTests(BackendFixture server) : IClassFixture<BackendFixture>
     }
 
     [Fact]
+    public async Task ProductPageHasTheMinimalPrice()
+    {
+        var product = await server.Api<SystemApiService>().GetPreviewProductAsync((await Shop("1050")).Categories[0].Products[1].Id, 1);
+        Assert.Equal((0.99m, true), (product.MinimalPrice, product.ShowFromLabel));
+    }
+
+    [Fact]
+    public async Task CountryListForAddressForms()
+    {
+        var countries = (await server.Api<LngApiService>().GetBestTranslations3Async(null, null, null, "pl-PL", "en-GB"))!.Value.ResourceLngCountry!;
+        Assert.Equal(("en-GB", "Poland"), (countries.SelectedCulture!.Name, countries.GetDisplayText("PL")));
+    }
+
+    [Fact]
+    public async Task SearchListCountsProductsPerKind()
+    {
+        var channel = (await server.Api<MauiApiService>().GetSalesChannelSearchList(Brand, false))!.First(c => c.ShopNumber == "1050");
+        Assert.Contains(channel.ProductsStats, s => (s.Kind, s.Quantity) == (ProductKind.Prints_Standard, 2));
+        Assert.Equal(("Demo Photo Lab - Market Square", true, 9.99m), (channel.DisplayName, channel.DisplayCanParcelPointPickup, channel.DisplayMinimalShippingCost));
+        Assert.EndsWith("/resources/logo-1050.svg", channel.DisplayIconLink);
+    }
+
+    [Fact]
     public async Task CreatingAndReplacingAnOrder()
     {
         var (shop, _, order) = await Basket("1050");
