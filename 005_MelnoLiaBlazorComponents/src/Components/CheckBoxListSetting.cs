@@ -60,7 +60,7 @@ public abstract class CheckBoxListHelp
             }
         }
 
-       return resultText;        
+       return Truncate(resultText, maxTextLength);        
     }
 
    

@@ -519,7 +519,7 @@ public partial class MainLayout : LayoutComponentBase
     {
         if (ModalUserDeletedOrNotFoundIsActive)
         {
-            ModalUserDeletedOrNotFoundIsActive = true;
+            ModalUserDeletedOrNotFoundIsActive = false;
             await SessionService.UserClear();
             await SessionService.OrderClear();
             await SessionService.ReferenceBasePage.RedirectToHomePage("User eTag not found");
