@@ -437,6 +437,9 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         Cancelled = 12,
         FileToBig = 13,
         Deleted = 14,
+        /// <summary>
+        /// A photo that a saved editor draft holds and the order does not yet.
+        /// </summary>
         Temporary = 15,
     };
 

@@ -424,6 +424,10 @@ namespace LorlaRa.Client.Services
                                     item.Photo.State = OrderResourcePhotoStates.ErrorUploadStorage;
                                 else if (item.Photo.State == OrderResourcePhotoStates.UploadServerProcessing)
                                     item.Photo.State = OrderResourcePhotoStates.ErrorUploadServerProcessing;
+                                // A finished upload that the order does not hold yet is kept only by this
+                                // saved draft: it comes back Temporary, which the resume offer looks for.
+                                else if (item.Photo.State is OrderResourcePhotoStates.OnServer or OrderResourcePhotoStates.OnStorage && Order?.Files.Any(x => x.UId == item.Photo.UId) != true)
+                                    item.Photo.State = OrderResourcePhotoStates.Temporary;
                             }
                             if (item != null)
                             {

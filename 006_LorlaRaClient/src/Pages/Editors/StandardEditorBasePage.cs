@@ -1944,6 +1944,10 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                     return;
                 }
 
+                // A Temporary photo of the saved draft is taken up again in the state its storage shows.
+                foreach (var item in EditorData.Items.Where(x => x.Photo?.State == OrderResourcePhotoStates.Temporary))
+                    item.Photo.State = item.Photo.Storage != null ? OrderResourcePhotoStates.OnServer : OrderResourcePhotoStates.OnStorage;
+
                 // Preload already stored resources as local blob links
                 try
                 {
