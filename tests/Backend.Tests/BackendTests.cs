@@ -90,7 +90,7 @@ public class BackendTests(BackendFixture server) : IClassFixture<BackendFixture>
     {
         var channel = (await server.Api<MauiApiService>().GetSalesChannelSearchList(Brand, false))!.First(c => c.ShopNumber == "1050");
         Assert.Contains(channel.ProductsStats, s => (s.Kind, s.Quantity) == (ProductKind.Prints_Standard, 2));
-        Assert.Equal(("Demo Photo Lab - Market Square", true, 9.99m), (channel.DisplayName, channel.DisplayCanParcelPointPickup, channel.DisplayMinimalShippingCost));
+        Assert.Equal(("Demo Photo Lab - Market Square", true, true, 9.99m), (channel.DisplayName, channel.DisplayCanParcelPointPickup, channel.DisplayCanStorePickup, channel.DisplayMinimalShippingCost));
         Assert.EndsWith("/resources/logo-1050.svg", channel.DisplayIconLink);
     }
 

@@ -3,6 +3,10 @@ using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Json;
+using LorlaRa.Client.Interfaces;
+using LorlaRa.Client.Services;
+using MelnoLia.CosmosDb.Model.Mpk;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Host.Tests;
@@ -69,6 +73,27 @@ public class HostTests(HostTests.StartedApp app) : IClassFixture<HostTests.Start
                 await Send(socket, $"__bwv:[\"OnRenderCompleted\",{id},null]");
             }
         }
+    }
+
+    /// <summary>
+    /// The editor's draft as the app saves it and reads it back on the resume offer: in its saved
+    /// order, with a deleted photo still deleted.
+    /// </summary>
+    [Fact]
+    public async Task EditorDraftComesBackInOrderWithItsDeletion()
+    {
+        using var scope = Microsoft.Maui.IPlatformApplication.Current!.Services.CreateScope();
+        var session = scope.ServiceProvider.GetRequiredService<SessionService>();
+        var draft = new EditorStandard();
+        for (var i = 0; i < 8; i++)
+            draft.Items.Add(new EditorStandardItem(session) { Photo = new EditorPhoto { State = OrderResourcePhotoStates.OnServer } });
+        await session.UpdateEditorStandardData(draft, true);
+        draft.Items[1].DisplayItemsChange(OrderResourcePhotoStates.Deleted);
+        await session.UpdateEditorStandardData(draft);
+
+        var restored = await session.GetEditorStandardData();
+        Assert.Equal(draft.Items.Select(x => x.UId), restored.Items.Select(x => x.UId));
+        Assert.Equal(OrderResourcePhotoStates.Deleted, restored.Items[1].Photo.State);
     }
 
     static Task Send(WebSocket socket, string message) => socket.SendAsync(Encoding.UTF8.GetBytes(message), WebSocketMessageType.Text, true, default);

@@ -79,9 +79,9 @@ namespace LorlaRa.Shared.Interfaces
         public string DisplayName { get; set; }
         public bool DisplayCanParcelPointPickup { get; set; }
         /// <summary>
-        /// Settable only inside the class, so it is set only by InitDisplayItems.
+        /// Set by InitDisplayItems; settable, so that the app reads it from the server's answer.
         /// </summary>
-        public bool DisplayCanStorePickup { get; private set; }
+        public bool DisplayCanStorePickup { get; set; }
         public string DisplayOpenHourDescription { get; set; }
         public decimal? DisplayMinimalShippingCost { get; set; }
         public bool CanOnlinePayment { get; set; }

@@ -70,7 +70,8 @@ public partial class EditorStandardItem
                 // reaches one of these states.
                 if (Photo.State == OrderResourcePhotoStates.OnServer ||
                     Photo.State == OrderResourcePhotoStates.ErrorGeneral ||
-                    Photo.State == OrderResourcePhotoStates.OnStorage)
+                    Photo.State == OrderResourcePhotoStates.OnStorage ||
+                    Photo.State == OrderResourcePhotoStates.Deleted)
                 {
                     CacheHash = hash;
                     // CacheNeedUpdate is only ever set here, never cleared; clearing it is left to

@@ -399,10 +399,12 @@ namespace LorlaRa.Client.Services
                 {
                     var uploadProblem = false;
                     // Items are not taken from editorData.json. They are rebuilt from each file in
-                    // the Editor folder, which UpdateEditorStandardData writes per item.
+                    // the Editor folder, which UpdateEditorStandardData writes per item, in the
+                    // order that ItemsCacheUid keeps.
                     cacheEditorData.Items = [];
 
-                    var files = Directory.GetFiles(Path.Combine(PlatformsBase.Storage.GetStoragePath(), "Editor"));
+                    var files = Directory.GetFiles(Path.Combine(PlatformsBase.Storage.GetStoragePath(), "Editor"))
+                        .OrderBy(fileName => cacheEditorData.ItemsCacheUid.FindIndex(uid => Path.GetFileName(fileName) == $"{PATH_EDITORITEM}_{uid}.json"));
                     if (files != null && files.Any())
                     {
                         foreach (var fileName in files)

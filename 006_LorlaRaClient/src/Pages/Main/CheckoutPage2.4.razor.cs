@@ -204,11 +204,11 @@ namespace LorlaRa.Client.Pages.Main
                 FormModel.Order.EnterProcessingStatus = SessionService.Shop.EnterProcessingStatus;
 
                 FormModel.Order.PaymentStatus = PaymentStatus.Pending;
-                // An online order starts as Completed while waiting for payment. A non-online
+                // An online order starts as PendingPayment while waiting for payment. A non-online
                 // order becomes Processing when the shop enters orders as Completed, and Submitted
                 // otherwise.
                 FormModel.Order.OrderStatus = (FormModel.Order.PaymentMethod == PaymentMethod.Online) ?
-                    OrderStatus.Completed :
+                    OrderStatus.PendingPayment :
                     (SessionService.Shop.EnterProcessingStatus == EnterProcessingStatus.AutoToProcessing) ? OrderStatus.Processing : OrderStatus.Placed;
 
                 //zero PLN
