@@ -928,13 +928,15 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
           return;
         }
         
-        // A pending-payment re-checkout order whose payment ended as Success, Failure or WebOrigin may stay
-        // only on order-process pages. Any other payment status clears the order.
+        // A pending-payment re-checkout order whose payment ended as Success, Failure or WebOrigin, or
+        // was reset for a new payment (Error), may stay only on order-process pages. Any other payment
+        // status clears the order.
         if (SessionService.Order != null && SessionService.OrderMode == OrderMode.ReCheckout && SessionService.Order.OrderStatus == OrderStatus.PendingPayment)
         {
           // Failed or successful re-payment
           if (SessionService.Order.PaymentStatus == PaymentStatus.Success || 
               SessionService.Order.PaymentStatus == PaymentStatus.Failed ||
+              SessionService.Order.PaymentStatus == PaymentStatus.Error ||
               SessionService.Order.PaymentStatus == PaymentStatus.WebOrigin)
           {
             if (!RouteData.PageType.IsAssignableTo(OrderProcessBasePage.StaticType))
