@@ -553,8 +553,7 @@ public partial class MainLayout : LayoutComponentBase
             // Procurar por items que tem fotos tiradas.
             var showModal = editorData.Items?.Count(x =>
                 x.Photo != null &&
-               (x.Photo.State == OrderResourcePhotoStates.Temporary ||
-                x.Photo.State == OrderResourcePhotoStates.Deleted)) > 0;
+                x.Photo.State == OrderResourcePhotoStates.Temporary) > 0;
             if (showModal)
             {
                 // Saved editor data from another shop is left in place. Data from the same shop
