@@ -847,10 +847,12 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 !string.IsNullOrEmpty(x.Photo.FileThumbnailBlobUrl) &&
                 !x.Photo.CancellationTokenSource.IsCancellationRequested;
 
+            // A photo whose thumbnail is still loading (its job runs alongside) is to upload too
             Func<EditorStandardItem, bool> uploadServerTimerPredicate = x =>
                 x.Photo?.FileHandleExists == true &&
                 !x.Photo.CancellationTokenSource.IsCancellationRequested &&
                 (x.Photo.State == OrderResourcePhotoStates.UploadPrepare ||
+                 x.Photo.State == OrderResourcePhotoStates.UploadThumbnail ||
                  x.Photo.State == OrderResourcePhotoStates.UploadServerProcessing ||
                  ((x.Photo.State == OrderResourcePhotoStates.SuccessUploadThumbnail ||
                    x.Photo.State == OrderResourcePhotoStates.UploadStorage) &&
