@@ -13,7 +13,8 @@ namespace Host.Tests;
 
 /// <summary>
 /// The start: the host starts the app as Android does and its web view serves the app's own Routes.
-/// The test plays the browser's part of blazor.webview.js over the web view's socket.
+/// The test plays the browser's part of blazor.webview.js over the web view's socket. The other tests
+/// use the started app: its alerts, and its own services.
 /// </summary>
 public class HostTests(HostTests.StartedApp app) : IClassFixture<HostTests.StartedApp>
 {
