@@ -154,7 +154,7 @@ public abstract class LngBaseService
     {
         var res = LngReflectionHelpers.ExtractAllTexts(baseService);
         if (res == null)
-            return (LngResource)Activator.CreateInstance(baseService.GetType())!;
+            return new LngResource { Culture = LngResource.ReferenceResourceKey, TranslationId = translationId };
 
         foreach (var item in res)
             item.Text = item.CurrentRefText;
