@@ -125,9 +125,9 @@ namespace MelnoLia.CosmosDb.Model.Lng
             }
             foreach (var destinationMember in lngMembers.Item4)
             {
-                // The section here is built from an empty parent rather than parentName, so a
-                // dynamic member nested inside a class is matched by its bare member name.
-                string sectionName = CreateSection(string.Empty, destinationMember);
+                // The section here is built from parentName, so a dynamic member nested inside a
+                // class is matched by its full section path.
+                string sectionName = CreateSection(parentName, destinationMember);
 
                 // Blank texts are copied as well; unlike strings and enums, dynamic items take no
                 // fallback. The whole LngDynamic is replaced, so keys that are absent from the
@@ -184,7 +184,7 @@ namespace MelnoLia.CosmosDb.Model.Lng
             }
             foreach (var destinationMember in lngMembers.Item4)
             {
-                string sectionName = CreateSection(string.Empty, destinationMember);
+                string sectionName = CreateSection(parentName, destinationMember);
 
                 var collection = source.Where(x => x.Id.Section == sectionName).ToList().Select(x => new LngDynamic.LngItem()
                 {
