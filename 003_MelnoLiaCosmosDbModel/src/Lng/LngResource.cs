@@ -170,6 +170,7 @@ public class LngResourceSimple
         this.LastUpdate = lngResourceFull.LastUpdate;
         this.LastRefUpdate = lngResourceFull.LastRefUpdate;
         this.IsAvailable = lngResourceFull.IsAvailable;
+        this.IsObsolete = lngResourceFull.IsObsolete;
         this.LogChangesByUser = lngResourceFull.LogChangesByUser;
         this.TranslatedAI = lngResourceFull.TranslatedAI;
         this.OutOfDateAI = lngResourceFull.OutOfDateAI;
