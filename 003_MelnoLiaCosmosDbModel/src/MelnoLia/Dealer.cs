@@ -64,7 +64,7 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
 
             // The support e-mail is added unless it is already in the list, comparing trimmed and
             // ignoring case.
-            if (!string.IsNullOrEmpty(selSupport?.Email) && !bccList.Any(x => x.Trim().Equals(selSupport.Email.Trim(), StringComparison.InvariantCultureIgnoreCase)))
+            if (!string.IsNullOrEmpty(selSupport?.Email) && !bccList.Any(x => string.Equals(x?.Trim(), selSupport.Email.Trim(), StringComparison.InvariantCultureIgnoreCase)))
             {
                 bccList.Add(selSupport.Email);
             }
