@@ -47,7 +47,7 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
                 {
                     // A specific culture such as "de-AT" is retried as its neutral parent "de"
                     // before falling back to language matching.
-                    if (!culture2.IsNeutralCulture)
+                    if (culture2 != null && !culture2.IsNeutralCulture)
                     {
                         document = GetDocumentByCulture(culture2.Parent, consents);
                         if (document != null)
@@ -57,7 +57,7 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
                     }
                     // Matches any entry sharing the language code, e.g. "de-AT" can pick a "de-DE"
                     // document.
-                    document = GetDocumentByLanguageIso(culture2.TwoLetterISOLanguageName, consents);
+                    document = GetDocumentByLanguageIso(culture2?.TwoLetterISOLanguageName, consents);
                     if (document != null)
                     {
                         return document.HtmlText;
