@@ -623,8 +623,8 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
 
         private PaymentProviderBase GetCurrentPaymentProvider()
         {
-            // SystemPay has no case here, so a ticket set to SystemPay throws from this method
-            // even though SetPaymentProvider accepts it.
+            // Every type that SetPaymentProvider accepts has a case here; DotPay and unknown
+            // values throw.
             switch (PaymentProviderType)
             {
                 case PaymentProviderType.PayPal:
@@ -657,6 +657,8 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
                     return Adyen;
                 case PaymentProviderType.MyPos:
                     return MyPos;
+                case PaymentProviderType.SystemPay:
+                    return SystemPay;
                 case PaymentProviderType.DotPay:
                 default:
                     throw new ArgumentOutOfRangeException();
