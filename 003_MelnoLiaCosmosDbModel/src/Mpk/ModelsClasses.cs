@@ -106,7 +106,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk {
                 // free of import errors.
                 var availableCategories = Categories.Where(c => c.Availability == null || (c.Availability.Visible && !c.Availability.ImportError));
                 foreach (var category in availableCategories) {
-                    minPrice = category.MinimalCategoryPrice < minPrice || minPrice == 0 ? category.MinimalCategoryPrice : minPrice;
+                    minPrice = category.MinimalCategoryPrice != 0 && (category.MinimalCategoryPrice < minPrice || minPrice == 0) ? category.MinimalCategoryPrice : minPrice;
                 }
             }
 
@@ -116,7 +116,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk {
                     // ShowPromoLabel follows only the product that sets the minimum. If no product
                     // wins, for example when a subcategory is cheaper, it keeps its previous
                     // value.
-                    if (product.MinimalPrice < minPrice || minPrice == 0) {
+                    if (product.MinimalPrice != 0 && (product.MinimalPrice < minPrice || minPrice == 0)) {
                         minPrice = product.MinimalPrice;
                         ShowPromoLabel = product.ShowDiscountInfo;
                     }
@@ -424,10 +424,10 @@ public class SmsProviders {
             .ToList();
 
         var provider = result
-            .FirstOrDefault(x => x.CountryIsoCode.Equals(countryIsoCode, StringComparison.InvariantCultureIgnoreCase));
+            .FirstOrDefault(x => x.CountryIsoCode?.Equals(countryIsoCode, StringComparison.InvariantCultureIgnoreCase) == true);
 
         if (provider == null)
-            provider = result.FirstOrDefault(x => x.CountryIsoCode.Equals("*", StringComparison.InvariantCultureIgnoreCase))
+            provider = result.FirstOrDefault(x => x.CountryIsoCode?.Equals("*", StringComparison.InvariantCultureIgnoreCase) == true)
                     ?? result.FirstOrDefault();
 
         return provider;
