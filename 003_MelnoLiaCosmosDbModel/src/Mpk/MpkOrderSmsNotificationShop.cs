@@ -112,8 +112,8 @@ namespace MelnoLia.CosmosDb.Model.Mpk
 
         /// <summary>
         /// Builds the text for a stage. The channel switch here depends on
-        /// UseCustomNotificationSmsToCustomer, not the ToShop flag that NotificationIsEnabled uses,
-        /// so the enabled flag and the text may come from different sources. A blank channel
+        /// UseCustomNotificationSmsToShop, the same flag that NotificationIsEnabled uses,
+        /// so the enabled flag and the text come from the same source. A blank channel
         /// message falls back to the shop, and the shop path requires Enabled. Returns null when
         /// nothing applies.
         /// </summary>
@@ -124,7 +124,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
             {
                 var channel = shop.Channels.FirstOrDefault(x => x.Uid == order.SalesChannel.SalesChannelId);
 
-                if (channel != null && channel.UseCustomNotificationSmsToCustomer == true)
+                if (channel != null && channel.UseCustomNotificationSmsToShop == true)
                 {
                     switch (notificationType)
                     {
@@ -200,7 +200,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         }
 
         /// <summary>
-        /// Uses the same UseCustomNotificationSmsToCustomer flag as GetMessage, so the text and the
+        /// Uses the same UseCustomNotificationSmsToShop flag as GetMessage, so the text and the
         /// number come from the same source. The channel's NotificationSmsShop and the shop's
         /// NotificationSmsShop must be non-null on their paths, because they are dereferenced
         /// without checks.
@@ -212,7 +212,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
             {
                 var channel = shop.Channels.FirstOrDefault(x => x.Uid == order.SalesChannel.SalesChannelId);
 
-                if (channel != null && channel.UseCustomNotificationSmsToCustomer == true)
+                if (channel != null && channel.UseCustomNotificationSmsToShop == true)
                 {
                     // The channel phone is returned even when null or empty. There is no fallback
                     // to the shop number.
