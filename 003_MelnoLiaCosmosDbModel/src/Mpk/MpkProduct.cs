@@ -429,7 +429,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
 
                 // Only options whose every item is enabled and priced add their cheapest item,
                 // since the customer cannot avoid them; e.g. items 2 and 3 add 2.
-                if (option.Items.All(i => i.Enabled && i.Price > 0m))
+                if (option.Items.Any() && option.Items.All(i => i.Enabled && i.Price > 0m))
                     optionsPriceIncrease += option.Items.Min(i => i.Price);
             }
 
