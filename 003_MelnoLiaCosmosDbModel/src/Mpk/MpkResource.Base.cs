@@ -39,7 +39,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
         /// Removes every occurrence of the extension text, not only the trailing one.
         /// </summary>
         [JsonIgnore]
-        public string OriginalNameWithoutExtension => OrgFileName.Replace(FileExtension, "");
+        public string OriginalNameWithoutExtension => string.IsNullOrEmpty(FileExtension) ? OrgFileName : OrgFileName.Replace(FileExtension, "");
 
         /// Product group info. Need to build the path, which allows second level containers in the original folder on the CDN.
         /// Use default uid GUID if resources are directly in the root folder on CDN.
