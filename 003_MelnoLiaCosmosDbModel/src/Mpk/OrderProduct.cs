@@ -148,13 +148,13 @@ public class OrderProduct
 
             // Quantity is summed after Value, and Price is then derived as Value divided by
             // Quantity. For example, a Value of 10.00 over 3 gives 3.33. If the item quantities
-            // total zero, the decimal division throws.
+            // total zero, Price is set to zero.
             this.Value = Math.Round(this.Items.Sum(i => i.Value), 2);
             this.FilesCount = this.Items.Sum(i => i.FilesCount);
             this.FilesSize = this.Items.Sum(i => i.FilesSize);
             this.Quantity = this.Items.Sum(i => i.Quantity);
 
-            this.Price = Math.Round(this.Value / this.Quantity, 2);
+            this.Price = this.Quantity != 0 ? Math.Round(this.Value / this.Quantity, 2) : 0m;
             this.ItemsCount = this.Items.Count;
         }
         else if (this.Prints.Count > 0 || this.Pages.Count > 0)
