@@ -170,7 +170,7 @@ public class OrderResource
         string newExt = originalFileExtension.Replace(".", "");
         if (size == OrderResourceSize.FileOriginal)
         {
-            return (originalFileName + "." + newExt).ToLower();
+            return ((originalFileExtension.Length > 0 ? originalFileName.Replace(originalFileExtension, "") : originalFileName) + "." + newExt).ToLower();
         }
         else
         {
