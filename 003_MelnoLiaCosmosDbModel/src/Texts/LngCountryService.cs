@@ -147,6 +147,7 @@ namespace MelnoLia.CosmosDb.Model.Texts
             // Items are appended to the existing values rather than replacing them, so calling
             // this again adds duplicates, which the dictionary build then skips.
             Countries.Values.AddRange(noswedishCountrieslList);
+            countriesAsDictionary.Clear();
 
             // Contains matches substrings, so any key containing "RE" counts as present.
             if (!Countries.Values.Any(x => x.Key.Contains("RE")))
