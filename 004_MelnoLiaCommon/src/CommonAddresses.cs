@@ -234,7 +234,7 @@ namespace MelnoLia.Common
 
                 if (currentHost.Contains(HostAzure))
                 {
-                    return UrlAppMpk.ToString();
+                    return UrlPayMpk.ToString();
                 }
 
                 if (currentHost.Contains(HostLocalhost))
@@ -325,7 +325,7 @@ namespace MelnoLia.Common
 
                 if (currentHost.Contains(HostAzure))
                 {
-                    return HostAzure;
+                    return HostPayMpk;
                 }
 
                 if (currentHost.Contains(HostLocalhost))
