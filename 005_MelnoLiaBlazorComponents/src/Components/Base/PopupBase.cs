@@ -29,7 +29,7 @@ namespace MelnoLia.BlazorComponents.Components.Base
         /// </summary>
         public virtual void Close()
         {
-            if (OnClose.HasDelegate)
+            if (OnClose.HasDelegate && DotNetReference == null)
             {
                 OnClose.InvokeAsync();
             }
