@@ -14,7 +14,7 @@ public class CheckBoxListSettings<TItem> : CheckBoxListHelp
 
     public string ToString(int maxTextLength = 40)
     {
-        return base.ToString(TextAllSelected, DefaultSelected, Items.Count, PropertyText, maxTextLength);
+        return base.ToString(TextAllSelected, DefaultSelected ?? new List<TItem>(), Items.Count, PropertyText, maxTextLength);
     }
 
     public string TextApply { get; set; } = "Apply";
