@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -58,6 +59,17 @@ namespace MelnoLia.BlazorComponents.Components
             StateHasChanged();
         }
 
+        private async Task OnInputChange(ChangeEventArgs e)
+        {
+            Value = e.Value.ToString();
+            await ValueChanged.InvokeAsync(Value);
+            if (FieldIdentifier.FieldName != null)
+            {
+                EditContext?.NotifyFieldChanged(FieldIdentifier);
+            }
+            await Change.InvokeAsync(Value);
+        }
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenElement(0, "div");
@@ -71,7 +83,7 @@ namespace MelnoLia.BlazorComponents.Components
             builder.AddAttribute(8, "value", Value);
             // The value is pushed only on change, meaning blur or commit, not on each keystroke. A
             // null event value would throw here.
-            builder.AddAttribute(9, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => ValueChanged.InvokeAsync(e.Value.ToString())));
+            builder.AddAttribute(9, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, OnInputChange));
             builder.AddAttribute(10, "style", "width: 100%; " + StyleInput);
             builder.AddAttribute(11, "class", "ptl-passwordfield-input");
             builder.CloseElement();
