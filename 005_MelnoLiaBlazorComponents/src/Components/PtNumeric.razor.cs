@@ -237,6 +237,8 @@ namespace MelnoLia.BlazorComponents.Components
             // parameter update.
             if (Disabled != null)
                 disabled = Disabled.Value;
+            else
+                disabled = Value == null;
 
             base.OnParametersSet();
         }
