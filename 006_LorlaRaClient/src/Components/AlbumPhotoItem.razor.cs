@@ -9,7 +9,7 @@ namespace LorlaRa.Client.Components
     /// Album grid tile that fetches its image only after script reports it scrolled into view, then
     /// stops observing.
     /// </summary>
-    public class AlbumPhotoItem : ComponentBase
+    public class AlbumPhotoItem : ComponentBase, IAsyncDisposable
     {
 
         [Inject]
@@ -115,6 +115,21 @@ namespace LorlaRa.Client.Components
             // Runs even when the photo already had a URL or loading failed, so each tile loads at
             // most once per observer.
             await JSRuntime.InvokeVoidAsync("AlbumPhotoObserverFunctions.Remove", Id);
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            try
+            {
+                await JSRuntime.InvokeVoidAsync("AlbumPhotoObserverFunctions.Remove", Id);
+            }
+            catch (JSDisconnectedException)
+            {
+            }
+            finally
+            {
+                dotNetReference?.Dispose();
+            }
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
