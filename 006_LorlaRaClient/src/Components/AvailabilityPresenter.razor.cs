@@ -169,7 +169,7 @@ namespace LorlaRa.Client.Components
             builder.CloseElement();
             // The channel row is left out when the list is null or empty, so no empty line is
             // drawn.
-            if (DisplaySalesChannels && Availability.Channels != null && Availability.Channels.Count != 0)
+            if (DisplaySalesChannels && Availability?.Channels != null && Availability.Channels.Count != 0)
             {
                 builder.OpenElement(33, "div");
                 builder.AddAttribute(34, "class", (!string.IsNullOrEmpty(OverrideClassChannels) ? OverrideClassChannels : " d-flex justify-content-end") + " ptl-text-saleschannels");
