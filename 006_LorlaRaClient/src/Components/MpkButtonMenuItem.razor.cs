@@ -115,7 +115,7 @@ public class MpkButtonMenuItem : RadzenComponent
         // here, so the menu styling comes from the menu item classes alone.
         builder.AddAttribute(i++, "UseDefaultStyle", false);
         builder.AddAttribute(i++, "IsLinkButton", false);
-        builder.CloseElement();
+        builder.CloseComponent();
         builder.AddMarkupContent(i++, @"
 ");
         builder.CloseElement();
