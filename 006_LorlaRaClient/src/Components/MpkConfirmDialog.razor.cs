@@ -63,7 +63,6 @@ namespace LorlaRa.Client.Components
                 AutoFocusFirstElement = false,
                 ShowClose = settings.ShowClose
             });
-            dService.Dispose();
             return result;
         }
     }
