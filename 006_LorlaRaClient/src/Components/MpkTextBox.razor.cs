@@ -146,9 +146,9 @@ public class MpkTextBox : ComponentBase
         // Routing the inner box's edits through the Value setter is what raises ValueChanged to
         // the parent; assigning _value directly would break the two-way binding.
         builder.AddComponentParameter(23, "ValueChanged", EventCallback.Factory.Create<string>(this, newValue => { Value = newValue; }));
-        // The expression points at this component's Value, not the parent's ValueExpression, so
-        // field identity for validation is this property.
-        builder.AddComponentParameter(24, "ValueExpression", (Expression<Func<string>>)(() => Value));
+        // The parent's ValueExpression is forwarded when given, so field identity for validation is
+        // the parent's field; without one it falls back to this component's Value.
+        builder.AddComponentParameter(24, "ValueExpression", ValueExpression ?? (Expression<Func<string>>)(() => Value));
         builder.CloseComponent();
 
         builder.CloseElement();
