@@ -153,7 +153,7 @@ public class ProductSvgPrezenter : ComponentBase, IDisposable
             ImagePercentHeight = 50;
         }
 
-        // Price includes the options surcharge, but the price tag shows MinimalPrice alone.
+        // Price includes the options surcharge and is what the price tag shows.
         Price = Product.MinimalPrice + OptionsPriceSum;
 
         base.OnParametersSet();
@@ -329,7 +329,7 @@ public class ProductSvgPrezenter : ComponentBase, IDisposable
         builder.AddComponentParameter(44, "FromText", Product.ShowFromLabel ? Lng.ComponentsApp.TileComponent.PriceFrom : "");
         builder.AddComponentParameter(45, "PromoText", promoText);
         builder.AddComponentParameter(46, "Currency", CurrencySymbol);
-        builder.AddComponentParameter(47, "Price", Product.MinimalPrice);
+        builder.AddComponentParameter(47, "Price", Price);
         builder.AddComponentParameter(48, "Icon", icon);
         builder.AddComponentParameter(49, "ShowPromo", showPromo);
         builder.CloseComponent();
