@@ -46,13 +46,12 @@ public class PtMapPoints : ComponentBase
         get => gpsLocation;
         set
         {
-            // Throws if a null location is assigned, because Equals is called on the incoming
-            // value.
-            if (value.Equals(gpsLocation))
+            // A null location is accepted and leaves the map as it is.
+            if (Equals(value, gpsLocation))
                 return;
 
             gpsLocation = value;
-            if (gpsLocationOld == null || !gpsLocationOld.Equals(gpsLocation))
+            if (gpsLocation != null && (gpsLocationOld == null || !gpsLocationOld.Equals(gpsLocation)))
             {
                 // Before the first render has built the map, only the field is updated; the map
                 // picks up the value at creation.
@@ -64,6 +63,7 @@ public class PtMapPoints : ComponentBase
                 gpsLocationOld ??= new GpsLocation();
                 gpsLocationOld.Longitude = gpsLocation.Longitude;
                 gpsLocationOld.Latitude = gpsLocation.Latitude;
+                JsRuntime.InvokeVoidAsync("PtMapFunctions.MapSetPosition", HtmlMapElementId, gpsLocation.Latitude, gpsLocation.Longitude);
             }
         }
     }
@@ -77,8 +77,8 @@ public class PtMapPoints : ComponentBase
         get => gpsViewPoints;
         set
         {
-            // Setting the list to null or to a new list clears the markers already on the map; new
-            // markers are only added during the first render.
+            // Setting the list to null or to a new list clears the markers already on the map; a
+            // new list's markers are then added once the map exists.
             if (value == null && gpsViewPoints != null)
             {
                 gpsViewPoints = null;
@@ -88,12 +88,16 @@ public class PtMapPoints : ComponentBase
             else if (value != null && gpsViewPoints == null)
             {
                 gpsViewPoints = value;
+                if (IsMapCreated)
+                    _ = AddMarkers();
             }
-            else if (value != null && gpsViewPoints != null)
+            else if (value != null && gpsViewPoints != null && !ReferenceEquals(value, gpsViewPoints))
             {
                 if (IsMapCreated)
                     JsRuntime.InvokeVoidAsync("PtMapFunctions.MapClearMarkers", HtmlMapElementId);
                 gpsViewPoints = value;
+                if (IsMapCreated)
+                    _ = AddMarkers();
             }
         }
     }
@@ -128,22 +132,7 @@ public class PtMapPoints : ComponentBase
 
             await JsRuntime.InvokeVoidAsync("PtMapFunctions.MapCreate", HtmlMapElementId, GpsLocation?.Latitude, GpsLocation?.Longitude);
 
-            if (gpsViewPoints != null)
-            {
-                foreach (var viewPoint in gpsViewPoints)
-                {
-                    var viewPointInfos = viewPoint.Description;
-                    // Popup text is the description, the availability, or both joined by " - ",
-                    // e.g. "Mall - 9-18".
-                    if (!string.IsNullOrWhiteSpace(viewPoint.Availability))
-                        viewPointInfos = string.IsNullOrWhiteSpace(viewPointInfos) ?
-                            viewPoint.Availability :
-                            $"{viewPointInfos} - {viewPoint.Availability}";
-
-                    // Throws if a terminal has a null GpsLocation.
-                    await JsRuntime.InvokeVoidAsync("PtMapFunctions.MapAddMarker", HtmlMapElementId, viewPoint.GpsLocation.Latitude, viewPoint.GpsLocation.Longitude, viewPoint.TerminalName, viewPointInfos);
-                }
-            }
+            await AddMarkers();
 
             // A coordinate of exactly 0 counts as unset, so the view falls back to the first
             // terminal at zoom 7.
@@ -154,6 +143,26 @@ public class PtMapPoints : ComponentBase
 
             // Set last, so parameter setters do not call the script before the map exists.
             IsMapCreated = true;
+        }
+    }
+
+    private async Task AddMarkers()
+    {
+        if (gpsViewPoints != null)
+        {
+            foreach (var viewPoint in gpsViewPoints)
+            {
+                var viewPointInfos = viewPoint.Description;
+                // Popup text is the description, the availability, or both joined by " - ",
+                // e.g. "Mall - 9-18".
+                if (!string.IsNullOrWhiteSpace(viewPoint.Availability))
+                    viewPointInfos = string.IsNullOrWhiteSpace(viewPointInfos) ?
+                        viewPoint.Availability :
+                        $"{viewPointInfos} - {viewPoint.Availability}";
+
+                // Throws if a terminal has a null GpsLocation.
+                await JsRuntime.InvokeVoidAsync("PtMapFunctions.MapAddMarker", HtmlMapElementId, viewPoint.GpsLocation.Latitude, viewPoint.GpsLocation.Longitude, viewPoint.TerminalName, viewPointInfos);
+            }
         }
     }
 
@@ -168,8 +177,7 @@ public class PtMapPoints : ComponentBase
             var res1 = decimal.TryParse(ret.Latitude, NumberStyles.Any, NumberCulture, out decimal nLatitude);
             var res2 = decimal.TryParse(ret.Longitude, NumberStyles.Any, NumberCulture, out decimal nLongitude);
 
-            // Assigns through the parameter property, whose setter throws on null, so this only
-            // runs when a location already exists.
+            // Assigns through the parameter property when no location exists yet.
             GpsLocation ??= new MelnoLia.CosmosDb.Model.Mpk.GpsLocation();
             GpsLocation.Latitude = nLatitude;
             GpsLocation.Longitude = nLongitude;
@@ -181,7 +189,8 @@ public class PtMapPoints : ComponentBase
     [JSInvokable]
     public void PtMapOnPointChange(decimal latitude, decimal longitude)
     {
-        // Overwrites the bound object in place; throws if no location was supplied.
+        // Overwrites the bound object in place; creates one if no location was supplied.
+        gpsLocation ??= new GpsLocation();
         GpsLocation.Latitude = latitude;
         GpsLocation.Longitude = longitude;
         return;
