@@ -63,7 +63,7 @@ namespace LorlaRa.Client.Helpers
                 propertyDependencies = registerAllDepProperties(type);
             }
 
-            if (propertyDependencies.TryGetValue(changedPropertyName, out var depList))
+            if (changedPropertyName != null && propertyDependencies.TryGetValue(changedPropertyName, out var depList))
             {
                 return depList.ToArray();
             }
