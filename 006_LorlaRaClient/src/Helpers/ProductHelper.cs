@@ -128,11 +128,19 @@ public static class ProductHelper
 
         ProductPtmpk? product = null;
 
-        // Null and 0 both mean "no category": the search covers only the shop's top-level products
-        // and does not descend into categories.
+        // Null and 0 both mean "all categories": the shop's top-level products are checked first,
+        // then the category tree.
         if (categoryFriendlyId == null || categoryFriendlyId == 0)
         {
             product = GetProductFromSessionSalesChannel(sessionService, sessionService.Shop.Products, productFriendlyId);
+            if (product is null)
+            {
+                ProductPtmpk? found = SearchProduct(sessionService, null, productFriendlyId.Value);
+                if (found is not null)
+                {
+                    product = GetProductFromSessionSalesChannel(sessionService, new List<ProductPtmpk> { found }, productFriendlyId);
+                }
+            }
         }
         else
         {
