@@ -155,6 +155,15 @@ namespace LorlaRa.Client.Helpers
                     catch (Exception) { }
                     #endregion
                 }
+                else if (!string.IsNullOrEmpty(TimeZoneWindowsId))
+                {
+                    try
+                    {
+                        tzInfo = TimeZoneInfo.FindSystemTimeZoneById(TimeZoneWindowsId);
+                        OffsetCurrent = tzInfo.GetUtcOffset(DateTime.UtcNow);
+                    }
+                    catch (Exception) { }
+                }
                 #endregion
 
             }
