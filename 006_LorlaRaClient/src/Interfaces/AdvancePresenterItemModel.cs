@@ -64,7 +64,7 @@ namespace LorlaRa.Client.Interfaces
                         // The cropper can still raise a change after Clear or ClearCropperJs has
                         // disposed it. This check stops a stale crop from overwriting the current
                         // state.
-                        if (cropper.IsDisposed)
+                        if (value.IsDisposed || !ReferenceEquals(cropper, value))
                         {
                             return;
                         }
