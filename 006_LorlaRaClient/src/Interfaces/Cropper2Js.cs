@@ -376,10 +376,9 @@ namespace LorlaRa.Client.Interfaces
             if (outResult?.Status == false)
                 return outResult;
 
-            return new Cropper2PtResult()
+            return outResult ?? new Cropper2PtResult()
             {
-                Status = false,
-                Message = "Cropper it not initialized."
+                Status = true
             };
         }
 
