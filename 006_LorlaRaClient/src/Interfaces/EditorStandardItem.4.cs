@@ -195,8 +195,9 @@ public partial class EditorStandardItem
     {
         try
         {
-            foreach (var item in DisplayItems)
+            for (int i = 0; i < DisplayItems.Count; i++)
             {
+                var item = DisplayItems[i];
                 if (!item.IsDisposed)
                 {
                     var sb = new StringBuilder();
@@ -364,8 +365,8 @@ public partial class EditorStandardItem
     }
 
     /// <summary>
-    /// This is async void, so callers cannot await it, and an exception rethrown here does not go
-    /// back to the caller.
+    /// This is async void, so callers cannot await it, and an exception here is logged rather
+    /// than passed back to the caller.
     /// </summary>
     public async void DisplayItemRefreshImage(DisplayItem item)
     {
@@ -388,7 +389,6 @@ public partial class EditorStandardItem
         catch (Exception e)
         {
             SendLog($"EditorStandardItem({EditorType}).DisplayItemRefreshImage -> throw an unexpected exception.", e, PtLogLevel.Error, nameof(DisplayItemRefreshImage));
-            throw;
         }
     }
 
