@@ -23,6 +23,7 @@ public partial class EditorStandardItem
     {
         Stream stream = null;
         var invokeUploadFinish = true;
+        var semaphoreTaken = false;
 
         try
         {
@@ -50,6 +51,7 @@ public partial class EditorStandardItem
             // The state checks below run after the wait so that two concurrent callers cannot both
             // see Ready and both start uploading.
             await Photo.StreamSemaphoreWaitAsync();
+            semaphoreTaken = true;
 
             // With a view, only a Ready photo is uploaded; without a view, the Uploading check
             // below is what blocks a duplicate upload.
@@ -264,17 +266,16 @@ public partial class EditorStandardItem
                         try
                         {
                             Photo?.StreamSemaphoreRelease();
+                            semaphoreTaken = false;
                         }
                         catch 
                         {
                             // ignore when already not in use..
                         }
 
-                        // The nested attempt calls onUploadFinish itself, so this frame must skip
-                        // it to avoid calling it twice.
-                        invokeUploadFinish = false;
-                        
-                        await UploadStorageJavaScript(sessionService, refFileInput, sasToken, fileApiService, fileApiJavaScriptService, onSuccess, onUploadFinish, uploadLog,  currentTry + 1, filesUploadWithoutView);
+                        // The nested attempt gets an empty callback, so this frame calls
+                        // onUploadFinish exactly once in its own finally.
+                        await UploadStorageJavaScript(sessionService, refFileInput, sasToken, fileApiService, fileApiJavaScriptService, onSuccess, () => { }, uploadLog,  currentTry + 1, filesUploadWithoutView);
                         return;
                     }
                     catch (Exception exception)
@@ -411,12 +412,11 @@ public partial class EditorStandardItem
             stream?.DisposeAsync();
             stream = null;
             
-            if (Photo != null)
+            if (Photo != null && semaphoreTaken)
             {
                 try
                 {
-                    // Release can throw when the semaphore is not held, for example after the
-                    // Photo null return or after a retry has already released it.
+                    // Release is only tried while this attempt still holds the semaphore.
                     Photo.StreamSemaphoreRelease();
                 }
                 catch (Exception)
