@@ -83,9 +83,10 @@ public partial class EditorStandardItem
                     return;
                 }
 
+                Stream? fileLoadStream = null;
+                bool uploadFinishInvoked = false;
                 try
                 {
-                    Stream? fileLoadStream = null;
                     // Open the file and copy the data
                     if (Photo.WebFileHandle != null)
                     {
@@ -277,9 +278,9 @@ public partial class EditorStandardItem
 
                                 // ++currentTry makes the first retry run with currentTry 1, so at
                                 // most two retries run here (1 and 2) before the check against 3
-                                // stops them. filesUploadWithoutView is not passed, so the retry
-                                // runs with its default of false.
-                                Task? task = UploadStorageDotNet(sessionService, blockBlob, fileApiService, fileApiJavaScriptService, onSuccess, onUploadFinish, uploadLog, ++currentTry);
+                                // stops them. filesUploadWithoutView is passed on, so the retry
+                                // runs in the same mode.
+                                Task? task = UploadStorageDotNet(sessionService, blockBlob, fileApiService, fileApiJavaScriptService, onSuccess, () => { uploadFinishInvoked = true; onUploadFinish(); }, uploadLog, ++currentTry, filesUploadWithoutView);
                                 await task; // musim, porad nevim proc...
                             }
                         }
@@ -314,8 +315,12 @@ public partial class EditorStandardItem
                 finally
                 {
                     // Runs on every exit from the inner block, including early returns and
-                    // exceptions, but not on the retry path's nested run.
-                    onUploadFinish();
+                    // exceptions, unless the retry path's nested run has already fired it.
+                    fileLoadStream?.Dispose();
+                    if (!uploadFinishInvoked)
+                    {
+                        onUploadFinish();
+                    }
                 }
             }
             else
