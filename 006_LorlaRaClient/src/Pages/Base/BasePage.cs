@@ -321,9 +321,14 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     ShopNumber = null;
     SalesChannelFriendlyId = null;
 
-    // Execution continues after this call, so an empty ConfigParameter still reaches Split below.
+    // An empty ConfigParameter leaves both values unset. Only a platform host is sent to not-found,
+    // because a custom domain can still resolve its shop from the domain itself.
     if (string.IsNullOrEmpty(ConfigParameter))
-      RedirectToNotFoundPage("BasePage.DecodeConfigParameter()", true);
+    {
+      if (!SessionService.IsCustomDomain)
+        RedirectToNotFoundPage("BasePage.DecodeConfigParameter()", true);
+      return;
+    }
 
     // Worked example of the parsing below. "4521" sets ShopNumber to 4521 and no channel.
     // "photo-4521-3" sets ShopNumber 4521 and channel 3. "photo-4521" sets ShopNumber 4521 and no
@@ -411,7 +416,7 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
       response.Add(new KeyValuePair<string, string>("ParamBrand", ParamBrand));
     
     if (!string.IsNullOrEmpty(ParamNativeAppToken))
-      response.Add(new KeyValuePair<string, string>("ParamNativeAppToken", ParamNativeAppToken));
+      response.Add(new KeyValuePair<string, string>("ParamNativeAppToken", "***"));
     
     if (!string.IsNullOrEmpty(ParamNativeAppFirstName))
       response.Add(new KeyValuePair<string, string>("ParamNativeAppFirstName", ParamNativeAppFirstName));
@@ -882,10 +887,10 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
         // This only work if sales channel is loaded correct
         if (SessionService.SalesChannel == null)
         {
-          // On the home page, a channel that fails to load is dropped from the URL and
-          // initialization runs again. This recursion ends because SalesChannelFriendlyId is now
-          // null, so the platform default is used. Other pages redirect home instead.
-          if (SessionService.ReferenceBasePageType == typeof(HomePage))
+          // On the home page, a channel from the link that fails to load is dropped from the URL
+          // and initialization runs again. The rerun has no link channel, so it uses the platform
+          // default and does not run again. Other cases redirect home instead.
+          if (SessionService.ReferenceBasePageType == typeof(HomePage) && SalesChannelFriendlyId.HasValue)
           {
             SalesChannelFriendlyId = null;
             await NavigationService.ChangeUrl($"{NavigationService.BaseUri}{ShopNumber}");
@@ -2127,10 +2132,9 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     var result = new StringBuilder();
     result.Append(GetShopRoute(SessionService.Shop.ShopNumber, SessionService.ReferenceBasePage?.SalesChannelFriendlyId.ToString()));
     result.Append("checkout/end");
-    // AppendLine adds a line break after each part, so the final URL contains newline characters
-    // between its segments.
-    result.AppendLine("/");
-    result.AppendLine(orderUId.ToString());
+    // The parts are appended directly, so the final URL has no characters between its segments.
+    result.Append("/");
+    result.Append(orderUId.ToString());
     UrlAppendLanguage(result, null, true);
 
     NavigationService.NavigateTo(result.ToString(), debugInfo, false, replaceInHistory: true);
@@ -2143,10 +2147,10 @@ public abstract class BasePage : ComponentBase, IDisposable, IAsyncDisposable
     var result = new StringBuilder();
     result.Append(GetShopRoute(SessionService.Shop.ShopNumber, SessionService.ReferenceBasePage?.SalesChannelFriendlyId.ToString()));
     result.Append("checkout/talrenia/end");
-    result.AppendLine("/");
-    result.AppendLine(orderUId.ToString());
-    result.AppendLine("/");
-    result.AppendLine(shopNumber);
+    result.Append("/");
+    result.Append(orderUId.ToString());
+    result.Append("/");
+    result.Append(shopNumber);
     UrlAppendLanguage(result, null, true);
 
     NavigationService.NavigateTo(result.ToString(), debugInfo, false, replaceInHistory: true);
