@@ -167,10 +167,10 @@ namespace LorlaRa.Client.Pages.Editors.Components
                 // the teardown below.
                 if (Item.UId != itemUId && !ChangeImageClicked && !PreviouslyClicked && !NextClicked)
                 {
-                    ChangeImageClicked = true;
-
                     if (!IsEditorBusy)
                     {
+                        ChangeImageClicked = true;
+
                         IsEditorBusy = true;
 
                         IsShouldRender = true;
@@ -305,6 +305,11 @@ namespace LorlaRa.Client.Pages.Editors.Components
         /// </summary>
         protected async Task DeleteClick()
         {
+            if (DeleteClicked)
+            {
+                return;
+            }
+
             try
             {
                 if (!DeleteClicked)
