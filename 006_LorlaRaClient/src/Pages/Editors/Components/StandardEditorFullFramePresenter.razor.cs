@@ -166,9 +166,9 @@ public class StandardEditorFullFramePresenter : ComponentBase
     {
         await base.OnAfterRenderAsync(firstRender);
         
-        // The first scaler call waits for the second render, not the first, and the flag makes it
-        // happen only once.
-        if (!firstRender && !InvokeScalerRunAfterFirstRender)
+        // The first scaler call comes after the first render that has an element, and the flag
+        // makes it happen only once.
+        if (Item != null && !InvokeScalerRunAfterFirstRender)
         {
             InvokeScalerRunAfterFirstRender = true;
             InvokeScaler();
