@@ -273,7 +273,7 @@ public class StandardEditorPhotoPresenter : ComponentBase
     {
         try
         {
-            if (!AppEnvironment.IsMobileMaui() && AppEnvironment.IsMobileDevice == false)
+            if (!AppEnvironment.IsMobileMaui() && AppEnvironment.IsMobileDevice != true)
             {
                 await OnDoubleClick.InvokeAsync();
             }
