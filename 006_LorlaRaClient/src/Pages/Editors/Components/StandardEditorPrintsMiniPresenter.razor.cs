@@ -77,7 +77,7 @@ public class StandardEditorPrintsMiniPresenter : StandardEditionBaseMiniPresente
         // Every parameter that changes the rendered markup has to be part of this hash, or the
         // tile keeps its old output when only that parameter changes. Example: with delete shown,
         // cancel hidden, select shown, manage-all on and Medium mode, the suffix is "10112".
-        return $"{base.GetHash()}{(ShowDeleteButton ? 1 : 0)}{(ShowCancelButton ? 1 : 0)}{(ShowSelectButton ? 1 : 0)}{(ManageAllIsActive ? 1 : 0)}{((int)Mode)}";
+        return $"{base.GetHash()}|{Class}|{Style}|{((int)CurrentState)}|{(ShowDeleteButton ? 1 : 0)}{(ShowCancelButton ? 1 : 0)}{(ShowSelectButton ? 1 : 0)}{(ManageAllIsActive ? 1 : 0)}{((int)Mode)}";
     }
 
     private async Task OpenEditor(StandardEditorPhotoOptionsPresenter.EditorOption? option = null)
