@@ -355,7 +355,6 @@ public class MyFilesDialog : ComponentBase, IDisposable
         // Result is passed in as a parameter and the dialog fills it in place. The same object is
         // returned once OpenAsync completes, whichever button closed the dialog.
         await dService.OpenAsync<MyFilesDialog>(title, new Dictionary<string, object>() { { nameof(MaxSelectItems), maxSelectedItems}, { nameof(Result), result } }, new DialogOptions() { Width = "auto", Height = "auto", ShowClose = false, Draggable = true, AutoFocusFirstElement = false });
-        dService.Dispose();
         return result;
     }
 
