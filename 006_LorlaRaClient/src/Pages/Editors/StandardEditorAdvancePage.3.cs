@@ -112,8 +112,8 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                 return;
             }
 
-            // On the concurrency retry, the order has just been reloaded, and this step is skipped
-            // so the product is not recorded into the order a second time.
+            // When isAfterExceptionTry is set, this step is skipped so the product is not recorded
+            // into the order a second time.
             if (!isAfterExceptionTry)
             {
                 /// Record data updated to order
@@ -190,9 +190,9 @@ public partial class StandardEditorAdvancePage : StandardEditorBasePage<Standard
                     }
                     else
                     {
-                        // The retry passes true, so it saves the reloaded order without recording
-                        // the product again.
-                        await AddToBasketClick(true, redirectToBasket);
+                        // The retry passes false, so the product is recorded into the reloaded
+                        // order before it is saved.
+                        await AddToBasketClick(false, redirectToBasket);
                     }
                 }
                 else
