@@ -360,7 +360,10 @@ public partial class StandardEditorPrintsPage : StandardEditorBasePage<StandardE
         DeleteItemClicked = true;
         try
         {
-            if (!string.IsNullOrEmpty(itemToDelete.Photo.FileThumbnailBlobUrl))
+            if (!string.IsNullOrEmpty(itemToDelete.Photo.FileThumbnailBlobUrl)
+                && !EditorData.Items.Any(x => x != itemToDelete && x.Photo != null
+                                              && x.Photo.State != OrderResourcePhotoStates.Deleted
+                                              && x.Photo.UId == itemToDelete.Photo.UId))
             {
                 EditorsJsService.RemoveBlob(itemToDelete.Photo.FileThumbnailBlobUrl);
             }
