@@ -82,14 +82,14 @@ public class ErrorHeaderPresenter : ComponentBase
         {
             builder.OpenElement(28, "span");
             builder.AddAttribute(29, "class", "ptl-text-shop-value");
-            builder.AddContent(30, (MarkupString)salesChannel.ExternalName);
+            builder.AddContent(30, salesChannel.ExternalName);
             builder.CloseElement();
         }
         else
         {
             builder.OpenElement(31, "span");
             builder.AddAttribute(32, "class", "ptl-text-shop-value");
-            builder.AddContent(33, (MarkupString)shop.ShopName);
+            builder.AddContent(33, shop.ShopName);
             builder.CloseElement();
         }
 
