@@ -288,7 +288,7 @@ public partial class AddressDataPage : OrderProcessBasePage
                 }
 
                 // The API may leave the defaults elsewhere, so each default is corrected with a
-                // separate call. Both calls pass the contact address.
+                // separate call. Each call passes the address chosen for that default.
                 if (resultUser != null && resultUser.AddressContactDefaultUid != FormModel!.CustomerDataContact.UId)
                 {
                     resultUser = await UserApiService.ChangeUserDefaultAddress(
@@ -299,11 +299,11 @@ public partial class AddressDataPage : OrderProcessBasePage
                         SessionService.User.Brand!);
                 }
 
-                if (resultUser != null && resultUser.AddressDeliveryDefaultUid != FormModel!.CustomerDataContact.UId)
+                if (resultUser != null && resultUser.AddressDeliveryDefaultUid != deliveryAddressUid)
                 {
                     resultUser = await UserApiService.ChangeUserDefaultAddress(
                         SessionService.User.DocumentLink!,
-                        FormModel.CustomerDataContact,
+                        deliveryAddressUid == FormModel!.CustomerDataContact.UId ? FormModel.CustomerDataContact : FormModel.CustomerDataDelivery,
                         ChangeUserDefaultAddressRequest.AddressType.Delivery,
                         SessionService.User.Uid,
                         SessionService.User.Brand!);
