@@ -250,7 +250,7 @@ public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDi
                     Lng.MainApp.PageCheckout.Modal_ErrorNewOrderDetails, null, null);
             }
 
-            IsBusy = true;
+            IsBusy = false;
             await InvokeAsync(StateHasChanged);
         }
         catch (Exception ex)
@@ -259,7 +259,7 @@ public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDi
             await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Modal_ErrorNewOrderTitle,
                 Lng.MainApp.PageCheckout.Modal_ErrorNewOrderDetails, null, null);
             
-            IsBusy = true;
+            IsBusy = false;
             await InvokeAsync(StateHasChanged);
         }
     }
@@ -488,7 +488,7 @@ public partial class CheckoutPage2 : OrderProcessBasePage, IDisposable, IAsyncDi
             {
                 // On success, the edited address replaces the old one and becomes the default for
                 // the current mode.
-                SessionService.User.Addresses.Remove(customerData);
+                SessionService.User.Addresses.Remove(SessionService.User.Addresses.FirstOrDefault(x => x.UId == customerData.UId));
                 SessionService.User.Addresses.Add(data);
                 if (ModalAddressCurrentMode == AddressMode.Contact)
                 {
