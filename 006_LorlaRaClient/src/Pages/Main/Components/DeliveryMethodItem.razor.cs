@@ -85,7 +85,7 @@ namespace LorlaRa.Client.Pages.Main.Components;
         }
         private void SetEnabled()
         {
-            // When the parent passes Disabled, the "disabled" attribute set in OnInitialized stays
+            // When the parent passes Disabled, the "disabled" attribute is kept in the bag
             // and DisabledMain stays false, so the price is still shown instead of the unavailable
             // marker.
             if (!Disabled)
@@ -112,6 +112,13 @@ namespace LorlaRa.Client.Pages.Main.Components;
                     if (!Attributes.ContainsKey("enabled"))
                         Attributes.Add("enabled", "");
                 }
+            }
+            else
+            {
+                if (Attributes.ContainsKey("enabled"))
+                    Attributes.Remove("enabled");
+                if (!Attributes.ContainsKey("disabled"))
+                    Attributes.Add("disabled", "");
             }
         }
         public bool IsModalDeliveryUnavailableIsActive { get; set; } = false;
