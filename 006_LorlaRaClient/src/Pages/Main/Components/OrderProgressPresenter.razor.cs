@@ -85,10 +85,10 @@ public class OrderProgressPresenter : ComponentBase
                 builder.AddAttribute(22, "class", "d-flex flex-column ptl-desktop-step-item "
                     + (step.CanRedirect(OrderProgressSteps, pageType) ? "ptl-desktop-step-item-clickable" : "")
                     + (step.PageType == pageType ? "ptl-desktop-step-item-current" : ""));
-                // Every step, clickable or not, gets the same handler that goes back one page;
-                // CanRedirect only changes the styling.
-                builder.AddAttribute(23, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
-                    () => SessionService.ReferenceBasePage.NavigationService.NativeBack("OrderProgressPresenter.razor_1", 1)));
+                // Only clickable steps get a handler, which goes back to the clicked step.
+                if (step.CanRedirect(OrderProgressSteps, pageType))
+                    builder.AddAttribute(23, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this,
+                        () => SessionService.ReferenceBasePage.NavigationService.BackNavigateTo(step.Url, "OrderProgressPresenter.razor_1")));
                 builder.OpenElement(24, "span");
                 builder.AddContent(25, $"{step.Index}. {step.Name}");
                 builder.CloseElement();
