@@ -34,6 +34,7 @@ public class SalesChannelItemPresenter : ComponentBase
 
     protected override async Task OnParametersSetAsync()
     {
+        this.isAnyInfo = !string.IsNullOrEmpty(SalesChannelSelectListItem.SalesChannel.OpenHourDescription) || SalesChannelSelectListItem.CanStorePickup || SalesChannelSelectListItem.MinimalShippingCost != null;
         var htmlUid = $"{SalesChannelSelectListItem.Shop!.ShopNumber}-{SalesChannelSelectListItem.SalesChannel.FriendlyId}";
 
         RenderAllowed = htmlUid == oldHtmlUid;
@@ -52,7 +53,7 @@ public class SalesChannelItemPresenter : ComponentBase
 
     protected override Task OnInitializedAsync()
     {
-        this.isAnyInfo = string.IsNullOrEmpty(SalesChannelSelectListItem.SalesChannel.OpenHourDescription) || SalesChannelSelectListItem.CanStorePickup || SalesChannelSelectListItem.MinimalShippingCost != null;
+        this.isAnyInfo = !string.IsNullOrEmpty(SalesChannelSelectListItem.SalesChannel.OpenHourDescription) || SalesChannelSelectListItem.CanStorePickup || SalesChannelSelectListItem.MinimalShippingCost != null;
 
         return base.OnInitializedAsync();
     }
