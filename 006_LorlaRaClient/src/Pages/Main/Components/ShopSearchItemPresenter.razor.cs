@@ -393,10 +393,10 @@ public partial class ShopSearchItemPresenter : ComponentBase
     }
 
     /// <summary>
-    /// True when the opening-hours text is null or empty, or when store pickup or a shipping cost
+    /// True when the opening-hours text is set, or when store pickup or a shipping cost
     /// is present. Parcel-point pickup and online payment do not affect it on their own.
     /// </summary>
-    public bool IsAnyInfo => string.IsNullOrEmpty(this.SalesChannel.DisplayOpenHourDescription) ||
+    public bool IsAnyInfo => !string.IsNullOrEmpty(this.SalesChannel.DisplayOpenHourDescription) ||
                                                 this.SalesChannel.DisplayCanStorePickup ||
                                                 this.SalesChannel.DisplayMinimalShippingCost != null;
     
