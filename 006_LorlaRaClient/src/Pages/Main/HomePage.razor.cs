@@ -999,7 +999,7 @@ public class HomePage : BasePage
         var goToShops = !SalesChannelFriendlyId.HasValue && salesChannelsDisplay.Count != 1;
         Func<Task> onClick = goToShops
             ? () => Button_OurShopsClick()
-            : () => SetSalesChannel(SessionService.Order?.SalesChannel.SalesChannelId ?? SessionService.SalesChannel.Uid);
+            : () => SetSalesChannel(SessionService.Order?.SalesChannel.SalesChannelId ?? SessionService.SalesChannel?.Uid ?? salesChannelsDisplay.First().SalesChannel.Uid);
 
         builder.OpenRegion(sequence);
         builder.OpenComponent<MpkButton>(0);
