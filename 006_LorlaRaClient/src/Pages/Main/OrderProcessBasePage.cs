@@ -1077,16 +1077,16 @@ public partial class OrderProcessBasePage : BasePage
             // item.
             if (items.Any(p => p.OrderProduct.Delivery == ProductDelivery.Thickness ||
                                (p.OrderProduct.Delivery == ProductDelivery.ParcelSize &&
-                                (delivery.EnabledParcelSizes.Contains(p.OrderProduct
-                                     .CurrentParcelSize.Value) || delivery.EnabledParcelSizes.Contains(p
-                                     .OrderProduct.MinParcelSize.Value))
+                                ((p.OrderProduct.CurrentParcelSize != null && delivery.EnabledParcelSizes.Contains(p.OrderProduct
+                                     .CurrentParcelSize.Value)) || (p.OrderProduct.MinParcelSize != null && delivery.EnabledParcelSizes.Contains(p
+                                     .OrderProduct.MinParcelSize.Value)))
                                )))
             {
                 foreach (var item in items)
                 {
                     if (item.OrderProduct.Delivery == ProductDelivery.ParcelSize &&
                         (item.OrderProduct.CurrentParcelSize == requiredParcelSize ||
-                         item.OrderProduct.CurrentParcelSize.Value > delivery.MaxParcelSize.GetValueOrDefault()))
+                         item.OrderProduct.CurrentParcelSize > delivery.MaxParcelSize.GetValueOrDefault()))
                     {
                         // If even the product's smallest size doesn't fit, the product itself is
                         // too large. Otherwise the quantity pushed it over, at product or category
