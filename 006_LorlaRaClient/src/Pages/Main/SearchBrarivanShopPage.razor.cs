@@ -66,9 +66,10 @@ public class SearchTalreniaShopPage : ComponentBase
 
 			// With exactly one shop, it opens straight away and replaces this page in history, so
 			// going back skips the list. IsInitialized stays false here, so the spinner keeps
-			// showing until navigation.
+			// showing until navigation, or until access is denied and the list is shown.
 			if (SalesChannels is { Count: 1 })
 			{
+				SalesChannelsDisplay = SalesChannels;
 				OnOpenSalesChannel(SalesChannels.First(), true);
 				return;
 			}
@@ -226,6 +227,12 @@ public class SearchTalreniaShopPage : ComponentBase
 		else if (!res.AccessToDrive && !res.DriveInfoShown)
 		{
 			dialogService.DisplayAlert(SessionService.Lng.MauiApp.WelcomePage.StorageAccessTitle, SessionService.Lng.MauiApp.WelcomePage.StorageAccessMessage.ToSolutionText(AppEnvironment.Brand), "OK");
+		}
+
+		if (res is not { AccessToDrive: true, AccessToPhotos: true } && !IsInitialized)
+		{
+			IsInitialized = true;
+			await InvokeAsync(StateHasChanged);
 		}
 	}
 
