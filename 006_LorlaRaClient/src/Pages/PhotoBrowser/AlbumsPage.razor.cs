@@ -298,8 +298,9 @@ public class AlbumsPage : ComponentBase, IDisposable
         {
             // Stop starting loads once 3 are in flight. The rest are picked up by a later tick or
             // a completion.
-            if (loadThumbnailCurrentLoad >= loadThumbnailMaxLoad)
+            if (System.Threading.Interlocked.Increment(ref loadThumbnailCurrentLoad) > loadThumbnailMaxLoad)
             {
+                System.Threading.Interlocked.Decrement(ref loadThumbnailCurrentLoad);
                 break;
             }
 
@@ -307,7 +308,6 @@ public class AlbumsPage : ComponentBase, IDisposable
             // Marked before the task starts, so the next pass's filter skips this album and never
             // loads it twice.
             itemToLoad.RepresentativePhoto.BlobCurrentLoad = true;
-            loadThumbnailCurrentLoad++;
 
             _ = Task.Run(async () =>
             {
@@ -317,7 +317,7 @@ public class AlbumsPage : ComponentBase, IDisposable
             {
                 // Each completion frees a slot and immediately tries to start the next batch.
                 // Loading therefore continues between timer ticks.
-                loadThumbnailCurrentLoad--;
+                System.Threading.Interlocked.Decrement(ref loadThumbnailCurrentLoad);
                 await InvokeAsync(StateHasChanged);
                 SetPhotosItemJob(albums, loadThumbnailsTimer);
             });
