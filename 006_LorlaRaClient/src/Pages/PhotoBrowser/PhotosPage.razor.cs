@@ -59,6 +59,7 @@ namespace LorlaRa.Client.Pages.PhotoBrowser
         private TimeSpan loadThumbnailTimerSpan2 = TimeSpan.FromSeconds(0.3);
         int loadThumbnailCurrentLoad;
         int loadThumbnailMaxLoad = 4;
+        private readonly object loadThumbnailLock = new object();
         private const int FIRST_PAGE_SIZE = 20;
         private const int NEXT_PAGE_SIZE = 20;
 
@@ -338,22 +339,27 @@ namespace LorlaRa.Client.Pages.PhotoBrowser
                 {
                     // The counter is checked again inside the loop, because completions on other
                     // threads can change it while the loop runs.
-                    if (loadThumbnailCurrentLoad >= loadThumbnailMaxLoad)
-                        break;
-
                     var itemToLoad = TempPhotos[i];
                     // The photo is marked as loading and its slot is counted before the task
                     // starts. A concurrent pass then cannot pick the same photo, and the total
                     // cannot go past the cap.
-                    itemToLoad.BlobCurrentLoad = true;
-                    loadThumbnailCurrentLoad++;
+                    lock (loadThumbnailLock)
+                    {
+                        if (loadThumbnailCurrentLoad >= loadThumbnailMaxLoad)
+                            break;
+                        if (itemToLoad.BlobCurrentLoad || !string.IsNullOrEmpty(itemToLoad.BlobUrl))
+                            continue;
+                        itemToLoad.BlobCurrentLoad = true;
+                        loadThumbnailCurrentLoad++;
+                    }
 
                     // The continuation runs whether the load succeeds or fails. It frees the slot,
                     // re-renders, and starts another pass, so the queue drains without waiting for
                     // the timer.
                     Task.Run(async () => await SetPhotoBlobUrl(itemToLoad)).ContinueWith(async taskResult =>
                     {
-                        loadThumbnailCurrentLoad--;
+                        lock (loadThumbnailLock)
+                            loadThumbnailCurrentLoad--;
                         await InvokeAsync(() => StateHasChanged());
                         SetPhotosItemJob(photos, loadThumbnailsTimer);
                     });
