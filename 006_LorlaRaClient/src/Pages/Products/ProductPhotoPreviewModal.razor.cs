@@ -49,7 +49,11 @@ namespace LorlaRa.Client.Pages.Products
         
         private async Task OnCloseClick()
         {
-            IsActive = false;
+            if (IsActive)
+            {
+                IsActive = false;
+                return;
+            }
             if (OnClose.HasDelegate)
                 OnClose.InvokeAsync();
         }
