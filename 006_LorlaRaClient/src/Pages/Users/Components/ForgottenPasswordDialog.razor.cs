@@ -146,7 +146,6 @@ namespace LorlaRa.Client.Pages.Users.Components
             // call threw.
             ForgottenPasswordDialogResult result = new();
             await dService.OpenAsync<ForgottenPasswordDialog>(dialogTitle, new Dictionary<string, object?>() { { "Result", result } }, new DialogOptions() { Width = $"500px", Height = "auto", AutoFocusFirstElement = false, CloseDialogOnOverlayClick = false, Draggable = true });
-            dService.Dispose();
             return result;
         }
         #endregion
