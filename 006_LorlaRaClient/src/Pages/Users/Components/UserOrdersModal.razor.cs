@@ -213,18 +213,21 @@ public partial class UserOrdersModal : ComponentBase, IAsyncDisposable
                             await SessionService.ShopInitialize(backupShopNumber, false);
                         }
 
-                        await SessionService.OrderSet(tempOrder);
+                        if (tempOrder != null)
+                        {
+                            await SessionService.OrderSet(tempOrder);
 
-                        string reloadUrl = SessionService.ReferenceBasePage.NavigationService.Uri.Replace(backupShopNumber, tempOrder.ShopNumber);
-                        
-                        await SessionService.ReferenceBasePage.SetUrl(reloadUrl);
+                            string reloadUrl = SessionService.ReferenceBasePage.NavigationService.Uri.Replace(backupShopNumber, tempOrder.ShopNumber);
+                            
+                            await SessionService.ReferenceBasePage.SetUrl(reloadUrl);
 
-                        // Clears the history entries pushed while switching shops so back
-                        // navigation does not return to them.
-                        await JSRuntime.InvokeVoidAsync("deleteBrowserHistory");
+                            // Clears the history entries pushed while switching shops so back
+                            // navigation does not return to them.
+                            await JSRuntime.InvokeVoidAsync("deleteBrowserHistory");
 
-                        await SessionService.UserUpdateDefaultShop(tempOrder.ShopNumber);
-                        await SessionService.UserUpdateCurrentOrder(tempOrder.ShopNumber, tempOrder.Uid);
+                            await SessionService.UserUpdateDefaultShop(tempOrder.ShopNumber);
+                            await SessionService.UserUpdateCurrentOrder(tempOrder.ShopNumber, tempOrder.Uid);
+                        }
                     }
                 }
                 catch (Exception ex)
