@@ -84,10 +84,11 @@ public class UserManageModal : BasePage
                 CurrentContent = ModalContent.Account;
             }
 
-            // The URL already ends at the section itself, so every child view that has been
-            // captured is reset to its first screen. Children that have not been rendered yet are
-            // null and are skipped.
-            if (NavigationService.Uri.EndsWith(CurrentContent.ToString().ToLower(), StringComparison.InvariantCultureIgnoreCase))
+            // The URL path, query left aside, already ends at the section itself, so every child
+            // view that has been captured is reset to its first screen. Children that have not been
+            // rendered yet are null and are skipped.
+            var uriPath = NavigationService.Uri.Split('?')[0];
+            if (uriPath.EndsWith(CurrentContent.ToString().ToLower(), StringComparison.InvariantCultureIgnoreCase))
             {
                 userAccountModal?.ResetModalView();
                 userAddressesModal?.ResetModalView();
