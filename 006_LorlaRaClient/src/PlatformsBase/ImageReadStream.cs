@@ -64,9 +64,9 @@ namespace LorlaRa.Client.PlatformsBase
                 stream = Platform.AppContext.ContentResolver.OpenInputStream(photo.PhotoUri);
                 if (stream == null)
                     return false;
-                // Seeking to the start assumes the resolver stream supports seeking; a
-                // non-seekable stream would throw here.
-                stream.Seek(0, SeekOrigin.Begin);
+                // Seeking to the start is only done when the resolver stream supports seeking.
+                if (stream.CanSeek)
+                    stream.Seek(0, SeekOrigin.Begin);
             }
             else
             {
@@ -120,9 +120,10 @@ namespace LorlaRa.Client.PlatformsBase
 
             var read = this.stream.Read(buffer, offset, count);
 
-            // Progress is raised on every read with preProgress 0 and force false, so subscribers
-            // receive one call per buffer.
-            this.ReportReadingProgress(0.0f ,this.Position, this.Length, false);
+            // Progress is raised on every read of a seekable inner stream with preProgress 0 and
+            // force false, so subscribers receive one call per buffer.
+            if (this.stream.CanSeek)
+                this.ReportReadingProgress(0.0f ,this.Position, this.Length, false);
 
             return read;
         }
