@@ -385,10 +385,13 @@ namespace LorlaRa.Client.PlatformsBase
         #region IEquatable<Photo> & IComparable<Photo> Members
 
         /// <summary>
-        /// Unloaded photos are never equal to anything, including themselves.
+        /// Unloaded photos are equal only to themselves.
         /// </summary>
         public bool Equals(Photo other)
         {
+            if (ReferenceEquals(this, other))
+                return true;
+
             if (!this.IsLoaded)
                 return false;
 
