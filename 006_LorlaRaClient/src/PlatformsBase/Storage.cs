@@ -31,10 +31,12 @@ namespace LorlaRa.Client.PlatformsBase
             {
                 var appUserPath = Platform.AppContext.GetExternalFilesDir(null).Path;
                 
-                // Unlike PreserveText, the subdirectory is not created here; a missing one makes
-                // the open throw.
+                // As in PreserveText, a missing subdirectory is created here.
                 if (subDir != "")
                     appUserPath = appUserPath + "/" + subDir;
+
+                if (!Directory.Exists(appUserPath))
+                    Directory.CreateDirectory(appUserPath);
 
                 fileName = GenerateName<T>(id);
                 filePath = System.IO.Path.Combine(appUserPath, fileName);
