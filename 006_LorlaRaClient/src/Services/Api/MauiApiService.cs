@@ -77,7 +77,7 @@ public class MauiApiService : BaseApiService
         // request.
         var response = await PostAsync<GetSalesChannelResponse, GetSalesChannelRequest>("shop/MauiApp/get-sales-channel-for-search", request);
 
-        return response.SearchSalesChannelList;
+        return response?.SearchSalesChannelList;
     }
 
 }
