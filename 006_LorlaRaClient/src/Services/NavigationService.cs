@@ -158,7 +158,7 @@ public class NavigationService
     }
 
     /// <summary>
-    /// async void: exceptions from SetState are not observed by callers, and the history is updated
+    /// async void: exceptions from SetState are caught and logged here, and the history is updated
     /// before the navigation actually happens.
     /// </summary>
     public async void NavigateTo(string url, string debugInfo, bool forceLoad = false, bool replaceInHistory = false)
@@ -197,7 +197,14 @@ public class NavigationService
         
         // Tags the new browser history entry with the item's PosId, so a later popstate can find
         // it by PosId.
-        await SetState(debugInfo + ".NavigateTo", currentNavItem.PosId);
+        try
+        {
+            await SetState(debugInfo + ".NavigateTo", currentNavItem.PosId);
+        }
+        catch (Exception ex)
+        {
+            NavigationLog.Add("NavigateTo SetState failed: " + ex.Message);
+        }
     }
 
     public async Task NavigateOutsideApp(string url, string debugInfo)
