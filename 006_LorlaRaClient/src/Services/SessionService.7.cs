@@ -99,7 +99,7 @@ namespace LorlaRa.Client.Services
                 // Snapshot products are served from cache with no server check. Others are checked
                 // against the server only when the entry has been unused for more than two
                 // minutes, or when the caller passes ignoreLastUse.
-                if (productCache.Product.SnapshotType != SnapshotType.Snapshot
+                if (productCache.Product?.SnapshotType != SnapshotType.Snapshot
                     && (productCache.LastUse.AddMinutes(2) < DateTime.Now || ignoreLastUse))
                 {
                     // Only the version tag is fetched first. The full product is downloaded only
@@ -107,7 +107,7 @@ namespace LorlaRa.Client.Services
                     string etag = await productApiService.GetProductETagAsync(Shop.ShopNumber, productId, productVersion, CancellationToken.None);
                     // An empty tag is treated as unchanged, so the cached product is kept rather
                     // than replaced.
-                    if (!string.IsNullOrEmpty(etag) && !etag.Equals(productCache.Product.ETag, StringComparison.InvariantCultureIgnoreCase))
+                    if (!string.IsNullOrEmpty(etag) && !etag.Equals(productCache.Product?.ETag, StringComparison.InvariantCultureIgnoreCase))
                     {
                         var (updatedProduct, updatedMinimalPrice) = await productApiService.GetProductAsync(Shop.ShopNumber, productId, productVersion, CancellationToken.None);
                         productCache = new MpkProductCache
