@@ -464,12 +464,12 @@ namespace LorlaRa.Client.Pages.Editors.Components
             try
             {
                 // All three flags must be clear before a step starts. The click flag is set before
-                // the busy check, so a second tap during the awaits below is ignored.
+                // the awaits below, so a second tap during them is ignored.
                 if (!ChangeImageClicked && !PreviouslyClicked && !NextClicked)
                 {
-                    PreviouslyClicked = true;
                     if (!IsEditorBusy)
                     {
+                        PreviouslyClicked = true;
                         IsEditorBusy = true;
                         IsShouldRender = true;
                         await InvokeAsync(StateHasChanged);
@@ -588,9 +588,9 @@ namespace LorlaRa.Client.Pages.Editors.Components
             {
                 if (!ChangeImageClicked && !PreviouslyClicked && !NextClicked)
                 {
-                    NextClicked = true;
                     if (!IsEditorBusy)
                     {
+                        NextClicked = true;
                         IsEditorBusy = true;
                         IsShouldRender = true;
                         await InvokeAsync(StateHasChanged);
