@@ -375,6 +375,7 @@ public partial class EditorStandardItem
     {
         Stream? fileLoadStream = null;
         bool invokeUploadFinish = true;
+        bool semaphoreTaken = false;
         try
         {
             if (Photo == null)
@@ -396,6 +397,7 @@ public partial class EditorStandardItem
             // 1. Upload fotky na storage
             // -------------------------------------
             await Photo.StreamSemaphoreWaitAsync();
+            semaphoreTaken = true;
 
             // This uses the same state gate as UploadServer. Completed is what the retry path sets
             // before calling in.
@@ -608,19 +610,17 @@ public partial class EditorStandardItem
                                             // The semaphore must be released before the nested
                                             // call. That call waits on the same semaphore, and
                                             // while this frame still holds it the retry would
-                                            // deadlock. The outer finally releases again, and that
-                                            // second release is wrapped in try/catch.
+                                            // deadlock. The outer finally then skips its own
+                                            // release.
                                             Photo.StreamSemaphoreRelease();
+                                            semaphoreTaken = false;
                                         }
                                         catch { }
                                     }
 
-                                    // The nested call owns onUploadFinish from here on. Clearing
-                                    // this flag stops this frame's finally from firing it a second
-                                    // time for the same photo.
-                                    invokeUploadFinish = false;
-
-                                    Task? task = UploadStorageDotNet(sessionService, blobClient, fileApiService, fileApiJavaScriptService, onSuccess, onUploadFinish, uploadLog, currentTry + 1, filesUploadWithoutView);
+                                    // The nested call gets an empty callback, so this frame's
+                                    // finally fires onUploadFinish exactly once for the photo.
+                                    Task? task = UploadStorageDotNet(sessionService, blobClient, fileApiService, fileApiJavaScriptService, onSuccess, () => { }, uploadLog, currentTry + 1, filesUploadWithoutView);
                                     await task; // musim, porad nevim proc...
                                 }
                             }
@@ -738,7 +738,7 @@ public partial class EditorStandardItem
             // after this method returns.
             fileLoadStream?.DisposeAsync();
             fileLoadStream = null;
-            if (Photo != null)
+            if (Photo != null && semaphoreTaken)
             {
                 try
                 {
