@@ -142,7 +142,7 @@ public class SalesChannelItemPresenter : ComponentBase
         builder.AddAttribute(27, "class", "d-flex flex-column ");
         builder.OpenElement(28, "span");
         builder.AddAttribute(29, "class", "ptl-text-name");
-        builder.AddContent(30, (MarkupString)channel.InternalName(Lng.CommonApp.ShopLocationInternet));
+        builder.AddContent(30, channel.InternalName(Lng.CommonApp.ShopLocationInternet));
         builder.CloseElement();
         builder.OpenElement(31, "span");
         builder.AddAttribute(32, "class", "ptl-text-description");
@@ -213,7 +213,7 @@ public class SalesChannelItemPresenter : ComponentBase
         builder.AddAttribute(60, "class", "d-flex flex-column");
         builder.OpenElement(61, "span");
         builder.AddAttribute(62, "class", "ptl-text-name");
-        builder.AddContent(63, (MarkupString)channel.InternalName(Lng.CommonApp.ShopLocationInternet));
+        builder.AddContent(63, channel.InternalName(Lng.CommonApp.ShopLocationInternet));
         builder.CloseElement();
         builder.OpenElement(64, "span");
         builder.AddAttribute(65, "class", "ptl-text-description");
