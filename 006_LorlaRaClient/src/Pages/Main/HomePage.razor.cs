@@ -723,14 +723,14 @@ public class HomePage : BasePage
         {
             builder.OpenElement(16, "span");
             builder.AddAttribute(17, "class", "ptl-text-shop-name");
-            builder.AddContent(18, new MarkupString(SessionService.SalesChannel.ExternalName));
+            builder.AddContent(18, SessionService.SalesChannel.ExternalName);
             builder.CloseElement();
         }
         else
         {
             builder.OpenElement(19, "span");
             builder.AddAttribute(20, "class", "ptl-text-shop-name");
-            builder.AddContent(21, new MarkupString(SessionService.Shop.ShopName));
+            builder.AddContent(21, SessionService.Shop.ShopName);
             builder.CloseElement();
         }
 
