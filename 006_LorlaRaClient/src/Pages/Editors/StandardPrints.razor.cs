@@ -37,7 +37,10 @@ namespace LorlaRa.Client.Pages.Editors
                         {
                             // This releases the browser blob URL for the thumbnail so the image
                             // memory it holds can be freed.
-                            if (!string.IsNullOrEmpty(item.Photo.FileThumbnailBlobUrl) == true)
+                            if (!string.IsNullOrEmpty(item.Photo.FileThumbnailBlobUrl) == true
+                                && !EditorData.Items.Any(x => x != item && x.Photo != null
+                                                              && x.Photo.State != OrderResourcePhotoStates.Deleted
+                                                              && x.Photo.UId == item.Photo.UId))
                             {
                                 EditorsJsService.RemoveBlob(item.Photo.FileThumbnailBlobUrl);
                             }
