@@ -114,6 +114,9 @@ namespace LorlaRa.Client.Pages.Editors
                     return;
                 }
 
+                // Kept so a retry on the reloaded order starts from the line it had before.
+                var orderProductUId = EditorData.OrderProductUId;
+
                 // On a retry after a concurrency error this step is skipped.
                 if (!isAfterExceptionTry)
                 {
@@ -188,10 +191,10 @@ namespace LorlaRa.Client.Pages.Editors
                         }
                         else
                         {
-                            // Retries with isAfterExceptionTry set, so the order reloaded by
-                            // OrderExistsInitialize is saved without running LocalUpdateMpkOrder
-                            // again.
-                            await AddToBasketClick(true, redirectToBasket);
+                            // The order reloaded by OrderExistsInitialize does not hold the
+                            // product yet, so the retry records it again before saving.
+                            EditorData.OrderProductUId = orderProductUId;
+                            await AddToBasketClick(false, redirectToBasket);
                         }
                         return;
                     }
