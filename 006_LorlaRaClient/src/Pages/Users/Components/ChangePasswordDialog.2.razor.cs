@@ -116,8 +116,6 @@ public partial class ChangePasswordDialog
             new DialogOptions() { Width = "700px", Height = "auto", AutoFocusFirstElement = true, CloseDialogOnOverlayClick = false, Draggable = true }
             );
 
-        dialogService.Dispose();
-
         return result;
     }
 
