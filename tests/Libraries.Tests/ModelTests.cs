@@ -21,6 +21,18 @@ public class ModelTests
         => Assert.Equal(expected, CommonAddresses.GetAdminUrl(brand, host));
 
     [Fact]
+    public void CategoryFromPriceSkipsAnEmptySubcategory()
+    {
+        var category = new Category
+        {
+            Categories = { new Category { Products = { new Product { MinimalPrice = 12m } } }, new Category() },
+            Products = { new Product { MinimalPrice = 15m } },
+        };
+        category.RefreshMinimalPrice();
+        Assert.Equal(12m, category.MinimalCategoryPrice);
+    }
+
+    [Fact]
     public void CouponIsRefusedByStandardEditionUsedUpOrExpired()
     {
         var std = new PtSubscriptionTypeMpk { Edition = MpkEdition.Std };
