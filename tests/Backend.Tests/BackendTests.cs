@@ -4,6 +4,7 @@ using Azure;
 using Azure.Storage.Blobs;
 using DorroLor.Communication;
 using LorlaRa.Client;
+using LorlaRa.Client.Pages.Main.Components;
 using LorlaRa.Client.Services;
 using LorlaRa.Client.Services.Api;
 using LorlaRa.Shared.Communication;
@@ -92,6 +93,9 @@ public class BackendTests(BackendFixture server) : IClassFixture<BackendFixture>
         Assert.Contains(channel.ProductsStats, s => (s.Kind, s.Quantity) == (ProductKind.Prints_Standard, 2));
         Assert.Equal(("Demo Photo Lab - Market Square", true, true, 9.99m), (channel.DisplayName, channel.DisplayCanParcelPointPickup, channel.DisplayCanStorePickup, channel.DisplayMinimalShippingCost));
         Assert.EndsWith("/resources/logo-1050.svg", channel.DisplayIconLink);
+
+        (channel.DisplayCanStorePickup, channel.DisplayMinimalShippingCost, channel.DisplayOpenHourDescription) = (false, null, "Mon-Fri 9-17");
+        Assert.True(new ShopSearchItemPresenter { SalesChannel = channel }.IsAnyInfo);
     }
 
     [Fact]
