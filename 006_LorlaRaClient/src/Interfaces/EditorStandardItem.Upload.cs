@@ -83,9 +83,10 @@ public partial class EditorStandardItem
                     return;
                 }
 
+                Stream? fileLoadStream = null;
+                bool uploadFinishInvoked = false;
                 try
                 {
-                    Stream? fileLoadStream = null;
                     // Open the file and copy the data
                     if (Photo.WebFileHandle != null)
                     {
@@ -277,9 +278,9 @@ public partial class EditorStandardItem
 
                                 // ++currentTry makes the first retry run with currentTry 1, so at
                                 // most two retries run here (1 and 2) before the check against 3
-                                // stops them. filesUploadWithoutView is not passed, so the retry
-                                // runs with its default of false.
-                                Task? task = UploadStorageDotNet(sessionService, blockBlob, fileApiService, fileApiJavaScriptService, onSuccess, onUploadFinish, uploadLog, ++currentTry);
+                                // stops them. filesUploadWithoutView is passed on, so the retry
+                                // runs in the same mode.
+                                Task? task = UploadStorageDotNet(sessionService, blockBlob, fileApiService, fileApiJavaScriptService, onSuccess, () => { uploadFinishInvoked = true; onUploadFinish(); }, uploadLog, ++currentTry, filesUploadWithoutView);
                                 await task; // musim, porad nevim proc...
                             }
                         }
@@ -314,8 +315,12 @@ public partial class EditorStandardItem
                 finally
                 {
                     // Runs on every exit from the inner block, including early returns and
-                    // exceptions, but not on the retry path's nested run.
-                    onUploadFinish();
+                    // exceptions, unless the retry path's nested run has already fired it.
+                    fileLoadStream?.Dispose();
+                    if (!uploadFinishInvoked)
+                    {
+                        onUploadFinish();
+                    }
                 }
             }
             else
@@ -370,6 +375,7 @@ public partial class EditorStandardItem
     {
         Stream? fileLoadStream = null;
         bool invokeUploadFinish = true;
+        bool semaphoreTaken = false;
         try
         {
             if (Photo == null)
@@ -391,6 +397,7 @@ public partial class EditorStandardItem
             // 1. Upload fotky na storage
             // -------------------------------------
             await Photo.StreamSemaphoreWaitAsync();
+            semaphoreTaken = true;
 
             // This uses the same state gate as UploadServer. Completed is what the retry path sets
             // before calling in.
@@ -603,19 +610,17 @@ public partial class EditorStandardItem
                                             // The semaphore must be released before the nested
                                             // call. That call waits on the same semaphore, and
                                             // while this frame still holds it the retry would
-                                            // deadlock. The outer finally releases again, and that
-                                            // second release is wrapped in try/catch.
+                                            // deadlock. The outer finally then skips its own
+                                            // release.
                                             Photo.StreamSemaphoreRelease();
+                                            semaphoreTaken = false;
                                         }
                                         catch { }
                                     }
 
-                                    // The nested call owns onUploadFinish from here on. Clearing
-                                    // this flag stops this frame's finally from firing it a second
-                                    // time for the same photo.
-                                    invokeUploadFinish = false;
-
-                                    Task? task = UploadStorageDotNet(sessionService, blobClient, fileApiService, fileApiJavaScriptService, onSuccess, onUploadFinish, uploadLog, currentTry + 1, filesUploadWithoutView);
+                                    // The nested call gets an empty callback, so this frame's
+                                    // finally fires onUploadFinish exactly once for the photo.
+                                    Task? task = UploadStorageDotNet(sessionService, blobClient, fileApiService, fileApiJavaScriptService, onSuccess, () => { }, uploadLog, currentTry + 1, filesUploadWithoutView);
                                     await task; // musim, porad nevim proc...
                                 }
                             }
@@ -733,7 +738,7 @@ public partial class EditorStandardItem
             // after this method returns.
             fileLoadStream?.DisposeAsync();
             fileLoadStream = null;
-            if (Photo != null)
+            if (Photo != null && semaphoreTaken)
             {
                 try
                 {

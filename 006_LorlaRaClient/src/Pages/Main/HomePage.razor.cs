@@ -723,14 +723,14 @@ public class HomePage : BasePage
         {
             builder.OpenElement(16, "span");
             builder.AddAttribute(17, "class", "ptl-text-shop-name");
-            builder.AddContent(18, new MarkupString(SessionService.SalesChannel.ExternalName));
+            builder.AddContent(18, SessionService.SalesChannel.ExternalName);
             builder.CloseElement();
         }
         else
         {
             builder.OpenElement(19, "span");
             builder.AddAttribute(20, "class", "ptl-text-shop-name");
-            builder.AddContent(21, new MarkupString(SessionService.Shop.ShopName));
+            builder.AddContent(21, SessionService.Shop.ShopName);
             builder.CloseElement();
         }
 
@@ -999,7 +999,7 @@ public class HomePage : BasePage
         var goToShops = !SalesChannelFriendlyId.HasValue && salesChannelsDisplay.Count != 1;
         Func<Task> onClick = goToShops
             ? () => Button_OurShopsClick()
-            : () => SetSalesChannel(SessionService.Order?.SalesChannel.SalesChannelId ?? SessionService.SalesChannel.Uid);
+            : () => SetSalesChannel(SessionService.Order?.SalesChannel.SalesChannelId ?? SessionService.SalesChannel?.Uid ?? salesChannelsDisplay.First().SalesChannel.Uid);
 
         builder.OpenRegion(sequence);
         builder.OpenComponent<MpkButton>(0);
