@@ -1,31 +1,148 @@
 using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.Components.Rendering;
+using LorlaRa.Client.Services;
+using LorlaRa.Client.Services.Api;
+using MelnoLia.BlazorComponents.Components;
 using MelnoLia.CosmosDb.Model.Texts;
 using MelnoLia.Extensions;
-using DorroLor.Communication;
-using LorlaRa.Client.Services;
-using LorlaRa.Shared;
+using Radzen;
+using Radzen.Blazor;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
-namespace LorlaRa.Client.Pages.Users.Components
+namespace LorlaRa.Client.Pages.Users.Components;
+
+public partial class ChangePasswordDialog
 {
-    /// <summary>
-    /// Passed into the password dialog to choose its mode and whether the current password must be
-    /// entered.
-    /// </summary>
-    public class ChangePasswordDialogSettings
+    #region Fields
+
+    private TempPasswordModel model;
+
+    private bool isBusy;
+
+    #endregion
+
+
+    #region Props
+
+    [Inject]
+    private DialogService DialogService { get; set; }
+
+    [Inject]
+    private NotificationService NotificationService { get; set; }
+
+
+    [Inject]
+    public SessionService SessionService { get; set; }
+
+    private LngService Lng => SessionService.Lng;
+
+    private LngCommonService LngCommon => SessionService.LngCommon;
+
+
+    [Inject]
+    private UserApiService UserApiService { get; set; }
+
+
+    [Parameter]
+    public ChangePasswordDialogResult Result { get; set; }
+
+    [Parameter]
+    public ChangePasswordDialogSettings Settigns { get; set; }
+
+    #endregion
+
+
+    #region Life Cycle
+
+    protected override void OnInitialized()
     {
-        public string ResetToken { get; set; }
-        public ChangePasswordDialog.ComponentMode Mode { get; set; }
-        public bool CheckCurrentPassword { get; set; } = true;
+        try {
+            model = new TempPasswordModel();
+
+            var mode = Settigns.Mode;
+
+            base.OnInitialized();
+        } catch (Exception ex) {
+            var errorMessage = $"ChangePasswordDialog.OnInitialized -> throw an unexpected exception.";
+            SessionService.SendLogError(errorMessage, ex, "OnInitialized");
+            throw;
+        }
     }
 
-    /// <summary>
-    /// Returned when the dialog closes. Exception holds the failure when Success is false.
-    /// </summary>
-    public class ChangePasswordDialogResult
-    {
-        public Exception Exception { get; set; }
+    #endregion
 
-        public bool Success { get; set; }
+
+    #region Callback Methods
+
+    public async Task OnApply()
+    {
+        isBusy = true;
+        try {
+            // RESET PASSWORD
+            if (Settigns.Mode == ComponentMode.Reset) {
+                var success = await UserApiService.UpdateUserPasswordByResetToken(Settigns.ResetToken, PasswordHasher.HashPassword(model.Password), SessionService.Brand);
+                Result.Success = success;
+            }
+
+            DialogService.Close();
+        } catch (Exception ex) {
+            SessionService.SendLogError("ChangePasswordDialog.OnApply -> throw an unexpected exception.", ex, "OnApply");
+            Result.Exception = ex;
+            DialogService.Close();
+        } finally {
+            isBusy = false;
+
+            await InvokeAsync(StateHasChanged);
+        }
     }
+
+    private void OnClose()
+    {
+        DialogService.Close();
+    }
+
+    #endregion
+
+
+    #region Functions
+
+    public static async Task<ChangePasswordDialogResult> ShowModal(DialogService dialogService, ChangePasswordDialogSettings settings, string title)
+    {
+        var result = new ChangePasswordDialogResult();
+
+        _ = await dialogService.OpenAsync<ChangePasswordDialog>(title, new Dictionary<string, object> { { "Settigns", settings }, { "Result", result } },
+            new DialogOptions() { Width = "700px", Height = "auto", AutoFocusFirstElement = true, CloseDialogOnOverlayClick = false, Draggable = true }
+            );
+
+        return result;
+    }
+
+    private bool IsCurrentPasswordValid() => !string.IsNullOrWhiteSpace(model.PasswordCurrent) && PasswordHasher.HashPassword(model?.PasswordCurrent) == SessionService.User?.PasswordHash;
+
+    private bool IsNewPasswordThisSame() => !string.IsNullOrWhiteSpace(model.Password) && !string.IsNullOrWhiteSpace(model.PasswordConfirm) && model.Password == model.PasswordConfirm;
+
+    #endregion
+
+
+    #region Nested Types
+
+    private class TempPasswordModel
+    {
+        public string PasswordCurrent { get; set; }
+
+        public string Password { get; set; }
+
+        public string PasswordConfirm { get; set; }
+    }
+
+    public enum ComponentMode
+    {
+        Unset = 0,
+        Change = 1,
+        Reset = 2,
+    }
+
+    #endregion
 }
