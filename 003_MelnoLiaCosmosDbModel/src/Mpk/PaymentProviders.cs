@@ -1,344 +1,186 @@
 using System;
-using System.ComponentModel;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Converters;
-using MelnoLia.Extensions;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using MelnoLia.CosmosDb.Model.Mpk;
 
 namespace MelnoLia.CosmosDb.Model.Mpk
 {
-    /// <summary>
-    /// Each subclass sets Type in its constructor. The internal setter stops other assemblies from
-    /// changing it. Json.NET still needs a way to choose the concrete subclass when reading.
-    /// </summary>
-    public abstract class PaymentProviderBase
+    public class PaymentProviders
     {
         /// <summary>
-        /// StringEnumConverter writes enum names rather than numbers, so renaming an enum member
-        /// breaks stored data.
+        /// Cached once per type: every public instance property whose type derives from
+        /// PaymentProviderBase. A new provider only joins ordering, lookup and update once it is
+        /// exposed here as such a property.
         /// </summary>
-        [JsonConverter(typeof(StringEnumConverter))]
-        public PaymentProviderState State { get; set; }
+        private static IList<PropertyInfo> providersProperties = typeof(PaymentProviders).GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(x => x.PropertyType.IsSubclassOf(typeof(PaymentProviderBase))).ToList();
 
-        [JsonConverter(typeof(StringEnumConverter))]
-        public PaymentProviderType Type { get; internal set; }
-        public string Details { get; set; }
-
-        /// <summary>
-        /// With DefaultValue(null) and DefaultValueHandling.Ignore, a null URL is left out of the
-        /// JSON instead of being written as null.
-        /// </summary>
-        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
-        [DefaultValue(null)]
-        public string PayChannelsGraphicSubscriptionUrl { get; set; }
-
-        [JsonProperty(DefaultValueHandling = DefaultValueHandling.Ignore)]
-        [DefaultValue(null)]
-        public string PayChannelsGraphicShopUrl { get; set; }
-
-        public Availability Availability { get; set; } = new Availability();
-
-        public int OrderIndex { get; set; }
-        public bool Default { get; set; }
-
-
-        protected PaymentProviderBase()
+        
+        public void InitializeIndex()
         {
-        }
-    }
+            var list = this.GetProviders();
 
-    public class PaymentProviderPayPal : PaymentProviderBase
-    {
-        public PaymentProviderPayPal()
-        {
-            Type = PaymentProviderType.PayPal;
-        }
-
-        public string Account { get; set; }
-        public string TestAccount { get; set; }
-    }
-
-    public class PaymentProviderPaytrail : PaymentProviderBase
-    {
-        public PaymentProviderPaytrail()
-        {
-            Type = PaymentProviderType.Paytrail;
-        }
-
-        public string Id { get; set; }
-        public string Hash { get; set; }
-
-        public string TestId { get; set; }
-        public string TestHash { get; set; }
-    }
-
-    public class PaymentProviderMollie : PaymentProviderBase
-    {
-        public PaymentProviderMollie()
-        {
-            Type = PaymentProviderType.Mollie;
-        }
-
-        public string ApiKey { get; set; }
-        public string TestApiKey { get; set; }
-    }
-
-
-    public class PaymentProviderComgate : PaymentProviderBase
-    {
-        public PaymentProviderComgate()
-        {
-            Type = PaymentProviderType.Comgate;
-        }
-
-        public string Id { get; set; }
-        public string TestId { get; set; }
-    }
-
-    public class PaymentProviderPrzelewy24 : PaymentProviderBase
-    {
-        public PaymentProviderPrzelewy24()
-        {
-            Type = PaymentProviderType.Przelewy24;
-        }
-
-        public string Id { get; set; }
-        public string ApiKey { get; set; }
-        public string Crc { get; set; }
-
-        public string TestId { get; set; }
-        public string TestApiKey { get; set; }
-        public string TestCrc { get; set; }
-    }
-
-    public class PaymentProviderKlarna : PaymentProviderBase
-    {
-        public PaymentProviderKlarna()
-        {
-            Type = PaymentProviderType.Klarna;
-        }
-
-        public string Username { get; set; }
-        public string Password { get; set; }
-
-        public string TestUsername { get; set; }
-        public string TestPassword { get; set; }
-    }
-
-    public class PaymentProviderMultiSafepay : PaymentProviderBase
-    {
-        public PaymentProviderMultiSafepay()
-        {
-            Type = PaymentProviderType.MultiSafepay;
-        }
-
-        public string ApiKey { get; set; }
-        public string TestApiKey { get; set; }
-    }
-
-    public class PaymentProviderAdyen : PaymentProviderBase
-    {
-        public PaymentProviderAdyen()
-        {
-            Type = PaymentProviderType.Adyen;
-        }
-
-        public string ApiKey { get; set; }
-        public string MerchantName { get; set; }
-        public string WebhookHmacKey { get; set; }
-
-        public string TestApiKey { get; set; }
-        public string TestMerchantName { get; set; }
-        public string TestWebhookHmacKey { get; set; }
-    }
-
-    public class PaymentProviderPayU : PaymentProviderBase
-    {
-        public PaymentProviderPayU()
-        {
-            Type = PaymentProviderType.PayU;
-        }
-
-        public string ClientId { get; set; }
-        public string ClientSecret { get; set; }
-
-        public string TestClientId { get; set; }
-        public string TestClientSecret { get; set; }
-    }
-
-    public class PaymentProviderPayNow : PaymentProviderBase
-    {
-        public PaymentProviderPayNow()
-        {
-            Type = PaymentProviderType.PayNow;
-        }
-
-        public string ApiKey { get; set; }
-        public string SignatureKey { get; set; }
-
-        public string TestApiKey { get; set; }
-        public string TestSignatureKey { get; set; }
-
-        /// <summary>
-        /// Static and JsonIgnore, so this value is shared across all instances and never
-        /// serialized.
-        /// </summary>
-        [JsonIgnore]
-        public static string PayChannelsGraphicShopUrlStatic { get; set; }
-
-        /// <summary>
-        /// An empty or null per-provider URL falls back to the shared static URL.
-        /// </summary>
-        public string GetPayChannelsGraphicSubscriptionUrl()
-        {
-            if (!string.IsNullOrEmpty(PayChannelsGraphicSubscriptionUrl))
+            // Numbering is only assigned when every provider still has index zero, so an existing
+            // order is never overwritten. With five unset providers they get 0 to 4 in reflection
+            // order.
+            if (list.All(x => x.OrderIndex == 0))
             {
-                return PayChannelsGraphicSubscriptionUrl;
+                for (var index = 0; index < list.Count; index++)
+                {
+                    list[index].OrderIndex = index;
+                }
             }
-            else
+        }
+
+        public void OnMoveIndex(PaymentProviderBase paymentProvider, PaymentProviderMoveOptions move)
+        {
+            // The provider's OrderIndex still holds its old position while the list is rearranged,
+            // so the insert targets are computed from the pre-move index.
+            var list = this.GetProviders().OrderBy(x => x.OrderIndex).ToList();
+            switch (move)
             {
-                return PayChannelsGraphicSubscriptionUrlStatic;
+                case PaymentProviderMoveOptions.Left:
+                    if (paymentProvider.OrderIndex == 0)
+                    {
+                        return;
+                    }
+
+                    list.Remove(paymentProvider);
+                    // Removing first shifts later items down by one, so inserting at old index
+                    // minus one swaps it with its left neighbour. For example, index 3 moves to 2.
+                    list.Insert(paymentProvider.OrderIndex - 1, paymentProvider);
+
+                    break;
+                case PaymentProviderMoveOptions.Right:
+                    if (paymentProvider.OrderIndex == list.Count - 1)
+                    {
+                        return;
+                    }
+
+                    list.Remove(paymentProvider);
+                    // After removal, inserting at old index plus one lands it after its former
+                    // right neighbour. For example, index 1 in a list of four moves to 2.
+                    list.Insert(paymentProvider.OrderIndex + 1, paymentProvider);
+
+                    break;
+                case PaymentProviderMoveOptions.Begin:
+                    if (paymentProvider.OrderIndex == 0)
+                    {
+                        return;
+                    }
+
+                    list.Remove(paymentProvider);
+                    list.Insert(0, paymentProvider);
+                    break;
+                case PaymentProviderMoveOptions.End:
+                    if (paymentProvider.OrderIndex == list.Count - 1)
+                    {
+                        return;
+                    }
+
+                    list.Remove(paymentProvider);
+                    list.Add(paymentProvider);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(move), move, null);
+            }
+
+            // Renumbers the list contiguously from zero, so indexes stay unique after any move.
+            for (var index = 0; index < list.Count; index++)
+            {
+                list[index].OrderIndex = index;
+            }
+
+            var allProviders = this.GetProviders();
+            for (int i = 0; i < allProviders.Count; i++)
+            {
+                // Copies each new index back onto the live property instance, matched by Type.
+                // This assumes each provider Type appears only once.
+                allProviders[i].OrderIndex = list.First(x => x.Type == allProviders[i].Type).OrderIndex;
             }
         }
 
         /// <summary>
-        /// Static and JsonIgnore, so it is shared process-wide and is not stored with the provider.
+        /// Clears the flag on every provider before setting it, so at most one provider is marked
+        /// default.
         /// </summary>
-        [JsonIgnore]
-        public static string PayChannelsGraphicSubscriptionUrlStatic { get; set; } = "https://resources.example/internalresources/paymentproviders_paychannel_subscription/paynow.png";
-    }
-
-    public class PaymentProviderKlix : PaymentProviderBase
-    {
-        public PaymentProviderKlix()
+        public void SetAsDefault(PaymentProviderBase paymentProvider)
         {
-            Type = PaymentProviderType.Klix;
+            var allProviders = this.GetProviders();
+            for (int i = 0; i < allProviders.Count; i++)
+            {
+                allProviders[i].Default = false;
+            }
+
+            paymentProvider.Default = true;
         }
 
-        public string BrandId { get; set; }
-        public string SecretKey { get; set; }
+        public PaymentProviderPayPal PayPal { get; set; } = new PaymentProviderPayPal();
 
-        public string TestBrandId { get; set; }
-        public string TestSecretKey { get; set; }
-    }
+        public PaymentProviderPaytrail Paytrail { get; set; } = new PaymentProviderPaytrail();
 
-    public class PaymentProviderStripe : PaymentProviderBase
-    {
-        public PaymentProviderStripe()
+        public PaymentProviderMollie Mollie { get; set; } = new PaymentProviderMollie();
+
+        public PaymentProviderPrzelewy24 Przelewy24 { get; set; } = new PaymentProviderPrzelewy24();
+
+        public PaymentProviderComgate Comgate { get; set; } = new PaymentProviderComgate();
+
+        public PaymentProviderKlarna Klarna { get; set; } = new PaymentProviderKlarna();
+
+        public PaymentProviderMultiSafepay MultiSafepay { get; set; } = new PaymentProviderMultiSafepay();
+
+        public PaymentProviderAdyen Adyen { get; set; } = new PaymentProviderAdyen();
+
+        public PaymentProviderPayU PayU { get; set; } = new PaymentProviderPayU();
+
+        public PaymentProviderPayNow PayNow { get; set; } = new PaymentProviderPayNow();
+
+        public PaymentProviderKlix Klix { get; set; } = new PaymentProviderKlix();
+
+        public PaymentProviderStripe Stripe { get; set; } = new PaymentProviderStripe();
+
+        public PaymentProviderIfThenPay IfThenPay { get; set; } = new PaymentProviderIfThenPay();
+
+        public PaymentProviderVivaWallet VivaWallet { get; set; } = new PaymentProviderVivaWallet();
+
+        public PaymentProviderMyPos MyPos { get; set; } = new PaymentProviderMyPos();
+
+        public PaymentProviderWireTransfer WireTransfer { get; set; } = new PaymentProviderWireTransfer();
+
+        public PaymentProviderSystemPay SystemPay { get; set; } = new PaymentProviderSystemPay();
+
+        public IList<PaymentProviderBase> GetProviders()
         {
-            Type = PaymentProviderType.Stripe;
+            // Always returns a fresh list sorted by OrderIndex. Reordering this list does not
+            // change the stored order; only setting OrderIndex on its items does.
+            return providersProperties.Select(x => (PaymentProviderBase) x.GetValue(this)).OrderBy(x => x.OrderIndex).ToList();
         }
 
-        public string SecretKey { get; set; }
-        public string WeebhookKey { get; set; }
-
-        public string TestSecretKey { get; set; }
-        public string TestWebookKey { get; set; }
-    }
-
-    public class PaymentProviderIfThenPay : PaymentProviderBase
-    {
-        public PaymentProviderIfThenPay()
+        public IList<PaymentProviderBase> GetProviders(PaymentProviderState state)
         {
-            Type = PaymentProviderType.IfThenPay;
+            return providersProperties.Select(x => (PaymentProviderBase) x.GetValue(this)).Where(x => x.State == state).OrderBy(x => x.OrderIndex).ToList();
         }
 
-        public string GetawayKey { get; set; }
-        public string TestGetawayKey { get; set; }
-        public string Accounts { get; set; }
-        public string TestAccounts { get; set; }
-    }
-
-    /// <summary>
-    /// Not derived from PaymentProviderBase. It holds the values returned for one payment, not
-    /// provider settings.
-    /// </summary>
-    public class PaymentProviderIfThenPayResult
-    {
-        public string PinCode { get; set; }
-        public string RedirectUrl { get; set; }
-        public string PinpayUrl { get; set; }
-    }
-
-    public class PaymentProviderVivaWallet : PaymentProviderBase
-    {
-        public PaymentProviderVivaWallet()
+        public PaymentProviderBase GetProviderOfType(Type type)
         {
-            Type = PaymentProviderType.VivaWallet;
+            // Matches the exact property type only; a subclass of the requested type is not found,
+            // and an unknown type gives null.
+            return providersProperties.Where(x => x.PropertyType == type).Select(x => (PaymentProviderBase) x.GetValue(this)).FirstOrDefault();
         }
-
-        public string MerchantId { get; set; }
-        public string ApiKey { get; set; }
-
-        public string TestMerchantId { get; set; }
-        public string TestApiKey { get; set; }
         
-        public string SmartCheckoutClientId { get; set; }
-        public string SmartCheckoutClientSecret { get; set; }
-        
-        public string TestSmartCheckoutClientId { get; set; }
-        public string TestSmartCheckoutClientSecret { get; set; }
-    }
-    
-    public class PaymentProviderMyPos : PaymentProviderBase
-    {
-        public PaymentProviderMyPos()
+        /// <summary>
+        /// Copies every public instance property from the given provider onto the stored one of the
+        /// same exact type, including OrderIndex and Default. A type with no matching property
+        /// leaves the target null.
+        /// </summary>
+        public void UpdatePaymentProvider(PaymentProviderBase paymentProviderBase)
         {
-            Type = PaymentProviderType.MyPos;
+            var properties = paymentProviderBase.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            var targetPaymentProvider = providersProperties.Where(x => x.PropertyType == paymentProviderBase.GetType()).Select(x => (PaymentProviderBase) x.GetValue(this)).FirstOrDefault();
+            foreach (var propertyInfo in properties)
+            {
+                propertyInfo.SetValue(targetPaymentProvider, propertyInfo.GetValue(paymentProviderBase));
+            }
         }
-
-        public string ClientId { get; set; }
-       
-        public string TestClientId { get; set; }
-
-        public string ClientSecret { get; set; }
-       
-        public string TestClientSecret { get; set; }
-
-        public string Sid { get; set; }
-        
-        public string TestSid { get; set; }
-        public string WalletNumber { get; set; }
-        
-        public string TestWalletNumber { get; set; }
-
-        public string KeyIndex { get; set; }
-       
-        public string TestKeyIndex { get; set; }
-
-        public string PrivateRsaKey { get; set; }
-        
-        public string TestPrivateRsaKey { get; set; }
-        
-    }
-   
-    /// <summary>
-    /// Holds bank details only, with no test-mode counterparts, unlike the other providers.
-    /// </summary>
-    public class PaymentProviderWireTransfer : PaymentProviderBase
-    {
-        public PaymentProviderWireTransfer()
-        {
-            Type = PaymentProviderType.WireTransfer;
-        }
-
-        public string BankAccount { get; set; }
-        public string BankName { get; set; }
-        public string CompanyData { get; set; }
-        public string InternationalCode { get; set; }
-    }
-
-    public class PaymentProviderSystemPay : PaymentProviderBase
-    {
-        public PaymentProviderSystemPay()
-        {
-            Type = PaymentProviderType.SystemPay;
-        }
-
-        public string Key { get; set; }
-        public string TestKey { get; set; }
-
-        public string SiteId { get; set; }
-        public string TestSiteId { get; set; }
-       
     }
 }
