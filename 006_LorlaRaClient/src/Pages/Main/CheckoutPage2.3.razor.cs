@@ -217,17 +217,17 @@ namespace LorlaRa.Client.Pages.Main
         /// Each of these redirects to the basket with its own source tag, so the caller can be told
         /// apart in the logs.
         /// </summary>
-        private async Task irc()
+        private async Task RedirectToBasketAfterConcurrencyError()
         {
             await RedirectToBasket("CheckoutPage2.MarkOrderAndUpdateUser_2", true, true);
         }
 
-        private async Task ird()
+        private async Task RedirectToBasketAfterCheckoutError()
         {
             await RedirectToBasket("CheckoutPage2.MarkOrderAndUpdateUser_3", true, true);
         }
 
-        private async Task ire()
+        private async Task RedirectToBasketAfterUnexpectedError()
         {
             await RedirectToBasket("CheckoutPage2.MarkOrderAndUpdateUser_4", true, true);
         }

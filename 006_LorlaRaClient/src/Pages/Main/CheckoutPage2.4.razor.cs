@@ -523,9 +523,9 @@ namespace LorlaRa.Client.Pages.Main
                 if (mpkRestException.Code == ErrorCode.CheckoutConcurrencyDetectedOfMetadata)
                 {
                     //no part of concurrency pprocess failed so user must refresh view in app
-                    await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, Lng.MainApp.PageCheckout.Notification_ErrorCheckoutConcurrencyCheck, customAction: EventCallback.Factory.Create(this, irc));
+                    await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, Lng.MainApp.PageCheckout.Notification_ErrorCheckoutConcurrencyCheck, customAction: EventCallback.Factory.Create(this, RedirectToBasketAfterConcurrencyError));
                 }
-                else await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, string.Format(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderDesc, FormModel.Order.OrderNumber, FormModel.Order.OrderStatus), customAction: EventCallback.Factory.Create(this, ird));
+                else await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, string.Format(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderDesc, FormModel.Order.OrderNumber, FormModel.Order.OrderStatus), customAction: EventCallback.Factory.Create(this, RedirectToBasketAfterCheckoutError));
             }
             catch (Exception ex)
             {
@@ -534,7 +534,7 @@ namespace LorlaRa.Client.Pages.Main
                 // the REST errors above.
                 IsMakeOrderUnexpectedException = true;
                 SessionService.SendLogError($"CheckoutPage - > error.", ex, "MakeOrderAndUpdateUser");
-                await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, string.Format(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderDesc, FormModel.Order.OrderNumber, FormModel.Order.OrderStatus), customAction: EventCallback.Factory.Create(this, ire));
+                await OnModalErrorMessageShow(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderTitle, string.Format(Lng.MainApp.PageCheckout.Notification_ErrorCheckoutOrderDesc, FormModel.Order.OrderNumber, FormModel.Order.OrderStatus), customAction: EventCallback.Factory.Create(this, RedirectToBasketAfterUnexpectedError));
             }
             finally
             {
