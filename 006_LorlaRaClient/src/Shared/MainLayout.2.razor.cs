@@ -55,11 +55,11 @@ namespace LorlaRa.Client.Shared
                 string browser = AppEnvironment.UserAgent.Browser;
                 // A user-agent containing "mozilla" also counts, so any browser whose string
                 // includes that token gets the PNG variant, not only Firefox.
-                bool isFirefox = browser?.Contains("mozilla", StringComparison.InvariantCultureIgnoreCase) == true
+                bool usePngPriceTag = browser?.Contains("mozilla", StringComparison.InvariantCultureIgnoreCase) == true
                     || browser?.Contains("firefox", StringComparison.InvariantCultureIgnoreCase) == true;
                 // A null browser value compares false on both checks and falls through to the SVG
                 // variant.
-                if (isFirefox)
+                if (usePngPriceTag)
                 {
                     builder.AddContent(12, (MarkupString)PriceTagHelpers.GenerateHtmlCode("png"));
                 }

@@ -499,9 +499,9 @@ namespace LorlaRa.Client.Pages.Main
 
                     // The Uid is read before OrderClear, since clearing the session order would
                     // lose it.
-                    var orderUidh = SessionService.Order.Uid;
+                    var orderUid = SessionService.Order.Uid;
                     await SessionService.OrderClear();//order send, clear session order
-                    await RedirectToOrderSuccessPage(orderUidh, "CheckoutPage2.MarkOrderAndUpdateUser_5");
+                    await RedirectToOrderSuccessPage(orderUid, "CheckoutPage2.MarkOrderAndUpdateUser_5");
                 }
                 else
                 {

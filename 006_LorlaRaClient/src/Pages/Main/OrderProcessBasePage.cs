@@ -279,10 +279,10 @@ public partial class OrderProcessBasePage : BasePage
                 // The charged quantity is the sum of the print quantities plus the line quantity.
                 // For example, prints 3 + 2 and quantity 1 at unit price 4 + option 1 give 5 × 6 =
                 // 30.
-                var pc = 0;
-                pc += item.OrderProduct.Prints.Sum(x => x.Quantity);
-                pc += item.OrderProduct.Quantity;
-                item.OrderProduct.Value = (basePrice + optionPrice) * pc;
+                var chargedQuantity = 0;
+                chargedQuantity += item.OrderProduct.Prints.Sum(x => x.Quantity);
+                chargedQuantity += item.OrderProduct.Quantity;
+                item.OrderProduct.Value = (basePrice + optionPrice) * chargedQuantity;
 
                 if (item.Product.DeliveryType == ProductDelivery.ParcelSize &&
                     currentParcelSizeTier != null && item.Product.ParcelSizesTier.Count > 0)
@@ -381,11 +381,11 @@ public partial class OrderProcessBasePage : BasePage
 
                 if (CurrentDelivery == null)
                 {
-                    SessionService.User.ShopsData.TryGetValue(SessionService.Shop.ShopNumber, out var ut);
+                    SessionService.User.ShopsData.TryGetValue(SessionService.Shop.ShopNumber, out var userShopData);
                     // The order's saved method takes priority over the method the user last used
                     // in this shop.
                     var tryToSet =
-                        SessionService.Order?.DeliveryMethodUid ?? ut?.LastUsedDeliveryMethodUId;
+                        SessionService.Order?.DeliveryMethodUid ?? userShopData?.LastUsedDeliveryMethodUId;
                     if (tryToSet != null)
                     {
                         var deliveryList = AvailableDeliveryMethods.ToList();
@@ -640,11 +640,11 @@ public partial class OrderProcessBasePage : BasePage
 
         if (CurrentPaymentProvider == null)
         {
-            SessionService.User.ShopsData.TryGetValue(SessionService.Shop.ShopNumber, out var ut);
+            SessionService.User.ShopsData.TryGetValue(SessionService.Shop.ShopNumber, out var userShopData);
             // The provider stored on the order takes priority over the one the user last used in
             // this shop. A default provider comes next, then the first in OrderIndex order.
             var tryToSet = SessionService.Order.PaymentProviderStringType ??
-                (ut?.LastUsedPaymentProviderType);
+                (userShopData?.LastUsedPaymentProviderType);
             if (tryToSet != null)
             {
                 CurrentPaymentProvider = Providers.Where(pr => pr.Type == tryToSet).Select(p => p)
