@@ -431,8 +431,7 @@ namespace LorlaRa.Client.Interfaces
                 dynamic cropperData = await jsRuntime.InvokeAsync<dynamic>("CropperPtFunctions.GetDataAsync", ImageUId);
                 var temp1 = (JsonElement)cropperData;
                 string json = temp1.GetRawText();
-                var tt = JsonConvert.DeserializeObject<CropperData>(json);
-                return tt;
+                return JsonConvert.DeserializeObject<CropperData>(json);
             }
             return null;
         }
@@ -444,8 +443,7 @@ namespace LorlaRa.Client.Interfaces
                 dynamic cropperImage = (await jsRuntime.InvokeAsync<dynamic>("CropperPtFunctions.GetImageDataAsync", ImageUId));
                 var temp1 = (JsonElement)cropperImage;
                 string json = temp1.GetRawText();
-                var tt = JsonConvert.DeserializeObject<CropperImage>(json);
-                return tt;
+                return JsonConvert.DeserializeObject<CropperImage>(json);
             }
             return null;
         }

@@ -647,7 +647,7 @@ public partial class OrderProcessBasePage : BasePage
                 (userShopData?.LastUsedPaymentProviderType);
             if (tryToSet != null)
             {
-                CurrentPaymentProvider = Providers.Where(pr => pr.Type == tryToSet).Select(p => p)
+                CurrentPaymentProvider = Providers.Where(pr => pr.Type == tryToSet)
                     .FirstOrDefault();
             }
 
