@@ -255,7 +255,7 @@ public partial class StandardEditorPhotoOptionsPresenter : ComponentBase
                 {
                     info += $"{Lng.ShopApp.EditorTileAndPreviewComponents.CaptureDate}: {SessionService.GetLocalDateTimeText(Item?.Photo?.CaptureDate)}";
                 }
-                NotificationService.Notify(NotificationSeverity.Info, Lng.ShopApp.EditorTileAndPreviewComponents.ImageInfo, info, 6000);
+                NotificationService.Notify(NotificationSeverity.Info, Lng.ShopApp.EditorTileAndPreviewComponents.ImageInfo, info, AppEnvironment.NotificationDefaultTime);
             }
         }
         catch(Exception e)

@@ -94,7 +94,7 @@ namespace LorlaRa.Client.Pages.Users.Components
                 }
                 else
                 {
-                    NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Success, Summary = Lng.UserApp.ForgottenPasswordDialog.Notification_SendResetEmailTitle, Detail = Lng.UserApp.ForgottenPasswordDialog.Notification_SendResetEmailDetails, Duration = 6000 });
+                    NotificationService.Notify(new NotificationMessage() { Severity = NotificationSeverity.Success, Summary = Lng.UserApp.ForgottenPasswordDialog.Notification_SendResetEmailTitle, Detail = Lng.UserApp.ForgottenPasswordDialog.Notification_SendResetEmailDetails, Duration = AppEnvironment.NotificationDefaultTime });
                     Result.EmailSend = true;
                     // The dialog either runs standalone through DialogService or is hosted by a
                     // caller via OnClose. In hosted mode, closing is left to the OnClose
