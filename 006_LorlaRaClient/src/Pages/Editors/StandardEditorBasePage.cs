@@ -888,6 +888,7 @@ public abstract class StandardEditorBasePage<T> : StandardEditorBasePage
                 // so we go back to prepare phase
                 await ServerProcessing(EditorData.Items.Count(x => x.Photo?.State == OrderResourcePhotoStates.OnStorage));
                 await ManageUiState(StandardEditorBasePage.State.Prepare);
+                UploadPhotosStarted = false;
                 return;
             }
 
