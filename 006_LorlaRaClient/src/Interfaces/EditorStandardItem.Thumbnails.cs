@@ -73,6 +73,7 @@ public partial class EditorStandardItem
         // Holds the photo's stream semaphore for the whole run; the finally block releases it on
         // every exit, including the early returns below.
         await Photo.StreamSemaphoreWaitAsync();
+        bool uploadFinishInvoked = false;
 
         try
         {
@@ -188,6 +189,7 @@ public partial class EditorStandardItem
 
                 // onUploadFinish runs once on success here or once in the catch block, but never
                 // on the early Error returns above.
+                uploadFinishInvoked = true;
                 onUploadFinish();
 
                 // A cancellation that arrives after the state was set still ends in Canceled,
@@ -217,7 +219,7 @@ public partial class EditorStandardItem
                 ]);
                 DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
             }
-            onUploadFinish();
+            if (!uploadFinishInvoked) onUploadFinish();
         }
         finally
         {
@@ -240,6 +242,7 @@ public partial class EditorStandardItem
             return;
         }
         await Photo.StreamSemaphoreWaitAsync();
+        bool uploadFinishInvoked = false;
 
         try
         {
@@ -326,6 +329,7 @@ public partial class EditorStandardItem
                     }
                     // The check icon is set even when the JavaScript step ended in an error state.
                     SetClassForIcon("fa fa-check text-success");
+                    uploadFinishInvoked = true;
                     onUploadFinish();
                 }
                 else
@@ -340,6 +344,7 @@ public partial class EditorStandardItem
                     {
                         DisplayItemsChange(OrderResourcePhotoStates.SuccessUploadThumbnail);
                     }
+                    uploadFinishInvoked = true;
                     onUploadFinish();
                 }
 
@@ -364,7 +369,7 @@ public partial class EditorStandardItem
                 DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadThumbnail);
             }
 
-            onUploadFinish();
+            if (!uploadFinishInvoked) onUploadFinish();
         }
         finally
         {
