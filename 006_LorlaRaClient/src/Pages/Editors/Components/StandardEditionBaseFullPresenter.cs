@@ -238,6 +238,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
         /// <returns></returns>
         protected virtual async Task Refresh(Guid itemUId)
         {
+            bool semaphoreTaken = false;
             try
             {
                 if (IsDisposed) return;
@@ -315,6 +316,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
                         // while an earlier call is still awaiting.
                         if (semaphoreSlim == null) semaphoreSlim = new SemaphoreSlim(1);
                         await semaphoreSlim.WaitAsync();
+                        semaphoreTaken = true;
                         //Image Load
 
 
@@ -442,7 +444,7 @@ namespace LorlaRa.Client.Pages.Editors.Components
             }
             finally
             {
-                if (semaphoreSlim != null) semaphoreSlim.Release();
+                if (semaphoreTaken) semaphoreSlim.Release();
                 IsEditorBusy = false;
                 StateHasChanged();
             }
