@@ -322,6 +322,7 @@ public partial class EditorStandardItem
 								}
 							}
 							DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
+							onFinishProcessing?.Invoke(ex.Message);
 
 							return;
 						}
@@ -340,6 +341,7 @@ public partial class EditorStandardItem
 									}
 								}
 								DisplayItemsChange(OrderResourcePhotoStates.ErrorUploadStorage);
+								onFinishProcessing?.Invoke(ex.Message);
 								return;
 							}
 							else if (ex!.Message.Contains("401") || ex!.Message.Contains("Unauthorized", StringComparison.InvariantCultureIgnoreCase))
@@ -570,11 +572,11 @@ public partial class EditorStandardItem
 		{
 			if (ProductItem == null)
 			{
-				return ShopProduct.OptimumHeightPx;
+				return ShopProduct.MinimalWidthPx;
 			}
 			else
 			{
-				return ProductItem.GetProductOptimumHeightPx(ShopProduct, ProductItem);
+				return ProductItem.GetProductMinimumWidthPx(ShopProduct, ProductItem);
 			}
 		}
 		catch (Exception exc)
