@@ -195,8 +195,8 @@ public partial class UserAccountModal : ComponentBase
     }
 
     /// <summary>
-    /// Saves the nick. The finally block always runs the close handler, including after a catch
-    /// returns, so the nick view is closed and the forms are rebuilt on every path.
+    /// Saves the nick. The finally block runs the close handler, including after a catch returns,
+    /// unless an error view has opened, which then stays on screen.
     /// </summary>
     private async Task OnUserNickSaveValid(FormChangeUserNickModel args)
     {
@@ -266,7 +266,7 @@ public partial class UserAccountModal : ComponentBase
         }
         finally
         {
-            await OnUserNickModalClose();
+            if (CurrentModal != ModalViews.UpdateError) await OnUserNickModalClose();
             IsBusy = false;
             await InvokeAsync(StateHasChanged);
             // The final yield lets the cleared busy state render before the handler returns.
@@ -368,7 +368,7 @@ public partial class UserAccountModal : ComponentBase
         }
         finally
         {
-            await OnUserPhoneModalClose();
+            if (CurrentModal != ModalViews.UpdateError) await OnUserPhoneModalClose();
             IsBusy = false;
             await InvokeAsync(StateHasChanged);
             await Task.Delay(2);
@@ -467,7 +467,7 @@ public partial class UserAccountModal : ComponentBase
         }
         finally
         {
-            await OnUserEmailModalClose();
+            if (CurrentModal != ModalViews.UpdateError) await OnUserEmailModalClose();
             IsBusy = false;
             await InvokeAsync(StateHasChanged);
             await Task.Delay(2);
@@ -495,8 +495,8 @@ public partial class UserAccountModal : ComponentBase
     }
 
     /// <summary>
-    /// Sets or changes the password through one form. The finally block always closes the password
-    /// view and rebuilds the forms.
+    /// Sets or changes the password through one form. The finally block closes the password view
+    /// and rebuilds the forms, unless an error view has opened.
     /// </summary>
     private async Task OnUserPasswordChangeOrSetValid(FormChangeUserPasswordModel args)
     {
@@ -568,7 +568,7 @@ public partial class UserAccountModal : ComponentBase
         }
         finally
         {
-            await OnUserPasswordModalClose();
+            if (CurrentModal != ModalViews.UpdateError) await OnUserPasswordModalClose();
             IsBusy = false;
             await InvokeAsync(StateHasChanged);
             await Task.Delay(2);
