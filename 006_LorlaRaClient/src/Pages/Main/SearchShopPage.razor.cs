@@ -65,8 +65,7 @@ public partial class SearchShopPage : ComponentBase
             }
 
             // Settings saved by OnOpenSalesChannel or OnOpenScannerPopup are restored here.
-            // StartParam is set to 0, so the switch below always forces SortBy to Query, which
-            // overrides the SortBy restored two lines up.
+            // StartParam is set to 0 (Query), whose case below keeps the restored SortBy.
             if (SessionService.FilterSettingsAvailable)
             {
                 SelectedFilterProduct = SessionService.SelectedProductFilters;
@@ -86,7 +85,7 @@ public partial class SearchShopPage : ComponentBase
             switch (startParam)
             {
                 case StartParamEnum.Query:
-                    SortBy = ShopSearchSortBy.Name;
+                    if (!SessionService.FilterSettingsAvailable) SortBy = ShopSearchSortBy.Name;
                     break;
                 case StartParamEnum.Geolocation:
                     SortBy = ShopSearchSortBy.Nearest;
