@@ -141,12 +141,11 @@ public partial class BasketPage : OrderProcessBasePage
                 // items. Slots that are already empty (ResourceUId == Guid.Empty) are skipped.
                 if (product.ProductTemplate.EditorType == EditorTypes.AdvanceEditor && item.Pages.Count > 0)
                 {
-                    // Both loop conditions look only at the first page, so only item.Pages.First()
-                    // is cleared here. The outer condition is false once the inner loop has
-                    // finished with that page, so the outer loop runs only once.
-                    do
+                    // Each pass clears the first page that still points at a missing photo, until
+                    // no page does.
+                    while (item.Pages.Any(p => p.Files.Any(f => !SessionService.Order.Files.Any(r => r.UId == f.ResourceUId) && f.ResourceUId != Guid.Empty)))
                     {
-                        var page = item.Pages.First();
+                        var page = item.Pages.First(p => p.Files.Any(f => !SessionService.Order.Files.Any(r => r.UId == f.ResourceUId) && f.ResourceUId != Guid.Empty));
                         do
                         {
                             var pageFileIndex = page.Files.FindIndex(f => !SessionService.Order.Files.Any(r => r.UId == f.ResourceUId) && f.ResourceUId != Guid.Empty);
@@ -155,7 +154,7 @@ public partial class BasketPage : OrderProcessBasePage
                                 page.Files[pageFileIndex] = new PageFile();
                             }
                         } while (page.Files.Any(f => !SessionService.Order.Files.Any(r => r.UId == f.ResourceUId) && f.ResourceUId != Guid.Empty));
-                    } while (item.Pages.First().Files.Any(f => !SessionService.Order.Files.Any(r => r.UId == f.ResourceUId) && f.ResourceUId != Guid.Empty));
+                    }
                 }
             }
 
