@@ -244,7 +244,7 @@ public class WelcomePage : ComponentBase
                             break;
                         // For an optional update, Install opens the store link and Cancel
                         // continues to the shop. If the message box cannot be shown, the await
-                        // yields null, which is not true, so the flow continues to the shop.
+                        // yields false, so the flow continues to the shop.
                         case MauiHandshakeResponse.VersionResponses.OptionalUpdateAvailable:
                             await MainThread.InvokeOnMainThreadAsync(async () =>
                             {
@@ -255,7 +255,7 @@ public class WelcomePage : ComponentBase
                                                     .Brand)
                                             : handshake.ResponseMessage,
                                         SessionService.Lng.MauiApp.Buttons.Cancel,
-                                        SessionService.Lng.MauiApp.Buttons.InstallButton)) == true)
+                                        SessionService.Lng.MauiApp.Buttons.InstallButton) ?? Task.FromResult(false)) == true)
                                 {
                                     var success = await Launcher.Default.TryOpenAsync(
                                         handshake.AppShopUrl);
@@ -288,7 +288,7 @@ public class WelcomePage : ComponentBase
                                                     .Brand)
                                             : handshake.ResponseMessage,
                                         SessionService.Lng.MauiApp.Buttons.Cancel,
-                                        SessionService.Lng.MauiApp.Buttons.InstallButton)) == true)
+                                        SessionService.Lng.MauiApp.Buttons.InstallButton) ?? Task.FromResult(false)) == true)
                                 {
                                     var success = await Launcher.Default.TryOpenAsync(
                                         handshake.AppShopUrl);
