@@ -263,7 +263,7 @@ namespace LorlaRa.Client.Pages.Products
 
                 // Non-photo products start with a quantity of 1, matching the minimum on the
                 // quantity input.
-                if (this.Product.ProductTemplate.EditorType == EditorTypes.NonPhotoEditor)
+                if (this.Product.ProductTemplate?.EditorType == EditorTypes.NonPhotoEditor)
                 {
                     ItemNonPhotoQuantity = 1;
                 }
