@@ -85,6 +85,11 @@ public partial class ChangePasswordDialog
                 var success = await UserApiService.UpdateUserPasswordByResetToken(Settigns.ResetToken, PasswordHasher.HashPassword(model.Password), SessionService.Brand);
                 Result.Success = success;
             }
+            // CHANGE PASSWORD
+            else if (Settigns.Mode == ComponentMode.Change) {
+                var user = await UserApiService.UpdateUserPassword(SessionService.User.DocumentLink, PasswordHasher.HashPassword(model.Password), SessionService.User.Uid, SessionService.User.Brand);
+                Result.Success = await SessionService.UserChange(user);
+            }
 
             DialogService.Close();
         } catch (Exception ex) {
