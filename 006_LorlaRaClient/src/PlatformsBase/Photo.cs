@@ -65,10 +65,7 @@ namespace LorlaRa.Client.PlatformsBase
         }
 
 
-        /// <summary>
-        /// async void: callers cannot await this, so it does not actually block them.
-        /// </summary>
-        public async void WaitForHeaderLoading()
+        public async System.Threading.Tasks.Task WaitForHeaderLoading()
         {
             // Returns at once when loading has finished or was never started.
             if (IsLoaded || (!IsLoaded && !loadHeaderRaised))
