@@ -27,7 +27,7 @@ public class SvgLogoPresenter : ComponentBase
     /// </summary>
     private const string ScopeAttribute = "b-19osxhnvfm";
 
-    protected override async Task OnInitializedAsync()
+    protected override async Task OnParametersSetAsync()
     {
         // The link is fetched without blocking the first render, so the image href is null until
         // the load completes. The re-render then goes through InvokeAsync so it runs on the
@@ -38,7 +38,7 @@ public class SvgLogoPresenter : ComponentBase
             await InvokeAsync(StateHasChanged);
         });
 
-        await base.OnInitializedAsync();
+        await base.OnParametersSetAsync();
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
