@@ -348,11 +348,12 @@ namespace MelnoLia.CosmosDb.Model.MelnoLia
 			/// <returns></returns>
 			public static bool operator >(UnitMoney u1, UnitMoney u2)
 			{
-				if (u2 == null) {
+				// Null sorts below every amount, as in <: null > x is false and x > null is true.
+				if (u1 == null) {
 					return false;
 				}
 
-				if (u1 == null) {
+				if (u2 == null) {
 					return true;
 				}
 
