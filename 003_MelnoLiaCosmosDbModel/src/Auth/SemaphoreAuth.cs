@@ -12,7 +12,7 @@ namespace MelnoLia.CosmosDb.Model.Auth
 
         [JsonProperty(PropertyName = "id")]
         [XmlIgnore]
-        public string SystemId { get; set; }
+        public new string SystemId { get => base.SystemId; set => base.SystemId = value; }
 
         public override string Type { get; set; } = SemaphoreAuthType;
     }
