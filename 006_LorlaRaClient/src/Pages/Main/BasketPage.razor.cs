@@ -141,11 +141,9 @@ public partial class BasketPage : OrderProcessBasePage
                 // items. Slots that are already empty (ResourceUId == Guid.Empty) are skipped.
                 if (product.ProductTemplate.EditorType == EditorTypes.AdvanceEditor && item.Pages.Count > 0)
                 {
-                    // Each pass clears the first page that still points at a missing photo, until
-                    // no page does.
-                    while (item.Pages.Any(p => p.Files.Any(f => !SessionService.Order.Files.Any(r => r.UId == f.ResourceUId) && f.ResourceUId != Guid.Empty)))
+                    // Every page is cleared in turn.
+                    foreach (var page in item.Pages)
                     {
-                        var page = item.Pages.First(p => p.Files.Any(f => !SessionService.Order.Files.Any(r => r.UId == f.ResourceUId) && f.ResourceUId != Guid.Empty));
                         do
                         {
                             var pageFileIndex = page.Files.FindIndex(f => !SessionService.Order.Files.Any(r => r.UId == f.ResourceUId) && f.ResourceUId != Guid.Empty);
