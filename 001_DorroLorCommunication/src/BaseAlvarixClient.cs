@@ -374,11 +374,10 @@ namespace DorroLor.Communication
 
                             currentAttempts++;
                             // A 401 clears the cached token and backdates its expiry so the next
-                            // attempt re-authorizes; the retry runs with no cancellation token, no
-                            // detailed logs, no custom headers and no timeout, so those caller
-                            // settings apply only to the first attempt.
-                            return await PostAttemptsAsync<TRes, TReq>(uri, request, checkAuthentication, currentAttempts, actionOnGetPublishToken, default, false,
-                                customHeaders: null, lastHttpStatusCode: lastHttpStatusCode);
+                            // attempt re-authorizes; the retry keeps the caller's cancellation token,
+                            // detailed logs, custom headers and timeout.
+                            return await PostAttemptsAsync<TRes, TReq>(uri, request, checkAuthentication, currentAttempts, actionOnGetPublishToken, cancellationToken, detailedLogs,
+                                customHeaders: customHeaders, lastHttpStatusCode: lastHttpStatusCode, timeout: timeout);
 
                         // NotFound is not an error here: callers receive null and must handle it.
                         case HttpStatusCode.NotFound:
@@ -422,9 +421,16 @@ namespace DorroLor.Communication
                             throw new MpkRestException(ErrorCode.ConcurrencyCheck);
 
                         case HttpStatusCode.InternalServerError:
-                            // If the body is not JSON this read throws and the raw-text fallback
-                            // below is not reached; the outer catch rethrows that exception.
-                            var errorMessage = await httpResponse.Content.ReadFromJsonAsync<ErrorMessage>(cancellationToken);
+                            // A body that is not JSON leaves errorMessage null and goes on to the
+                            // raw-text fallback below.
+                            ErrorMessage errorMessage = null;
+                            try
+                            {
+                                errorMessage = await httpResponse.Content.ReadFromJsonAsync<ErrorMessage>(cancellationToken);
+                            }
+                            catch (System.Text.Json.JsonException)
+                            {
+                            }
                             if (errorMessage != null)
                             {
                                 log.AppendLine($"Api Error-InternalServerError Con: {uri}\r\n Code: {errorMessage.Code}\r\n Details: {errorMessage.Details}");

@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Net;
 using System.Text;
 using DorroLor.Communication;
@@ -82,9 +83,10 @@ public class BaseAlvarixClientTests : IDisposable
     [Fact]
     public async Task UnauthorizedAuthorizesAgainAndRetries()
     {
-        answer = (ctx, index) => index == 1 ? (401, "") : (200, "{\"Echo\":\"again\"}");
-        var response = await Post();
-        Assert.Equal("again", response.Echo);
+        answer = (ctx, index) => index == 1 ? (401, "") : (200, "{\"Echo\":\"" + ctx.Request.Headers["Shop"] + "\"}");
+        var response = await new TestClient(url).PostAsync<TestResponse, TestRequest>("api/test/echo", new TestRequest(),
+            customHeaders: new NameValueCollection { ["Shop"] = "1051" });
+        Assert.Equal("1051", response.Echo);
         Assert.Equal(new[] { "token1", "token2" }, seen.Where(x => x.Path == "/api/test/echo").Select(x => x.Token));
     }
 
@@ -103,6 +105,11 @@ public class BaseAlvarixClientTests : IDisposable
         Assert.Equal(ErrorCode.Exists, ex.Code);
         Assert.Equal("e-mail", ex.Details);
         Assert.Equal(HttpStatusCode.InternalServerError, ex.StatusCode);
+
+        answer = (ctx, _) => (500, "Database down");
+        ex = await Assert.ThrowsAsync<MpkRestException>(Post);
+        Assert.Equal(ErrorCode.UnexpectedError, ex.Code);
+        Assert.Equal("Database down", ex.Details);
     }
 
     [Fact]
