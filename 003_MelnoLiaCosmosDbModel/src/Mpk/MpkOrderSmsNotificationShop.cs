@@ -201,9 +201,9 @@ namespace MelnoLia.CosmosDb.Model.Mpk
 
         /// <summary>
         /// Uses the same UseCustomNotificationSmsToShop flag as GetMessage, so the text and the
-        /// number come from the same source. The channel's NotificationSmsShop and the shop's
-        /// NotificationSmsShop must be non-null on their paths, because they are dereferenced
-        /// without checks.
+        /// number come from the same source: a channel without its own NotificationSmsShop falls
+        /// back to the shop, as in GetMessage. The shop's NotificationSmsShop must be non-null on
+        /// its path, because it is dereferenced without a check.
         /// </summary>
         public static string GetPhone(MpkShop shop, MpkOrder order)
         {
@@ -212,7 +212,7 @@ namespace MelnoLia.CosmosDb.Model.Mpk
             {
                 var channel = shop.Channels.FirstOrDefault(x => x.Uid == order.SalesChannel.SalesChannelId);
 
-                if (channel != null && channel.UseCustomNotificationSmsToShop == true)
+                if (channel != null && channel.UseCustomNotificationSmsToShop == true && channel.NotificationSmsShop != null)
                 {
                     // The channel phone is returned even when null or empty. There is no fallback
                     // to the shop number.
