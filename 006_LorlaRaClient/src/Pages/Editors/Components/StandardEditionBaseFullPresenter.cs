@@ -708,9 +708,10 @@ namespace LorlaRa.Client.Pages.Editors.Components
                     || EditorStandard.EditorTypes == EditorTypes.PrintPackEditor
                     )
                 {
-                    // Standard and Brilavio skip ahead recursively until they find a usable photo.
+                    // Standard and Brilavio skip ahead recursively until they find a usable photo,
+                    // or come round to the shown item when no other is usable.
                     // Unlike the Refresh filter, items without a photo are skipped here too.
-                    if (newItem.Photo != null && !newItem.Photo.IsUploadError && newItem.Photo.State != OrderResourcePhotoStates.Deleted)
+                    if ((newItem.Photo != null && !newItem.Photo.IsUploadError && newItem.Photo.State != OrderResourcePhotoStates.Deleted) || newItem == Item)
                     {
 
                         return newItem;
@@ -757,7 +758,8 @@ namespace LorlaRa.Client.Pages.Editors.Components
                 if (EditorStandard.EditorTypes == EditorTypes.PrintsEditor ||
                     EditorStandard.EditorTypes == EditorTypes.PrintPackEditor)
                 {
-                    if (newItem.Photo != null && !newItem.Photo.IsUploadError && newItem.Photo.State != OrderResourcePhotoStates.Deleted)
+                    // As in GetPrevItem, the walk stops at the shown item when no other is usable.
+                    if ((newItem.Photo != null && !newItem.Photo.IsUploadError && newItem.Photo.State != OrderResourcePhotoStates.Deleted) || newItem == Item)
                     {
 
                         return newItem;
