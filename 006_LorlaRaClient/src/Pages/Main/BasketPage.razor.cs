@@ -418,15 +418,17 @@ public partial class BasketPage : OrderProcessBasePage
             if (ee is MpkRestException mpkRestException)
             {
                 // WrongTimestamp means the local order is stale. The order is reloaded and the
-                // removal is tried again. The retry runs while RemoveItemClicked is still true, so
-                // this call returns straight away without removing anything.
+                // removal is tried again on the reloaded item, with the guard flag cleared so the
+                // retry is not turned away.
                 if (mpkRestException.Code == ErrorCode.WrongTimestamp)
                 {
                     if (SessionService.Shop != null && SessionService.Order != null)
                     {
                         await SessionService.OrderExistsInitialize(SessionService.Shop.ShopNumber, SessionService.Order.Uid);
                         await OnRefreshItems();
-                        RemoveItem(item);
+                        RemoveItemClicked = false;
+                        RemoveItem(Items.FirstOrDefault(x => x.OrderProduct.UId == item.OrderProduct.UId) ?? item);
+                        return;
                     }
                     else
                     {
